@@ -1,0 +1,9 @@
+namespace Privivan
+{
+	public abstract class DisposableEventArgs : DisposableObject
+	{
+		protected DisposableEventArgs()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Privivan
+{
+	public class ValidateContext : IValidateContext
+	{
+		public ValidateContext()
+		{
+		}
+	}
+}

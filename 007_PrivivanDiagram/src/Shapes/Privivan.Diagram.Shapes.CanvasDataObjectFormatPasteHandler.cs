@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Privivan.Ui;
+using Privivan.Ui.Forms;
+
+namespace Privivan.Diagram.Shapes
+{
+	/// <summary>
+	/// Runs a typed paste inside one undoable "Paste shapes" transaction on the selected page view.
+	/// </summary>
+	public abstract class CanvasDataObjectFormatPasteHandler : DataObjectFormatPasteHandler
+	{
+		protected CanvasDataObjectFormatPasteHandler(IList<DataObjectFormat> objFormats)
+			: base(objFormats)
+		{
+		}
+
+		protected CanvasDataObjectFormatPasteHandler(DataObjectFormat objFormat)
+			: this((IList<DataObjectFormat>)new DataObjectFormat[1] { objFormat })
+		{
+		}
+
+		protected abstract bool PasteData(CanvasDataObjectFormatPasteArgs e);
+
+		protected abstract ShapePageLayer GetPageLayer(ShapePageView objPageView);
+
+		protected sealed override bool PasteData(Control objControl, ICustomDataObject objDataObject, DataObjectFormatPasteSettings objSettings, DataObjectFormat objFormat, object objData)
+		{
+			// Only a ShapeCanvasControl is accepted; any other control throws.
+			if (!(objControl is ShapeCanvasControl objCanvasControl))
+			{
+				throw new ArgumentOutOfRangeException("Unable to get ShapeCanvasControl!", "objControl");
+			}
+			ShapePageView selectedPageView = objCanvasControl.SelectedPageView;
+			_ = selectedPageView.Page;
+			using (Graphics graphics = selectedPageView.CreateGraphics())
+			{
+				IDropTargetElement objDropTarget = null;
+				// The drop target is the shape under the mouse when a location is given. Otherwise
+				// it is the single selected shape, or else the handler's layer.
+				if ((objSettings.Fields & EDataObjectFormatPasteFields.MouseLocation) == EDataObjectFormatPasteFields.MouseLocation)
+				{
+					PointF ptObj = objSettings.MouseLocation;
+					if (!selectedPageView.TryGetDropTarget(graphics, in ptObj, out objDropTarget))
+					{
+						objDropTarget = GetPageLayer(selectedPageView);
+					}
+				}
+				else
+				{
+					if (selectedPageView.HasSelectedShapes && selectedPageView.SelectedShapes.Count == 1)
+					{
+						objDropTarget = selectedPageView.SelectedShapes[0];
+					}
+					else
+					{
+						objDropTarget = GetPageLayer(selectedPageView);
+					}
+				}
+				ShapeUtility.EnsureValidDropTarget(ref objDropTarget);
+				graphics.PageUnit = GraphicsUnit.Pixel;
+				using (CanvasDataObjectFormatPasteArgs canvasDataObjectFormatPasteArgs = new CanvasDataObjectFormatPasteArgs(objDataObject, objSettings, objFormat, objData, selectedPageView, objDropTarget))
+				{
+					UIManager uIManager = UIManagerUtility.GetRequiredUIManager(selectedPageView);
+					// Layout, property-grid updates, selection and path finding are suspended for
+					// the whole paste and restored in reverse order, so one undo step covers it
+					// all.
+					using (UITransaction uITransaction = uIManager.CreateTransaction("Paste shapes", EUITransactionOptions.None))
+					{
+						Exception ex = null;
+						bool flag = false;
+						using (UIUndoControlSuspendLayout.Begin(uIManager, objCanvasControl))
+						{
+							using (UIUndoPropertyGridSuspendValueUpdate.Begin(uIManager, objCanvasControl))
+							{
+								using (UIUndoSelectedShapes.Begin((IServiceProvider)uIManager, selectedPageView))
+								{
+									using (PathFinder.Suspend(uITransaction, objDropTarget))
+									{
+										// The selection is cleared first, so the handler can
+										// select exactly the shapes it adds.
+										selectedPageView.SelectedShapes.Clear();
+										try
+										{
+											flag = PasteData(canvasDataObjectFormatPasteArgs);
+										}
+										catch (Exception ex2)
+										{
+											ex = ex2;
+										}
+									}
+								}
+							}
+						}
+						// The exception is rethrown only after the suspend scopes have closed. Any
+						// failure cancels the transaction; otherwise it is applied with the
+						// handler's result.
+						if (ex != null)
+						{
+							uITransaction.Cancel();
+							throw ExceptionUtility.PreserveStackTrace(ex);
+						}
+						uITransaction.Apply(flag);
+						return flag;
+					}
+				}
+			}
+		}
+	}
+}

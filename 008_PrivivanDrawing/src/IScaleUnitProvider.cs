@@ -1,0 +1,10 @@
+namespace Privivan.Drawing
+{
+	public interface IScaleUnitProvider
+	{
+		/// <summary>
+		/// Called each time the unit is needed, so the result can change between calls.
+		/// </summary>
+		EScaleUnit GetUnit();
+	}
+}

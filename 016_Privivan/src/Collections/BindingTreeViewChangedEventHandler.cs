@@ -1,0 +1,5 @@
+namespace Privivan.Collections
+{
+    //--------------------------------------------------------------------------------
+    public delegate void BindingTreeViewChangedEventHandler(object sender, BindingTreeViewChangedEventArgs e);
+}

@@ -1,0 +1,5 @@
+namespace Privivan.Collections
+{
+    //--------------------------------------------------------------------------------
+    public delegate void BindingTreeViewChangingEventHandler(object sender, BindingTreeViewChangingEventArgs e);
+}

@@ -1,0 +1,5 @@
+namespace Privivan.Collections
+{
+    //--------------------------------------------------------------------------------
+    public delegate void BindingTreeViewPrepareSortEventHandler(object sender, BindingTreeViewPrepareSortEventArgs e);
+}

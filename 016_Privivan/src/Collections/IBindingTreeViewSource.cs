@@ -1,0 +1,9 @@
+namespace Privivan.Collections
+{
+    //--------------------------------------------------------------------------------
+    public interface IBindingTreeViewSource
+    {
+        //--------------------------------------------------------------------------------
+        IBindingTreeView GetTreeView();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Privivan.ComponentModel
+{
+	public class ObjectValidationResultCollection : List<ObjectValidationResult>
+	{
+		public ObjectValidationResultCollection()
+		{
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using Privivan.Ui.UIObject;
+
+namespace Privivan.Ui
+{
+    //--------------------------------------------------------------------------------
+    public interface IChildWrapperCollectionViewProvider
+    {
+        IChildWrapper CreateWrapperInstance(object objItem);
+        /// <summary>
+        /// Called for each wrapper the provider creates.
+        /// </summary>
+        void OnWrapperCreated(ChildWrapperEventArgs e);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Privivan.Ui.Forms
+{
+	/// <summary>
+	/// Privivan.Ui.Forms.KeyboardFilter
+	/// </summary>
+	public class KeyboardFilter
+	{
+	}
+}

@@ -1,0 +1,12 @@
+namespace Privivan.Drawing.Effects
+{
+    /// <summary>
+    /// No members; it carries no behaviour.
+    /// </summary>
+    public class TransitionEffect
+    {
+        public TransitionEffect()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace Privivan.Ui.Forms
+{
+	/// <summary>Occurs when the Video Capture frame is changed.</summary>
+	public delegate void WebCameraDeviceFrameChangedEventHandler(Object sender, WebCameraFrameChangedEventArgs e);
+}
