@@ -5,7 +5,7 @@ namespace Privivan
 {
 	public static class ValidatableUtility
 	{
-		public static void Validate(IValidateContext objContext, IValidatable objValidate)
+		public static void Validate(this IValidateContext objContext, IValidatable objValidate)
 		{
 			if (objValidate == null)
 			{
@@ -15,7 +15,7 @@ namespace Privivan
 			objValidate.Validate(objContext);
 		}
 
-		public static void Validate<T>(IValidateContext objContext, IEnumerable<T> objItems)
+		public static void Validate<T>(this IValidateContext objContext, IEnumerable<T> objItems)
 			where T : IValidatable
 		{
 			if (objItems == null)
@@ -29,7 +29,7 @@ namespace Privivan
 			}
 		}
 
-		public static void Validate(IValidateContext objContext, string strValidate)
+		public static void Validate(this IValidateContext objContext, string strValidate)
 		{
 			if (string.IsNullOrEmpty(strValidate))
 			{
