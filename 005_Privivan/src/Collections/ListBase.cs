@@ -174,7 +174,7 @@ namespace Privivan.Collections
         /// </summary>
         public T[] ToArray()
         {
-            return CollectionUtility.ToArray<T>(this);
+            return CollectionUtility.ToArray<T>((ICollection<T>)this);
         }
 
         #endregion

@@ -60,5 +60,36 @@ namespace Privivan.Collections
             // discarded. Use the ref overload to keep it.
             InsertSorted(ref ppInOutListHead, ref pPreviousItem, pNewItem, objComparer);
         }
+    
+
+        /// <summary>
+        /// Links <paramref name="pNewItem"/> after <paramref name="pPreviousItem"/>, or at the head
+        /// when <paramref name="pPreviousItem"/> is null, keeping both directions linked.
+        /// </summary>
+        public unsafe static void InsertAfter<T>(
+            ref T* ppInOutListHead,
+            T* pPreviousItem,
+            T* pNewItem)
+            where T : unmanaged, IUnsafeDoublyLinkedListItem<T>
+        {
+            T* pNextItem = (pPreviousItem == null) ? ppInOutListHead : pPreviousItem->Next;
+
+            pNewItem->Previous = pPreviousItem;
+            pNewItem->Next = pNextItem;
+
+            if (pNextItem != null)
+            {
+                pNextItem->Previous = pNewItem;
+            }
+
+            if (pPreviousItem == null)
+            {
+                ppInOutListHead = pNewItem;
+            }
+            else
+            {
+                pPreviousItem->Next = pNewItem;
+            }
+        }
     }
 }

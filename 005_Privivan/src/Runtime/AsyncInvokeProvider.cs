@@ -9,7 +9,7 @@ namespace Privivan.Runtime
 	/// is in at most one list once it has moved on.
 	/// </summary>
 	[DesignerCategory("")]
-	public abstract class AsyncInvokeProvider : AsyncAbortableObject, IAsyncInvokeDispatcher
+	public abstract class AsyncInvokeProvider : AsyncAbortableObject, IAsyncInvokeProvider
 	{
 		#region public event AsyncInvokeCompletedEventHandler AsyncInvokeCompleted
 		public event AsyncInvokeCompletedEventHandler AsyncInvokeCompleted;
