@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using Privivan.Reflection;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Collections
 {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Privivan.Reflection;
 using Privivan.Ui;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 using Privivan.Resource;
 
 namespace Privivan.Collections

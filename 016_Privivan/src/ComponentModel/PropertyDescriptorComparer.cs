@@ -38,10 +38,10 @@ namespace Privivan.ComponentModel
 
             // A null descriptor sorts before any non-null one.
             if (x == null)
-                return ECompareResult.Lower;
+                return ECompareResult.Smallest1;
 
             if (y == null)
-                return ECompareResult.Greater;
+                return ECompareResult.Smallest2;
 
             // With no options set, every pair of non-null descriptors compares equal, so the sort
             // keeps no defined order.

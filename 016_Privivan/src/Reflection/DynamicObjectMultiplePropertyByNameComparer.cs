@@ -71,10 +71,10 @@ namespace Privivan.Reflection
             // A null instance sorts before any non-null one; two nulls were already handled by the
             // reference check above.
             if (objInstanceX == null)
-                return ECompareResult.LeftIsLesser;
+                return ECompareResult.Smallest1;
 
             if (objInstanceY == null)
-                return ECompareResult.RightIsLesser;
+                return ECompareResult.Smallest2;
 
             // Stays Equal when there are no sort descriptions, so an empty collection treats every
             // pair of non-null instances as equal.

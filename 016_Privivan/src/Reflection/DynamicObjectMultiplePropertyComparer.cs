@@ -54,10 +54,10 @@ namespace Privivan.Reflection
 
             // A null instance sorts before any non-null one.
             if (objInstanceX == null)
-                return ECompareResult.LeftIsLesser;
+                return ECompareResult.Smallest1;
 
             if (objInstanceY == null)
-                return ECompareResult.RightIsLesser;
+                return ECompareResult.Smallest2;
 
             // Pour chaque description, cela va comparer les propriétés.
             for (int intIndex = 0; intIndex < SortDescriptions.Count; intIndex++)

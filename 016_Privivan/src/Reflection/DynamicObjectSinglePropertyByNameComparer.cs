@@ -55,11 +55,11 @@ namespace Privivan.Reflection
         return 0;
 
       if (objInstanceX == null)
-        return ECompareResult.LeftIsLesser;
+        return ECompareResult.Smallest1;
 
       // A null instance sorts first; in ascending order a null left side is lesser.
       if (objInstanceY == null)
-        return ECompareResult.RightIsLesser;
+        return ECompareResult.Smallest2;
 
       // On récupère le nom en cours.
       string strPropertyName = PropertyName;

@@ -56,10 +56,10 @@ namespace Privivan.Reflection
         return 0;
 
       if (objInstanceX == null)
-        return ECompareResult.LeftIsLesser;
+        return ECompareResult.Smallest1;
 
       if (objInstanceY == null)
-        return ECompareResult.RightIsLesser;
+        return ECompareResult.Smallest2;
 
       return CompareAscending(objInstanceX, Property, objInstanceY, Property, Culture);
     }

@@ -1,4 +1,4 @@
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Ui
 {

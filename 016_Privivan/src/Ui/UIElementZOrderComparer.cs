@@ -23,11 +23,11 @@ namespace Privivan.Ui
 			}
 			else if (ReferenceEquals(x, null))
 			{
-				return ECompareResult.Negative;
+				return ECompareResult.Smallest1;
 			}
 			else if (ReferenceEquals(y, null))
 			{
-				return ECompareResult.Positive;
+				return ECompareResult.Smallest2;
 			}
 
 			return CompareUtility.Compare(x.Index, y.Index);

@@ -150,7 +150,7 @@ namespace Privivan.Ui
 		{
 			// Only normal edits are relayed; changes made in any other undo state are not passed
 			// on.
-			if(e.UndoState == EUIObjectUndoState.Normal)
+			if(e.UndoState == EUndoRedoMode.None)
 			{
 				System.ComponentModel.PropertyDescriptor objProperty = e.Property;
 				if(objProperty.IsBrowsable)
@@ -170,7 +170,7 @@ namespace Privivan.Ui
 
 		private void TargetObject_UIPropertyChanged(object sender, UIObjectChangedEventArgs e)
 		{
-			if(e.UndoState == EUIObjectUndoState.Normal)
+			if(e.UndoState == EUndoRedoMode.None)
 			{
 				System.ComponentModel.PropertyDescriptor objProperty = e.Property;
 				if(objProperty.IsBrowsable)

@@ -2130,7 +2130,7 @@ namespace Privivan.Ui
                 {
                     T item = this.Items[i];
 
-                    if (objComparer.CompareItemToValueAscending(item, objKey) == ECompareResult.EqualTo)
+                    if (objComparer.CompareItemToValueAscending(item, objKey) == ECompareResult.Equal)
                         return this.IndexOf(item);
                 }
 
@@ -5359,7 +5359,7 @@ namespace Privivan.Ui
                 {
                     T item = (T)this.Items[i];
 
-                    if (objComparer.CompareItemToValue(item, objKey) == ECompareResult.EqualTo)
+                    if (objComparer.CompareItemToValue(item, objKey) == ECompareResult.Equal)
                         return this.IndexOf(item);
                 }
 

@@ -75,7 +75,7 @@ namespace Privivan.Undo
                 if (objMenuItemList != null)
                 {
                     objMenuItemList.RaiseEditableListChanged(
-                        new UIEditableListChangedEventArgs(EUIEditableListEditMode.EndEdit, m_intIndex, m_objComponent, objContext.Mode));
+                        new UIEditableListChangedEventArgs(EUIEditableListEditMode.ItemCommited, m_intIndex, m_objComponent, objContext.Mode));
                 }
             }
 

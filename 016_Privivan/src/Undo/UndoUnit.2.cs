@@ -221,7 +221,7 @@ namespace Privivan.Undo
                     if (objDescrList != null)
                     {
 						objDescrList.RaiseEditableListChanged(
-							new UIEditableListChangedEventArgs(EUIEditableListEditMode.Commited, intMode));
+							new UIEditableListChangedEventArgs(EUIEditableListEditMode.Commit, intMode));
                     }
                 }
             }

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Collections.Special
 {

@@ -1,5 +1,5 @@
 using Privivan.Ui;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 using System.ComponentModel;
 
 namespace Privivan.Collections.Special

@@ -1,5 +1,5 @@
 using Privivan.Ui;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Collections.Special
 {

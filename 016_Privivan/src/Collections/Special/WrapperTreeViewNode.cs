@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using Privivan.Ui;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 using Privivan.Runtime;
 
 namespace Privivan.Collections.Special
