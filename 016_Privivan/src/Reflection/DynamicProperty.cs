@@ -11,7 +11,6 @@ using Privivan;
 using Privivan.ComponentModel;
 using Privivan.Collections;
 using Privivan.Reflection;
-using Privivan.Resources;
 using Privivan.Globalization;
 using Privivan.Ui;
 

@@ -5,11 +5,8 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 
 using Privivan.Collections;
-using Privivan.Exceptions;
 using Privivan.Undo;
-using Privivan.Ui.Rendering;
 using Privivan.Ui.Serialization;
-using Privivan.Undo.Serialization;
 
 namespace Privivan.Ui
 {

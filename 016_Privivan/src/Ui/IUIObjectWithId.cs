@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 
-using Privivan.Exceptions;
 
 namespace Privivan.Ui
 {

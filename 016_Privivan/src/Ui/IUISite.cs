@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-using Privivan.Exceptions;
 
 namespace Privivan.Ui
 {

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using Privivan.Collections;
 using Privivan.ComponentModel;
-using Privivan.Exceptions;
 using Privivan.Ui.Serialization;
 
 namespace Privivan.Ui

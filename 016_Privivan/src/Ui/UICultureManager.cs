@@ -1,4 +1,3 @@
-using Privivan.Expression;
 using Privivan.Globalization;
 using System;
 using System.Windows.Forms;

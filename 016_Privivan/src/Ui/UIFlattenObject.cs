@@ -3,19 +3,8 @@ using System.Reflection;
 using System.Runtime.Serialization.Formatters;
 using System.Windows.Forms;
 using Privivan.Collections;
-using Privivan.IO.Serialization;
-using Privivan.IO.Serialization.Formatters;
-using Privivan.IO.Serialization.Surrogates;
-using Privivan.IO.Serialization.Xml;
 using Privivan.Ui;
-using Privivan.Ui.Dialogs;
-using Privivan.Ui.Diagnostics;
-using Privivan.Ui.IO.Serialization.Surrogates;
 using Privivan.Ui.Serialization;
-using Privivan.Ui.Serialization.Globalization;
-using DDL=Privivan.Ui.PropertyGridUtility.PropertyChangedTable.DefaultDescriptorLink;
-using IPR=Privivan.Ui.PropertyGridUtility.PropertyChangedTable.ItemPropertyReference;
-using PCT=Privivan.Ui.PropertyGridUtility.PropertyChangedTable;
 
 namespace Privivan.Ui
 {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using Privivan.ComponentModel;
 using Privivan.Globalization;
-using Privivan.Linq;
 using Privivan.Undo;
 
 #endregion

@@ -3,8 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using Privivan.Collections;
 using Privivan.ComponentModel;
-using Privivan.Exceptions;
-using Privivan.Undo.Exceptions;
 
 namespace Privivan.Undo
 {

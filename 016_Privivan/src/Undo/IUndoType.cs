@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using Privivan.Serialization;
 
 namespace Privivan.Undo
 {
