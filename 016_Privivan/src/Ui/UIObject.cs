@@ -5138,19 +5138,6 @@ namespace Privivan.Ui
             {
                 return this.Views;
             }
-
-            /// <summary>
-            /// Clones every view with the mode, in order; the clones belong to the caller.
-            /// </summary>
-            protected IList<IChildCollectionView> CloneViews(EChildCollectionViewMode intMode)
-            {
-                List<IChildCollectionView> objClones = new List<IChildCollectionView>(this.Views.Count);
-
-                for (int i = 0; i < this.Views.Count; i++)
-                    objClones.Add(this.Views[i].Clone(intMode));
-
-                return objClones;
-            }
             #endregion Views
 
             #region SourceView_ListChanged
