@@ -1,8 +1,6 @@
 using Privivan.Collections;
 using Privivan.Globalization;
 using Privivan.Reflection;
-using Privivan.Specialized;
-using Privivan.Threading;
 using Privivan.Ui.Forms;
 using Privivan.Undo;
 using System;

@@ -54,7 +54,7 @@ namespace Privivan.Ui.Serialization
 				objMethod.Arguments.Add (new XmlArgumentInfo ()
 				{
 					ParameterTypeIndex = objDocument.EnsureTypeExists (typeof (int)),
-					Value = objDocument.SerializeValue (objContext, null, EUISerializationVisibility.Object, objArray.GetLength (intIndex))
+					Value = objDocument.SerializeValue (objContext, null, EUISerializationVisibility.Visible, objArray.GetLength (intIndex))
 				});
 			}
 
@@ -78,7 +78,7 @@ namespace Privivan.Ui.Serialization
 			{
 				foreach (object objItem in new ArrayIndexer (objArray))
 				{
-					objResult.Items.Add (objDocument.SerializeValue (objContext, null, EUISerializationVisibility.Object, objItem));
+					objResult.Items.Add (objDocument.SerializeValue (objContext, null, EUISerializationVisibility.Visible, objItem));
 				}
 			}
 
@@ -104,7 +104,7 @@ namespace Privivan.Ui.Serialization
 
 				for (int intIndex = 0; intIndex < this.Items.Count; intIndex++)
 				{
-					object objValue = Items[intIndex].Deserialize (objDocument, objContext, EUISerializationAssignment.Local);
+					object objValue = Items[intIndex].Deserialize (objDocument, objContext, EUISerializationAssignment.ByValue);
 
 					objBufferedArray.SetValue (objValue, intIndex);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Serialization;
-using Privivan.Io.Serialization;
 using Privivan.Ui;
 
 namespace Privivan.Ui.Serialization

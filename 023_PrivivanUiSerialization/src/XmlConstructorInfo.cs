@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Serialization;
 using Privivan.Collections;
-using Privivan.Io.Serialization;
 using Privivan.Ui;
 
 namespace Privivan.Ui.Serialization
@@ -133,7 +132,7 @@ namespace Privivan.Ui.Serialization
                 objXmlArguments.Add(new XmlArgumentInfo
                                     {
                                         ParameterTypeIndex = objDocument.EnsureTypeExists(objParameterType),
-                                        Value = objDocument.SerializeValue(objContext, null, EUISerializationVisibility.Always, arrValues[intIndex])
+                                        Value = objDocument.SerializeValue(objContext, null, EUISerializationVisibility.Visible, arrValues[intIndex])
                                     });
             }
         }
@@ -147,7 +146,7 @@ namespace Privivan.Ui.Serialization
             {
                 XmlArgumentInfo objXmlArgInfo = objXmlArguments[intIndex];
 
-                object objValue = (objXmlArgInfo.Value == null ? null : objXmlArgInfo.Value.Deserialize(objDocument, objContext, EUISerializationAssignment.EnsurePropertyAssignmentOrReference));
+                object objValue = (objXmlArgInfo.Value == null ? null : objXmlArgInfo.Value.Deserialize(objDocument, objContext, EUISerializationAssignment.ByReference));
                 objOutArgumentValues.Add(objValue);
 
                 Type objArgType = objDocument.GetTypeFromAssembly(objXmlArgInfo.ParameterTypeIndex);

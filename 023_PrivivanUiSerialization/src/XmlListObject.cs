@@ -69,7 +69,7 @@ namespace Privivan.Ui.Serialization
 			XmlListObject xmlListObject = new XmlListObject ();
 			for (int i = 0; i < objList.Count; i++)
 			{
-				xmlListObject.Items.Add (objDocument.SerializeValue (objContext, null, EUISerializationVisibility.Always, objList [i]));
+				xmlListObject.Items.Add (objDocument.SerializeValue (objContext, null, EUISerializationVisibility.Visible, objList [i]));
 			}
 			return xmlListObject;
 		}
@@ -97,7 +97,7 @@ namespace Privivan.Ui.Serialization
 				AttributeCollection objAttributes = TypeDescriptor.GetAttributes (objList);
 
 				UISerializableListAttribute objSerializableListAttribute = (UISerializableListAttribute) objAttributes [typeof (UISerializableListAttribute)];
-				EUISerializationAssignment intListItemMode = (objSerializableListAttribute == null) ? EUISerializationAssignment.Always : objSerializableListAttribute.ItemAssignment;
+				EUISerializationAssignment intListItemMode = (objSerializableListAttribute == null) ? EUISerializationAssignment.ByValue : objSerializableListAttribute.ItemAssignment;
 
 				UIObject.IChildCollectionViewProvider objChildCollectionViewProvider = objList as UIObject.IChildCollectionViewProvider;
 				if (objChildCollectionViewProvider != null)

@@ -153,7 +153,7 @@ namespace Privivan.Ui.Serialization
 			IUISerializationContext objContext,
 			EUISerializationAssignment intMode)
 		{
-			if (intMode == EUISerializationAssignment.Never)
+			if (intMode == EUISerializationAssignment.ByReference)
 			{
 				Type objItemType = objDocument.GetTypeFromAssembly (this.DataTypeIndex);
 				if ((objDocument.IsCurrentProcess == true) && RepositoryNameSpecified == true)
@@ -281,15 +281,15 @@ namespace Privivan.Ui.Serialization
 						UISerializablePropertyAttribute objSerializablePropertyAttribute = (UISerializablePropertyAttribute) objPropertyDescriptor.Attributes [typeof (UISerializablePropertyAttribute)];
 						switch (objSerializablePropertyAttribute.Visibility)
 						{
-							case EUISerializationVisibility.Never:
+							case EUISerializationVisibility.Id:
 								continue;
 
-							case EUISerializationVisibility.Always:
+							case EUISerializationVisibility.Visible:
 								object objPropertyValue = objObjectProperty.Value?.Deserialize (objDocument, objContext, objSerializablePropertyAttribute.Assignment);
 								objPropertyDescriptor.SetValue (objItem, objPropertyValue);
 								continue;
 
-							case EUISerializationVisibility.FromType:
+							case EUISerializationVisibility.Content:
 								break;
 
 							default:
@@ -356,7 +356,7 @@ namespace Privivan.Ui.Serialization
 				XmlObjectProperty objObjectProperty = Properties [i];
 				if (objObjectProperty.IsObjectId)
 				{
-					objOutItemId = objObjectProperty.Value?.Deserialize (objDocument, objContext, EUISerializationAssignment.Always);
+					objOutItemId = objObjectProperty.Value?.Deserialize (objDocument, objContext, EUISerializationAssignment.ByValue);
 					return true;
 				}
 			}
@@ -382,7 +382,7 @@ namespace Privivan.Ui.Serialization
 				PropertyDescriptor objPropertyDescritor = objPropertyDescriptors [i];
 				UISerializablePropertyAttribute objSerializablePropertyAttribute =
 					(UISerializablePropertyAttribute) objPropertyDescritor.Attributes [typeof (UISerializablePropertyAttribute)];
-                if (objSerializablePropertyAttribute != null && objSerializablePropertyAttribute.Visibility == EUISerializationVisibility.Never)
+                if (objSerializablePropertyAttribute != null && objSerializablePropertyAttribute.Visibility == EUISerializationVisibility.Id)
 				{
 					objOutItemId = objPropertyDescritor.GetValue (objItem);
 					return true;

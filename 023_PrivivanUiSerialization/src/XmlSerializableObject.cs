@@ -55,7 +55,7 @@ namespace Privivan.Ui.Serialization
 				xmlSerializableObject.Properties.Add (new XmlObjectProperty ()
 				{
 					PropertyName = objSerializationEntry.Name,
-					Value = objDocument.SerializeValue (objContext, null, EUISerializationVisibility.Always, objSerializationEntry.Value),
+					Value = objDocument.SerializeValue (objContext, null, EUISerializationVisibility.Visible, objSerializationEntry.Value),
 				});
 			}
 			return xmlSerializableObject;
@@ -92,7 +92,7 @@ namespace Privivan.Ui.Serialization
 			for (int i = 0; i < Properties.Count; i ++)
 			{
 				XmlObjectProperty objObjectProperty = Properties [i];
-				object objPropertyValue = objObjectProperty.Value?.Deserialize (objDocument, objContext, EUISerializationAssignment.Always);
+				object objPropertyValue = objObjectProperty.Value?.Deserialize (objDocument, objContext, EUISerializationAssignment.ByValue);
 				if (objPropertyValue != null)
 				{
 					objSerializationInfo.AddValue (objObjectProperty.PropertyName, objPropertyValue, objPropertyValue.GetType ());

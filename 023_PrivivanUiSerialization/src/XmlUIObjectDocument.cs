@@ -278,7 +278,7 @@ namespace Privivan.Ui.Serialization
 
 			for (int intIndex = 0 ; intIndex < SelectedItems.Count; intIndex++)
 			{
-				object objValue = SelectedItems[intIndex].Deserialize (this, objContext, EUISerializationAssignment.Local);
+				object objValue = SelectedItems[intIndex].Deserialize (this, objContext, EUISerializationAssignment.ByValue);
 
 				objList.Add (objValue);
 			}
@@ -340,7 +340,7 @@ namespace Privivan.Ui.Serialization
 
 		public void Serialize (IUISerializationContext objContext, object objItem)
 		{
-			SelectedItems.Add (SerializeValue (objContext, null, EUISerializationVisibility.Object, objItem));
+			SelectedItems.Add (SerializeValue (objContext, null, EUISerializationVisibility.Visible, objItem));
 		}
 
 		/// <summary>
@@ -422,10 +422,10 @@ namespace Privivan.Ui.Serialization
 					// If this is a nonsettable path reference, we dont create an objectpath
 					bool bIsReadOnly = (objTypeDescriptorContext != null) && (objTypeDescriptorContext.PropertyDescriptor != null) && (objTypeDescriptorContext.PropertyDescriptor.IsReadOnly == true);
 
-					// If the visibility is specified to value then we never
+					// If the visibility is specified to content then we never
 					// use object path, but rather we serialize everything and create a independent type.
 					// If the object is readonly, no constructor is serialized since it can't be recreated.
-					bool bSerializeByValue = !bIsReadOnly && (intVisibility != EUISerializationVisibility.Value);
+					bool bSerializeByValue = !bIsReadOnly && (intVisibility != EUISerializationVisibility.Content);
 
 					if (bSerializeByValue)
 					{
@@ -680,12 +680,12 @@ namespace Privivan.Ui.Serialization
 						// UISerializablePropertyAttribute; the cast is not checked for null.
 						EUISerializationVisibility intPropertyVisibility = ((UISerializablePropertyAttribute)objProperty.Attributes[typeof(UISerializablePropertyAttribute)]).Visibility;
 
-						if (intPropertyVisibility != EUISerializationVisibility.Ignored && ShouldSerializeValueInternal (objItem, objProperty.Name))
+						if (intPropertyVisibility != EUISerializationVisibility.Hidden && ShouldSerializeValueInternal (objItem, objProperty.Name))
 						{
 							switch (intPropertyVisibility)
 							{
-							case EUISerializationVisibility.Object:
-							case EUISerializationVisibility.ValueAndObjectId:
+							case EUISerializationVisibility.Visible:
+							case EUISerializationVisibility.Id:
 								try
 								{
 									// Check if the property is read-only
@@ -714,7 +714,7 @@ namespace Privivan.Ui.Serialization
 									// read-only property can switch nested values away from
 									// by-value handling.
 									objXmlProperty.Value = SerializeValue (objContext, new DynamicTypeDescriptorContext (objItem, objProperty), intPropertyVisibility, objPropertyValue);
-									objXmlProperty.IsObjectId = intPropertyVisibility == EUISerializationVisibility.ValueAndObjectId;
+									objXmlProperty.IsObjectId = intPropertyVisibility == EUISerializationVisibility.Id;
 
 									objXmlItem.Properties.Add (objXmlProperty);
 								}
@@ -725,7 +725,7 @@ namespace Privivan.Ui.Serialization
 
 								break;
 
-							case EUISerializationVisibility.Value:
+							case EUISerializationVisibility.Content:
 								try
 								{
 									object objPropertyValue = objProperty.GetValue (objItem);
@@ -735,7 +735,7 @@ namespace Privivan.Ui.Serialization
 										break;
 									}
 
-									// Under Value visibility a null value is skipped, and so is a
+									// Under Content visibility a null value is skipped, and so is a
 									// result whose ShouldWrite is false.
 									if (objPropertyValue != null)
 									{

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Privivan.Core;
 
 namespace Privivan.Ui
 {
