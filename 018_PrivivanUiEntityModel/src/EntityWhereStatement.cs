@@ -1,9 +1,3 @@
-extern alias AlsPrivivanCore;
-
-using Privivan.Expression;
-
-using AlsPrivivanCore::Privivan.Core;
-
 namespace Privivan.Ui.EntityModel
 {
     /// <summary>
