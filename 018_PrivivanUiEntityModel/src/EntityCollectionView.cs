@@ -74,7 +74,7 @@ namespace Privivan.Ui.EntityModel
 			EListBaseChangedType intChangeType = e.ListChangedType;
 			switch (intChangeType)
 			{
-				case EListBaseChangedType.PostAdd:
+				case EListBaseChangedType.Insert:
 
 					Entity objNewItem = (Entity)e.Item;
 					if (IsLoaded)
@@ -227,7 +227,7 @@ namespace Privivan.Ui.EntityModel
 		protected override void InsertCore(int intIndex, Entity objItem, EUndoRedoMode intUndoState)
 		{
 			// The item goes to intIndex in the view but is appended at the end of the source.
-			// Adding to the source raises PostAdd, and that handler finds the item already in
+			// Adding to the source raises Insert, and that handler finds the item already in
 			// Items and throws, so the Items.Insert call may need to be removed.
 			Items.Insert(intIndex, objItem);
 			EntityCollection.Add(objItem);

@@ -100,9 +100,9 @@ namespace Privivan.Ui.EntityModel
 
         public override void EnsureLoadedAsync(Entity objEntity, IAsyncInvokeProvider objInvokes, LoadableObjectPropertyEnsureLoadedOptions intOptions, AsyncInvokeVoid.InvokeVoidCallback objCompletedCallback)
             {
-            // Loads only when the options include the one-to-many flag; otherwise it returns
+            // Loads only when the options include the List flag (one-to-many relations are lists); otherwise it returns
             // without calling the completion callback.
-            if ((intOptions & LoadableObjectPropertyEnsureLoadedOptions.OneToManyRelations) == LoadableObjectPropertyEnsureLoadedOptions.OneToManyRelations)
+            if ((intOptions & LoadableObjectPropertyEnsureLoadedOptions.List) == LoadableObjectPropertyEnsureLoadedOptions.List)
                 base.EnsureLoadedAsync(objEntity, objInvokes, intOptions, objCompletedCallback);
             }
 

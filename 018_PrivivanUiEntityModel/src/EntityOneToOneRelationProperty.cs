@@ -68,9 +68,9 @@ namespace Privivan.Ui.EntityModel
 
         public override void EnsureLoadedAsync(Entity objEntity, IAsyncInvokeProvider objInvokes, LoadableObjectPropertyEnsureLoadedOptions intOptions, AsyncInvokeVoid.InvokeVoidCallback objCompletedCallback)
             {
-            // Loads only when the options include the one-to-one flag; otherwise the completion
+            // Loads only when the options include the Scalar flag (a one-to-one relation is a single value); otherwise the completion
             // callback is never called.
-            if ((intOptions & LoadableObjectPropertyEnsureLoadedOptions.OneToOneRelations) == LoadableObjectPropertyEnsureLoadedOptions.OneToOneRelations)
+            if ((intOptions & LoadableObjectPropertyEnsureLoadedOptions.Scalar) == LoadableObjectPropertyEnsureLoadedOptions.Scalar)
                 base.EnsureLoadedAsync(objEntity, objInvokes, intOptions, objCompletedCallback);
             }
 

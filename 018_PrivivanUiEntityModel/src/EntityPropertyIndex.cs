@@ -62,11 +62,11 @@ namespace Privivan.Ui.EntityModel
             {
             switch (e.ListChangedType)
                 {
-                case EListBaseChangedType.ItemAdded:
+                case EListBaseChangedType.Insert:
                     var objEntityAdd = (Entity) e.Item;
                     RegisterValue(objEntityAdd);
                     break;
-                case EListBaseChangedType.ItemDeleted:
+                case EListBaseChangedType.Remove:
                     var objEntityDelete = (Entity) e.Item;
                     UnregisterValue(objEntityDelete);
                     break;

@@ -465,8 +465,8 @@ namespace Privivan.Ui.EntityModel
                 EntityRelationManager objManager = objRelation.CreateManager(this.EntityService, objUIManager, objEntity, bUserAdded);
                 switch (objRelation.RelationProperty.EntityPropertyType)
                 {
-                    case EEntityPropertyType.OneToOne:
-                    case EEntityPropertyType.OneToMany:
+                    case EEntityPropertyType.OneToOneRelation:
+                    case EEntityPropertyType.OneToManyRelation:
                         objRelation.RelationProperty.SetRelationManager(objEntity, objManager);
                         break;
                 }
