@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Ui.EntityModel
 {

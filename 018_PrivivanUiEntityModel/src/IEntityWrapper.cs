@@ -1,4 +1,4 @@
-using UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Ui.EntityModel
 {

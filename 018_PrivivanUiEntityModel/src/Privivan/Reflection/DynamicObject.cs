@@ -78,14 +78,23 @@ namespace Privivan.Reflection
 
 		private void Properties_ListChanged(object sender, ListBaseChangedEventArgs e)
 		{
-			// A removed property takes its value with it, and the descriptors are built again on
-			// the next request so that they show the current properties.
+			// A removed property takes its value with it.
 			DynamicProperty objRemovedProperty = e.Item as DynamicProperty;
 
 			if ((objRemovedProperty != null) && (m_objValueFromPropertyId != null) && (this.Properties.Contains(objRemovedProperty) == false))
 			{
 				m_objValueFromPropertyId.Remove(objRemovedProperty.UniqueId);
 			}
+			OnPropertiesChanged();
+		}
+
+		/// <summary>
+		/// Called when a property was added to or removed from <see cref="Properties"/>; the
+		/// descriptors are built again on the next request, so that they show the current
+		/// properties.
+		/// </summary>
+		protected virtual void OnPropertiesChanged()
+		{
 			RefreshPropertyDescriptors();
 		}
 
