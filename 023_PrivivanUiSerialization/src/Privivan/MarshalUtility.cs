@@ -27,7 +27,15 @@ namespace Privivan
 			try
 			{
 				Marshal.StructureToPtr(objStruct, objBuffer, false);
-				Marshal.Copy(objBuffer, arrData, 0, intSize);
+				try
+				{
+					Marshal.Copy(objBuffer, arrData, 0, intSize);
+				}
+				finally
+				{
+					// Frees what the layout points to (marshaled strings and the like).
+					Marshal.DestroyStructure(objBuffer, objStruct.GetType());
+				}
 			}
 			finally
 			{
