@@ -102,7 +102,7 @@ namespace Privivan.Ui.Serialization
 				UIObject.IChildCollectionViewProvider objChildCollectionViewProvider = objList as UIObject.IChildCollectionViewProvider;
 				if (objChildCollectionViewProvider != null)
 				{
-					using (UIObject.IChildCollectionView objChildCollectionView = objChildCollectionViewProvider.CreateDefaultView (UIObject.EChildCollectionViewMode.Complete))
+					using (UIObject.IChildCollectionView objChildCollectionView = objChildCollectionViewProvider.CreateDefaultView (UIObject.EChildCollectionViewMode.All))
 					{
 						for (int i = 0; i < Items.Count; i++)
 						{

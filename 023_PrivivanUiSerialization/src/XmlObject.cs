@@ -239,7 +239,7 @@ namespace Privivan.Ui.Serialization
 				UIObject.IChildCollectionViewProvider objViewProvider = objRepository as UIObject.IChildCollectionViewProvider;
 				if (objViewProvider != null)
 				{
-					using (UIObject.IChildCollectionView objView = objViewProvider.CreateDefaultView (UIObject.EChildCollectionViewMode.Complete))
+					using (UIObject.IChildCollectionView objView = objViewProvider.CreateDefaultView (UIObject.EChildCollectionViewMode.All))
 					{
 						((IList) objView).Add (objValue);
 					}
