@@ -31,15 +31,12 @@ namespace Privivan.Collections
         }
 
         /// <summary>
-        /// Gets the version of <paramref name="objList"/>: the <see cref="IListBase.Version"/> of a
-        /// list base, else its count.
+        /// Gets the version of <paramref name="objList"/>, which changes when the list changes. A
+        /// plain list has no version, so its count is used: adding or removing items is noticed.
+        /// Lists that count their changes override this (see <see cref="ListBase{T}.Enumerator"/>).
         /// </summary>
         protected virtual int GetVersion(IList<T> objList)
         {
-            IListBase objListBase = objList as IListBase;
-            if (objListBase != null)
-                return objListBase.Version;
-
             return objList.Count;
         }
 
