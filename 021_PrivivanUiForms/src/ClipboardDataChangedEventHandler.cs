@@ -1,0 +1,5 @@
+namespace Privivan.Ui.Forms
+{
+    /// <summary>Handles the ClipboardDataChanged event of a clipboard viewer.</summary>
+    public delegate void ClipboardDataChangedEventHandler(object sender, ClipboardDataChangedEventArgs e);
+}
