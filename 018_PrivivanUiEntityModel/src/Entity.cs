@@ -53,6 +53,16 @@ namespace Privivan.Ui.EntityModel
 			internal set { m_objEntityTable = value; }
 		}
 
+		/// <summary>
+		/// An entity is a child of each document that shows it (its table's rows, the children of
+		/// the relations that lead to it), so it can have several parents.
+		/// </summary>
+		[Browsable(false)]
+		public override bool SupportsMultipleParents
+		{
+			get { return true; }
+		}
+
 		#endregion
 
 		#region Layout mode

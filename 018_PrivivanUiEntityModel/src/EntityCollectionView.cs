@@ -226,10 +226,9 @@ namespace Privivan.Ui.EntityModel
 		///<param name="intUndoState"></param>
 		protected override void InsertCore(int intIndex, Entity objItem, EUndoRedoMode intUndoState)
 		{
-			// The item goes to intIndex in the view but is appended at the end of the source.
-			// Adding to the source raises Insert, and that handler finds the item already in
-			// Items and throws, so the Items.Insert call may need to be removed.
-			Items.Insert(intIndex, objItem);
+			// The item is appended at the end of the source. Adding to the source raises Insert,
+			// and that handler appends it to a loaded view, so it is not put into Items here
+			// (the handler would find it there and throw) and intIndex is not kept.
 			EntityCollection.Add(objItem);
 		}
 

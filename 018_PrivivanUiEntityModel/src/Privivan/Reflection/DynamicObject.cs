@@ -7,13 +7,14 @@ using Privivan.Ui;
 namespace Privivan.Reflection
 {
 	/// <summary>
-	/// A UI object whose properties are not declared by its class but held in
+	/// A UI element whose properties are not declared by its class but held in
 	/// <see cref="Properties"/>; it keeps a value for each of them and shows them to the
 	/// <see cref="TypeDescriptor"/> (the property grid, bindings, the serializers) next to its
 	/// declared properties, through each property's <see cref="DynamicProperty.GetPropertyDescriptor"/>.
+	/// Being an element, it can be the child of documents (the entities of the entity model are).
 	/// </summary>
 	[Serializable]
-	public class DynamicObject : UIObject
+	public class DynamicObject : UIElement
 	{
 		#region Fields
 
