@@ -52,7 +52,7 @@ namespace Privivan.Ui.Design
                     {
                         // The view is opened in design mode and disposed before the transaction is
                         // applied.
-                        using (UIObject.IChildCollectionView objView = objProvider.CreateDefaultView(UIObject.EChildCollectionViewMode.Design))
+                        using (UIObject.IChildCollectionView objView = objProvider.CreateDefaultView(UIObject.EChildCollectionViewMode.All))
                         {
                             using (UIObjectChildCollectionEditorDialog objDialog = this.CreateDialogInstance(objUIManager))
                             {

@@ -78,7 +78,7 @@ namespace Privivan.Ui.EntityModel
             // throws.
             if (objRelationDocument.EntityTable.IsProxy)
                 {
-                var objRelationProxyDocument = new EntityOneToManyRelationProxyDocumentView(objDefaultResultView, UIObject.EChildCollectionViewMode.Mirror, objRelationManager.Relation);
+                var objRelationProxyDocument = new EntityOneToManyRelationProxyDocumentView(objDefaultResultView, UIObject.EChildCollectionViewMode.Default, objRelationManager.Relation);
                 objRelationProxyDocument.EnsureLoaded((IAsyncInvokeProvider) objRelationManager.EntityService.AsyncInvokePool);
                 return objRelationProxyDocument;
                 }
@@ -114,7 +114,7 @@ namespace Privivan.Ui.EntityModel
             {
             EntityRelationManager objManager = GetRelationManagerNoLoad(objEntity);
             EntityTable objTable = ChildRelation.GetChildEntityTable(objManager);
-            return objTable.Items.CreateDefaultView(UIObject.EChildCollectionViewMode.Mirror);
+            return objTable.Items.CreateDefaultView(UIObject.EChildCollectionViewMode.Default);
             }
         #endregion
         }
