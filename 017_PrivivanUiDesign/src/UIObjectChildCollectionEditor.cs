@@ -50,7 +50,7 @@ namespace Privivan.Ui.Design
                     // operations.
                     using (UndoControllerContext objUndoControllerContext = objUIManager.UndoController.CreateContext("Edit items", EUndoControllerContextLockMode.LockUndoableOnly))
                     {
-                        // The view is opened in design mode and disposed before the transaction is
+                        // The view is opened with every edit allowed and disposed before the transaction is
                         // applied.
                         using (UIObject.IChildCollectionView objView = objProvider.CreateDefaultView(UIObject.EChildCollectionViewMode.All))
                         {
