@@ -3,19 +3,8 @@ using System.Reflection;
 using System.Runtime.Serialization.Formatters;
 using System.Windows.Forms;
 using Privivan.Collections;
-using Privivan.IO.Serialization;
-using Privivan.IO.Serialization.Formatters;
-using Privivan.IO.Serialization.Surrogates;
-using Privivan.IO.Serialization.Xml;
 using Privivan.Ui;
-using Privivan.Ui.Dialogs;
-using Privivan.Ui.Diagnostics;
-using Privivan.Ui.IO.Serialization.Surrogates;
 using Privivan.Ui.Serialization;
-using Privivan.Ui.Serialization.Globalization;
-using DDL=Privivan.Ui.PropertyGridUtility.PropertyChangedTable.DefaultDescriptorLink;
-using IPR=Privivan.Ui.PropertyGridUtility.PropertyChangedTable.ItemPropertyReference;
-using PCT=Privivan.Ui.PropertyGridUtility.PropertyChangedTable;
 
 namespace Privivan.Ui
 {
@@ -150,7 +139,7 @@ namespace Privivan.Ui
 		{
 			// Only normal edits are relayed; changes made in any other undo state are not passed
 			// on.
-			if(e.UndoState == EUIObjectUndoState.Normal)
+			if(e.UndoState == EUndoRedoMode.None)
 			{
 				System.ComponentModel.PropertyDescriptor objProperty = e.Property;
 				if(objProperty.IsBrowsable)
@@ -170,7 +159,7 @@ namespace Privivan.Ui
 
 		private void TargetObject_UIPropertyChanged(object sender, UIObjectChangedEventArgs e)
 		{
-			if(e.UndoState == EUIObjectUndoState.Normal)
+			if(e.UndoState == EUndoRedoMode.None)
 			{
 				System.ComponentModel.PropertyDescriptor objProperty = e.Property;
 				if(objProperty.IsBrowsable)
