@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using Privivan.Resource;
-using Privivan.UI;
 
 namespace Privivan.Drawing
 {

@@ -1457,14 +1457,6 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
    #endregion
 
    #region Point
-   #region NestedType
-   [Flags]
-   public enum EPath2DState {
-      None = 0x00,
-      Bounds = 0x01,
-      All = 0xff,
-   }
-   #endregion
 
    /// <summary>
    /// Only clears the Bounds flag; the next GetBounds call recomputes. Every method that moves,

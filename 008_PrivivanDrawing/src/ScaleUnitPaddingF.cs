@@ -95,7 +95,7 @@ namespace Privivan.Drawing
             // becomes "3.46".
             const string strFormat = "0.##";
             const EStringResourceOptions strResourceOptions = EStringResourceOptions.None;
-            const EMeasurementType intMeasurementType = EMeasurementType.Abbreviation;
+            const EMeasurementType intMeasurementType = EMeasurementType.Normal;
             PaddingF displayPadding = ConvertTo(intDisplayUnit);
             string strUnit = intDisplayUnit.ToString(objCulture, strResourceOptions, intMeasurementType);
             // Only the unit name uses objCulture; the numbers are formatted with the current

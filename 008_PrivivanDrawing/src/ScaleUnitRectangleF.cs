@@ -289,7 +289,7 @@ namespace Privivan.Drawing
 		public string GetRectangleString(CultureInfo objCulture, EScaleUnit intDisplayUnit, IDpiProvider objDpiProvider = null)
 		{
 			RectangleF value = ConvertTo(intDisplayUnit, objDpiProvider);
-			string strUnitString = ScaleUnitUtility.ToString(intDisplayUnit, objCulture, EStringResourceOptions.None, EMeasurementType.Abbreviate);
+			string strUnitString = ScaleUnitUtility.ToString(intDisplayUnit, objCulture, EStringResourceOptions.None, EMeasurementType.Normal);
 
 			// "0.##" keeps at most two decimals and uses objCulture's decimal separator, e.g.
 			// 12.3456 gives "12.35" and 12 gives "12". The labels X, Y, Width and Height are fixed
