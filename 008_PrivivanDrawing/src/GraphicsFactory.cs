@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
-using Privivan.Core;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;

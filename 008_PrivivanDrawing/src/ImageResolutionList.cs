@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
-using Privivan.Core;
 
 namespace Privivan.Drawing
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Privivan.Core;
 
 namespace Privivan.Drawing
 {

@@ -7,7 +7,6 @@ using System.Drawing.Imaging;
 using System.Drawing.Text;
 using System.IO;
 
-using Privivan.Core;
 using Privivan.Io;
 using Privivan.Windows.Win32;
 

@@ -28,5 +28,14 @@ namespace Privivan.Drawing
 
 			return arrTypes;
 		}
+
+		/// <summary>
+		/// True when the point at the index carries the CloseSubpath flag, i.e. ends a closed
+		/// figure.
+		/// </summary>
+		public bool IsClosedFigureAt(int intIndex)
+		{
+			return (this[intIndex] & EPathPointType.CloseSubpath) == EPathPointType.CloseSubpath;
+		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
-using Privivan.Core;
 using Privivan.Windows.Win32;
 
 namespace Privivan.Drawing

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using Privivan.Text.Expression;
 using Privivan.Resource;
 using System.Drawing;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using Privivan.Collections;
-using Privivan.Windows;
 
 namespace Privivan.Drawing;
 

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 
-using Privivan.Utilities;
 using Privivan.Windows.Win32;
 
 namespace Privivan.Drawing

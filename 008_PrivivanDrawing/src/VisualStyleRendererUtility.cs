@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms.VisualStyles;
 
-using Privivan.Core.DataStructures;
 namespace Privivan.Drawing
 {
     /// <summary>

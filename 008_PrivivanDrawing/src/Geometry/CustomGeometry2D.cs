@@ -1,5 +1,4 @@
 using System;
-using Privivan.Core;
 using Privivan.Drawing.Transform;
 
 namespace Privivan.Drawing.Geometry

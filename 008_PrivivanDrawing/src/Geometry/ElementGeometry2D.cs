@@ -1,5 +1,3 @@
-using Privivan.Drawing.Collections.Specialized;
-using Privivan.Drawing.Convert;
 using Privivan.Drawing.Transform;
 using Privivan.Globalization;
 using System;

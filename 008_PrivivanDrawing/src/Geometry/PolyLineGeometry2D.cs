@@ -1,5 +1,4 @@
 using System;
-using Privivan.Drawing.Overlays;
 using System.Drawing;
 using System.Collections.Generic;
 using Privivan.Drawing.Transform;

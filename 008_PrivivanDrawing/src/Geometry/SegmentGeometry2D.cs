@@ -1,5 +1,4 @@
 using System;
-using Privivan.Drawing.Overlays;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;

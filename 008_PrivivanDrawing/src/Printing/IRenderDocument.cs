@@ -1,5 +1,4 @@
 using System;
-using Privivan.Geometry;
 
 
 namespace Privivan.Drawing.Printing

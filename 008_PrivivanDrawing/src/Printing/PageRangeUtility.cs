@@ -5,7 +5,6 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.Linq;
 using Privivan.Text;
-using Privivan.Text.Expression;
 
 
 namespace Privivan.Drawing.Printing

@@ -15,7 +15,6 @@ using Privivan.Runtime;
 using Privivan.Text;
 using Privivan.Windows.Win32;
 using static Privivan.Windows.Win32.NativeMethods;
-using Privivan.Collections.Generic;
 using AssertException = System.Diagnostics.Debug;
 
 namespace Privivan.Drawing.Printing

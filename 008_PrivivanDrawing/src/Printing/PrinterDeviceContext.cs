@@ -7,8 +7,6 @@ using System.Security.Permissions;
 using Privivan.Windows.Win32;
 using IOFile = System.IO.File;
 using IOPath = System.IO.Path;
-using Privivan.Expression;
-using Privivan.Windows;
 using FrameworkPrintDocument = System.Drawing.Printing.PrintDocument;
 using FrameworkWin32Exception = System.ComponentModel.Win32Exception;
 using NativePrinterMethods = Privivan.Windows.Win32.NativeMethods;

@@ -1,5 +1,4 @@
 using Privivan.ComponentModel;
-using Privivan.ComponentModel.Serialization;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;

@@ -1,7 +1,6 @@
 using System;
 
 using Privivan.Ui.Serialization;
-using Privivan.ExpressionEvaluator;
 
 namespace Privivan.Drawing.Transform
 {

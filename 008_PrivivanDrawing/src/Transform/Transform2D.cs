@@ -1,5 +1,4 @@
 using Privivan.ComponentModel;
-using Privivan.ComponentModel.Serialization;
 using Privivan.Ui;
 using System;
 using System.ComponentModel.Design.Serialization;
