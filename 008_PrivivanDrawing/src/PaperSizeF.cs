@@ -20,125 +20,125 @@ namespace Privivan.Drawing
         /// </summary>
         public const PaperKind DefaultPaperKind = PaperKind.Letter;
 
-        public static readonly PaperSizeF A0x4 = new PaperSizeF(1682f, 2378f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF A0x4 = new PaperSizeF(1682f, 2378f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF A0x2 = new PaperSizeF(1189f, 1682f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF A0x2 = new PaperSizeF(1189f, 1682f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF A0 = new PaperSizeF(841f, 1189f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF A0 = new PaperSizeF(841f, 1189f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF A1 = new PaperSizeF(594f, 841f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF A1 = new PaperSizeF(594f, 841f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF A2 = new PaperSizeF(420f, 594f, EScaleUnit.Millimeters, PaperKind.A2);
+        public static readonly PaperSizeF A2 = new PaperSizeF(420f, 594f, EScaleUnit.Millimeter, PaperKind.A2);
 
-        public static readonly PaperSizeF A3 = new PaperSizeF(297f, 420f, EScaleUnit.Millimeters, PaperKind.A3);
+        public static readonly PaperSizeF A3 = new PaperSizeF(297f, 420f, EScaleUnit.Millimeter, PaperKind.A3);
 
-        public static readonly PaperSizeF A4 = new PaperSizeF(210f, 297f, EScaleUnit.Millimeters, PaperKind.A4);
+        public static readonly PaperSizeF A4 = new PaperSizeF(210f, 297f, EScaleUnit.Millimeter, PaperKind.A4);
 
-        public static readonly PaperSizeF A5 = new PaperSizeF(148f, 210f, EScaleUnit.Millimeters, PaperKind.A5);
+        public static readonly PaperSizeF A5 = new PaperSizeF(148f, 210f, EScaleUnit.Millimeter, PaperKind.A5);
 
-        public static readonly PaperSizeF A6 = new PaperSizeF(105f, 148f, EScaleUnit.Millimeters, PaperKind.A6);
+        public static readonly PaperSizeF A6 = new PaperSizeF(105f, 148f, EScaleUnit.Millimeter, PaperKind.A6);
 
-        public static readonly PaperSizeF A7 = new PaperSizeF(74f, 105f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF A7 = new PaperSizeF(74f, 105f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF A8 = new PaperSizeF(52f, 74f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF A8 = new PaperSizeF(52f, 74f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF A9 = new PaperSizeF(37f, 52f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF A9 = new PaperSizeF(37f, 52f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF A10 = new PaperSizeF(26f, 37f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF A10 = new PaperSizeF(26f, 37f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B0x4 = new PaperSizeF(2000f, 2828f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B0x4 = new PaperSizeF(2000f, 2828f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B0x2 = new PaperSizeF(1414f, 2000f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B0x2 = new PaperSizeF(1414f, 2000f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B0 = new PaperSizeF(1000f, 1414f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B0 = new PaperSizeF(1000f, 1414f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B1 = new PaperSizeF(707f, 1000f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B1 = new PaperSizeF(707f, 1000f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B2 = new PaperSizeF(500f, 707f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B2 = new PaperSizeF(500f, 707f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B3 = new PaperSizeF(353f, 500f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B3 = new PaperSizeF(353f, 500f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B4 = new PaperSizeF(250f, 353f, EScaleUnit.Millimeters, PaperKind.B4);
+        public static readonly PaperSizeF B4 = new PaperSizeF(250f, 353f, EScaleUnit.Millimeter, PaperKind.B4);
 
-        public static readonly PaperSizeF B5 = new PaperSizeF(176f, 250f, EScaleUnit.Millimeters, PaperKind.B5);
+        public static readonly PaperSizeF B5 = new PaperSizeF(176f, 250f, EScaleUnit.Millimeter, PaperKind.B5);
 
-        public static readonly PaperSizeF B6 = new PaperSizeF(125f, 176f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B6 = new PaperSizeF(125f, 176f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B7 = new PaperSizeF(88f, 125f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B7 = new PaperSizeF(88f, 125f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B8 = new PaperSizeF(62f, 88f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B8 = new PaperSizeF(62f, 88f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B9 = new PaperSizeF(44f, 62f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B9 = new PaperSizeF(44f, 62f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF B10 = new PaperSizeF(31f, 44f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF B10 = new PaperSizeF(31f, 44f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C0 = new PaperSizeF(917f, 1297f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF C0 = new PaperSizeF(917f, 1297f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C1 = new PaperSizeF(648f, 917f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF C1 = new PaperSizeF(648f, 917f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C2 = new PaperSizeF(458f, 648f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF C2 = new PaperSizeF(458f, 648f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C3 = new PaperSizeF(324f, 458f, EScaleUnit.Millimeters, PaperKind.C4Envelope);
+        public static readonly PaperSizeF C3 = new PaperSizeF(324f, 458f, EScaleUnit.Millimeter, PaperKind.C4Envelope);
 
-        public static readonly PaperSizeF C4 = new PaperSizeF(229f, 324f, EScaleUnit.Millimeters, PaperKind.C5Envelope);
+        public static readonly PaperSizeF C4 = new PaperSizeF(229f, 324f, EScaleUnit.Millimeter, PaperKind.C5Envelope);
 
-        public static readonly PaperSizeF C5 = new PaperSizeF(162f, 229f, EScaleUnit.Millimeters, PaperKind.C6Envelope);
+        public static readonly PaperSizeF C5 = new PaperSizeF(162f, 229f, EScaleUnit.Millimeter, PaperKind.C6Envelope);
 
-        public static readonly PaperSizeF C6 = new PaperSizeF(114f, 162f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF C6 = new PaperSizeF(114f, 162f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C7 = new PaperSizeF(81f, 114f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF C7 = new PaperSizeF(81f, 114f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C8 = new PaperSizeF(57f, 81f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF C8 = new PaperSizeF(57f, 81f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C9 = new PaperSizeF(40f, 57f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF C9 = new PaperSizeF(40f, 57f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C10 = new PaperSizeF(28f, 40f, EScaleUnit.Millimeters, PaperKind.Custom);
+        public static readonly PaperSizeF C10 = new PaperSizeF(28f, 40f, EScaleUnit.Millimeter, PaperKind.Custom);
 
         /// <summary>
         /// Sizes in inches are kept in inches and converted only when drawn or compared.
         /// </summary>
-        public static readonly PaperSizeF Letter = new PaperSizeF(8.5f, 11f, EScaleUnit.Inches, PaperKind.Letter);
+        public static readonly PaperSizeF Letter = new PaperSizeF(8.5f, 11f, EScaleUnit.Inch, PaperKind.Letter);
 
-        public static readonly PaperSizeF Legal = new PaperSizeF(8.5f, 14f, EScaleUnit.Inches, PaperKind.Legal);
+        public static readonly PaperSizeF Legal = new PaperSizeF(8.5f, 14f, EScaleUnit.Inch, PaperKind.Legal);
 
         /// <summary>
         /// Unlike most entries here, this one lists the larger side first, so it is stored
         /// landscape.
         /// </summary>
-        public static readonly PaperSizeF JuniorLegal = new PaperSizeF(8f, 5f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF JuniorLegal = new PaperSizeF(8f, 5f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF Tabloid = new PaperSizeF(11f, 17f, EScaleUnit.Inches, PaperKind.Tabloid);
+        public static readonly PaperSizeF Tabloid = new PaperSizeF(11f, 17f, EScaleUnit.Inch, PaperKind.Tabloid);
 
-        public static readonly PaperSizeF Executive = new PaperSizeF(7.25f, 10.5f, EScaleUnit.Inches, PaperKind.Executive);
+        public static readonly PaperSizeF Executive = new PaperSizeF(7.25f, 10.5f, EScaleUnit.Inch, PaperKind.Executive);
 
-        public static readonly PaperSizeF Statement = new PaperSizeF(5.5f, 8.5f, EScaleUnit.Inches, PaperKind.Statement);
+        public static readonly PaperSizeF Statement = new PaperSizeF(5.5f, 8.5f, EScaleUnit.Inch, PaperKind.Statement);
 
         /// <summary>
         /// This entry stores width larger than height, so it is also stored landscape.
         /// </summary>
-        public static readonly PaperSizeF Ledger = new PaperSizeF(17f, 11f, EScaleUnit.Inches, PaperKind.Ledger);
+        public static readonly PaperSizeF Ledger = new PaperSizeF(17f, 11f, EScaleUnit.Inch, PaperKind.Ledger);
 
-        public static readonly PaperSizeF Folio = new PaperSizeF(8.5f, 13f, EScaleUnit.Inches, PaperKind.Folio);
+        public static readonly PaperSizeF Folio = new PaperSizeF(8.5f, 13f, EScaleUnit.Inch, PaperKind.Folio);
 
-        public static readonly PaperSizeF Photo5R = new PaperSizeF(5f, 7f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF Photo5R = new PaperSizeF(5f, 7f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF Photo6R = new PaperSizeF(6f, 8f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF Photo6R = new PaperSizeF(6f, 8f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF Photo8R = new PaperSizeF(8f, 10f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF Photo8R = new PaperSizeF(8f, 10f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF PhotoS8R = new PaperSizeF(8f, 12f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF PhotoS8R = new PaperSizeF(8f, 12f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF Photo10R = new PaperSizeF(10f, 12f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF Photo10R = new PaperSizeF(10f, 12f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF PhotoS10R = new PaperSizeF(10f, 15f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF PhotoS10R = new PaperSizeF(10f, 15f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF Photo11R = new PaperSizeF(11f, 14f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF Photo11R = new PaperSizeF(11f, 14f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF PhotoS11R = new PaperSizeF(11f, 17f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF PhotoS11R = new PaperSizeF(11f, 17f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF Photo12R = new PaperSizeF(12f, 15f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF Photo12R = new PaperSizeF(12f, 15f, EScaleUnit.Inch, PaperKind.Custom);
 
-        public static readonly PaperSizeF PhotoS12R = new PaperSizeF(12f, 18f, EScaleUnit.Inches, PaperKind.Custom);
+        public static readonly PaperSizeF PhotoS12R = new PaperSizeF(12f, 18f, EScaleUnit.Inch, PaperKind.Custom);
         #endregion
 
         #region Public Methods

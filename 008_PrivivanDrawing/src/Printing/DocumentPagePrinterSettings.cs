@@ -219,7 +219,7 @@ namespace Privivan.Drawing.Printing
                     // matching sheet first, and the custom size is kept only if none fits.
                     if ((objPaperSize == null) && ((intRequestedFields & (NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH | NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH)) == (NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH | NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH)))
                     {
-                        objPaperSize = new CustomPaperSizeF(objDevMode.dmPaperWidth, objDevMode.dmPaperLength, EScaleUnit.MetricTenthMillimeter);
+                        objPaperSize = new CustomPaperSizeF(objDevMode.dmPaperWidth, objDevMode.dmPaperLength, EScaleUnit.TenthsOfAMillimeter);
                         using (PrinterDeviceContext objCtx = objPrinter.CreateInformationContext())
                         {
                             if (PaperSizeF.TryGetPaperSize(objPrinter.PaperSizes, 0, 0, objCtx, objPaperSize.Size, objPaperSize.Unit, out PrinterPaperSizeF objNewPaperSize))
@@ -355,12 +355,12 @@ namespace Privivan.Drawing.Printing
                             if ((PaperSize.RawKind == default) || ((intRequestedFields & NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH) == NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH))
                             {
                                 objInOutDevMode.dmFields |= NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH;
-                                objInOutDevMode.dmPaperWidth = (short)ScaleUnitUtility.Convert(PaperSize.Width, PaperSize.Unit, EScaleUnit.MetricTenthMillimeter);
+                                objInOutDevMode.dmPaperWidth = (short)ScaleUnitUtility.Convert(PaperSize.Width, PaperSize.Unit, EScaleUnit.TenthsOfAMillimeter);
                             }
                             if ((PaperSize.RawKind == default) || ((intRequestedFields & NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH) == NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH))
                             {
                                 objInOutDevMode.dmFields |= NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH;
-                                objInOutDevMode.dmPaperLength = (short)ScaleUnitUtility.Convert(PaperSize.Height, PaperSize.Unit, EScaleUnit.MetricTenthMillimeter);
+                                objInOutDevMode.dmPaperLength = (short)ScaleUnitUtility.Convert(PaperSize.Height, PaperSize.Unit, EScaleUnit.TenthsOfAMillimeter);
                             }
                         }
                     }
