@@ -65,8 +65,8 @@ namespace Privivan.Drawing
     [Serializable]
     public enum EImageCodecType : byte
     {
-        Encode,
-        Decode
+        Encoder,
+        Decoder
     }
 
     /// <summary>
@@ -79,6 +79,17 @@ namespace Privivan.Drawing
         Bitmap = 0,
         EnhMetafile = 1,
         MetafilePict = 2,
+        Png = 3,
+        Jpeg = 4,
+        /// <summary>
+        /// An enhanced metafile with EMF+ records only.
+        /// </summary>
+        EmfPlus = 5,
+        /// <summary>
+        /// An enhanced metafile with both EMF+ and plain EMF records.
+        /// </summary>
+        EmfPlusDual = 6,
+        EncapsulatedPostscript = 7,
         Default = Bitmap
     }
 

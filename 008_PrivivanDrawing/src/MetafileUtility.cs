@@ -83,7 +83,7 @@ namespace Privivan.Drawing
 			Bitmap objBitmap, InterpolationMode intInterpolationMode = InterpolationMode.HighQualityBicubic)
 		{
 			var objMetafile = MetafileFactory.CreateMetafile(
-				objBitmap.Size, EScaleUnit.InchHiMetric,
+				objBitmap.Size, EScaleUnit.Pixel,
 				MetafileFrameUnit.Pixel, EmfType.EmfPlusDual);
 			try
 			{

@@ -84,7 +84,7 @@ namespace Privivan.Drawing
             };
             return new NativeMethods.FORM_INFO_1
             {
-                Flags = Options,
+                Flags = (uint)Options,
                 pName = Name,
                 Size = new NativeMethods.SIZE(szSize1),
                 ImageableArea = new NativeMethods.RECT(ref imageableArea1Rect)

@@ -109,7 +109,7 @@ namespace Privivan.Drawing.Geometry
                     // figure.
                     var rect = objFigurePath.GetBounds();
 
-                    GraphicsPathFactory.WidenAndFill(objPath,
+                    GraphicsPathFactory.WidenAndFill(objFigurePath,
                                                rect,
                                                objPen,
                                                fltBorder,

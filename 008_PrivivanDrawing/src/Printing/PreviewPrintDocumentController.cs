@@ -79,14 +79,14 @@ namespace Privivan.Drawing.Printing
 			Image objImage = null;
 			switch (ImageFormat)
 			{
-				case EImageFormat.Emf:
+				case EImageFormat.EnhMetafile:
 				case EImageFormat.EmfPlus:
 					var objRect = objPaperBoundsF.ConvertTo(EScaleUnit.Inch, null);
 					// Metafiles are recorded against the printer device context in inches, so the
 					// page keeps the paper's physical size regardless of screen resolution.
 					objImage = MetafileFactory.CreateMetafile(objPrinterDeviceContext.Hdc, objRect.Size, EScaleUnit.Inch, MetafileFrameUnit.Inch, EmfType.EmfPlusOnly, null);
 					break;
-				case EImageFormat.Bmp:
+				case EImageFormat.Bitmap:
 					// Bitmaps are capped at 400 x 400 pixels; the paper size at 72 DPI is scaled
 					// to fit, e.g. a 612 x 792 page would get a scale below 1 so both sides stay
 					// within 400.

@@ -78,7 +78,7 @@ namespace Privivan.Drawing.Printing
 
 		public static bool SupportsCollate(string strPrinterName, string strPortName)
 		{
-			return GetDeviceCapability(strPrinterName, strPortName, NativeMethods.DEVICE_CAPABILITIES.DC_COLLATE) == 1;
+			return GetDeviceCapability(strPrinterName, strPortName, NativeMethods.DC_COLLATE) == 1;
 		}
 
 		/// <summary>
@@ -86,7 +86,7 @@ namespace Privivan.Drawing.Printing
 		/// </summary>
 		public static int GetHDevModeSize(string strPrinterName, string strPortName)
 		{
-			return Math.Max(0, GetDeviceCapability(strPrinterName, strPortName, NativeMethods.DEVICE_CAPABILITIES.DC_SIZE));
+			return Math.Max(0, GetDeviceCapability(strPrinterName, strPortName, NativeMethods.DC_SIZE));
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace Privivan.Drawing.Printing
 		/// </summary>
 		public static int GetHDevModeDriverExtra(string strPrinterName, string strPortName)
 		{
-			return Math.Max(0, GetDeviceCapability(strPrinterName, strPortName, NativeMethods.DEVICE_CAPABILITIES.DC_EXTRA));
+			return Math.Max(0, GetDeviceCapability(strPrinterName, strPortName, NativeMethods.DC_EXTRA));
 		}
 
 		/// <summary>
@@ -102,7 +102,7 @@ namespace Privivan.Drawing.Printing
 		/// </summary>
 		public static NativeMethods.DEVMODE_FIELD_FLAGS GetSupportedHDevModeFields(string strPrinterName, string strPortName)
 		{
-			int intFields = GetDeviceCapability(strPrinterName, strPortName, NativeMethods.DEVICE_CAPABILITIES.DC_FIELDS);
+			int intFields = GetDeviceCapability(strPrinterName, strPortName, NativeMethods.DC_FIELDS);
 			return intFields == -1 ? 0 : (NativeMethods.DEVMODE_FIELD_FLAGS)(uint)intFields;
 		}
 
@@ -112,7 +112,7 @@ namespace Privivan.Drawing.Printing
 		/// </summary>
 		public static ScaleUnitSizeF GetMaximumPaperSize(string strPrinterName, string strPortName)
 		{
-			return GetPaperExtent(strPrinterName, strPortName, NativeMethods.DEVICE_CAPABILITIES.DC_MAXEXTENT);
+			return GetPaperExtent(strPrinterName, strPortName, NativeMethods.DC_MAXEXTENT);
 		}
 
 		/// <summary>
@@ -120,14 +120,14 @@ namespace Privivan.Drawing.Printing
 		/// </summary>
 		public static ScaleUnitSizeF GetMinimumPaperSize(string strPrinterName, string strPortName)
 		{
-			return GetPaperExtent(strPrinterName, strPortName, NativeMethods.DEVICE_CAPABILITIES.DC_MINEXTENT);
+			return GetPaperExtent(strPrinterName, strPortName, NativeMethods.DC_MINEXTENT);
 		}
 
 		/// <summary>
 		/// DC_MINEXTENT and DC_MAXEXTENT return the extent as a POINTS value: width in the low
 		/// word, length in the high word, both in tenths of a millimetre.
 		/// </summary>
-		private static ScaleUnitSizeF GetPaperExtent(string strPrinterName, string strPortName, NativeMethods.DEVICE_CAPABILITIES intCapability)
+		private static ScaleUnitSizeF GetPaperExtent(string strPrinterName, string strPortName, short intCapability)
 		{
 			int intExtent = GetDeviceCapability(strPrinterName, strPortName, intCapability);
 
@@ -140,7 +140,7 @@ namespace Privivan.Drawing.Printing
 			return new ScaleUnitSizeF(intWidth, intHeight, EScaleUnit.TenthsOfAMillimeter);
 		}
 
-		private static int GetDeviceCapability(string strPrinterName, string strPortName, NativeMethods.DEVICE_CAPABILITIES intCapability)
+		private static int GetDeviceCapability(string strPrinterName, string strPortName, short intCapability)
 		{
 			return NativeMethods.DeviceCapabilities(strPrinterName, strPortName, intCapability, IntPtr.Zero, IntPtr.Zero);
 		}
@@ -237,7 +237,7 @@ namespace Privivan.Drawing.Printing
 							var objSize = new ScaleUnitSizeF(objFormInfo.Size.Width, objFormInfo.Size.Height, EScaleUnit.ThousandthsOfAMillimeter);
 							var objImageableArea = new ScaleUnitRectangleF(objFormInfo.ImageableArea.ToRectangleF(), EScaleUnit.ThousandthsOfAMillimeter);
 
-							objResult.AddReadOnly(new PrinterFormPaperSizeF(objFormInfo.pName, objFormInfo.Flags, objSize, objImageableArea));
+							objResult.AddReadOnly(new PrinterFormPaperSizeF(objFormInfo.pName, (EPrinterFormOptions)objFormInfo.Flags, objSize, objImageableArea));
 						}
 					}
 					finally

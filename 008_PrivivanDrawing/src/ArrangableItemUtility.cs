@@ -1,0 +1,32 @@
+using System.Drawing;
+
+namespace Privivan.Drawing
+{
+	public static class ArrangableItemUtility
+	{
+		/// <summary>
+		/// The item's location and size as one rectangle.
+		/// </summary>
+		public static RectangleF GetBounds(IArrangableItem objItem)
+		{
+			return new RectangleF(objItem.Location, objItem.Size);
+		}
+
+		/// <summary>
+		/// The item's rectangle in its own coordinates: its size at the origin.
+		/// </summary>
+		public static RectangleF GetRelativeBounds(IArrangableItem objItem)
+		{
+			return new RectangleF(PointF.Empty, objItem.Size);
+		}
+
+		/// <summary>
+		/// Moves the item by the offset.
+		/// </summary>
+		public static void OffsetLocation(IArrangableItem objItem, in PointF pntOffset)
+		{
+			PointF pntLocation = objItem.Location;
+			objItem.Location = new PointF(pntLocation.X + pntOffset.X, pntLocation.Y + pntOffset.Y);
+		}
+	}
+}
