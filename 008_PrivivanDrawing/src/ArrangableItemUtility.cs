@@ -7,7 +7,7 @@ namespace Privivan.Drawing
 		/// <summary>
 		/// The item's location and size as one rectangle.
 		/// </summary>
-		public static RectangleF GetBounds(IArrangableItem objItem)
+		public static RectangleF GetBounds(this IArrangableItem objItem)
 		{
 			return new RectangleF(objItem.Location, objItem.Size);
 		}
@@ -15,7 +15,7 @@ namespace Privivan.Drawing
 		/// <summary>
 		/// The item's rectangle in its own coordinates: its size at the origin.
 		/// </summary>
-		public static RectangleF GetRelativeBounds(IArrangableItem objItem)
+		public static RectangleF GetRelativeBounds(this IArrangableItem objItem)
 		{
 			return new RectangleF(PointF.Empty, objItem.Size);
 		}
@@ -23,7 +23,7 @@ namespace Privivan.Drawing
 		/// <summary>
 		/// Moves the item by the offset.
 		/// </summary>
-		public static void OffsetLocation(IArrangableItem objItem, in PointF pntOffset)
+		public static void OffsetLocation(this IArrangableItem objItem, in PointF pntOffset)
 		{
 			PointF pntLocation = objItem.Location;
 			objItem.Location = new PointF(pntLocation.X + pntOffset.X, pntLocation.Y + pntOffset.Y);

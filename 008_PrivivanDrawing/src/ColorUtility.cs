@@ -204,7 +204,7 @@ namespace Privivan.Drawing
 			return (Color.FromArgb(intAlpha, (int)intRed, (int)intGreen, (int)intBlue));
 		}
 
-		public static bool IsTransparent(Color intColor)
+		public static bool IsTransparent(this Color intColor)
 		{
 			return (intColor.A == 0);
 		}

@@ -198,7 +198,7 @@ public static class ScaleUtility
     {
         return TryScaleToMaximumF(szValue.ToSizeF(), szMaximum.ToSizeF(), out fltOutScale);
     }
-    public static float ScaleToMaximumF(SizeF szValue, in SizeF szMaximum)
+    public static float ScaleToMaximumF(this SizeF szValue, in SizeF szMaximum)
     {
         if (TryScaleToMaximumF(in szValue, in szMaximum, out float fltScale))
         {
@@ -213,7 +213,7 @@ public static class ScaleUtility
             SizeUtility.ScaleF(ref szValue, fltScale);
         }
     }
-    public static float ScaleToMaximum(Size szValue, in Size szMaximum)
+    public static float ScaleToMaximum(this Size szValue, in Size szMaximum)
     {
         return ScaleToMaximumF(szValue.ToSizeF(), szMaximum.ToSizeF());
     }

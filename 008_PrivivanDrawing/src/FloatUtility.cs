@@ -24,12 +24,12 @@ namespace Privivan
 
 		#region IsZero()
 
-		public static bool IsZero(float fltValue)
+		public static bool IsZero(this float fltValue)
 		{
 			return Math.Abs(fltValue) <= Tolerance;
 		}
 
-		public static bool IsZero(double dblValue)
+		public static bool IsZero(this double dblValue)
 		{
 			return Math.Abs(dblValue) <= DoubleTolerance;
 		}

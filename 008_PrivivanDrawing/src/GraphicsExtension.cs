@@ -206,7 +206,7 @@ namespace Privivan.Drawing
                 return;
             }
 
-            RectangleUtility.ScaleF(ref pntLocationInScaleUnits, szRatio);
+            PointUtility.ScaleF(ref pntLocationInScaleUnits, szRatio);
             using (Matrix objMatrix = objGraphics.Transform)
             {
                 objGraphics.ScaleTransform(1f / szRatio.Width, 1f / szRatio.Height, MatrixOrder.Prepend);

@@ -130,6 +130,55 @@ namespace Privivan.Drawing
             }
         }
 
+        /// <summary>
+        /// Moves the point along the bisector of the corner its neighbours make, into the corner,
+        /// so far that it lies fltOffset away from both adjoining edges (a negative offset moves
+        /// it out of the corner). Between collinear neighbours it moves square to the line, to the
+        /// left of the way from the previous to the next point.
+        /// </summary>
+        private static PointF OffsetPointInternal(PointF pntPrevious, PointF pntCurrent, PointF pntNext, float fltOffset)
+        {
+            var vecToPrevious = new Vector2D(pntCurrent, pntPrevious);
+            var vecToNext = new Vector2D(pntCurrent, pntNext);
+            float fltPreviousLength = vecToPrevious.Length;
+            float fltNextLength = vecToNext.Length;
+
+            if (FloatUtility.IsZero(fltPreviousLength) && FloatUtility.IsZero(fltNextLength))
+            {
+                return pntCurrent;
+            }
+
+            // A missing neighbour is mirrored from the other one, so the corner is straight.
+            if (FloatUtility.IsZero(fltPreviousLength))
+            {
+                vecToPrevious = new Vector2D(-vecToNext.X, -vecToNext.Y);
+                fltPreviousLength = fltNextLength;
+            }
+            else if (FloatUtility.IsZero(fltNextLength))
+            {
+                vecToNext = new Vector2D(-vecToPrevious.X, -vecToPrevious.Y);
+                fltNextLength = fltPreviousLength;
+            }
+
+            var vecUnitPrevious = new Vector2D(vecToPrevious.X / fltPreviousLength, vecToPrevious.Y / fltPreviousLength);
+            var vecUnitNext = new Vector2D(vecToNext.X / fltNextLength, vecToNext.Y / fltNextLength);
+            var vecBisector = new Vector2D(vecUnitPrevious.X + vecUnitNext.X, vecUnitPrevious.Y + vecUnitNext.Y);
+            float fltBisectorLength = vecBisector.Length;
+
+            if (fltBisectorLength < 1E-4f)
+            {
+                // Collinear: square to the direction of travel (from previous to next).
+                return new PointF(pntCurrent.X + vecUnitNext.Y * fltOffset, pntCurrent.Y - vecUnitNext.X * fltOffset);
+            }
+
+            // The sine of half the corner's angle is the part of the unit bisector square to
+            // either edge.
+            float fltSinHalfAngle = Math.Abs(Vector2D.CrossProduct(vecUnitNext, vecBisector)) / fltBisectorLength;
+            float fltDistance = fltOffset / Math.Max(fltSinHalfAngle, 1E-4f);
+
+            return new PointF(pntCurrent.X + vecBisector.X / fltBisectorLength * fltDistance, pntCurrent.Y + vecBisector.Y / fltBisectorLength * fltDistance);
+        }
+
         private static PointF GetNextPointInternal(GraphicsPath objPath, int intIndex)
         {
             // Connecting points?

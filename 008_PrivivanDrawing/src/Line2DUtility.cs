@@ -145,7 +145,7 @@ namespace Privivan.Drawing
             pntOutIntersection1 = null;
             pntOutIntersection2 = null;
             RectangleF rcLineBounds = objLine.GetNormalizedBounds();
-            RectangleF rcEllipseBounds = rcEllipse.NormalizeRectangleF();
+            RectangleF rcEllipseBounds = RectangleUtility.NormalizeRectangleF(rcEllipse);
             // The bounding boxes are compared first, so a line whose box misses the ellipse's box
             // is rejected cheaply.
             if (!IntersectsWithF(in rcLineBounds, in rcEllipseBounds))
@@ -159,8 +159,8 @@ namespace Privivan.Drawing
 
             // Moves the line so the ellipse's top-left corner is the origin. Results are moved
             // back before they are returned.
-            PointF pntLineStart = objLine.Start.OffsetF(-fltEllipseX, -fltEllipseY);
-            PointF pntLineEnd = objLine.End.OffsetF(-fltEllipseX, -fltEllipseY);
+            PointF pntLineStart = PointUtility.OffsetF(objLine.Start, -fltEllipseX, -fltEllipseY);
+            PointF pntLineEnd = PointUtility.OffsetF(objLine.End, -fltEllipseX, -fltEllipseY);
 
             // Despite the names, these hold the semi-axes (half the width and half the height),
             // not their squares.
@@ -274,6 +274,25 @@ namespace Privivan.Drawing
         public static float GetDistance(this ILine2D objLine)
         {
             return PointUtility.GetDistanceF(objLine.Start, objLine.End);
+        }
+
+        /// <summary>
+        /// The point fltDistance away from pntFrom along the line, towards the line's other end:
+        /// from the end point towards the start, from any other point towards the end. A
+        /// negative distance goes the other way; a line without length gives pntFrom.
+        /// </summary>
+        public static PointF GetPointAlongLine(this ILine2D objLine, PointF pntFrom, float fltDistance)
+        {
+            PointF pntTowards = pntFrom == objLine.End ? objLine.Start : objLine.End;
+            float fltLength = pntFrom.GetDistanceF(pntTowards);
+
+            if (FloatUtility.IsZero(fltLength))
+            {
+                return pntFrom;
+            }
+
+            float fltFactor = fltDistance / fltLength;
+            return new PointF(pntFrom.X + (pntTowards.X - pntFrom.X) * fltFactor, pntFrom.Y + (pntTowards.Y - pntFrom.Y) * fltFactor);
         }
 
         public static PointF GetMidPoint(this ILine2D objLine)

@@ -27,12 +27,12 @@ namespace Privivan.Drawing
 
             if (objLineJump1 == null)
             {
-                return ECompareResult.Less;
+                return ECompareResult.Smallest1;
             }
 
             if (objLineJump2 == null)
             {
-                return ECompareResult.Greater;
+                return ECompareResult.Smallest2;
             }
 
             ECompareResult enmResult = CompareUtility.Compare(objLineJump1.Location.X, objLineJump2.Location.X);

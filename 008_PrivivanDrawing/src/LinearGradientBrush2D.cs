@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Reflection;
+using Privivan.Collections;
 
 namespace Privivan.Drawing
 {
@@ -198,7 +199,7 @@ namespace Privivan.Drawing
             Color[] arrLinearColors = LinearColors;
             // The bounds are normalized first. An empty or zero-size area returns null with no
             // brush, and the callers below skip disposal when the brush is null.
-            RectangleF rcValidBounds = rcBounds.NormalizeRectangleF();
+            RectangleF rcValidBounds = RectangleUtility.NormalizeRectangleF(rcBounds);
             if ((rcValidBounds.Width > 0.0f) && (rcValidBounds.Height > 0.0f))
             {
                 float fltValidOpacity = Opacity * fltOuterOpacity;

@@ -109,7 +109,7 @@ namespace Privivan.Drawing
 			int intPageScale,
 			float fltMinimum = MininmumPageScale,
 			float fltMaximum = MaximumPageScale)
-			=> (intPageScale * MininmumPageScale).Clamp(fltMinimum, fltMaximum);
+			=> CompareUtility.Clamp(intPageScale * MininmumPageScale, fltMinimum, fltMaximum);
 
 		public static bool IncrementCustomPageScale(this Object objInstance, String strPropertyName, int intIncrement, IScrollIncrementEventArgs e)
 		{

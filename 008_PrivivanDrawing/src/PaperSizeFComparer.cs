@@ -25,15 +25,15 @@ namespace Privivan.Drawing
             // paper size.
             if (ReferenceEquals(x, y))
             {
-                return ECompareResult.Equals;
+                return ECompareResult.Equal;
             }
             if (x is null)
             {
-                return ECompareResult.SmallerThan;
+                return ECompareResult.Smallest1;
             }
             if (y is null)
             {
-                return ECompareResult.BiggerThan;
+                return ECompareResult.Smallest2;
             }
             // Names come from GetName, so a printer paper size with an empty Name falls back to
             // the base name for that culture.
@@ -58,15 +58,15 @@ namespace Privivan.Drawing
         {
             if (ReferenceEquals(x, y))
             {
-                return ECompareResult.Equals;
+                return ECompareResult.Equal;
             }
             if (x is null)
             {
-                return ECompareResult.SmallerThan;
+                return ECompareResult.Smallest1;
             }
             if (y is null)
             {
-                return ECompareResult.BiggerThan;
+                return ECompareResult.Smallest2;
             }
 
             // Both sizes are converted before multiplying; comparing raw areas in mixed units

@@ -506,11 +506,11 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
             // Inside also goes into objOutsideFigure, so both rectangles end up as one figure.
             if(bIsClosedFigure && m_objPoints.TryGetRectangleF(intFigurePointIndex, intFigureEndIndex - intFigurePointIndex + 1, out RectangleF rcRoundRect)) {
                if((intOptions & EPath2DWidenOptions.Outside) == EPath2DWidenOptions.Outside) {
-                  objOutsideFigure.AddRectangle(rcRoundRect.InflateF(fltHalfStrokeWidth));
+                  objOutsideFigure.AddRectangle(RectangleUtility.InflateF(rcRoundRect, fltHalfStrokeWidth));
                }
 
                if((intOptions & EPath2DWidenOptions.Inside) == EPath2DWidenOptions.Inside) {
-                  objOutsideFigure.AddRectangle(rcRoundRect.DeflateF(fltHalfStrokeWidth));
+                  objOutsideFigure.AddRectangle(RectangleUtility.DeflateF(rcRoundRect, fltHalfStrokeWidth));
                }
 
                intPointIndex += 4; // A rectangle figure always holds four points: Start and three Lines
@@ -740,7 +740,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
             if(objOutsideFigure.Count > 0) {
                objOutsideFigure.Types[0] = EPathPointType.Start;
                // The widened figure keeps the source figure's closed state.
-               objOutsideFigure.Types[^1] |= m_objTypes[intFigureEndIndex] & EPathPointType.CloseSubpath;
+               objOutsideFigure.Types[objOutsideFigure.Types.Count - 1] |= m_objTypes[intFigureEndIndex] & EPathPointType.CloseSubpath;
 
                objNewPath.Points.AddRange(objOutsideFigure.Points);
                objNewPath.Types.AddRange(objOutsideFigure.Types);
@@ -749,7 +749,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
             if(objInsideFigure.Count > 0) {
                if(bIsClosedFigure) {
                   objInsideFigure.Types[0] = EPathPointType.Start;
-                  objInsideFigure.Types[^1] |= m_objTypes[intFigureEndIndex] & EPathPointType.CloseSubpath;
+                  objInsideFigure.Types[objInsideFigure.Types.Count - 1] |= m_objTypes[intFigureEndIndex] & EPathPointType.CloseSubpath;
                }
                else {
                   // For an open figure, the inner side is reversed so that the outer side followed
@@ -1161,7 +1161,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
 
             // An arc that starts exactly where the path already ends does not repeat the point.
             // Otherwise a Line joins the two.
-            if(m_bIsNewFigure || this.Points[^1] != pntStart) {
+            if(m_bIsNewFigure || this.Points[this.Points.Count - 1] != pntStart) {
                AddPointInternal(pntStart, m_bIsNewFigure ? EPathPointType.Start : EPathPointType.Line);
             }
 
@@ -1410,7 +1410,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
    public void CloseFigure() {
       // Marks the last point as closing its figure. The next added point starts a new figure.
       if(m_objTypes != null && m_objTypes.Count > 0) {
-         m_objTypes[^1] |= EPathPointType.CloseSubpath;
+         m_objTypes[m_objTypes.Count - 1] |= EPathPointType.CloseSubpath;
       }
 
       this.StartFigure();

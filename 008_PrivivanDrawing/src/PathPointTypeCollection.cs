@@ -17,6 +17,15 @@ namespace Privivan.Drawing
 		}
 
 		/// <summary>
+		/// Appends types given as GDI+ path point type bytes.
+		/// </summary>
+		public void AddRange(IEnumerable<byte> objTypes)
+		{
+			foreach (byte bytType in objTypes)
+				Add((EPathPointType)bytType);
+		}
+
+		/// <summary>
 		/// The types as GDI+ path point type bytes, as GraphicsPath and PathData take them.
 		/// </summary>
 		public byte[] ToByteArray()

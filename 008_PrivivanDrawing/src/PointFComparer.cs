@@ -13,18 +13,18 @@ namespace Privivan.Drawing
 		protected override ECompareResult CompareAscending(PointF pntValue1, PointF pntValue2)
 		{
 			// Only X orders the points, so two points with equal X and different Y compare as
-			// GreatherThan in either argument order.
+			// Smallest2 (greater) in either argument order.
 			if( pntValue1.X == pntValue2.X && pntValue1.Y == pntValue2.Y)
 			{
-				return ECompareResult.Same;
+				return ECompareResult.Equal;
 			}
 			else if( pntValue1.X < pntValue2.X)
 			{
-				return ECompareResult.LessThan;
+				return ECompareResult.Smallest1;
 			}
 			else
 			{
-				return ECompareResult.GreatherThan;
+				return ECompareResult.Smallest2;
 			}
 		}
 	}

@@ -164,7 +164,7 @@ namespace Privivan.Drawing
             return new Rectangle(left, top, right - left, bottom - top);
         }
 
-        public static void Validate(in Point pntPoint)
+        public static void Validate(this in Point pntPoint)
         {
         }
 
@@ -178,7 +178,7 @@ namespace Privivan.Drawing
         /// Math.Atan2 returns radians in the range -π..π, so the result lies in -180..180 degrees.
         /// It is measured from the vector that Vector2D builds from the two points.
         /// </summary>
-        public static float AngleBetweenF(in PointF pntPoint1, in PointF pntPoint2)
+        public static float AngleBetweenF(this in PointF pntPoint1, in PointF pntPoint2)
         {
             var vecMouseToPlayer = new Vector2D(pntPoint1, pntPoint2);
             return (float)MathUtility.ConvertRadiansToDegrees(Math.Atan2(vecMouseToPlayer.Y, vecMouseToPlayer.X));
@@ -538,7 +538,7 @@ namespace Privivan.Drawing
             return new RectangleF(left, top, right - left, bottom - top);
         }
 
-        public static bool TryGetRectangleF(IList<PointF> objPoints, int intStartIndex, int intCount,
+        public static bool TryGetRectangleF(this IList<PointF> objPoints, int intStartIndex, int intCount,
             out RectangleF rcOutRectangle)
         {
             // Only exactly four points qualify. The order must be top-left, top-right,
@@ -569,13 +569,13 @@ namespace Privivan.Drawing
             return false;
         }
 
-        public static bool TryGetRectangleF(IList<PointF> objPoints, out RectangleF rcOutRectangle) =>
+        public static bool TryGetRectangleF(this IList<PointF> objPoints, out RectangleF rcOutRectangle) =>
             TryGetRectangleF(objPoints, 0, objPoints.Count, out rcOutRectangle);
 
-        public static bool IsRectangleF(IList<PointF> objPoints, int intStartIndex, int intCount) =>
+        public static bool IsRectangleF(this IList<PointF> objPoints, int intStartIndex, int intCount) =>
             TryGetRectangleF(objPoints, intStartIndex, intCount, out _);
 
-        public static bool IsRectangleF(IList<PointF> objPoints) => IsRectangleF(objPoints, 0, objPoints.Count);
+        public static bool IsRectangleF(this IList<PointF> objPoints) => IsRectangleF(objPoints, 0, objPoints.Count);
 
         /// <summary>
         /// Conditional("DEBUG") removes every call in other builds, including the evaluation of its
@@ -612,7 +612,7 @@ namespace Privivan.Drawing
             return fltX * fltX + fltY * fltY;
         }
 
-        public static float GetDistanceF(in PointF pntStart, in PointF pntEnd) =>
+        public static float GetDistanceF(this in PointF pntStart, in PointF pntEnd) =>
             (float)Math.Sqrt(GetDistanceSquaredF(pntStart, pntEnd));
 
         /// <summary>

@@ -838,35 +838,6 @@ namespace Privivan.Drawing
         }
 
         /// <summary>
-        /// Scales a point.
-        /// </summary>
-        /// <param name="pntInOutValue">The point to scale.</param>
-        /// <param name="fltScaleX">The X scale factor.</param>
-        /// <param name="fltScaleY">The Y scale factor.</param>
-        public static void ScaleF(
-            this ref PointF pntInOutValue,
-            float fltScaleX,
-            float fltScaleY)
-        {
-            // The point is scaled about the origin.
-            pntInOutValue.X *= fltScaleX;
-            pntInOutValue.Y *= fltScaleY;
-        }
-
-        /// <summary>
-        /// Scales a point.
-        /// </summary>
-        /// <param name="pntInOutValue">The point to scale.</param>
-        /// <param name="szScale">The scale to apply.</param>
-        public static void ScaleF(
-            this ref PointF pntInOutValue,
-            in SizeF szScale)
-        {
-            pntInOutValue.X *= szScale.Width;
-            pntInOutValue.Y *= szScale.Height;
-        }
-
-        /// <summary>
         /// Deflates the rectangle with one size.
         /// </summary>
         /// <param name="rcInOutValue">The rectangle to deflate.</param>
@@ -923,7 +894,7 @@ namespace Privivan.Drawing
         public static void HorizontalDeflateF(this ref RectangleF rcInOutValue, float fltSize)
         {
             // Only the left and right move in; the height is passed as zero.
-            DeflateF(ref rcInOutValue, fltSize, 0);
+            DeflateF(ref rcInOutValue, fltSize, 0f);
         }
 
         /// <summary>
@@ -1150,7 +1121,7 @@ namespace Privivan.Drawing
         {
             // A zero vertical amount leaves Y and height unchanged, so only the left and right
             // move out.
-            rcInOutValue.InflateF(fltSize, 0);
+            rcInOutValue.InflateF(fltSize, 0f);
         }
 
         /// <summary>

@@ -94,6 +94,19 @@ namespace Privivan.Drawing
 			return szValue.Width.ToString("0.##", objCulture) + " x " + szValue.Height.ToString("0.##", objCulture) + " " + strUnit;
 		}
 
+		/// <summary>
+		/// As <see cref="GetSizeString"/>, but rounded up at the second decimal, so a limit (a
+		/// largest paper, for instance) is never shown smaller than it is: 215.901 gives 215.91.
+		/// </summary>
+		public string GetSizeCeilingString(CultureInfo objCulture, EScaleUnit intDisplayUnit, IDpiProvider objDpiProvider = null)
+		{
+			SizeF szValue = ConvertTo(intDisplayUnit, objDpiProvider);
+			SizeUtility.CeilingF(ref szValue, 2);
+			string strUnit = ScaleUnitUtility.ToString(intDisplayUnit, objCulture, EStringResourceOptions.None, EMeasurementType.Normal);
+
+			return szValue.Width.ToString("0.##", objCulture) + " x " + szValue.Height.ToString("0.##", objCulture) + " " + strUnit;
+		}
+
 		#endregion
 
 		#region Equality

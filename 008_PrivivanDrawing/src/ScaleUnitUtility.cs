@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using Privivan.Text.Expression;
 using Privivan.Resource;
 using System.Drawing;
 using System.Windows.Forms;
@@ -137,7 +138,7 @@ public static class ScaleUnitUtility
         PaddingUtility.ScaleF(ref objPadding, szConversionRatio);
     }
 
-    public static PaddingF Convert(PaddingF objPadding, EScaleUnit intFromScaleUnit, EScaleUnit intToScaleUnit, IDpiProvider objDpiProvider = null)
+    public static PaddingF Convert(this PaddingF objPadding, EScaleUnit intFromScaleUnit, EScaleUnit intToScaleUnit, IDpiProvider objDpiProvider = null)
     {
         Convert(ref objPadding, intFromScaleUnit, intToScaleUnit, objDpiProvider);
         return objPadding;
@@ -211,7 +212,7 @@ public static class ScaleUnitUtility
         return objBuffer.ToString();
     }
 
-    public static string ToString(EScaleUnit intUnit, CultureInfo objCulture, EStringResourceOptions intOptions, EMeasurementType intMeasurementType = EMeasurementType.Normal)
+    public static string ToString(this EScaleUnit intUnit, CultureInfo objCulture, EStringResourceOptions intOptions, EMeasurementType intMeasurementType = EMeasurementType.Normal)
     {
         string strResult = EnumValueResourceManagerUtility.GetString(intUnit, objCulture, intOptions);
         switch (intMeasurementType)
@@ -357,7 +358,7 @@ public static class ScaleUnitUtility
         PointUtility.ScaleF(ref pntInOutValue, in szConversionRatio);
     }
 
-    public static PointF Convert(PointF pntValue, EScaleUnit intFromScaleUnit, EScaleUnit intToScaleUnit, IDpiProvider objDpiProvider = null)
+    public static PointF Convert(this PointF pntValue, EScaleUnit intFromScaleUnit, EScaleUnit intToScaleUnit, IDpiProvider objDpiProvider = null)
     {
         Convert(ref pntValue, intFromScaleUnit, intToScaleUnit, objDpiProvider);
         return pntValue;

@@ -69,6 +69,20 @@ namespace Privivan.Drawing.Geometry
 			}
 		}
 
+		/// <summary>
+		/// The geometry's own transform followed by the given one; a missing transform counts as
+		/// identity.
+		/// </summary>
+		private Matrix2D GetCombinedMatrix(Transform2D objTransform)
+		{
+			Matrix2D mxResult = this.Transform != null ? this.Transform.GetValue() : Matrix2D.Identity;
+
+			if (objTransform != null)
+				mxResult.MultiplyAppend(objTransform.GetValue());
+
+			return mxResult;
+		}
+
 		public PathFigure2DCollection GetTransformedFigures(Transform2D objTransform)
 		{
 			Matrix2D mxTransform;

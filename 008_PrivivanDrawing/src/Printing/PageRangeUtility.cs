@@ -5,6 +5,7 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.Linq;
 using Privivan.Text;
+using Privivan.Text.Expression;
 
 
 namespace Privivan.Drawing.Printing

@@ -6,7 +6,7 @@ namespace Privivan.Drawing.Printing
 	/// <summary>
 	/// The installed printers, as the <see cref="PrinterManager"/> found them.
 	/// </summary>
-	public class PrinterCollection : ReadOnlyCollectionBase<Printer>
+	public class PrinterCollection : ReadOnlyCollectionBase<Printer>, IDisposable
 	{
 		#region PrinterCollection()
 
@@ -64,6 +64,23 @@ namespace Privivan.Drawing.Printing
 
 			objOutPrinter = null;
 			return false;
+		}
+
+		#endregion
+
+		#region Dispose()
+
+		/// <summary>
+		/// Disposes the printers (the collection owns the ones it was filled with) and empties the
+		/// collection.
+		/// </summary>
+		public void Dispose()
+		{
+			for (int intI = Count - 1; intI >= 0; intI--)
+			{
+				this[intI].Dispose();
+				RemoveAtReadOnly(intI);
+			}
 		}
 
 		#endregion

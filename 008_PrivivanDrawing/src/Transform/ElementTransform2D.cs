@@ -327,7 +327,7 @@ namespace Privivan.Drawing.Transform
 				SizeF szAbsShapeSizeRatio = SizeUtility.AbsF(szShapeSizeRatio);
 
 
-				RectangleF rcNewBounds = rcOldBounds.ScaleF(szAbsShapeSizeRatio);
+				RectangleF rcNewBounds = RectangleUtility.ScaleF(rcOldBounds, szAbsShapeSizeRatio);
 
 				if (szShapeSizeRatio.Width < 0)
 				{

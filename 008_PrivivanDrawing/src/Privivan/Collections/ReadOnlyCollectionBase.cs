@@ -50,6 +50,15 @@ namespace Privivan.Collections
 			m_objItems.Add(objItem);
 		}
 
+		/// <summary>
+		/// Removes the item at the index. Meant for the owner that keeps the collection in step
+		/// with its source, not for its users.
+		/// </summary>
+		public void RemoveAtReadOnly(int intIndex)
+		{
+			m_objItems.RemoveAt(intIndex);
+		}
+
 		public bool Contains(T objItem) => m_objItems.Contains(objItem);
 
 		public int IndexOf(T objItem) => m_objItems.IndexOf(objItem);
