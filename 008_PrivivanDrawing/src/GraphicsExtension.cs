@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -205,7 +206,7 @@ namespace Privivan.Drawing
                 return;
             }
 
-            RectangleUtility.ScaleF(ref pntLocationInScaleUnits, szRatio);
+            PointUtility.ScaleF(ref pntLocationInScaleUnits, szRatio);
             using (Matrix objMatrix = objGraphics.Transform)
             {
                 objGraphics.ScaleTransform(1f / szRatio.Width, 1f / szRatio.Height, MatrixOrder.Prepend);
