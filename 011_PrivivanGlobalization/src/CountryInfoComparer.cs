@@ -26,10 +26,10 @@ namespace Privivan.Globalization
 
             // Nulls sort before any country in ascending order.
             if (x == null)
-                return ECompareResult.SmallerThan;
+                return ECompareResult.Smallest1;
 
             if (y == null)
-                return ECompareResult.GreaterThan;
+                return ECompareResult.Smallest2;
 
             switch (SortBy)
             {

@@ -49,20 +49,20 @@ namespace Privivan.Globalization
             if(x == y)
             {
                 // The same reference, or both null, counts as equal before any field is read.
-                return ECompareResult.Equals;
+                return ECompareResult.Equal;
             }
 
             // is x null (and not y null)
             if(x == null)
             {
                 // Nulls sort before any currency in ascending order.
-                return ECompareResult.Less;
+                return ECompareResult.Smallest1;
             }
 
             // is y null (and not x null)
             if(y == null)
             {
-                return ECompareResult.Greater;
+                return ECompareResult.Smallest2;
             }
 
             // is equal type?

@@ -4,7 +4,7 @@ using System.Globalization;
 namespace Privivan.Globalization
 {
     /// <summary>
-    /// Represents the <see cref="DateTimeUtility.GetMonths(Calendar, DateTime, DateTime)"/> result.
+    /// Represents the <see cref="DateTimeUtility.GetMonths(System.Globalization.Calendar, DateTime, DateTime)"/> result.
     /// </summary>
     public class DateTimeMonthResult
     {
@@ -14,7 +14,7 @@ namespace Privivan.Globalization
         /// <param name="objCalendar">Calendar</param>
         /// <param name="intYear">Year</param>
         /// <param name="intMonth">Month</param>
-        public DateTimeMonthResult(Calendar objCalendar, int intYear, int intMonth)
+        public DateTimeMonthResult(System.Globalization.Calendar objCalendar, int intYear, int intMonth)
         {
             // The calendar is kept only for LastDay and GetInterval; FirstDay ignores it.
             Calendar = objCalendar;
@@ -25,7 +25,7 @@ namespace Privivan.Globalization
         /// <summary>
         /// Get calendar.
         /// </summary>
-        public Calendar Calendar { get; private set; }
+        public System.Globalization.Calendar Calendar { get; private set; }
 
         /// <summary>
         /// Get year.

@@ -65,7 +65,7 @@ namespace Privivan.Globalization
         /// <param name="dtStartDateTime">Start date.</param>
         /// <param name="dtFinishDateTime">Finish date.</param>
         /// <returns>Months</returns>
-        public static IEnumerable<DateTimeMonthResult> GetMonths(Calendar objCalendar, DateTime dtStartDateTime, DateTime dtFinishDateTime)
+        public static IEnumerable<DateTimeMonthResult> GetMonths(System.Globalization.Calendar objCalendar, DateTime dtStartDateTime, DateTime dtFinishDateTime)
         {
             // An empty sequence results when start is not before finish, even when both fall
             // within one month.
@@ -110,7 +110,7 @@ namespace Privivan.Globalization
         /// <param name="intYear">Year.</param>
         /// <param name="intMonth">Month.</param>
         /// <returns>Last day of month.</returns>
-        public static DateTime GetLastDayOfMonth(Calendar objCalendar, int intYear, int intMonth)
+        public static DateTime GetLastDayOfMonth(System.Globalization.Calendar objCalendar, int intYear, int intMonth)
         {
             // Days come from the given calendar but the DateTime is built as Gregorian, so a
             // non-Gregorian calendar can give a day count that does not fit the Gregorian month.
@@ -128,7 +128,7 @@ namespace Privivan.Globalization
         /// <param name="intYear">Year.</param>
         /// <param name="intMonth">Month.</param>
         /// <returns>Month interval result.</returns>
-        public static DateTimeInterval GetMonthInterval(Calendar objCalendar, int intYear, int intMonth)
+        public static DateTimeInterval GetMonthInterval(System.Globalization.Calendar objCalendar, int intYear, int intMonth)
         {
             DateTime dtFirstDay = GetFirstDayOfMonth(intYear, intMonth);
             DateTime dtLastDay = GetLastDayOfMonth(objCalendar, intYear, intMonth);

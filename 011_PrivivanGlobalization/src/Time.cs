@@ -331,9 +331,9 @@ namespace Privivan.Globalization
         /// <returns>The result of comparing the first time to the second.</returns>
         public static ECompareResult Compare(Time t1, Time t2)
         {
-            if (t1.Ticks < t2.Ticks) return ECompareResult.TooSmall;
-            if (t1.Ticks > t2.Ticks) return ECompareResult.TooLarge;
-            return ECompareResult.Same;
+            if (t1.Ticks < t2.Ticks) return ECompareResult.Smallest1;
+            if (t1.Ticks > t2.Ticks) return ECompareResult.Smallest2;
+            return ECompareResult.Equal;
         }
 
         /// <summary>

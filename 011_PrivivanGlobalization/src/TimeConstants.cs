@@ -49,6 +49,23 @@ namespace Privivan.Globalization
 		Milliseconds = 32,
 
 		/// <summary>
+		/// The text may leave out trailing parts and the hours are not limited to a day, as in
+		/// the time fields of zoneinfo files: "2", "2:00", "24:00", "-0:25:21".
+		/// </summary>
+		MinimumOptionalDigits = 64,
+
+		/// <summary>
+		/// The value is an interval (e.g. an offset), which may be negative; includes
+		/// <see cref="ETimeFormatOptions.Negative"/>.
+		/// </summary>
+		Intervals = 128 | Negative,
+
+		/// <summary>
+		/// Equals to <see cref="ETimeFormatOptions.Hours"/> | <see cref="ETimeFormatOptions.Minutes"/> | <see cref="ETimeFormatOptions.Seconds"/>.
+		/// </summary>
+		HoursMinutesSeconds = Hours | Minutes | Seconds,
+
+		/// <summary>
 		/// Default: equals to <see cref="ETimeFormatOptions.Hours"/> | <see cref="ETimeFormatOptions.Minutes"/>.
 		/// </summary>
 		Default = Hours | Minutes

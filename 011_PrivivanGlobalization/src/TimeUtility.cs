@@ -110,6 +110,11 @@ namespace Privivan.Globalization
         {
             objOutTimeSpan = TimeSpan.Zero;
 
+            // Hours, minutes and seconds of which the trailing parts may be left out.
+            if (intOptions.HasFlag(ETimeFormatOptions.MinimumOptionalDigits)) {
+                return TryParseOptionalDigitsTimeSpan(strTime, intOptions, out objOutTimeSpan);
+            }
+
             int intHours = 0;
             // A bare integer is read as whole hours, so "8" gives 08:00; NumberStyles.Any also
             // accepts signs, grouping and currency symbols for the culture.
@@ -161,6 +166,56 @@ namespace Privivan.Globalization
 
             // Null, empty and unparsable input all end here with a zero span and false.
             return false;
+        }
+
+        /// <summary>
+        /// Parses "[-]h[:mm[:ss]]": the hours are not limited to a day, minutes and seconds run
+        /// from 0 to 59; a sign needs <see cref="ETimeFormatOptions.Negative"/>, and minutes and
+        /// seconds need their option.
+        /// </summary>
+        private static bool TryParseOptionalDigitsTimeSpan(string strTime, ETimeFormatOptions intOptions, out TimeSpan objOutTimeSpan)
+        {
+            objOutTimeSpan = TimeSpan.Zero;
+            if (string.IsNullOrWhiteSpace(strTime)) {
+                return false;
+            }
+
+            string strValue = strTime.Trim();
+            bool bNegative = strValue.StartsWith("-");
+            if (bNegative) {
+                if (!intOptions.HasFlag(ETimeFormatOptions.Negative)) {
+                    return false;
+                }
+                strValue = strValue.Substring(1);
+            }
+
+            string[] arrParts = strValue.Split(':');
+            if (arrParts.Length > 3 ||
+                (arrParts.Length > 1 && !intOptions.HasFlag(ETimeFormatOptions.Minutes)) ||
+                (arrParts.Length > 2 && !intOptions.HasFlag(ETimeFormatOptions.Seconds))) {
+                return false;
+            }
+
+            int[] arrValues = new int[3];
+            for (int intIndex = 0; intIndex < arrParts.Length; intIndex++) {
+                string strPart = arrParts[intIndex];
+                if (strPart.Length == 0 || strPart.Length > 9) {
+                    return false;
+                }
+                foreach (char chDigit in strPart) {
+                    if (chDigit < '0' || chDigit > '9') {
+                        return false;
+                    }
+                }
+                arrValues[intIndex] = int.Parse(strPart, NumberStyles.None, CultureInfo.InvariantCulture);
+                if (intIndex > 0 && arrValues[intIndex] > 59) {
+                    return false;
+                }
+            }
+
+            TimeSpan objValue = new TimeSpan(arrValues[0], arrValues[1], arrValues[2]);
+            objOutTimeSpan = bNegative ? objValue.Negate() : objValue;
+            return true;
         }
 
         /// <summary>

@@ -53,12 +53,12 @@ namespace Privivan.Resource
             // Null sorts before any value when ascending.
             if (x == null)
             {
-                return ECompareResult.YIsHigher;
+                return ECompareResult.Smallest1;
             }
 
             if (y == null)
             {
-                return ECompareResult.XIsHigher;
+                return ECompareResult.Smallest2;
             }
 
             int iOrderX = GetOrder( x );

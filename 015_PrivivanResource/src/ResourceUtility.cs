@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Privivan.Collections;
-using Privivan.Xml.Serialization;
-using Privivan.IO;
 
 #if WINDOWS_FORM
 using System.Windows.Forms;

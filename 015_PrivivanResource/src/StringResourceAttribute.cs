@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Resources;
 using Privivan;
-using Privivan.Windows;
 
 namespace Privivan.Resource
 {
