@@ -169,8 +169,8 @@ namespace Privivan.Globalization
         }
 
         /// <summary>
-        /// Parses "[-]h[:mm[:ss]]": the hours are not limited to a day, minutes and seconds run
-        /// from 0 to 59; a sign needs <see cref="ETimeFormatOptions.Negative"/>, and minutes and
+        /// Parses "[-]h[:mm[:ss]]": the hours are not limited to a day, minutes run from 0 to 59
+        /// and seconds from 0 to 60 (a leap second); a sign needs <see cref="ETimeFormatOptions.Negative"/>, and minutes and
         /// seconds need their option.
         /// </summary>
         private static bool TryParseOptionalDigitsTimeSpan(string strTime, ETimeFormatOptions intOptions, out TimeSpan objOutTimeSpan)
@@ -208,7 +208,8 @@ namespace Privivan.Globalization
                     }
                 }
                 arrValues[intIndex] = int.Parse(strPart, NumberStyles.None, CultureInfo.InvariantCulture);
-                if (intIndex > 0 && arrValues[intIndex] > 59) {
+                // Seconds may be 60 for a leap second ("23:59:60").
+                if ((intIndex == 1 && arrValues[intIndex] > 59) || (intIndex == 2 && arrValues[intIndex] > 60)) {
                     return false;
                 }
             }
