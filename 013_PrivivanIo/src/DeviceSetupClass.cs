@@ -147,7 +147,7 @@ namespace Privivan.Io
 			try {
 				// DIGCF_PRESENT limits the set to devices currently attached; the set must be
 				// released in the finally block.
-				hDeviceInfoSet = NativeMethods.SetupDiGetClassDevs(ref guid, System.IntPtr.Zero, 0, NativeMethods.ClassDevsFlags.DIGCF_PRESENT);
+				hDeviceInfoSet = NativeMethods.SetupDiGetClassDevs(ref guid, System.IntPtr.Zero, System.IntPtr.Zero, NativeMethods.ClassDevsFlags.DIGCF_PRESENT);
 				
 				if(hDeviceInfoSet == NativeMethods.INVALID_HANDLE_VALUE)
 					throw new Win32Exception(Marshal.GetLastWin32Error());

@@ -57,7 +57,7 @@ namespace Privivan.Io
 		public static extern bool SetupDiLoadClassIcon(ref Guid ClassGuid, out IntPtr LargeIcon, out int MiniIconIndex);
 
 		[DllImport("setupapi.dll", CharSet = CharSet.Unicode, SetLastError = true, EntryPoint = "SetupDiGetClassDevsW")]
-		public static extern IntPtr SetupDiGetClassDevs(ref Guid ClassGuid, IntPtr Enumerator, int hwndParent, ClassDevsFlags Flags);
+		public static extern IntPtr SetupDiGetClassDevs(ref Guid ClassGuid, IntPtr Enumerator, IntPtr hwndParent, ClassDevsFlags Flags);
 
 		[DllImport("setupapi.dll", SetLastError = true)]
 		[return: MarshalAs(UnmanagedType.Bool)]
