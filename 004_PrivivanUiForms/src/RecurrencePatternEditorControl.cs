@@ -556,7 +556,7 @@ namespace Privivan.Ui.Forms
             //
             tabPattern.BackColor = Color.Transparent;
             tabPattern.BorderColor = Color.FromArgb(127, 157, 185);
-            tabPattern.BorderStyle = ETabBorderStyle.Solid;
+            tabPattern.BorderStyle = ETabBorderStyle.SolidLeft;
             tabPattern.Controls.Add(tpDaily);
             tabPattern.Controls.Add(tpWeekly);
             tabPattern.Controls.Add(tpMonthly);

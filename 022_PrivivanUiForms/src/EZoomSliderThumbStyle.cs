@@ -10,6 +10,9 @@ namespace Privivan.Ui.Forms
 		BottomRight,
 
 		/// <summary>Displays the thumb as a thin rectangle.</summary>
-		Rectangle
+		Rectangle,
+
+		/// <summary>Displays the thumb as a wide rectangle with rounded corners.</summary>
+		Wide
 	}
 }
