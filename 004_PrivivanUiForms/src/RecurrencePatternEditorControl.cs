@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Privivan.Calendar.Recurrence;
-using Privivan.Core;
 using Privivan.Ui.Forms.Controls;
 
 namespace Privivan.Ui.Forms

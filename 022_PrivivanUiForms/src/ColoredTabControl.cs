@@ -222,7 +222,7 @@ namespace Privivan.Ui.Forms
 
 			// The shadow goes around the page area but not across its top middle, where the
 			// selected tab joins it.
-			Shadow.Paint(objGraphics, new System.Drawing.RectangleF(0, drSelectedTabPage.Top, drTabControl.Width, drTabControl.Height - drSelectedTabPage.Top), (EPaintShadowOptions.All ^ EPaintShadowOptions.TopCenter));
+			Shadow.Paint(objGraphics, new System.Drawing.RectangleF(0, drSelectedTabPage.Top, drTabControl.Width, drTabControl.Height - drSelectedTabPage.Top), (EPaintShadowOptions.All ^ EPaintShadowOptions.Top));
 
 			//draw the tags
 			System.Drawing.Rectangle drTotalTabs = new System.Drawing.Rectangle();
@@ -261,7 +261,7 @@ namespace Privivan.Ui.Forms
 					objActiveTabBrush.Dispose();
 				}
 				// The += operators also widen drTab, though drTab is not read again after this.
-				Shadow.Paint(objGraphics, new System.Drawing.Rectangle(drTab.Left - intOffsetShadow, drTab.Top - intOffsetShadow, drTab.Width += intOffsetShadow * 2, drTab.Height += intOffsetShadow), (EPaintShadowOptions.TopLeft | EPaintShadowOptions.TopCenter | EPaintShadowOptions.TopRight));
+				Shadow.Paint(objGraphics, new System.Drawing.Rectangle(drTab.Left - intOffsetShadow, drTab.Top - intOffsetShadow, drTab.Width += intOffsetShadow * 2, drTab.Height += intOffsetShadow), (EPaintShadowOptions.TopLeft | EPaintShadowOptions.Top | EPaintShadowOptions.TopRight));
 			}
 			else
 			{

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using Privivan.Drawing;
 using Privivan.Globalization;
-using Privivan.Ui.Properties;
 
 namespace Privivan.Ui.Forms
 {

@@ -7,8 +7,6 @@ namespace Privivan.Ui.Forms
 	using System.Security.Permissions;
 
 	using Privivan;
-	using Privivan.Core;
-	using Privivan.Core.ResourceCore;
 	using Privivan.Reflection;
 	using Privivan.Ui;
 	using Privivan.Ui.Forms;

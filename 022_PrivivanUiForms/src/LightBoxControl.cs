@@ -917,7 +917,7 @@ namespace Privivan.Ui.Forms
 						rctControlBounds.Y -= SHADOW_SIZE / 2;
 						rctControlBounds.Width += SHADOW_SIZE;
 						rctControlBounds.Height += SHADOW_SIZE;
-						ControlShadow.Paint(e.Graphics, rctControlBounds, EPaintShadowOptions.PaintAll);
+						ControlShadow.Paint(e.Graphics, rctControlBounds, EPaintShadowOptions.All);
 					}
 				}
 			}

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Privivan.Drawing;
-using Privivan.Windows.Forms;
 
 namespace Privivan.Ui.Forms
 {

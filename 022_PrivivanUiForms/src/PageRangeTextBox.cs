@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Privivan.Drawing;
 using Privivan.Drawing.Printing;
 using Privivan.Globalization;
-using Privivan.Ui.Properties;
 using Privivan.Resource;
 
 namespace Privivan.Ui.Forms

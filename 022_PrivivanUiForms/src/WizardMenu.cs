@@ -5,15 +5,9 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using Privivan.Drawing;
-using Privivan.Drawing.Extensions;
 using Privivan.Ui;
 using Privivan.Drawing.Effects;
 using Privivan.Windows;
-using Privivan.Windows.Extensions;
-using Privivan.Drawing.Songs.Extensions;
-using PrivivanWindows.Drawing.Images.Extensions;
-using Privivan.Core.Kernel;
-using Privivan.Io.Utils;
 
 namespace Privivan.Ui.Forms {
 	public delegate void WizardMenuItemClickHandler(WizardMenu wmMenu, WizardMenuPage mpPage, WizardMenuObject miItem);

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Privivan.Drawing;
 using Privivan.Ui.Forms;
-using Privivan.Windows.Forms;
 
 namespace Privivan.Ui.Forms
 {

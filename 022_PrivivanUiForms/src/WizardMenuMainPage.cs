@@ -3,15 +3,10 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using Privivan.Core.Kernel;
 using Privivan.Drawing;
-using Privivan.Drawing.Drawables;
 using Privivan.Drawing.Effects;
-using Privivan.Drawing.Songs.Extensions;
 using Privivan.Windows;
-using Privivan.Windows.Extensions;
 using Privivan.Ui;
-using Privivan.Ui.Resources;
 
 namespace Privivan.Ui.Forms {
 	public class WizardMenuMainPage : WizardMenuPage {
