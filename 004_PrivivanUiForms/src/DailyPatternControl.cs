@@ -40,7 +40,7 @@ namespace Privivan.Ui.Forms
 			{
 				intInterval = objPattern.Interval;
 			}
-			txtInterval.Value = Math.Max(txtInterval.Minimum, Math.Min(txtInterval.Maximum, intInterval));
+			txtInterval.Value = Math.Max(decimal.One, Math.Min(txtInterval.Maximum, intInterval));
 		}
 
 		public override RecurrenceInfo CreateRecurrenceInfo(DateTime dtStartDateTime, DateTime? dtEndDateTime, bool bHasMaxOccurences, int intNumberOfOccurences)

@@ -50,7 +50,7 @@ namespace Privivan.Ui.Forms
 			DateTime dtStart = StartDateTime;
 			FillWeekdays(cboWeekday, dtStart);
 			FillWeekIndices(cboWeekIndex, dtStart);
-			txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(txtDayOfMonth.Minimum, dtStart.Day));
+			txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(decimal.One, dtStart.Day));
 			txtDayOfMonthInterval.Value = 1;
 			txtDayOfWeekInterval.Value = 1;
 			optDayOfMonth.Checked = true;
@@ -60,8 +60,8 @@ namespace Privivan.Ui.Forms
 			IMonthlyMovableDayOfWeekRecurrencePattern objDayOfWeek = objPattern as IMonthlyMovableDayOfWeekRecurrencePattern;
 			if (objDayOfMonth != null)
 			{
-				txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(txtDayOfMonth.Minimum, objDayOfMonth.DayOfMonth));
-				txtDayOfMonthInterval.Value = Math.Min(txtDayOfMonthInterval.Maximum, Math.Max(txtDayOfMonthInterval.Minimum, objDayOfMonth.Interval));
+				txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(decimal.One, objDayOfMonth.DayOfMonth));
+				txtDayOfMonthInterval.Value = Math.Min(txtDayOfMonthInterval.Maximum, Math.Max(decimal.One, objDayOfMonth.Interval));
 			}
 			else if (objDayOfWeek != null)
 			{
@@ -71,7 +71,7 @@ namespace Privivan.Ui.Forms
 				IIntervalRecurrencePattern objInterval = objPattern as IIntervalRecurrencePattern;
 				if (objInterval != null)
 				{
-					txtDayOfWeekInterval.Value = Math.Min(txtDayOfWeekInterval.Maximum, Math.Max(txtDayOfWeekInterval.Minimum, objInterval.Interval));
+					txtDayOfWeekInterval.Value = Math.Min(txtDayOfWeekInterval.Maximum, Math.Max(decimal.One, objInterval.Interval));
 				}
 			}
 		}

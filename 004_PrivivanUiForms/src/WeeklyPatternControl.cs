@@ -73,7 +73,7 @@ namespace Privivan.Ui.Forms
 				intInterval = objPattern.Interval;
 				intDays = objPattern.DaysOfTheWeek;
 			}
-			txtInterval.Value = Math.Max(txtInterval.Minimum, Math.Min(txtInterval.Maximum, intInterval));
+			txtInterval.Value = Math.Max(decimal.One, Math.Min(txtInterval.Maximum, intInterval));
 
 			pnlWeekdays.SuspendLayout();
 			try

@@ -50,7 +50,7 @@ namespace Privivan.Ui.Forms
 			FillMonths(cboDayOfWeekMonth, dtStart);
 			FillWeekdays(cboWeekday, dtStart);
 			FillWeekIndices(cboWeekIndex, dtStart);
-			txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(txtDayOfMonth.Minimum, dtStart.Day));
+			txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(decimal.One, dtStart.Day));
 			txtInterval.Value = 1;
 			optDayOfMonth.Checked = true;
 
@@ -66,7 +66,7 @@ namespace Privivan.Ui.Forms
 				{
 					IYearlyMovableDayOfMonthRecurrencePattern objDayOfMonth = (IYearlyMovableDayOfMonthRecurrencePattern)objPattern;
 					cboDayOfMonthMonth.SelectedInfoValue = objDayOfMonth.Month;
-					txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(txtDayOfMonth.Minimum, objDayOfMonth.DayOfMonth));
+					txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(decimal.One, objDayOfMonth.DayOfMonth));
 					break;
 				}
 				case ERecurrencePatternType.YearlyMovableMonthlyDayOfWeek:
@@ -83,7 +83,7 @@ namespace Privivan.Ui.Forms
 			}
 			if (objInterval != null)
 			{
-				txtInterval.Value = Math.Min(txtInterval.Maximum, Math.Max(txtInterval.Minimum, objInterval.Interval));
+				txtInterval.Value = Math.Min(txtInterval.Maximum, Math.Max(decimal.One, objInterval.Interval));
 			}
 		}
 

@@ -508,13 +508,13 @@ namespace Privivan.Ui.Forms
 				object value = null;
 				switch (intControlType)
 				{
-					case EEditControlType.CheckBox:
+					case EEditControlType.Checkbox2:
 						// This assumes Value is a bool for CheckBox and a CheckState for
 						// TristateCheckBox. Any other type makes the cast throw.
 						value = !(bool)this.Value;
 						break;
 
-					case EEditControlType.TristateCheckBox:
+					case EEditControlType.Checkbox3:
 					{
 						switch ((CheckState)this.Value)
 						{
@@ -952,7 +952,7 @@ namespace Privivan.Ui.Forms
 				EEditControlType intControlType = pePropertyEntry.EditControlType;
 				switch (intControlType)
 				{
-					case EEditControlType.TextBox:
+					case EEditControlType.Textbox:
 					{
 						string strFormattedData = this.GetStringValue(this.CurrentCulture, pePropertyEntry);
 						if (String.IsNullOrEmpty(strFormattedData))
@@ -1006,8 +1006,8 @@ namespace Privivan.Ui.Forms
 						break;
 					}
 
-					case EEditControlType.CheckBox:
-					case EEditControlType.TristateCheckBox:
+					case EEditControlType.Checkbox2:
+					case EEditControlType.Checkbox3:
 					{
 						// The size of the glyph
 						preferredSize = CheckBoxRendererUtility.GetGlyphSize(objGraphics,
@@ -1193,7 +1193,7 @@ namespace Privivan.Ui.Forms
 					EEditControlType intControlType = pePropertyEntry.EditControlType;
 					switch (intControlType)
 					{
-						case EEditControlType.TextBox:
+						case EEditControlType.Textbox:
 						{
 							string strFormattedData = this.GetStringValue(this.CurrentCulture,
 								pePropertyEntry);
@@ -1231,8 +1231,8 @@ namespace Privivan.Ui.Forms
 							break;
 						}
 
-						case EEditControlType.CheckBox:
-						case EEditControlType.TristateCheckBox:
+						case EEditControlType.Checkbox2:
+						case EEditControlType.Checkbox3:
 						{
 							// The size of the glyph
 							Size sizeGlyph = CheckBoxRendererUtility.GetGlyphSize(objGraphics,

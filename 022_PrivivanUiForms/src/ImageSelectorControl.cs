@@ -311,7 +311,7 @@ namespace Privivan.Ui.Forms
 		/// Gets or sets the image to display.
 		/// </summary>
 		[Obfuscation(Exclude = true)]
-		[Editor(typeof(ImageEditor), typeof(UITypeEditor))]
+		[Editor(typeof(Privivan.ComponentModel.Design.ImageEditor), typeof(UITypeEditor))]
 		[DefaultValue(null)]
 		public Image Image
 		{
