@@ -37,6 +37,9 @@ namespace Privivan.Ui.Forms
 		AllSpecial = 127,
 
 		/// <summary>Paste and Paste Special operation.</summary>
-		PasteAny = 24
+		PasteAny = 24,
+
+		/// <summary>Adding (pasting) and removing (deleting) items.</summary>
+		AddRemove = Paste | Delete
 	}
 }

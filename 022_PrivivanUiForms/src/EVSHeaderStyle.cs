@@ -18,6 +18,18 @@ namespace Privivan.Ui.Forms
 		/// <summary>Section Header style.</summary>
 		SectionHeader,
 
+		/// <summary>Caption followed by a line to the right edge, as in the Property style.</summary>
+		Line,
+
+		/// <summary>Caption with a line under it across the whole width.</summary>
+		Underline,
+
+		/// <summary>Caption on the active caption colours, as a tool window title bar.</summary>
+		ToolWindowCaption,
+
+		/// <summary>Caption on a light blue gradient with a frame line at the bottom.</summary>
+		VS2008_LightBlue,
+
 		/// <summary>Default style.</summary>
 		Default = Outlook,
 	}

@@ -34,9 +34,10 @@ namespace Privivan.Ui.Forms
 		#region Protected Methods
 
 		/// <summary>
-		/// All drawing happens here instead of in OnPaint. The Outlook, Gradient and SectionHeader
-		/// styles fill the whole client area with a gradient, Property draws a caption, and any
-		/// other style falls back to the base background.
+		/// All drawing happens here instead of in OnPaint. The Outlook, Gradient, SectionHeader,
+		/// ToolWindowCaption and VS2008_LightBlue styles fill the whole client area with a
+		/// gradient, Property, Line and Underline draw a caption, and any other style falls back to
+		/// the base background.
 		/// </summary>
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
@@ -45,7 +46,8 @@ namespace Privivan.Ui.Forms
 
 			string strText = Text;
 
-			if ((HeaderStyle == EVSHeaderStyle.Outlook) || (HeaderStyle == EVSHeaderStyle.Gradient) || (HeaderStyle == EVSHeaderStyle.SectionHeader))
+			if ((HeaderStyle == EVSHeaderStyle.Outlook) || (HeaderStyle == EVSHeaderStyle.Gradient) || (HeaderStyle == EVSHeaderStyle.SectionHeader)
+				|| (HeaderStyle == EVSHeaderStyle.ToolWindowCaption) || (HeaderStyle == EVSHeaderStyle.VS2008_LightBlue))
 			{
 
 				// Background
@@ -87,9 +89,24 @@ namespace Privivan.Ui.Forms
 					objBackgroundBrush = new System.Drawing.Drawing2D.LinearGradientBrush(rcClient, clrGradientStart, clrGradientEnd, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
 					objFrameLinePen = new Pen(SystemColors.InactiveCaption, 1.0f);
 				}
+				else if (m_intHeaderStyle == EVSHeaderStyle.ToolWindowCaption)
+				{
+					clrGradientStart = SystemColors.ActiveCaption;
+					clrGradientEnd = SystemColors.GradientActiveCaption;
+
+					objBackgroundBrush = new System.Drawing.Drawing2D.LinearGradientBrush(rcClient, clrGradientStart, clrGradientEnd, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
+				}
+				else if (m_intHeaderStyle == EVSHeaderStyle.VS2008_LightBlue)
+				{
+					clrGradientStart = Color.FromArgb(227, 239, 255);
+					clrGradientEnd = Color.FromArgb(175, 210, 255);
+
+					objBackgroundBrush = new System.Drawing.Drawing2D.LinearGradientBrush(rcClient, clrGradientStart, clrGradientEnd, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+					objFrameLinePen = new Pen(Color.FromArgb(101, 147, 207), 1.0f);
+				}
 				else
 				{
-					// Cannot be reached while the outer condition still lists exactly these three
+					// Cannot be reached while the outer condition still lists exactly these
 					// styles. Keep the two in sync when adding a style.
 					throw (new ApplicationException("Invalid style!"));
 				}
@@ -170,15 +187,15 @@ namespace Privivan.Ui.Forms
 					{
 						using (objFrameLinePen)
 						{
-							// A one-pixel line along the bottom edge, drawn only for
-							// SectionHeader, the only style that creates this pen.
+							// A one-pixel line along the bottom edge, drawn only for the styles
+							// that create this pen.
 							objGraphics.DrawLine(objFrameLinePen, rcClient.Left, rcClient.Bottom - 1, rcClient.Right, rcClient.Bottom - 1);
 						}
 					}
 				}
 
 			}
-			else if (m_intHeaderStyle == EVSHeaderStyle.Property)
+			else if ((m_intHeaderStyle == EVSHeaderStyle.Property) || (m_intHeaderStyle == EVSHeaderStyle.Line) || (m_intHeaderStyle == EVSHeaderStyle.Underline))
 			{
 				// Property style keeps the normal background and draws only the caption on top of
 				// it.
@@ -196,7 +213,17 @@ namespace Privivan.Ui.Forms
 
 					using (Brush objCaptionBrush = new SolidBrush(this.ForeColor))
 					{
-						PropertyList.DrawCaption(objGraphics, this.Enabled ? objCaptionBrush : SystemBrushes.GrayText, strText, new RectangleF(PointF.Empty, szCaption), rcClient.Width, this.Font, objContentFormat);
+						if (m_intHeaderStyle == EVSHeaderStyle.Underline)
+						{
+							// The caption sits on a line that runs under it across the whole width.
+							objGraphics.DrawString(strText, this.Font, this.Enabled ? objCaptionBrush : SystemBrushes.GrayText, new RectangleF(PointF.Empty, szCaption), objContentFormat);
+							int intLineY = (int)Math.Ceiling(szCaption.Height) + 2;
+							objGraphics.DrawLine(SystemPens.ControlDark, 0, intLineY, rcClient.Width, intLineY);
+						}
+						else
+						{
+							PropertyList.DrawCaption(objGraphics, this.Enabled ? objCaptionBrush : SystemBrushes.GrayText, strText, new RectangleF(PointF.Empty, szCaption), rcClient.Width, this.Font, objContentFormat);
+						}
 					}
 				}
 			}
@@ -310,14 +337,14 @@ namespace Privivan.Ui.Forms
 		#region Protected Properties
 
 		/// <summary>
-		/// Only Property style derives its height from the text. All other styles keep the current
+		/// Only the caption styles (Property, Line, Underline) derive their height from the text. All other styles keep the current
 		/// size.
 		/// </summary>
 		protected override Size GetFixedContentSize(FixedSizeArgs e)
 		{
 			Size szClientSize = e.ControlSize;
 
-			if (this.HeaderStyle == EVSHeaderStyle.Property)
+			if ((this.HeaderStyle == EVSHeaderStyle.Property) || (this.HeaderStyle == EVSHeaderStyle.Line) || (this.HeaderStyle == EVSHeaderStyle.Underline))
 			{
 				string strText = this.Text;
 
