@@ -337,8 +337,8 @@ namespace Privivan.Ui.Forms
 		#region Protected Properties
 
 		/// <summary>
-		/// Only the caption styles (Property, Line, Underline) derive their height from the text. All other styles keep the current
-		/// size.
+		/// Only the caption styles (Property, Line, Underline) derive their height from the text.
+		/// All other styles keep the current size.
 		/// </summary>
 		protected override Size GetFixedContentSize(FixedSizeArgs e)
 		{
