@@ -519,7 +519,7 @@ namespace Privivan.Ui.Forms
 		/// <summary>
 		/// Position of a value on the track, from 0 to TrackLength; the middle value lies at half.
 		/// </summary>
-		internal float ValueToPosition(int intValue)
+		public float ValueToPosition(int intValue)
 		{
 			intValue = Clamp(intValue);
 			float fltHalf = TrackLength / 2f;
@@ -538,7 +538,7 @@ namespace Privivan.Ui.Forms
 		/// <summary>
 		/// Value at a position on the track; the reverse of ValueToPosition.
 		/// </summary>
-		internal int PositionToValue(float fltPosition)
+		public int PositionToValue(float fltPosition)
 		{
 			float fltHalf = TrackLength / 2f;
 			fltPosition = Math.Max(0f, Math.Min(TrackLength, fltPosition));

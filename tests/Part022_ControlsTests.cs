@@ -1,0 +1,72 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Privivan;
+using Privivan.Ui.Forms;
+using Privivan.Ui.Forms.PropertyListInternal;
+using Xunit;
+
+namespace ImagePrint.Tests
+{
+    public class Part022_ControlsTests
+    {
+        [Fact]
+        public void IntervalIncludesBothEnds()
+        {
+            var objInterval = new Int32Interval(2, 5);
+
+            Assert.True(objInterval.IsBetween(2));
+            Assert.True(objInterval.IsBetween(5));
+            Assert.False(objInterval.IsBetween(1));
+            Assert.False(objInterval.IsBetween(6));
+        }
+
+        [Fact]
+        public void AutoWidthTextBoxFollowsItsText()
+        {
+            using (var txtBox = new AutoWidthTextBox())
+            {
+                txtBox.Text = "a";
+                int intShort = txtBox.Width;
+                txtBox.Text = "a much longer text";
+                Assert.True(txtBox.Width > intShort);
+                txtBox.Text = "a";
+                Assert.Equal(intShort, txtBox.Width);
+            }
+        }
+
+        private sealed class TestComboBoxButton : ComboBoxButton
+        {
+            public void Down(MouseButtons intButton) => OnMouseDown(new MouseEventArgs(intButton, 1, 1, 1, 0));
+            public void Up() => OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
+        }
+
+        [Fact]
+        public void ComboBoxButtonIsPressedOnlyWhileTheLeftButtonIsDown()
+        {
+            using (var cmdButton = new TestComboBoxButton())
+            {
+                cmdButton.Down(MouseButtons.Right);
+                Assert.False(cmdButton.IsPressed);
+                cmdButton.Down(MouseButtons.Left);
+                Assert.True(cmdButton.IsPressed);
+                cmdButton.Up();
+                Assert.False(cmdButton.IsPressed);
+            }
+        }
+
+        [Fact]
+        public void CaptionLineRunsFromAfterTheTextToTheWidth()
+        {
+            using (var objBitmap = new Bitmap(100, 20))
+            using (var objGraphics = Graphics.FromImage(objBitmap))
+            using (var objFormat = new StringFormat())
+            {
+                objGraphics.Clear(Color.White);
+                PropertyList.DrawCaption(objGraphics, Brushes.Black, string.Empty, new RectangleF(0, 0, 0, 10), 60, SystemFonts.DefaultFont, objFormat);
+
+                Assert.NotEqual(Color.White.ToArgb(), objBitmap.GetPixel(30, 5).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), objBitmap.GetPixel(80, 5).ToArgb());
+            }
+        }
+    }
+}
