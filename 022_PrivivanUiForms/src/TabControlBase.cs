@@ -24,7 +24,11 @@ namespace Privivan.Ui.Forms
 		#region Fields
 
 		private TabPageBaseCollection m_colTabPages;
-		private int m_intSelectedIndex = -1;
+		/// <summary>
+		/// The selected page is kept rather than its index, so the selection stays on the same
+		/// page when pages are inserted or moved before it.
+		/// </summary>
+		private TabPageBase m_objSelectedTab;
 		private int m_intHoverIndex = -1;
 		private Size m_szItemSize = Size.Empty;
 		private int m_intInitializing;
@@ -104,10 +108,10 @@ namespace Privivan.Ui.Forms
 				// Listed at the end; TabPageBaseCollection moves it to the index it was asked for.
 				TabPages.InsertInternal(TabPages.Count, objPage);
 				objPage.Bounds = DisplayRectangle;
-				if (m_intSelectedIndex < 0)
+				if (m_objSelectedTab == null)
 				{
 					// The first page becomes the selected one.
-					m_intSelectedIndex = TabPages.IndexOf(objPage);
+					m_objSelectedTab = objPage;
 				}
 				UpdatePageVisibility();
 				Invalidate();
@@ -123,19 +127,15 @@ namespace Privivan.Ui.Forms
 				int intIndex = m_colTabPages.IndexOf(objPage);
 				if (intIndex >= 0)
 				{
-					TabPageBase objSelected = SelectedTab;
 					m_colTabPages.RemoveInternal(intIndex, objPage);
-					if (objSelected == objPage)
+					if (m_objSelectedTab == objPage)
 					{
 						// The page after the removed one takes its place; the last page when it
 						// was the last.
-						m_intSelectedIndex = Math.Min(intIndex, m_colTabPages.Count - 1);
+						int intSelected = Math.Min(intIndex, m_colTabPages.Count - 1);
+						m_objSelectedTab = intSelected >= 0 ? m_colTabPages[intSelected] : null;
 						UpdatePageVisibility();
 						OnSelectedIndexChanged(EventArgs.Empty);
-					}
-					else if (objSelected != null)
-					{
-						m_intSelectedIndex = m_colTabPages.IndexOf(objSelected);
 					}
 					Invalidate();
 				}
@@ -156,7 +156,7 @@ namespace Privivan.Ui.Forms
 		{
 			get
 			{
-				return m_intSelectedIndex;
+				return (m_objSelectedTab != null && m_colTabPages != null) ? m_colTabPages.IndexOf(m_objSelectedTab) : -1;
 			}
 			set
 			{
@@ -164,7 +164,7 @@ namespace Privivan.Ui.Forms
 				{
 					throw new ArgumentOutOfRangeException("value", value, "SelectedIndex must be -1 or the index of a page.");
 				}
-				if (value != m_intSelectedIndex)
+				if (value != SelectedIndex)
 				{
 					SelectPage(value);
 				}
@@ -180,8 +180,7 @@ namespace Privivan.Ui.Forms
 		{
 			get
 			{
-				int intIndex = m_intSelectedIndex;
-				return (intIndex >= 0 && intIndex < TabPages.Count) ? TabPages[intIndex] : null;
+				return m_objSelectedTab;
 			}
 			set
 			{
@@ -203,8 +202,8 @@ namespace Privivan.Ui.Forms
 		/// </summary>
 		private void SelectPage(int intIndex)
 		{
-			TabPageBase objOld = SelectedTab;
-			int intOldIndex = m_intSelectedIndex;
+			TabPageBase objOld = m_objSelectedTab;
+			int intOldIndex = SelectedIndex;
 			TabPageBase objNew = intIndex >= 0 ? TabPages[intIndex] : null;
 
 			TabControlBaseCancelEventArgs objDeselecting = new TabControlBaseCancelEventArgs(objOld, intOldIndex, false, TabControlAction.Deselecting);
@@ -220,7 +219,7 @@ namespace Privivan.Ui.Forms
 				return;
 			}
 
-			m_intSelectedIndex = intIndex;
+			m_objSelectedTab = objNew;
 			UpdatePageVisibility();
 			Invalidate();
 
@@ -242,7 +241,7 @@ namespace Privivan.Ui.Forms
 			for (int intIndex = 0; intIndex < m_colTabPages.Count; intIndex++)
 			{
 				TabPageBase objPage = m_colTabPages[intIndex];
-				if (intIndex == m_intSelectedIndex)
+				if (objPage == m_objSelectedTab)
 				{
 					objPage.Bounds = rcDisplay;
 					objPage.Visible = true;
@@ -514,6 +513,7 @@ namespace Privivan.Ui.Forms
 			{
 				if (bIsDisposing)
 				{
+					m_objSelectedTab = null;
 					if (m_colTabPages != null)
 					{
 						// The pages stay child controls and are disposed with them by the base.
