@@ -194,7 +194,7 @@ namespace Privivan.Diagram
         /// </summary>
         public static void Invalidate(this ICanvasElement objElement)
         {
-            objElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.UpdateView, ECanvasElementChangeType.Appearance));
+            objElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.UpdateView, ECanvasElementChangeType.Apperance));
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Privivan.Diagram
             // raises no change. Only a null rectangle invalidates the whole element.
             if ((rcInvalidate.HasValue == false) || ((rcInvalidate.Value.Width > 0.0F) && (rcInvalidate.Value.Height > 0.0F)))
             {
-                objElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.UpdateView, ECanvasElementChangeType.Appearance, rcInvalidate));
+                objElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.UpdateView, ECanvasElementChangeType.Apperance, rcInvalidate));
             }
         }
 

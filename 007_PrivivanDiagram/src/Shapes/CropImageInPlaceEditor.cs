@@ -148,7 +148,7 @@ namespace Privivan.Diagram.Shapes
 			// The index is read before the add because the add may shift layer indices. Taking the
 			// shape layer's index places the crop layer in front of or at the shape layer's
 			// position, and a missing shape layer (-1) leaves the default position.
-			int iIndex = objPage.Layers.IndexOf(ECanvasPageLayerType.Shape);
+			int iIndex = objPage.Layers.IndexOf(ECanvasPageLayerType.Items);
 			using (IChildCollectionView objLayersView = objPage.Layers.CreateDefaultView())
 			{
 				objLayersView.Add(m_objCropLayer);

@@ -1,0 +1,11 @@
+namespace Privivan.Diagram
+{
+	/// <summary>
+	/// How a mouse drag extends the text selection.
+	/// </summary>
+	public enum ETomTextEditorSelectionType
+	{
+		None,
+		Position
+	}
+}
