@@ -2,7 +2,7 @@ using System;
 namespace Privivan.Diagram
 {
 	/// <summary>
-	/// Options of computing the bounds of a set of visual elements.
+	/// Options of computing the bounds of a set of visual elements; the values are cast to EVisualElementHitTestOptions, so IsVisible shares its value and the others lie above the hit-test flags.
 	/// </summary>
 	[Flags]
 	public enum EVisualElementBoundOptions2D
@@ -13,9 +13,9 @@ namespace Privivan.Diagram
 		/// </summary>
 		IsVisible = 1,
 		Visible = IsVisible,
-		IncludeThis = 2,
-		IncludeCollision = 4,
-		ApplyInflation = 8,
-		FullBounds = 16
+		IncludeThis = 65536,
+		IncludeCollision = 131072,
+		ApplyInflation = 262144,
+		FullBounds = 524288
 	}
 }

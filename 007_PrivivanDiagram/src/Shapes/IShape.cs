@@ -17,7 +17,7 @@ namespace Privivan.Diagram.Shapes
 	/// This is the base interface for all shapes.
 	/// </summary>
 	public interface IShape : 
-		ICanvasElement,
+		IVisualElement,
 		ITooltipProvider,
 		IShapeContainer
 	{
