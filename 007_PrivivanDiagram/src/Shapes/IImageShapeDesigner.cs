@@ -1,0 +1,11 @@
+using Privivan.Diagram.Shapes.Design;
+
+namespace Privivan.Diagram.Shapes
+{
+	/// <summary>
+	/// The designer of an image shape.
+	/// </summary>
+	public interface IImageShapeDesigner : IShapeDesigner
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Privivan.Diagram.Shapes
+{
+	/// <summary>
+	/// A rectangle shape that shows a time line.
+	/// </summary>
+	public interface ITimelineShape : IRectangleShape
+	{
+	}
+}
