@@ -471,7 +471,7 @@ namespace Privivan.Diagram.Shapes
 
 				// A live drag preview of the crop view takes precedence over the committed view,
 				// so the darkened area follows the frame while it is being dragged.
-				objCropViewShape = (objCropImageShape.ViewPreviewShape ?? objCropImageShape.ViewShape);
+				objCropViewShape = ((ICropViewShape)objCropImageShape.ViewPreviewShape ?? objCropImageShape.ViewShape);
 				if(objCropViewShape != null)
 				{
 					Matrix2D objCropViewShapeToRenderImageShapeTransform;
