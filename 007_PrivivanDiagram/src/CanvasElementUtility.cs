@@ -356,6 +356,29 @@ namespace Privivan.Diagram
         }
 
         /// <summary>
+        /// Gets the transform from the coordinates of objFrom to the coordinates of objTo, both
+        /// taken as intFromOptions and intToOptions say, through their common ancestor
+        /// objAncestor. It returns false when either element is not below objAncestor or the
+        /// transform of objTo cannot be inverted.
+        /// </summary>
+        public static Boolean TryGetElementToElementTransform(this ICanvasElement objAncestor, ICanvasElement objFrom, ETransformOptions intFromOptions, ICanvasElement objTo, ETransformOptions intToOptions, out Matrix2D mxOutTransform)
+        {
+            Matrix2D mxTo;
+            if (objFrom.TryGetElementToParentTransform(objAncestor, intFromOptions, out mxOutTransform) == true &&
+                objTo.TryGetElementToParentTransform(objAncestor, intToOptions, out mxTo) == true &&
+                mxTo.IsInvertible == true)
+            {
+                // From-element to ancestor, then ancestor back to the to-element.
+                mxTo.Invert();
+                mxOutTransform.MultiplyAppend(mxTo);
+                return (true);
+            }
+
+            mxOutTransform = Matrix2D.Identity;
+            return (false);
+        }
+
+        /// <summary>
         /// Does nothing when the element does not support a client transform, so such elements act
         /// as identity.
         /// </summary>

@@ -1179,7 +1179,7 @@ namespace Privivan.Diagram
 
 			// The border pen is one device pixel at the current zoom, converted into scale units.
 			// The border therefore stays one pixel thick however far the view is zoomed.
-			float fltPenWidth = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixels, 1, new GraphicsDpiProvider(objGraphics));
+			float fltPenWidth = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, 1, new GraphicsDpiProvider(objGraphics));
 
 			objGraphics.SmoothingMode = SmoothingMode.None;
 			// Copied into a local because DrawRectangle takes the rectangle by ref while the

@@ -134,7 +134,7 @@ namespace Privivan.Diagram
                         float fltPageSizeInDisplayUnits = fltPageSizeInPageUnits * szConversionRatio.Width;
                         // Pixels on screen for one display unit at the current zoom, despite the
                         // name.
-                        float fltTicksPerDisplayUnitAtZoom100 = ScaleUnitUtility.Convert(1 / szConversionRatio.Width, objPage.Unit, EScaleUnit.Pixels, objDpiProvider) * fltZoomFactor;
+                        float fltTicksPerDisplayUnitAtZoom100 = ScaleUnitUtility.Convert(1 / szConversionRatio.Width, objPage.Unit, EScaleUnit.Pixel, objDpiProvider) * fltZoomFactor;
                         Font objFont = GetFont();
                         using (StringFormat objStringFormat = CreateStringFormat())
                         {
