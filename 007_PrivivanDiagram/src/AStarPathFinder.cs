@@ -1,7 +1,6 @@
 using Privivan.Collections;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
-using Privivan.IO;
 using Privivan.Diagram.Shapes;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Runtime;

@@ -5,7 +5,6 @@ using System.Drawing;
 
 using Privivan.Collections;
 using Privivan.Drawing;
-using Privivan.Serialization;
 using Privivan.Ui;
 
 #endregion

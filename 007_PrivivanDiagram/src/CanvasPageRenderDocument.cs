@@ -9,7 +9,6 @@ using Privivan.Collections;
 using Privivan.Drawing.Printing;
 using Privivan.Drawing;
 using Privivan.Io;
-using Privivan.Serialization;
 using Privivan.Ui.Forms;
 
 using TD = System.ComponentModel.TypeDescriptor;

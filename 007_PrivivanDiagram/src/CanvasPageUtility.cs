@@ -4,8 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Linq;
 using Privivan.Drawing;
-using Privivan.Drawing.EntityModel;
-using Privivan.Drawing.RichText.Serialization;
 using Privivan.Ui.Forms;
 
 namespace Privivan.Diagram

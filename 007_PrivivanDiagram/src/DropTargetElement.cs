@@ -5,10 +5,7 @@ using System.ComponentModel;
 using Privivan.Globalization;
 using Privivan.Drawing;
 using Privivan.Ui.Serialization;
-using Privivan.Windows.Forms.VirtualDesktop.Transform;
 using Privivan.Ui.Forms.Controls;
-using Privivan.Ui.Forms.Controls.TextBox;
-using Privivan.Ui.EntityModel.Forms.Controls.Lookup;
 
 namespace Privivan.Diagram {
 	#region DropTargetElement

@@ -5,7 +5,6 @@ using System.Drawing;
 
 using Privivan.Ui.Forms;
 using Privivan.Drawing;
-using Privivan.Core;
 
 namespace Privivan.Diagram
 {

@@ -15,7 +15,6 @@ namespace Privivan.Diagram
 	using System.Windows.Forms;
 	using Privivan.Diagram.Shapes;
 	using Privivan.Diagram.Shapes.Tools;
-	using Privivan.Drawing.Designer;
 
 	/// <summary>
 	/// A drawing surface that passes input, focus, paint and drag events to the selected tool, and

@@ -1,6 +1,6 @@
 using Privivan.Diagram.Shapes;
 using Privivan.Ui;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Diagram {
 	public class ShapeCollectionView : UIElementChildCollectionView<Shape> {

@@ -8,14 +8,10 @@ using Privivan.Collections;
 using Privivan.Diagram.Shapes;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
-using Privivan.Io.Serialization;
 using Privivan.Resource;
-using Privivan.Serialization;
 using Privivan.Ui;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Forms.Design;
-using Privivan.Ui.Forms.Design.Actions;
-using Privivan.Ui.Forms.Design.UndoRedo.UnitActions;
 using Privivan.Ui.Serialization;
 
 namespace Privivan.Diagram

@@ -1,5 +1,3 @@
-using Privivan.Diagram.Shapes.Controls;
-using Privivan.Diagram.Shapes.Controls.Design;
 
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using System.Drawing.Drawing2D;
 
-using Privivan.Core;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Resource;

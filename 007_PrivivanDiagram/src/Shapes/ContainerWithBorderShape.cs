@@ -9,9 +9,7 @@ using System.Windows.Forms;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
-using Privivan.Io.DataFormats.Serialization;
 using Privivan.Ui.Serialization;
-using Privivan.Ui.Types.Actions;
 
 #endregion
 

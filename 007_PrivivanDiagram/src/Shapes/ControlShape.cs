@@ -11,14 +11,10 @@ using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
 using Privivan.Globalization;
-using Privivan.Io.DataFormats.Serialization;
 using Privivan.Resource;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Forms.Controls;
 using Privivan.Ui.Serialization;
-using Privivan.Ui.Types.Actions;
-using Privivan.Ui.Types.Attributes;
-using Privivan.Ui.Types.Options;
 
 #endregion
 

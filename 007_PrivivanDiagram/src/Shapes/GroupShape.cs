@@ -11,14 +11,12 @@ using Privivan.Ui;
 using Privivan.Ui.Forms.Controls;
 using Privivan.Drawing.Transform;
 using Privivan.Drawing.Geometry;
-using Privivan.Scripting;
 using Privivan.Ui.Design;
 using Privivan.Ui.EntityModel.Forms;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Serialization;
 
 using Privivan.Diagram.Shapes.Design;
-using Privivan.Drawing.Graphics2D;
 using Privivan.Resource;
 
 using DrawingRectangle = System.Drawing.Rectangle;

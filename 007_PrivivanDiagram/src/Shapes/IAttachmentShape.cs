@@ -11,7 +11,6 @@ using Privivan.Ui.Design;
 using Privivan.Ui.EntityModel.Forms;
 using System.Windows.Forms;
 using Privivan.Ui.Forms;
-using Privivan.Diagram.Editor.Forms;
 using Privivan.Resource;
 using Privivan.Drawing;
 

@@ -8,7 +8,6 @@ using Privivan.Drawing.Geometry;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Ui;
 using Privivan.Ui.EntityModel.Forms;
-using Privivan.Diagram.Editor.Forms;
 using Privivan.Globalization;
 using Privivan.Ui.Serialization;
 

@@ -1,4 +1,3 @@
-using Privivan.Diagram.Editor.Forms;
 
 namespace Privivan.Diagram.Shapes
 {

@@ -15,7 +15,6 @@ using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
 using Privivan.Ui;
-using Privivan.Ui.Data;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Serialization;
 

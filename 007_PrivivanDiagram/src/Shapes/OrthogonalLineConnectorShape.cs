@@ -7,7 +7,6 @@ using Privivan.Calculation;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing.Geometry;
 using Privivan.Ui;
-using Privivan.Ui.EntityModel.Serialization;
 
 namespace Privivan.Diagram.Shapes
 {

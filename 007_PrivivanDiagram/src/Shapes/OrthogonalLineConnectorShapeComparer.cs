@@ -1,5 +1,4 @@
 using Privivan.Collections;
-using Privivan.Collections.Design;
 using Privivan.Drawing;
 
 namespace Privivan.Diagram.Shapes

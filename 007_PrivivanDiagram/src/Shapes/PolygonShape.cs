@@ -3,17 +3,13 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using System.Drawing.Drawing2D;
 
-using Privivan.Core;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
 using Privivan.Resource;
-using Privivan.Resource.Design;
 
 using Privivan.Ui;
 using Privivan.Ui.Serialization;
-using Privivan.Ui.Property;
-using Privivan.Ui.Move;
 
 using Privivan.Diagram.Shapes.Design;
 

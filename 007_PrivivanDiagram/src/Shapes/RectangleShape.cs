@@ -4,16 +4,12 @@ using System.Runtime.Serialization;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
 
-using Privivan.Core;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Resource;
-using Privivan.Resource.Design;
 
 using Privivan.Ui;
 using Privivan.Ui.Serialization;
-using Privivan.Ui.Property;
-using Privivan.Ui.Move;
 
 using Privivan.Diagram.Shapes.Design;
 

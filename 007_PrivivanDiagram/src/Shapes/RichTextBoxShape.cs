@@ -1,12 +1,24 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using Privivan.Diagram.Shapes.Design;
+using Privivan.Drawing;
+using Privivan.Drawing.Transform;
+using Privivan.Globalization;
+using Privivan.Ui;
+using Privivan.Ui.Serialization;
+
 namespace Privivan.Diagram.Shapes;
 
 /// <summary>
 /// Represents a textbox shape on a drawing sheet.
 /// </summary>
 [ShapeDesigner(typeof(RichTextBoxShapeDesigner))]
-[UIObjectName(typeof(RichTextBoxShape), nameof(DisplayName), Default = true)]
-[UIObjectName(typeof(RichTextBoxShape), nameof(DisplayNamePlural), Plural = true)]
-public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanvasElement, IUIElement, IUIObjectInUse, IUIObject, IDisposable, INotifyPropertyChanging, INotifyPropertyChanged, IServiceProvider, ISupportInitialize, IUIManagerProvider, ITransformContainer, IDropTargetElement, IDropTarget, IVisualElement, IArrangableElement, IArrangableItem, ITooltipProvider, IShapeContainer, IBorderShape, IFillShape, IRectangleShape, IControlShape, ITomTextEditorHost {
+[UIObjectName(typeof(RichTextBoxShape), "DisplayName", Default = true)]
+[UIObjectName(typeof(RichTextBoxShape), "DisplayNamePlural", Plural = true)]
+public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanvasElement, IUIElement, IUIObjectInUse, IUIObject, IDisposable, INotifyPropertyChanging, INotifyPropertyChanged, IServiceProvider, ISupportInitialize, IUIManagerProvider, ITransformContainer, IDropTargetElement, IVisualElement, IArrangableElement, IArrangableItem, ITooltipProvider, IShapeContainer, IBorderShape, IFillShape, IRectangleShape, IControlShape, ITomTextEditorHost {
     /// <summary>
     /// Symbolic name for the autotext that indicates an empty clipboard.
     /// </summary>

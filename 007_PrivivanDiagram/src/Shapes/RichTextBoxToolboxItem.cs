@@ -1,3 +1,5 @@
+using Privivan.Ui;
+using System.Drawing;
 using Privivan.Diagram.Shapes.Tools;
 
 namespace Privivan.Diagram.Shapes;

@@ -1,4 +1,3 @@
-using Privivan.Core;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Ui;
 using Privivan.Ui.Forms;

@@ -1,5 +1,4 @@
 using System;
-using Privivan.Core;
 using Privivan.Ui;
 
 namespace Privivan.Diagram.Shapes

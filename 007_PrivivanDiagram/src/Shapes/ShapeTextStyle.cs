@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Privivan.ComponentModel;
 using Privivan.Drawing.Design;
-using Privivan.Drawing.Text;
 using Privivan.Ui;
 using Privivan.Ui.Serialization;
 

@@ -13,10 +13,8 @@ using System.Runtime.CompilerServices;
 
 using System.ComponentModel;
 
-using Privivan.Ui.EntityModel.Collections;
 
 using System.Drawing.Drawing2D;
-using Privivan.Core.EntityModel;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.RichText;
 using Privivan.ComponentModel.Design;

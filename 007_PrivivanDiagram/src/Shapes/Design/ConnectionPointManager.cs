@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
-using Privivan.Core;
 using Privivan.Drawing;
 using Privivan.Ui;
 

@@ -1,8 +1,6 @@
 using System;
 
 using Privivan.Ui;
-using Privivan.Drawing.Brushes;
-using Privivan.Diagram.Shapes.Drawing2D;
 using Privivan.Diagram.Shapes;
 
 namespace Privivan.Diagram.Shapes.Design

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Privivan.Collections;
-using Privivan.Core;
 using Privivan.Drawing;
 using Privivan.Resource;
 using Privivan.Ui.Forms;

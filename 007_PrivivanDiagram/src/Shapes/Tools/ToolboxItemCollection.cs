@@ -1,6 +1,5 @@
 using System.ComponentModel;
 
-using Privivan.Serialization;
 using Privivan.Collections;
 using Privivan.Globalization;
 
