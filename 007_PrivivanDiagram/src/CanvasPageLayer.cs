@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
+using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
 using Privivan.Ui.Serialization;
@@ -13,7 +14,7 @@ namespace Privivan.Diagram
 	/// when the page's layout changes.
 	/// </summary>
 	[Serializable]
-	public abstract class CanvasPageLayer : VisualElement
+	public abstract class CanvasPageLayer : VisualElement, IScaleUnitProvider
 	{
 		#region Vars
 		/// <summary>
@@ -60,6 +61,14 @@ namespace Privivan.Diagram
 		protected override ElementGeometry2D CreateGeometryInstance(ElementTransform2D objTransform)
 		{
 			return new RectangleGeometry2D(this, objTransform);
+		}
+
+		/// <summary>
+		/// The layer measures in the unit of its page.
+		/// </summary>
+		EScaleUnit IScaleUnitProvider.GetUnit()
+		{
+			return this.Page.Unit;
 		}
 		#endregion
 

@@ -816,7 +816,7 @@ namespace Privivan.Diagram.Shapes
 	#endregion
 	}
 
-	public class CropImageShapeDesigner : ImageShapeDesigner
+	public class CropImageShapeDesigner : ImageShapeDesigner, Design.IShapeDesigner
 	{
 		public CropImageShapeDesigner(IShape objShape) : base(objShape)
 		{

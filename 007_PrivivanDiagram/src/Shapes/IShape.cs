@@ -19,7 +19,8 @@ namespace Privivan.Diagram.Shapes
 	public interface IShape : 
 		IVisualElement,
 		ITooltipProvider,
-		IShapeContainer
+		IShapeContainer,
+		IScaleUnitProvider
 	{
 		#region Properties
 		/// <summary>

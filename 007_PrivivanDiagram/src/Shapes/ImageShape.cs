@@ -28,7 +28,7 @@ namespace Privivan.Diagram.Shapes
 	[ShapeDesigner(typeof(ImageShapeDesigner))]
 	[UIObjectName(typeof(ImageShape), "DisplayName", Default = true)]
 	[UIObjectName(typeof(ImageShape), "DisplayNamePlural", Plural = true)]
-	public class ImageShape : RectangleShape, IImageShape
+	public class ImageShape : RectangleShape, IImageShape, IInPlaceEditableShape
 	{
 		#region Fields /////////////////////////////////////////////////
 		private readonly object m_objLock = new object();
