@@ -37,6 +37,11 @@ namespace Privivan.Diagram
 	public delegate void CanvasElementParentChangeEventHandler(object sender, CanvasElementParentChangeEventArgs e);
 
 	/// <summary>
+	/// Handler of the canvas mouse events of a canvas control.
+	/// </summary>
+	public delegate void CanvasElementMouseEventHandler(object sender, CanvasElementMouseEventArgs e);
+
+	/// <summary>
 	/// Handler of the page layout changed event of a page layer.
 	/// </summary>
 	public delegate void CanvasPageLayoutChangedEventHandler(object sender, CanvasPageLayoutChangedEventArgs e);

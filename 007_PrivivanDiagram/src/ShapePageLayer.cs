@@ -72,6 +72,18 @@ namespace Privivan.Diagram
 		}
 		#endregion
 
+		#region Paint
+		/// <summary>
+		/// Paints the shapes of the layer.
+		/// </summary>
+		protected override void OnPaint(CanvasElementPaintEventArgs e)
+		{
+			base.OnPaint(e);
+			if (this.SupportsChildren && this.HasChildren)
+				this.Shapes.OnPaint(e);
+		}
+		#endregion
+
 		#region Hit test
 		/// <summary>
 		/// Gets the topmost shape of the layer at a page client location, or null. bOutStopHitTest
