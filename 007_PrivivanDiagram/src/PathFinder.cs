@@ -205,7 +205,7 @@ namespace Privivan.Diagram
 
                     if (objPage.SupportsPathFinder)
                     {
-                        objPage.ResumeUpdateConnectorBounds(bExecute: true, intOptions);
+                        objPage.ResumeUpdateConnectorBounds(bPerformExecute: true, intOptions);
                     }
                 }
             }
