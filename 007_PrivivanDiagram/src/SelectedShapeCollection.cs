@@ -275,13 +275,16 @@ namespace Privivan.Diagram
 					IShapeDesigner objDesigner = objShape.Designer;
 					SizeF szHandle = objDesigner.GetHandleSizeF(objPageView, objGraphics);
 					object[] arrHandles = objDesigner.GetHandles(EShapeHandleOptions.Default);
+					// Handle rectangles are taken from the shape's Bounds, so they are in the client
+					// coordinates of its parent.
+					Matrix2D mxToPage;
+					ICanvasElement objParent = objShape.Parent;
+					if (objParent == null || CanvasElementUtility.TryGetElementToParentTransform(objParent, objPage, ETransformOptions.ElementClient, out mxToPage) == false)
+						continue;
+
 					for (int j = 0; j < arrHandles.Length; j++)
 					{
-						// Handle rectangles are in the shape's coordinates.
 						RectangleF rcHandle = objDesigner.GetHandleRectangleF(objPageView, objGraphics, arrHandles[j], in szHandle);
-						Matrix2D mxToPage;
-						if (CanvasElementUtility.TryGetElementToParentTransform(objShape, objPage, ETransformOptions.None, out mxToPage) == false)
-							continue;
 						rcHandle = mxToPage.TransformRectangleF(rcHandle);
 						rcOutBounds = bHasBounds ? RectangleF.Union(rcOutBounds, rcHandle) : rcHandle;
 						bHasBounds = true;
