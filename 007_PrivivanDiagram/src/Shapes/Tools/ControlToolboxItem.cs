@@ -170,7 +170,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
                         IShapeDesigner objDesigner = objNewShape.Designer;
 
-                        IShapeDragHandle objDragHandle = objDesigner.GetDefaultResizeHandle();
+                        object objDragHandle = objDesigner.GetDefaultResizeHandle();
 
                         objSelectionTool.BeginResizeInternal(objGraphics, objPageView, new ShapeDragHandleDescriptor(objNewShape, objDragHandle, EShapeMoveHandleToOptions.New));
                     }
