@@ -61,6 +61,29 @@ namespace Privivan.Diagram {
 		/// <summary>
 		/// Snaps to whichever side of the shape's midpoint the x falls on.
 		/// </summary>
+		/// <summary>
+		/// Paints the embedded shape at the run's place in the row: the graphics is moved to the
+		/// run's bounds and the shape paints itself as on the page.
+		/// </summary>
+		public override void Paint(TomDisplayItemPaintArgs e, TomDisplayRow objRow) {
+			Shape objShape = this.Shape;
+			if (objShape == null || objShape.Visibility != ECanvasElementVisibility.Visible) {
+				return;
+			}
+
+			SD::Graphics objGraphics = e.Context.Graphics;
+			SD::RectangleF rcBounds = this.GetBounds();
+			using (SDD::Matrix objOldTransform = objGraphics.Transform) {
+				objGraphics.TranslateTransform(rcBounds.X - objShape.Location.X, rcBounds.Y - objShape.Location.Y);
+				if (objShape.SupportsTransform) {
+					Matrix2D mxShapeTransform = objShape.GetTransform();
+					objGraphics.MultiplyTransform(ref mxShapeTransform, SDD::MatrixOrder.Prepend);
+				}
+				objShape.FireOnPaint(new ShapePaintEventArgs(e.Context.PaintArgs, EShapePaintState.None));
+				objGraphics.Transform = objOldTransform;
+			}
+		}
+
 		public override int GetCharOffsetFromPoint(SD::Graphics objGraphics, EScaleUnit intUnit, float fltX, bool bClosests) {
 			SD::SizeF size = Size;
 			if (fltX >= size.Width / 2f) {

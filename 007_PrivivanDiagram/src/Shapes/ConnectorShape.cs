@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
+using Privivan.Drawing.Transform;
 using Privivan.Ui;
 
 namespace Privivan.Diagram.Shapes

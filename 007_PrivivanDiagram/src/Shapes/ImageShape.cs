@@ -567,7 +567,7 @@ namespace Privivan.Diagram.Shapes
 		/// </summary>
 		/// <value>The image.</value>
 		[Category("Appearance")]
-		[Editor(typeof(ImageEditor), typeof(UITypeEditor))]
+		[Editor(typeof(Privivan.ComponentModel.Design.ImageEditor), typeof(UITypeEditor))]
 		[TypeConverter(typeof(SimpleImageConverter))]
 		[DefaultValue(null)]
 		[Browsable(false)]

@@ -9,8 +9,8 @@ using Privivan.Ui;
 
 namespace Privivan.Diagram.Shapes
 {
-    [UIObjectName(typeof(PictureFormat), nameof(DisplayName), Default = true)]
-    [UIObjectName(typeof(PictureFormat), nameof(DisplayNamePlural), Plural = true)]
+    [UIObjectName(typeof(PictureFormat), "DisplayName", Default = true)]
+    [UIObjectName(typeof(PictureFormat), "DisplayNamePlural", Plural = true)]
     public class PictureFormat
         : ShapeStyle
     {

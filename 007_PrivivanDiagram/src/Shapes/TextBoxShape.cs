@@ -1581,7 +1581,7 @@ namespace Privivan.Diagram.Shapes
 			}
 
 			/// <summary>
-			/// Returns the previous cursor so the caller can restore it. IBeam and link types are
+			/// Returns the previous cursor so the caller can restore it. Text and link types are
 			/// mapped to standard cursors, and any other type uses the cursor the engine supplied.
 			/// </summary>
 			protected override Cursor TxSetCursor(Cursor objCursor, ECursorType intCursorType)
@@ -1590,12 +1590,12 @@ namespace Privivan.Diagram.Shapes
 
 				switch (intCursorType)
 				{
-					case ECursorType.IBeam:
+					case ECursorType.TEXT:
 						objOldCursor = Cursor;
 						Cursor = Cursors.IBeam;
 						break;
 
-					case ECursorType.LinkSelect:
+					case ECursorType.LINK:
 						objOldCursor = Cursor;
 						Cursor = Cursors.Hand;
 						break;
