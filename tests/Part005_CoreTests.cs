@@ -168,6 +168,62 @@ namespace ImagePrint.Tests
             Assert.Equal(2, objList.Count);
         }
 
+        [Fact]
+        public void TryRemoveRemovesTheFirstEqualItemOnly()
+        {
+            var objList = new List<string> { "a", "b", "a" };
+
+            Assert.True(objList.TryRemove("a"));
+            Assert.False(objList.TryRemove("x"));
+            Assert.Equal(new[] { "b", "a" }, objList);
+        }
+
+        [Fact]
+        public void MoveShiftsTheItemsBetween()
+        {
+            var objList = new List<string> { "a", "b", "c", "d" };
+            string[] arrItems = { "a", "b", "c", "d" };
+
+            ListUtility.Move(objList, 3, 1);
+            ListUtility.Move(arrItems, 0, 2);
+
+            Assert.Equal(new[] { "a", "d", "b", "c" }, objList);
+            Assert.Equal(new[] { "b", "c", "a", "d" }, arrItems);
+        }
+
+        [Fact]
+        public void FirstAndLastOfAnEmptyListAreDefault()
+        {
+            Assert.Null(ListUtility.GetFirst(new string[0]));
+            Assert.Null(ListUtility.GetLast(new List<string>()));
+            Assert.Equal("c", ListUtility.GetLast(new[] { "a", "b", "c" }));
+            Assert.True(ListUtility.EqualItems(new[] { 1, 2 }, new List<int> { 1, 2 }));
+            Assert.False(ListUtility.EqualItems(new[] { 1, 2 }, new[] { 2, 1 }));
+        }
+
+        [Fact]
+        public void LookupTableKeepsDistinctItemsInOrder()
+        {
+            var objTable = new LookupTable<string>(StringComparer.OrdinalIgnoreCase);
+
+            Assert.True(objTable.TryAdd("a"));
+            Assert.True(objTable.TryAdd("b"));
+            Assert.False(objTable.TryAdd("A"));
+            Assert.True(objTable.TryAdd("c"));
+            Assert.True(objTable.Remove("B"));
+
+            Assert.Equal(new[] { "a", "c" }, objTable.ToArray());
+        }
+
+        [Fact]
+        public void ValidateUniqueValuesFindsDuplicatesAndNulls()
+        {
+            new List<string> { "a", null, "b" }.ValidateUniqueValues(true);
+
+            Assert.Throws<ApplicationException>(() => new List<string> { "a", "b", "a" }.ValidateUniqueValues(true));
+            Assert.Throws<ApplicationException>(() => new List<string> { "a", null }.ValidateUniqueValues(false));
+        }
+
         #endregion
 
         #region Async contexts, exceptions
@@ -215,6 +271,30 @@ namespace ImagePrint.Tests
             }
 
             Assert.Contains(nameof(ThrowOriginal), objCaught.StackTrace);
+        }
+
+        #endregion
+
+        #region Services
+
+        private class TestServiceProvider : IServiceProvider
+        {
+            public object GetService(Type objServiceType)
+            {
+                return objServiceType == typeof(IComparer<int>) ? Comparer<int>.Default : null;
+            }
+        }
+
+        [Fact]
+        public void ServicesAreFoundByType()
+        {
+            IServiceProvider objProvider = new TestServiceProvider();
+
+            Assert.True(objProvider.TryGetService(out IComparer<int> objComparer));
+            Assert.Same(Comparer<int>.Default, objComparer);
+            Assert.False(objProvider.TryGetService(out IComparer<string> objMissing));
+            Assert.Null(ServiceProviderUtility.GetService<IComparer<int>>(null));
+            Assert.Throws<InvalidOperationException>(() => objProvider.GetRequiredService<IComparer<string>>());
         }
 
         #endregion

@@ -302,7 +302,7 @@ namespace Privivan.Collections
 
 					if (objItem != null)
 					{
-						if (objLookupTable.Contains(objItem) == true)
+						if (objLookupTable.TryAdd(objItem) == false)
 						{
 							throw new ApplicationException($"The value '{objItem.ToString()}' already exists in the list!");
 						}
