@@ -90,7 +90,7 @@ namespace Privivan.ComponentModel
 			{
 				if (objDestinationType != null)
 				{
-					if (objDestinationType.IsNullable() == true)
+					if (NullableUtility.IsNullable(objDestinationType) == true)
 					{
 						objOutResult = null;
 
@@ -390,7 +390,7 @@ namespace Privivan.ComponentModel
 			// succeeds for nullable destinations.
 			if (objValue == null)
 			{
-				if (objDestinationType.IsNullable() == true)
+				if (NullableUtility.IsNullable(objDestinationType) == true)
 				{
 					objOutResult = null;
 
