@@ -169,6 +169,52 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void ListBaseReportsEachChangeBeforeAndAfter()
+        {
+            var objList = new ListBase<string>();
+            var lstEvents = new List<string>();
+            objList.ListChanging += (s, e) => lstEvents.Add("-" + e.ListChangedType + e.NewIndex + objList.Count);
+            objList.ListChanged += (s, e) => lstEvents.Add("+" + e.ListChangedType + e.NewIndex + objList.Count);
+
+            objList.Add("a");
+            objList.Add("b");
+            objList.Move(0, 1);
+            objList.Remove("b");
+
+            Assert.Equal(new[] { "-Insert00", "+Insert01", "-Insert11", "+Insert12", "-Move12", "+Move12", "-Remove02", "+Remove01" }, lstEvents);
+            Assert.Equal(new[] { "a" }, objList.ToArray());
+            Assert.False(((ICollection<string>)objList).Remove("x"));
+        }
+
+        [Fact]
+        public void ListBaseEnumeratorFailsAfterAnyChange()
+        {
+            var objList = new ListBase<int>(new[] { 1, 2, 3 });
+            IEnumerator<int> objEnumerator = objList.GetEnumerator();
+
+            Assert.True(objEnumerator.MoveNext());
+            objList[1] = 5;
+            Assert.Throws<InvalidOperationException>(() => objEnumerator.MoveNext());
+        }
+
+        [Fact]
+        public void StackBaseEnumeratesFromTheTop()
+        {
+            var objStack = new StackBase<int>();
+            objStack.Push(1);
+            objStack.Push(2);
+            objStack.Push(3);
+
+            var lstItems = new List<int>();
+            foreach (int intItem in objStack)
+                lstItems.Add(intItem);
+
+            Assert.Equal(new[] { 3, 2, 1 }, lstItems);
+            Assert.Equal(3, objStack.Pop());
+            Assert.Equal(2, objStack.Peek());
+        }
+
+        [Fact]
         public void TryRemoveRemovesTheFirstEqualItemOnly()
         {
             var objList = new List<string> { "a", "b", "a" };
