@@ -215,6 +215,27 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void DelegateComparerTurnsRoundForDescending()
+        {
+            var objComparer = new DelegateComparer<int>((x, y) => CompareUtility.Compare(x, y), System.ComponentModel.ListSortDirection.Descending);
+            var lstItems = new List<int> { 2, 3, 1 };
+
+            lstItems.Sort(objComparer);
+
+            Assert.Equal(new[] { 3, 2, 1 }, lstItems);
+        }
+
+        [Fact]
+        public void DataPageCoversTheFiveRowsAroundItsRow()
+        {
+            var objPage = new Privivan.Collections.Paging.DataPage<string>(new[] { "a", "b", "c", "d", "e" }, 12);
+
+            Assert.Equal(10, objPage.LowestIndexValue);
+            Assert.Equal(14, objPage.HighestIndexValue);
+            Assert.Equal("c", objPage[12]);
+        }
+
+        [Fact]
         public void TryRemoveRemovesTheFirstEqualItemOnly()
         {
             var objList = new List<string> { "a", "b", "a" };
