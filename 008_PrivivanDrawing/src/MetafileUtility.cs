@@ -7,9 +7,9 @@ using System.Drawing.Imaging;
 using System.Drawing.Text;
 using System.IO;
 
-using Privivan.Core;
 using Privivan.Io;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 
 namespace Privivan.Drawing
 {
@@ -83,7 +83,7 @@ namespace Privivan.Drawing
 			Bitmap objBitmap, InterpolationMode intInterpolationMode = InterpolationMode.HighQualityBicubic)
 		{
 			var objMetafile = MetafileFactory.CreateMetafile(
-				objBitmap.Size, EScaleUnit.InchHiMetric,
+				objBitmap.Size, EScaleUnit.Pixel,
 				MetafileFrameUnit.Pixel, EmfType.EmfPlusDual);
 			try
 			{
