@@ -293,6 +293,34 @@ namespace ImagePrint.Tests
 
         #endregion
 
+        #region Enum values
+
+        [Flags]
+        public enum ETestFlags
+        {
+            None = 0,
+            Red = 1,
+            Blue = 4,
+        }
+
+        public enum ETestWithUnknown
+        {
+            Unknown = 0,
+            Known = 1,
+        }
+
+        [Fact]
+        public void EnumValuesParseByNameIgnoringCaseAndCombineFlags()
+        {
+            Assert.Equal(ETestFlags.Blue, EnumValueAttributeUtility.Parse<ETestFlags>("blue"));
+            Assert.Equal(ETestFlags.Red | ETestFlags.Blue, EnumValueAttributeUtility.Parse<ETestFlags>("Red,Blue"));
+            Assert.False(EnumValueAttributeUtility.TryParse<ETestFlags>("Green", out ETestFlags intResult));
+            Assert.Throws<ApplicationException>(() => EnumValueAttributeUtility.Parse<ETestFlags>("Red,Green"));
+            Assert.Equal(ETestWithUnknown.Unknown, EnumValueAttributeUtility.Parse<ETestWithUnknown>("Other"));
+        }
+
+        #endregion
+
         #region Async contexts, exceptions
 
         [Fact]
