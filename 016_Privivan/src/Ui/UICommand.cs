@@ -9,7 +9,7 @@ namespace Privivan.Ui
   /// description and the component and list the undo engine works on.
   /// </summary>
   [System.Diagnostics.DebuggerDisplay( "{GetType().Name}, Description = {DescriptionCore}, State = {State}" )]
-  public abstract class UICommand : PinneableObject, IUICommand
+  public abstract class UICommand : PinneableObject, IUICommand, IServiceProvider
   {
     IServiceProvider m_objServiceProvider;
     EUICommandState m_intState;

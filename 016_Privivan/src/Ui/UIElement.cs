@@ -767,7 +767,7 @@ namespace Privivan.Ui
 		protected override void OnUserChanging(UserChangingEventArgs e)
 		{
 			// Handle deleting children.
-			if(e.ChangedType == EUIObjectUserChangedType.Remove && e.UndoState == EUndoRedoEngineState.None && ShouldRemoveChildrenOnUserDelete)
+			if(e.ChangedType == EUIObjectUserChangedType.Remove && e.UndoState == EUndoRedoMode.None && ShouldRemoveChildrenOnUserDelete)
 				UIElementUtility.DeleteChildren(e.UIManager, this);
 
 			base.OnUserChanging(e);

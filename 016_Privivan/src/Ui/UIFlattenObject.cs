@@ -139,7 +139,7 @@ namespace Privivan.Ui
 		{
 			// Only normal edits are relayed; changes made in any other undo state are not passed
 			// on.
-			if(e.UndoState == EUndoRedoMode.None)
+			if(e.UndoState == Privivan.Undo.EUndoRedoMode.None)
 			{
 				System.ComponentModel.PropertyDescriptor objProperty = e.Property;
 				if(objProperty.IsBrowsable)
@@ -159,7 +159,7 @@ namespace Privivan.Ui
 
 		private void TargetObject_UIPropertyChanged(object sender, UIObjectChangedEventArgs e)
 		{
-			if(e.UndoState == EUndoRedoMode.None)
+			if(e.UndoState == Privivan.Undo.EUndoRedoMode.None)
 			{
 				System.ComponentModel.PropertyDescriptor objProperty = e.Property;
 				if(objProperty.IsBrowsable)

@@ -629,7 +629,7 @@ namespace Privivan.Ui
         public void ValidateValues(CultureInfo objCulture)
         {
             // Throws if any property fails validation.
-            if (ValidationUtility.ValidateObject(this, EValidationPropertyOptions.Default, objCulture).Failed)
+            if (ValidationUtility.ValidateObject(this, EValidationPropertyOptions.AllProperties, objCulture).Failed)
                 throw new ApplicationException("Not valid values for all properties!");
         }
         #endregion ValidateValues

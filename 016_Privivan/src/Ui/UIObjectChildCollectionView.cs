@@ -150,15 +150,15 @@ namespace Privivan.Ui
       T objItem = (T)e.Item;
       switch( e.ListChangedType )
       {
-        case Collections.EListBaseChangedType.Added:
+        case Collections.EListBaseChangedType.Insert:
           HandleItemAdded( objItem, EUndoRedoMode.None );
           break;
 
-        case Collections.EListBaseChangedType.Removed:
+        case Collections.EListBaseChangedType.Remove:
           HandleItemRemoved( objItem, EUndoRedoMode.None );
           break;
 
-        case Collections.EListBaseChangedType.Moved:
+        case Collections.EListBaseChangedType.Move:
           HandleItemMoved( objItem, e.OldIndex, e.NewIndex, EUndoRedoMode.None );
           break;
       }

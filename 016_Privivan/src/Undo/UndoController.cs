@@ -115,7 +115,7 @@ namespace Privivan.Undo
 		{
 			var objUndoUnit = objUndoUnits[intIndex];
 			// Reading events while an undo or redo is running would mix in partial state.
-			if(objUndoUnit.UndoEngine.CurrentEvent != EUndoEventState.None)
+			if(objUndoUnit.UndoEngine.CurrentEvent != EObjectChangeEvent.None)
 				throw new ApplicationException("Invalid event state!");
 			switch(intEventState)
 			{

@@ -67,7 +67,7 @@ namespace Privivan.Undo
                     ModifiedObject objModifyObj = objCollection[i];
                     // Objects still in their original state are left out. A list can still be
                     // added with zero items if every change reverted.
-                    if (objModifyObj.ModifiedState != ModifiedObject.EModifiedState.Original)
+                    if (objModifyObj.ModifiedState != EModifiedState.None)
                     {
                         objUndoList.Add(objModifyObj);
                     }
