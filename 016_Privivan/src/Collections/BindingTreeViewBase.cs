@@ -246,7 +246,7 @@ namespace Privivan.Collections
 					object objNode = objList[e.NewIndex];
 
 					OnTreeChanging(new BindingTreeViewChangingEventArgs(
-						EBindingTreeViewChangeType.NodeAdded, objList, e.NewIndex, objNode,
+						EBindingTreeViewChangeType.ItemAdd, objList, e.NewIndex, objNode,
 							objUIEventArgs.UndoState));
 
 					// obtain the children list
@@ -259,7 +259,7 @@ namespace Privivan.Collections
 						objState = CreateChildStateInternal(objNode, objOwner);
 
 					OnTreeChanged(new BindingTreeViewChangedEventArgs(
-						EBindingTreeViewChangeType.NodeAdded, objList, e.NewIndex, objNode,
+						EBindingTreeViewChangeType.ItemAdd, objList, e.NewIndex, objNode,
 						objUIEventArgs.UndoState));
 					break;
 				}
@@ -270,10 +270,10 @@ namespace Privivan.Collections
 					object objNode = objUIEventArgs?.Item;
 
 					OnTreeChanging(new BindingTreeViewChangingEventArgs(
-						EBindingTreeViewChangeType.NodeDeleted, objList, e.NewIndex, objNode,
+						EBindingTreeViewChangeType.ItemDelete, objList, e.NewIndex, objNode,
 						objUIEventArgs.UndoState));
 					OnTreeChanged(new BindingTreeViewChangedEventArgs(
-						EBindingTreeViewChangeType.NodeDeleted, objList, e.NewIndex, objNode,
+						EBindingTreeViewChangeType.ItemDelete, objList, e.NewIndex, objNode,
 						objUIEventArgs.UndoState));
 
 					// The state is destroyed only after TreeChanged, so handlers can still query
@@ -297,10 +297,10 @@ namespace Privivan.Collections
 						if (objItemProperty != null)
 						{
 							OnTreeChanging(new BindingTreeViewChangingEventArgs(
-								EBindingTreeViewChangeType.NodeChanged, objList,
+								EBindingTreeViewChangeType.ItemChange, objList,
 								e.NewIndex, objItemProperty, objNode, objUIEventArgs.UndoState));
 							OnTreeChanged(new BindingTreeViewChangedEventArgs(
-								EBindingTreeViewChangeType.NodeChanged, objList,
+								EBindingTreeViewChangeType.ItemChange, objList,
 								e.NewIndex, objItemProperty, objNode, objUIEventArgs.UndoState));
 						}
 					}
@@ -454,12 +454,12 @@ namespace Privivan.Collections
 			m_bIsSorted = true;
 
 			OnTreeChanging(new BindingTreeViewChangingEventArgs(
-				EBindingTreeViewChangeType.Sort, EUndoRedoMode.Do));
+				EBindingTreeViewChangeType.ApplySort, EUndoRedoMode.None));
 
 			// Apply the sort
 			ApplySortChildViewInternal(this.m_objRootChildren);
 
-			OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.Sort, EUndoRedoMode.Do));
+			OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.ApplySort, EUndoRedoMode.None));
 		}
 
 		/// <summary>
@@ -467,14 +467,14 @@ namespace Privivan.Collections
 		/// </summary>
 		public void RemoveSort()
 		{
-			OnTreeChanging(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.UnSort, EUndoRedoMode.Do));
+			OnTreeChanging(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.RemoveSort, EUndoRedoMode.None));
 
 			m_objSortDescriptions = null;
 			m_bIsSorted = false;
 
 			RemoveSortChildView(this.m_objRootChildren);
 
-			OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.UnSort, EUndoRedoMode.Do));
+			OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.RemoveSort, EUndoRedoMode.None));
 		}
 
 		public bool IsFixedSize
@@ -652,7 +652,7 @@ namespace Privivan.Collections
 
 			if ((CanExpand(objNode)) && (!IsExpanded(objNode)))
 			{
-				OnTreeChanging(new BindingTreeViewChangingEventArgs(EBindingTreeViewChangeType.NodeExpanded, objNode, EUndoRedoMode.Do));
+				OnTreeChanging(new BindingTreeViewChangingEventArgs(EBindingTreeViewChangeType.Expand, objNode, EUndoRedoMode.None));
 
 				GetChildStateInternal(objNode).IsExpanded = true;
 
@@ -660,8 +660,8 @@ namespace Privivan.Collections
 				if (SupportsChildren(objNode))
 					GetChildren(objNode);
 
-				OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.NodeExpanded,
-					objNode, EUndoRedoMode.Do));
+				OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.Expand,
+					objNode, EUndoRedoMode.None));
 
 				return true;
 			}
@@ -672,7 +672,7 @@ namespace Privivan.Collections
 		{
 			if ((CanCollapse(objNode)) && (IsExpanded(objNode)))
 			{
-				OnTreeChanging(new BindingTreeViewChangingEventArgs(EBindingTreeViewChangeType.NodeCollapsed, objNode, EUndoRedoMode.Do));
+				OnTreeChanging(new BindingTreeViewChangingEventArgs(EBindingTreeViewChangeType.Collapse, objNode, EUndoRedoMode.None));
 
 				GetChildStateInternal(objNode).IsExpanded = false;
 
@@ -680,8 +680,8 @@ namespace Privivan.Collections
 				if (SupportsChildren(objNode))
 					GetChildren(objNode);
 
-				OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.NodeCollapsed,
-					objNode, EUndoRedoMode.Do));
+				OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.Collapse,
+					objNode, EUndoRedoMode.None));
 				return true;
 			}
 			return false;
@@ -744,13 +744,13 @@ namespace Privivan.Collections
 		/// </summary>
 		public void Reset()
 		{
-			OnTreeChanging(new BindingTreeViewChangingEventArgs(EBindingTreeViewChangeType.NodeReset, EUndoRedoMode.Do));
+			OnTreeChanging(new BindingTreeViewChangingEventArgs(EBindingTreeViewChangeType.Reset, EUndoRedoMode.None));
 
 			this.ResetNodesInternal(m_objRootChildren);
 			this.DestroyChildStatesInternal();
 			this.LoadChildrenStatesInternal(m_objRootChildren, null);
 
-			OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.NodeReset, EUndoRedoMode.Do));
+			OnTreeChanged(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.Reset, EUndoRedoMode.None));
 		}
 
 		private void ResetNodesInternal(IBindingList objNodes)
