@@ -131,13 +131,13 @@ public static class GraphicsCanvasManager
         // busy flag is released only after disposal.
         ApplicationUtility.RegisterShutdown(delegate
         {
-            if (s_bIsBusy.TrySet(true))
+            if (SafeSignal.TrySet(ref s_bIsBusy, true))
             {
                 if (null != s_objCurrent)
                 {
                     s_objCurrent.Dispose();
                     s_objCurrent = null;
-                    s_bIsBusy.Set(false);
+                    SafeSignal.Set(ref s_bIsBusy, false);
                 }
             }
         });
@@ -150,12 +150,12 @@ public static class GraphicsCanvasManager
     /// </summary>
     public static IDisposable Allocate(Graphics objTarget, in Size szTargetSize, out GraphicsCanvas objOutCanvas)
     {
-        if (s_bIsBusy.TrySet(true))
+        if (SafeSignal.TrySet(ref s_bIsBusy, true))
         {
             // The busy flag is released before returning, so the shared canvas can be handed to
             // another caller while the first is still drawing on it.
             try { using (GraphicsCanvas.Reallocate(objTarget, ref s_objCurrent, szTargetSize)) { objOutCanvas = s_objCurrent; return null; } }
-            finally { s_bIsBusy.Set(false); }
+            finally { SafeSignal.Set(ref s_bIsBusy, false); }
         }
         else
         {
@@ -165,10 +165,10 @@ public static class GraphicsCanvasManager
     }
     public static IDisposable Allocate(nint hTargetDC, in Size szTargetSize, out GraphicsCanvas objOutCanvas)
     {
-        if (s_bIsBusy.TrySet(true))
+        if (SafeSignal.TrySet(ref s_bIsBusy, true))
         {
             try { using (GraphicsCanvas.Reallocate(hTargetDC, ref s_objCurrent, szTargetSize)) { objOutCanvas = s_objCurrent; return null; } }
-            finally { s_bIsBusy.Set(false); }
+            finally { SafeSignal.Set(ref s_bIsBusy, false); }
         }
         else
         {
