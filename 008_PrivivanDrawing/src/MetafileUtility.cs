@@ -19,7 +19,7 @@ namespace Privivan.Drawing
 		#region -- メタファイル --
 
 		/// <summary>アプリケーションのDPIを指定したグラフィック オブジェクトのDPIに変更する</summary>
-		public static void AdjustDpi(Metafile objMetafile, Graphics objGraphics)
+		public static void AdjustDpi(this Metafile objMetafile, Graphics objGraphics)
 		{
 			lock (objMetafile)
 			{
