@@ -377,6 +377,15 @@ namespace Privivan.Drawing
 			return (float)Math.Sqrt((double)M21 * M21 + (double)M22 * M22);
 		}
 
+		/// <summary>
+		/// The angle, in degrees from -180 to 180, by which the matrix turns the x axis (clockwise
+		/// on a screen).
+		/// </summary>
+		public float GetRotationAngleInDegrees()
+		{
+			return (float)MathUtility.ConvertRadiansToDegrees(Math.Atan2(M12, M11));
+		}
+
 		#endregion
 
 		#region Transform points, vectors, sizes and rectangles

@@ -265,6 +265,15 @@ namespace Privivan.Drawing
 		}
 
 		/// <summary>
+		/// The angle, in degrees from -180 to 180, by which the matrix turns the x axis.
+		/// </summary>
+		public static float GetRotationAngle(this Matrix objMatrix)
+		{
+			float[] arrElements = objMatrix.Elements;
+			return (float)MathUtility.ConvertRadiansToDegrees(Math.Atan2(arrElements[1], arrElements[0]));
+		}
+
+		/// <summary>
 		/// Gets the invert of the matrix.
 		/// </summary>
 		/// <param name="objMatrix">The matrix.</param>
