@@ -83,6 +83,7 @@ namespace ImagePrint.Tests
             Assert.Equal(0f, rcResult.Y, 3);
             Assert.Equal(10f, rcResult.Width, 3);
             Assert.Equal(40f, rcResult.Height, 3);
+            Assert.Equal(90f, mxValue.GetRotationAngleInDegrees(), 3);
         }
 
         [Fact]
