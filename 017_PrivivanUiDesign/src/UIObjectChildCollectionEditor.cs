@@ -50,9 +50,9 @@ namespace Privivan.Ui.Design
                     // operations.
                     using (UndoControllerContext objUndoControllerContext = objUIManager.UndoController.CreateContext("Edit items", EUndoControllerContextLockMode.LockUndoableOnly))
                     {
-                        // The view is opened in design mode and disposed before the transaction is
+                        // The view is opened with every edit allowed and disposed before the transaction is
                         // applied.
-                        using (UIObject.IChildCollectionView objView = objProvider.CreateDefaultView(UIObject.EChildCollectionViewMode.Design))
+                        using (UIObject.IChildCollectionView objView = objProvider.CreateDefaultView(UIObject.EChildCollectionViewMode.All))
                         {
                             using (UIObjectChildCollectionEditorDialog objDialog = this.CreateDialogInstance(objUIManager))
                             {

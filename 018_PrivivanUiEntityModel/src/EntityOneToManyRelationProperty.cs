@@ -78,7 +78,7 @@ namespace Privivan.Ui.EntityModel
             // throws.
             if (objRelationDocument.EntityTable.IsProxy)
                 {
-                var objRelationProxyDocument = new EntityOneToManyRelationProxyDocumentView(objDefaultResultView, UIObject.EChildCollectionViewMode.Mirror, objRelationManager.Relation);
+                var objRelationProxyDocument = new EntityOneToManyRelationProxyDocumentView(objDefaultResultView, UIObject.EChildCollectionViewMode.Default, objRelationManager.Relation);
                 objRelationProxyDocument.EnsureLoaded((IAsyncInvokeProvider) objRelationManager.EntityService.AsyncInvokePool);
                 return objRelationProxyDocument;
                 }
@@ -100,9 +100,9 @@ namespace Privivan.Ui.EntityModel
 
         public override void EnsureLoadedAsync(Entity objEntity, IAsyncInvokeProvider objInvokes, LoadableObjectPropertyEnsureLoadedOptions intOptions, AsyncInvokeVoid.InvokeVoidCallback objCompletedCallback)
             {
-            // Loads only when the options include the one-to-many flag; otherwise it returns
+            // Loads only when the options include the List flag (one-to-many relations are lists); otherwise it returns
             // without calling the completion callback.
-            if ((intOptions & LoadableObjectPropertyEnsureLoadedOptions.OneToManyRelations) == LoadableObjectPropertyEnsureLoadedOptions.OneToManyRelations)
+            if ((intOptions & LoadableObjectPropertyEnsureLoadedOptions.List) == LoadableObjectPropertyEnsureLoadedOptions.List)
                 base.EnsureLoadedAsync(objEntity, objInvokes, intOptions, objCompletedCallback);
             }
 
@@ -114,7 +114,7 @@ namespace Privivan.Ui.EntityModel
             {
             EntityRelationManager objManager = GetRelationManagerNoLoad(objEntity);
             EntityTable objTable = ChildRelation.GetChildEntityTable(objManager);
-            return objTable.Items.CreateDefaultView(UIObject.EChildCollectionViewMode.Mirror);
+            return objTable.Items.CreateDefaultView(UIObject.EChildCollectionViewMode.Default);
             }
         #endregion
         }
