@@ -1,5 +1,4 @@
 using System.Drawing;
-using Privivan.Diagnostics;
 
 
 namespace Privivan.Drawing.Printing
