@@ -31,6 +31,10 @@ namespace Privivan.Ui.Forms
 			get{return m_objTextBox;}
 		}
 	
+		public virtual Control Control
+		{
+			get{return this.TextBox.Control;}
+		}
 		public virtual bool AcceptsTab
 		{
 			get{return this.TextBox.AcceptsTab;}
