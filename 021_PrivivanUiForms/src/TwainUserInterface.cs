@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Privivan.Ui.Forms.Twain.Api;
-using Privivan.Ui.Forms.Twain.Api.Twain32;
+using static Privivan.Ui.Forms.Twain.Api.Twain32;
 
 namespace Privivan.Ui.Forms
 {
