@@ -1,4 +1,3 @@
-using Privivan.Windows.Forms;
 
 namespace Privivan.Ui.Forms
 {

@@ -9,7 +9,6 @@ using Privivan.IO;
 using Privivan.Io;
 using Privivan.Resource;
 using Privivan.Windows.Win32;
-using Privivan.Windows.Win32.WinUser;
 using DataObject = System.Windows.Forms.DataObject;
 using IDataObject = System.Windows.Forms.IDataObject;
 

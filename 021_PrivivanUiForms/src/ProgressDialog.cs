@@ -11,7 +11,6 @@ using Privivan.Collections;
 using Privivan.ComponentModel;
 using Privivan.Drawing;
 using Privivan.Runtime;
-using Privivan.Ui.Forms.Properties;
 using Privivan.Ui.Forms.Shadow;
 using Privivan.Windows;
 using Privivan.Windows.Win32;

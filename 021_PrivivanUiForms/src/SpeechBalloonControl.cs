@@ -1,5 +1,4 @@
 using Privivan.Drawing;
-using Privivan.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using System;

@@ -3,7 +3,6 @@ using System;
 using Privivan.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Privivan.Windows.Forms;
 using System.ComponentModel;
 
 namespace Privivan.Ui.Forms

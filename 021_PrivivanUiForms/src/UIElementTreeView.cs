@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Privivan.Collections;
-using Privivan.Forms;
 using Privivan.Io;
 using Privivan.Ui;
 

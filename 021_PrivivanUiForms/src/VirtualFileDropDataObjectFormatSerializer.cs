@@ -11,7 +11,6 @@ namespace Privivan.Ui.Forms
     using Privivan.Collections;
     using Privivan.Core;
     using Privivan.Io;
-    using Privivan.Windows.Forms;
     using Privivan.Windows.Win32;
 
     /// <summary>

@@ -1,5 +1,5 @@
 using System.ComponentModel.Design;
-using JetBrains.Annotations;
+using System;
 
 namespace Privivan.Ui.Forms.Design;
 

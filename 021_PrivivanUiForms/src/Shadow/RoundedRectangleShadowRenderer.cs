@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using Privivan.Drawing;
 
 namespace Privivan.Ui.Forms.Shadow;

@@ -1,3 +1,7 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Privivan.Windows.Win32;
 using Privivan.Drawing;

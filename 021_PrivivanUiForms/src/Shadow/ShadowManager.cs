@@ -1,3 +1,5 @@
+using System;
+using System.Windows.Forms;
 namespace Privivan.Ui.Forms.Shadow;
 
 /// <summary>

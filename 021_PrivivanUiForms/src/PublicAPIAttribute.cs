@@ -1,0 +1,24 @@
+using System;
+
+namespace Privivan.Ui.Forms
+{
+    /// <summary>
+    /// Marks a type or member as part of the public API of the framework: it is meant to be used
+    /// from outside, even where nothing in the framework uses it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.All, Inherited = false)]
+    public sealed class PublicAPIAttribute : Attribute
+    {
+        public PublicAPIAttribute()
+        {
+        }
+
+        /// <summary>A note on the intended use.</summary>
+        public PublicAPIAttribute(string strComment)
+        {
+            Comment = strComment;
+        }
+
+        public string Comment { get; private set; }
+    }
+}
