@@ -1,0 +1,10 @@
+namespace Privivan.Ui.Forms
+{
+    /// <summary>
+    /// A user control that is a disposable object of the framework: it tells when it is being
+    /// disposed and whether it is disposed.
+    /// </summary>
+    public interface IDisposableUserControl : IDisposableObject
+    {
+    }
+}
