@@ -3,8 +3,8 @@ using System;
 namespace Privivan.Collections
 {
     /// <summary>
-    /// A list base that is told at construction whether it owns its items, that is, whether it
-    /// disposes them when it is cleared in its own disposal.
+    /// A list base that is told at construction whether it owns its items, that is, whether
+    /// removing an item (and clearing the list when it is disposed) disposes the item.
     /// </summary>
     [Serializable]
     public class ListBaseImpl<T> : ListBase<T>
@@ -16,7 +16,7 @@ namespace Privivan.Collections
             m_bDisposeItems = bDisposeItems;
         }
 
-        /// <summary>Whether the items are disposed with the list, as given at construction.</summary>
+        /// <summary>Whether removed items are disposed, as given at construction.</summary>
         protected override bool DisposeItems => m_bDisposeItems;
     }
 }

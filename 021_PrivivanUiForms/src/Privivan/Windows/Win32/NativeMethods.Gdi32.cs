@@ -464,6 +464,9 @@ namespace Privivan.Windows.Win32
 		}
 
 		[DllImport("gdi32.dll")]
+		public static extern REGION_RESULT ExcludeClipRect(IntPtr hdc, int nLeftRect, int nTopRect, int nRightRect, int nBottomRect);
+
+		[DllImport("gdi32.dll")]
 		public static extern REGION_RESULT GetRgnBox(IntPtr hrgn, out RECT lprc);
 
 		[DllImport("gdi32.dll")]
