@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 using Privivan.Drawing;
+using Privivan.Io;
 using Privivan.Ui.Forms;
 using Privivan.Windows.Win32;
 using Xunit;
@@ -84,6 +85,55 @@ namespace ImagePrint.Tests
         public void TooShortDibIsRefused()
         {
             Assert.Throws<ArgumentException>(() => NativeMethods.CreateBitmapFromDib(new byte[10]));
+        }
+
+        #endregion
+
+        #region Native stream layout (file drop and object descriptor formats)
+
+        [Fact]
+        public void DropFilesHeaderIsReadInItsNativeSize()
+        {
+            using (var objStream = new MemoryStream())
+            {
+                var objHeader = new NativeMethods.DROPFILES { pFiles = 20, fWide = true };
+                objStream.Write(ref objHeader);
+                objStream.Write("a.txt", NativeMethods.UNICODE, true);
+                objStream.Position = 0;
+
+                int intHeaderSize = objStream.Read(out NativeMethods.DROPFILES objRead);
+
+                Assert.Equal(20, intHeaderSize);
+                Assert.True(objRead.fWide);
+                Assert.Equal(20u, objRead.pFiles);
+                Assert.Equal("a.txt", StreamUtility.ReadString(objStream, NativeMethods.UNICODE));
+            }
+        }
+
+        [Fact]
+        public void NullTerminatedStringsTakeTheEncodingsCharWidth()
+        {
+            using (var objStream = new MemoryStream())
+            {
+                StreamUtility.Write(objStream, "Bild", NativeMethods.OLECHAR);
+                StreamUtility.Write(objStream, "Quelle", NativeMethods.OLECHAR);
+
+                // 4 characters and the terminator, two bytes each.
+                Assert.Equal((4 + 1) * 2 + (6 + 1) * 2, objStream.Length);
+                objStream.Position = 0;
+                Assert.Equal("Bild", StreamUtility.ReadString(objStream, NativeMethods.OLECHAR));
+                Assert.Equal("Quelle", StreamUtility.ReadString(objStream, NativeMethods.OLECHAR));
+            }
+        }
+
+        [Fact]
+        public void CopyingMoreThanTheStreamHoldsFails()
+        {
+            using (var objSource = new MemoryStream(new byte[] { 1, 2, 3 }))
+            using (var objTarget = new MemoryStream())
+            {
+                Assert.Throws<EndOfStreamException>(() => StreamUtility.CopyDataTo(objSource, objTarget, 4));
+            }
         }
 
         #endregion
