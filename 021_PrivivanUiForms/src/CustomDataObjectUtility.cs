@@ -17,6 +17,11 @@ namespace Privivan.Ui.Forms
     public static class CustomDataObjectUtility
     {
         /// <summary>
+        /// S_OK, the HRESULT of a successful OLE clipboard or data object call.
+        /// </summary>
+        public const int S_OK = NativeMethods.S_OK;
+
+        /// <summary>
         /// Casts the stored state directly, so a state of another type throws InvalidCastException
         /// rather than returning false.
         /// </summary>
