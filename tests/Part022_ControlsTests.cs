@@ -68,5 +68,31 @@ namespace ImagePrint.Tests
                 Assert.Equal(Color.White.ToArgb(), objBitmap.GetPixel(80, 5).ToArgb());
             }
         }
+
+        [Fact]
+        public void RadioButtonsOfOneGroupClearEachOtherAcrossContainers()
+        {
+            using (var frmForm = new Form())
+            {
+                var pnlLeft = new Panel();
+                var pnlRight = new Panel();
+                var optA = new RadioButtonEx { GroupName = "g" };
+                var optB = new RadioButtonEx { GroupName = "G" };
+                var optOther = new RadioButtonEx { GroupName = "other" };
+                pnlLeft.Controls.Add(optA);
+                pnlRight.Controls.Add(optB);
+                pnlRight.Controls.Add(new Panel { Controls = { optOther } });
+                frmForm.Controls.Add(pnlLeft);
+                frmForm.Controls.Add(pnlRight);
+
+                optOther.Checked = true;
+                optA.Checked = true;
+                optB.Checked = true;
+
+                Assert.False(optA.Checked);
+                Assert.True(optB.Checked);
+                Assert.True(optOther.Checked);
+            }
+        }
     }
 }

@@ -152,6 +152,8 @@ namespace Privivan.Ui.Forms
 		{
 			optDayOfMonth = new RadioButtonEx();
 			optDayOfMonth.AutoSize = true;
+			// A group of its own, so the options do not clear the range options of the editor around.
+			optDayOfMonth.GroupName = "MonthlyPattern";
 			optDayOfMonth.Name = "optDayOfMonth";
 			optDayOfMonth.Text = "Day";
 			optDayOfMonth.CheckedChanged += Option_CheckedChanged;
@@ -163,6 +165,7 @@ namespace Privivan.Ui.Forms
 
 			optDayOfWeek = new RadioButtonEx();
 			optDayOfWeek.AutoSize = true;
+			optDayOfWeek.GroupName = "MonthlyPattern";
 			optDayOfWeek.Name = "optDayOfWeek";
 			optDayOfWeek.Text = "The";
 			optDayOfWeek.CheckedChanged += Option_CheckedChanged;

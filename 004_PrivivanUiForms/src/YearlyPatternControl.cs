@@ -168,6 +168,8 @@ namespace Privivan.Ui.Forms
 
 			optDayOfMonth = new RadioButtonEx();
 			optDayOfMonth.AutoSize = true;
+			// A group of its own, so the options do not clear the range options of the editor around.
+			optDayOfMonth.GroupName = "YearlyPattern";
 			optDayOfMonth.Name = "optDayOfMonth";
 			optDayOfMonth.Text = "On";
 			optDayOfMonth.CheckedChanged += Option_CheckedChanged;
@@ -179,6 +181,7 @@ namespace Privivan.Ui.Forms
 
 			optDayOfWeek = new RadioButtonEx();
 			optDayOfWeek.AutoSize = true;
+			optDayOfWeek.GroupName = "YearlyPattern";
 			optDayOfWeek.Name = "optDayOfWeek";
 			optDayOfWeek.Text = "On the";
 			optDayOfWeek.CheckedChanged += Option_CheckedChanged;
