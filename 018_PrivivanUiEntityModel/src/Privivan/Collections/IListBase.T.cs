@@ -1,9 +1,10 @@
+using System;
 using System.Collections.Generic;
 
 namespace Privivan.Collections
 {
     /// <summary>
-    /// An <see cref="IListBase"/> of items of type <typeparamref name="T"/>.
+    /// A typed list that reports each change of its items (see <see cref="IListBase"/>).
     /// </summary>
     public interface IListBase<T> : IListBase, IList<T>
     {
