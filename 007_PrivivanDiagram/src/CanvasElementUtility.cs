@@ -5,7 +5,6 @@ using System.Drawing;
 
 using Privivan.Collections;
 using Privivan.Drawing;
-using Privivan.Serialization;
 using Privivan.Ui;
 
 #endregion
@@ -194,7 +193,7 @@ namespace Privivan.Diagram
         /// </summary>
         public static void Invalidate(this ICanvasElement objElement)
         {
-            objElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.UpdateView, ECanvasElementChangeType.Appearance));
+            objElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.UpdateView, ECanvasElementChangeType.Apperance));
         }
 
         /// <summary>
@@ -208,7 +207,7 @@ namespace Privivan.Diagram
             // raises no change. Only a null rectangle invalidates the whole element.
             if ((rcInvalidate.HasValue == false) || ((rcInvalidate.Value.Width > 0.0F) && (rcInvalidate.Value.Height > 0.0F)))
             {
-                objElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.UpdateView, ECanvasElementChangeType.Appearance, rcInvalidate));
+                objElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.UpdateView, ECanvasElementChangeType.Apperance, rcInvalidate));
             }
         }
 
@@ -353,6 +352,29 @@ namespace Privivan.Diagram
                 AppendElementClientTransformInternal(ref mxOutTransform, objParent);
             }
             return (true);
+        }
+
+        /// <summary>
+        /// Gets the transform from the coordinates of objFrom to the coordinates of objTo, both
+        /// taken as intFromOptions and intToOptions say, through their common ancestor
+        /// objAncestor. It returns false when either element is not below objAncestor or the
+        /// transform of objTo cannot be inverted.
+        /// </summary>
+        public static Boolean TryGetElementToElementTransform(this ICanvasElement objAncestor, ICanvasElement objFrom, ETransformOptions intFromOptions, ICanvasElement objTo, ETransformOptions intToOptions, out Matrix2D mxOutTransform)
+        {
+            Matrix2D mxTo;
+            if (objFrom.TryGetElementToParentTransform(objAncestor, intFromOptions, out mxOutTransform) == true &&
+                objTo.TryGetElementToParentTransform(objAncestor, intToOptions, out mxTo) == true &&
+                mxTo.IsInvertible == true)
+            {
+                // From-element to ancestor, then ancestor back to the to-element.
+                mxTo.Invert();
+                mxOutTransform.MultiplyAppend(mxTo);
+                return (true);
+            }
+
+            mxOutTransform = Matrix2D.Identity;
+            return (false);
         }
 
         /// <summary>

@@ -17,9 +17,10 @@ namespace Privivan.Diagram.Shapes
 	/// This is the base interface for all shapes.
 	/// </summary>
 	public interface IShape : 
-		ICanvasElement,
+		IVisualElement,
 		ITooltipProvider,
-		IShapeContainer
+		IShapeContainer,
+		IScaleUnitProvider
 	{
 		#region Properties
 		/// <summary>
