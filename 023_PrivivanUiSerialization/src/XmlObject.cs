@@ -201,7 +201,7 @@ namespace Privivan.Ui.Serialization
 			}
 
 			// Make sure we generate a unique ID for the IUIObjectWithId object.
-			IUIObjectWithId objUIObjectWithId = objValue as IUIObjectWithId;
+			IUIObjectWithId<Int32> objUIObjectWithId = objValue as IUIObjectWithId<Int32>;
 			if (objUIObjectWithId != null)
 			{
 				IUniqueIdProvider objUniqueIdProvider = objContext.GetUniqueIdProvider ();
@@ -368,7 +368,7 @@ namespace Privivan.Ui.Serialization
 			object objItem,
 			out object objOutItemId)
 		{
-			IUIObjectWithId objUIObjectWithId = objItem as IUIObjectWithId;
+			IUIObjectWithId<Int32> objUIObjectWithId = objItem as IUIObjectWithId<Int32>;
 			if (objUIObjectWithId != null)
 			{
 				Privivan.Ui.IUIObjectWithId<Int32> objUIObjectWithIdForProperties = (Privivan.Ui.IUIObjectWithId<Int32>) objUIObjectWithId;
