@@ -29,7 +29,7 @@ namespace Privivan.Ui.EntityModel
         protected override PropertyDescriptor GetDisplayProperty(ITypeDescriptorContext objContext, PropertyDescriptorCollection objProperties)
         {
             EntityOneToOneRelation objRelation = (EntityOneToOneRelation)EntityRelationConverter.GetRelationManagers(objContext)[0].Relation;
-            Privivan.Ui.IEntityService objEntityService = GetEntityService(objContext);
+            IEntityService objEntityService = GetEntityService(objContext);
 
             EntityProperty objDisplayProperty = objRelation.ParentEntityProperty.GetStandardValueDisplayProperty(objEntityService);
             if (objDisplayProperty != null)
@@ -108,7 +108,7 @@ namespace Privivan.Ui.EntityModel
                 EntityOneToOneRelation objRelation = (EntityOneToOneRelation)objManagers[0].Relation;
                 if (objRelation.ParentEntityProperty.UseStandardValues)
                 {
-                    Privivan.Ui.IEntityService objEntityService = GetEntityService(objContext);
+                    IEntityService objEntityService = GetEntityService(objContext);
                     Privivan.Ui.UIManager objUIManager = GetUIManager(objContext);
                     IList<Entity> list = objRelation.ParentEntityProperty.GetStandardValues(objUIManager, objEntityService);
                     // With a multi-selection the candidates are the intersection: an entity from
@@ -206,7 +206,7 @@ namespace Privivan.Ui.EntityModel
 
         protected IEntityService GetEntityService(ITypeDescriptorContext objContext)
         {
-            return (Privivan.Ui.IEntityService)Privivan.Reflection.TypeDescriptorContextUtility.GetUIService(objContext, typeof(IEntityService));
+            return (IEntityService)Privivan.Reflection.TypeDescriptorContextUtility.GetUIService(objContext, typeof(IEntityService));
         }
 
         protected UIManager GetUIManager(ITypeDescriptorContext objContext)

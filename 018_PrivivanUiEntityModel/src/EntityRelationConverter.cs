@@ -12,6 +12,27 @@ namespace Privivan.Ui.EntityModel
     public static class EntityRelationConverter
     {
         /// <summary>
+        /// The managers of the property the context describes: one for each object edited
+        /// together when the instance is a <see cref="UIMultiEditManager"/> (paired with that
+        /// object's own property), otherwise the one of the single instance.
+        /// </summary>
+        public static EntityRelationManagerCollection GetRelationManagers(ITypeDescriptorContext objContext)
+        {
+            UIMultiEditManager objMultiEditManager = objContext.Instance as UIMultiEditManager;
+            if (objMultiEditManager != null)
+            {
+                UIMultiEditManager.UIMultiEditManagerPropertyDescriptor objProperty = (UIMultiEditManager.UIMultiEditManagerPropertyDescriptor)objContext.PropertyDescriptor;
+                object[] arrComponents = new object[objMultiEditManager.Components.Count];
+                for (int i = 0; i < arrComponents.Length; i++)
+                {
+                    arrComponents[i] = objMultiEditManager.Components[i];
+                }
+                return GetRelationManagers(arrComponents, objProperty.Properties);
+            }
+            return GetRelationManagers(new object[] { objContext.Instance }, new PropertyDescriptor[] { objContext.PropertyDescriptor });
+        }
+
+        /// <summary>
         /// arrComponents and arrProperties are paired by index and must have the same length;
         /// components that are neither Entity nor EntityWrapper are skipped, so the result can be
         /// shorter than the input.

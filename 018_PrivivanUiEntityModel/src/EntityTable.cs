@@ -53,7 +53,7 @@ namespace Privivan.Ui.EntityModel
 
             // Copies the given properties into the table's own collection, which disposes them
             // with the table.
-            ListUtility.AddRange(this.ChildProperties, objChildProperties);
+            ListUtility.AddRange(this.ChildProperties, System.Linq.Enumerable.Cast<EntityProperty>(objChildProperties));
             m_intPermission = intChildPermission;
             m_objDisplayProperty = objChildDisplayProperty;
         }

@@ -42,7 +42,7 @@ namespace Privivan.Ui.EntityModel
 			string strFlattenPropertyName = FlattenPropertyName;
 			EntityTable objParentEntityTable = this.EntitTable;
 			EntityOneToOneRelationProperty objRelationProperty =
-				objParentEntityTable.ChildProperties[strFlattenPropertyName] as EntityOneToOneRelationProperty;
+				objParentEntityTable.ChildProperties.Find(new ReferenceByName(strFlattenPropertyName)) as EntityOneToOneRelationProperty;
 
 			// If the property is missing or is not one-to-one, the as cast yields null and this
 			// line throws NullReferenceException.

@@ -31,7 +31,7 @@ namespace Privivan.Ui.EntityModel.Serialize
 			EntityDescriptor objEntityDescriptor = new EntityDescriptor();
 			for (int i = 0; i < objEntity.Properties.Count; i++)
 			{
-				EntityProperty objProperty = objEntity.Properties[i];
+				EntityProperty objProperty = (EntityProperty)objEntity.Properties[i];
 				switch (objProperty.EntityPropertyType)
 				{
 					// Only writable plain fields are copied; read-only ones are skipped because
