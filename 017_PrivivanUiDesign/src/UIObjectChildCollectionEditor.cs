@@ -46,9 +46,9 @@ namespace Privivan.Ui.Design
                     // Stays false unless the dialog returns OK, so Cancel or closing the dialog
                     // discards all edits.
                     bool blnApply = false;
-                    // The context lasts only while the dialog is open and locks only undoable
-                    // operations.
-                    using (UndoControllerContext objUndoControllerContext = objUIManager.UndoController.CreateContext("Edit items", EUndoControllerContextLockMode.LockUndoableOnly))
+                    // The context lasts only while the dialog is open and locks the undo history
+                    // outside it.
+                    using (UndoControllerContext objUndoControllerContext = objUIManager.UndoController.CreateContext("Edit items", EUndoControllerContextLockMode.All))
                     {
                         // The view is opened with every edit allowed and disposed before the transaction is
                         // applied.
@@ -110,7 +110,7 @@ namespace Privivan.Ui.Design
 
         public virtual PropertyDescriptorCollection GetItemProperties(UIObject.IChildCollectionView objView)
         {
-            return objView.GetItemProperties();
+            return objView.GetItemProperties(null);
         }
 
         private PropertyDescriptorCollection GetItemPropertiesInternal(UIObject.IChildCollectionView objView)
@@ -146,7 +146,7 @@ namespace Privivan.Ui.Design
         {
             get
             {
-                return EPropertyDescriptorCompareOptions.SortDescending | EPropertyDescriptorCompareOptions.PrecedenceAll;
+                return EPropertyDescriptorCompareOptions.Default;
             }
         }
 
