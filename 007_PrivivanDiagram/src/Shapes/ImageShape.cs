@@ -115,7 +115,7 @@ namespace Privivan.Diagram.Shapes
 					var eResult = f.ShowDialog(objControl);
 					// The transaction is applied with the dialog result, so a cancelled dialog can
 					// roll back the corrections made on the shape.
-					objTransaction.Apply(eResult);
+					objTransaction.Apply(eResult == System.Windows.Forms.DialogResult.OK);
 				}
 			}
 		}

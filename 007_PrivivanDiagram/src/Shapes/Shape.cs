@@ -254,7 +254,7 @@ namespace Privivan.Diagram.Shapes
 									in objShapeDesigner.GetConnectionPoints(EConnectionPointDirection.In,
 																													EConnectonPointMode.All))
 								{
-									foreach (ConnectionPointLink objInSource in objIn.Sources)
+									foreach (IConnector objInSource in objIn.Sources)
 									{
 										if (objInSource.Source.Shape is ICollapsibleSuperiorShape objCollapsibleSuperior)
 										{

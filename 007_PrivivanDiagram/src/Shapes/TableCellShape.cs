@@ -18,6 +18,5 @@ namespace Privivan.Diagram.Shapes
 			: base(objInfo, objStreamingContext)
 		{
 		}
-
 	}
 }
