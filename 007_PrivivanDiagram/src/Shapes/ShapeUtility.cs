@@ -271,6 +271,125 @@ namespace Privivan.Diagram.Shapes
 
 			return new PointF(fltRotatedX - fltDeltaX, fltRotatedY - fltDeltaY);
 		}
+
+		/// <summary>
+		/// Gets the rotation of an element's coordinate frame on its page: its own rotation and
+		/// that of all its ancestors.
+		/// </summary>
+		private static float GetFrameRotationInternal(ICanvasElement objElement)
+		{
+			return objElement != null ? VisualElementUtility.GetOuterRotationInDegrees(objElement) : 0f;
+		}
+
+		/// <summary>
+		/// Gets what changes when a rotated shape of size szSize is moved from the frame of objFrom
+		/// into the frame of objTo: the rotation to take off (fltOutRotationDelta, the frames'
+		/// difference) and the offset to take off the transformed location (the location of a
+		/// rotated rectangle is its unrotated corner, which does not map onto the corner in the
+		/// other frame). False when the frames are not both below objAncestor.
+		/// </summary>
+		private static bool TryGetRotationDeltaAndOffsetInternal(ICanvasElement objAncestor, SizeF szSize, ICanvasElement objFrom, ICanvasElement objTo, out float fltOutRotationDelta, out PointF pntOutOffset)
+		{
+			Matrix2D mxUnused;
+			if (objAncestor == null || objFrom == null || objTo == null ||
+				CanvasElementUtility.TryGetElementToElementTransform(objAncestor, objFrom, ETransformOptions.ElementClient, objTo, ETransformOptions.ElementClient, out mxUnused) == false)
+			{
+				fltOutRotationDelta = 0f;
+				pntOutOffset = PointF.Empty;
+				return false;
+			}
+
+			fltOutRotationDelta = GetFrameRotationInternal(objTo) - GetFrameRotationInternal(objFrom);
+
+			// offset = S/2 - R(-delta) S/2
+			float fltHalfWidth = szSize.Width / 2f, fltHalfHeight = szSize.Height / 2f;
+			double dblRadians = -fltOutRotationDelta * Math.PI / 180.0;
+			float fltRotatedX = (float)(fltHalfWidth * Math.Cos(dblRadians) - fltHalfHeight * Math.Sin(dblRadians));
+			float fltRotatedY = (float)(fltHalfWidth * Math.Sin(dblRadians) + fltHalfHeight * Math.Cos(dblRadians));
+			pntOutOffset = new PointF(fltHalfWidth - fltRotatedX, fltHalfHeight - fltRotatedY);
+			return true;
+		}
+
+		/// <summary>
+		/// Gets the rotation delta and location offset for objShape moved from the frame of
+		/// objFrom into the frame of objTo (see TryGetRotationDeltaAndOffsetInternal).
+		/// </summary>
+		public static bool TryGetRotationDeltaAndOffset(ICanvasElement objAncestor, IShape objShape, ICanvasElement objFrom, ICanvasElement objTo, out float fltOutRotationDelta, out PointF pntOutOffset)
+		{
+			return TryGetRotationDeltaAndOffsetInternal(objAncestor, objShape.Size, objFrom, objTo, out fltOutRotationDelta, out pntOutOffset);
+		}
+
+		/// <summary>
+		/// Gets the rotation delta and location offset for a rectangle given in the frame of
+		/// objFrom moved into the frame of objTo on a page.
+		/// </summary>
+		public static bool TryGetRotationDeltaAndOffset(ShapePage objPage, RectangleF rcBounds, IShape objFrom, ICanvasElement objTo, out float fltOutRotationDelta, out PointF pntOutOffset)
+		{
+			return TryGetRotationDeltaAndOffsetInternal(objPage, rcBounds.Size, objFrom, objTo, out fltOutRotationDelta, out pntOutOffset);
+		}
+		#endregion
+
+		#region Handles
+		/// <summary>
+		/// Gets the polygon of a crop handle at pntHandleLocation on the border of an element of
+		/// size szElementSize: for one edge a bar of length fltLength along it, for two edges an L
+		/// of two such arms from the corner inward. Across the border the bar reaches from
+		/// fltDistance1 to fltDistance2 outward (negative values lie inside).
+		/// </summary>
+		public static PointF[] GetHandlePolygon(PointF pntHandleLocation, SizeF szElementSize, float fltDistance1, float fltDistance2, float fltLength, ERectangleEdges intEdges)
+		{
+			float fltNear = Math.Min(fltDistance1, fltDistance2);
+			float fltFar = Math.Max(fltDistance1, fltDistance2);
+			float fltSignX = szElementSize.Width < 0f ? -1f : 1f;
+			float fltSignY = szElementSize.Height < 0f ? -1f : 1f;
+
+			bool bLeft = (intEdges & ERectangleEdges.Left) == ERectangleEdges.Left;
+			bool bRight = (intEdges & ERectangleEdges.Right) == ERectangleEdges.Right;
+			bool bTop = (intEdges & ERectangleEdges.Top) == ERectangleEdges.Top;
+			bool bBottom = (intEdges & ERectangleEdges.Bottom) == ERectangleEdges.Bottom;
+
+			// Unit vectors pointing into the element from the edges named.
+			float fltInX = bLeft ? fltSignX : (bRight ? -fltSignX : 0f);
+			float fltInY = bTop ? fltSignY : (bBottom ? -fltSignY : 0f);
+
+			if (fltInX != 0f && fltInY != 0f)
+			{
+				// An L: x along the horizontal edge and y along the vertical edge, both inward;
+				// outward offsets are negative in these coordinates.
+				PointF[] arrLocal =
+				{
+					new PointF(-fltFar, -fltFar), new PointF(fltLength, -fltFar), new PointF(fltLength, -fltNear),
+					new PointF(-fltNear, -fltNear), new PointF(-fltNear, fltLength), new PointF(-fltFar, fltLength)
+				};
+				PointF[] arrResult = new PointF[arrLocal.Length];
+				for (int i = 0; i < arrLocal.Length; i++)
+					arrResult[i] = new PointF(pntHandleLocation.X + arrLocal[i].X * fltInX, pntHandleLocation.Y + arrLocal[i].Y * fltInY);
+				return arrResult;
+			}
+
+			float fltHalf = fltLength / 2f;
+			if (fltInY != 0f)
+			{
+				// A bar along a horizontal edge.
+				return new PointF[]
+				{
+					new PointF(pntHandleLocation.X - fltHalf, pntHandleLocation.Y - fltFar * fltInY),
+					new PointF(pntHandleLocation.X + fltHalf, pntHandleLocation.Y - fltFar * fltInY),
+					new PointF(pntHandleLocation.X + fltHalf, pntHandleLocation.Y - fltNear * fltInY),
+					new PointF(pntHandleLocation.X - fltHalf, pntHandleLocation.Y - fltNear * fltInY)
+				};
+			}
+
+			// A bar along a vertical edge; without edges the bar stands as on a left edge.
+			float fltDirX = fltInX != 0f ? fltInX : 1f;
+			return new PointF[]
+			{
+				new PointF(pntHandleLocation.X - fltFar * fltDirX, pntHandleLocation.Y - fltHalf),
+				new PointF(pntHandleLocation.X - fltNear * fltDirX, pntHandleLocation.Y - fltHalf),
+				new PointF(pntHandleLocation.X - fltNear * fltDirX, pntHandleLocation.Y + fltHalf),
+				new PointF(pntHandleLocation.X - fltFar * fltDirX, pntHandleLocation.Y + fltHalf)
+			};
+		}
 		#endregion
 	}
 }
