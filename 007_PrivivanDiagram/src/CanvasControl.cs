@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using Privivan.Collections;
 using Privivan.Drawing;
 using Privivan.Ui;
 using Privivan.Ui.Forms;
@@ -41,6 +42,8 @@ namespace Privivan.Diagram
 		private readonly Dictionary<CanvasPage, CanvasPageView> m_objPageViews = new Dictionary<CanvasPage, CanvasPageView>();
 		private Timer m_objAutoScrollTimer;
 		private bool m_bIsMouseInside;
+		private DataObjectFormatPasteHandlerCollection m_objPasteFormats;
+		private StringList m_objPreferredPasteFormats;
 		#endregion
 
 		#region Events
@@ -1237,12 +1240,52 @@ namespace Privivan.Diagram
 			throw new NotSupportedException();
 		}
 
+		/// <summary>
+		/// Gets the handlers that paste the formats the canvas takes (from the clipboard or a drop).
+		/// </summary>
 		[Browsable(false)]
-		public virtual bool CanPaste => false;
+		public DataObjectFormatPasteHandlerCollection PasteFormats
+		{
+			get { return m_objPasteFormats ?? (m_objPasteFormats = new DataObjectFormatPasteHandlerCollection(this)); }
+		}
 
+		/// <summary>
+		/// Gets a value indicating whether formats are preferred when pasting.
+		/// </summary>
+		[Browsable(false)]
+		public bool HasPreferredPasteFormats
+		{
+			get { return m_objPreferredPasteFormats != null && m_objPreferredPasteFormats.Count > 0; }
+		}
+
+		/// <summary>
+		/// Gets the formats that are tried first when pasting.
+		/// </summary>
+		[Browsable(false)]
+		public StringList PreferredPasteFormats
+		{
+			get { return m_objPreferredPasteFormats ?? (m_objPreferredPasteFormats = new StringList()); }
+		}
+
+		/// <summary>
+		/// Gets a value indicating whether a page is shown and a paste handler takes what the
+		/// clipboard holds.
+		/// </summary>
+		[Browsable(false)]
+		public virtual bool CanPaste => this.HasPages && this.PasteFormats.CanPaste();
+
+		/// <summary>
+		/// Pastes what the clipboard holds, the preferred formats first.
+		/// </summary>
 		public virtual void Paste()
 		{
-			throw new NotSupportedException();
+			if (this.CanPaste == false)
+				throw new NotSupportedException();
+
+			DataObjectFormatPasteSettings objSettings = new DataObjectFormatPasteSettings();
+			if (this.HasPreferredPasteFormats)
+				objSettings.PreferredFormats.AddRange(this.PreferredPasteFormats);
+			this.PasteFormats.Paste(objSettings);
 		}
 
 		[Browsable(false)]

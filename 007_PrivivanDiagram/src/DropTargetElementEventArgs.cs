@@ -30,5 +30,13 @@ namespace Privivan.Diagram
 		/// Gets the graphics of the canvas control.
 		/// </summary>
 		public Graphics Graphics { get; private set; }
+
+		/// <summary>
+		/// Gets the control that shows the page of the drag.
+		/// </summary>
+		public ICanvasControl CanvasControl
+		{
+			get { return this.PageView.CanvasControl; }
+		}
 	}
 }

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Windows.Forms;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
 using Privivan.Ui;
+using Privivan.Ui.Forms;
 
 namespace Privivan.Diagram.Shapes
 {
@@ -152,6 +155,191 @@ namespace Privivan.Diagram.Shapes
 				objGraphics.DrawRectangle(objPen, rcBounds.X, rcBounds.Y, rcBounds.Width, rcBounds.Height);
 			}
 			objGraphics.SmoothingMode = intOldSmoothingMode;
+		}
+		#endregion
+
+		#region Drop in container
+		/// <summary>
+		/// Sets the effect of a drag over a container: dragged shapes are moved (copied with Ctrl)
+		/// when the container takes every one of them and is not inside one of them; other data
+		/// is copied when a paste handler of the canvas takes it and intOptions allows it.
+		/// </summary>
+		public static void CanDropInContainer(DropTargetElementDragEventArgs e, IDropTargetElement objContainer,
+			EShapeDropInContainerDataObjectFormatOptions intOptions = EShapeDropInContainerDataObjectFormatOptions.UsePreferedItems,
+			Predicate<IShape> objFilter = null)
+		{
+			DragDropEffects intEffect = DragDropEffects.None;
+			ShapeCanvasControl objCanvasControl = e.CanvasControl as ShapeCanvasControl;
+
+			if (objCanvasControl != null && objContainer != null && objContainer.AllowDrop)
+			{
+				using (ICustomDataObject objDataObject = CustomDataObjectUtility.GetCustomDataObject(e.Data))
+				{
+					IShape[] arrShapes;
+					if ((intOptions & EShapeDropInContainerDataObjectFormatOptions.Shapes) == EShapeDropInContainerDataObjectFormatOptions.Shapes &&
+						ShapeDragDataUtility.TryGetShapesFromDataObject(objCanvasControl, objDataObject, out arrShapes) &&
+						arrShapes != null && arrShapes.Length > 0)
+					{
+						bool bAllowed = UIElementUtility.IsChildOfAny(objContainer, arrShapes) == false;
+						for (int i = 0; i < arrShapes.Length && bAllowed; i++)
+						{
+							IShape objShape = arrShapes[i];
+							bAllowed = ReferenceEquals(objShape, objContainer) == false &&
+								objContainer.AllowDropFrom(objShape) && objShape.AllowDropTo(objContainer) &&
+								(objFilter == null || objFilter(objShape));
+						}
+
+						if (bAllowed)
+							intEffect = (e.ShouldCopy || e.AllowMove == false) && e.AllowCopy ? DragDropEffects.Copy : (e.AllowMove ? DragDropEffects.Move : DragDropEffects.None);
+					}
+					else if ((intOptions & EShapeDropInContainerDataObjectFormatOptions.PasteFormats) == EShapeDropInContainerDataObjectFormatOptions.PasteFormats &&
+						e.AllowCopy && objCanvasControl.PasteFormats.CanPaste(objDataObject))
+					{
+						intEffect = DragDropEffects.Copy;
+					}
+				}
+			}
+
+			e.Effect = intEffect;
+			e.Handled = true;
+		}
+
+		/// <summary>
+		/// Moves shapes into a container by the distance the mouse travelled since it was pressed
+		/// (both in page units), snapped to the grid when snapping is on, as one undoable step;
+		/// the moved shapes are selected.
+		/// </summary>
+		public static void DropInContainer<TShape>(UIManager objUIManager, Graphics objGraphics, IShapeSelectionService objSelection, ShapePageView objPageView,
+			IDropTargetElement objContainer, IList<TShape> objShapes, in PointF pntMouseDownPageLocation, in PointF pntPageLocation)
+			where TShape : IShape
+		{
+			if (objShapes == null || objShapes.Count == 0)
+				return;
+
+			ShapePage objPage = objPageView.Page;
+			float fltDeltaX = pntPageLocation.X - pntMouseDownPageLocation.X;
+			float fltDeltaY = pntPageLocation.Y - pntMouseDownPageLocation.Y;
+			List<IShape> objMoved = new List<IShape>(objShapes.Count);
+
+			using (UITransaction objTransaction = objUIManager.CreateTransaction("Drop"))
+			{
+				for (int i = 0; i < objShapes.Count; i++)
+				{
+					IShape objShape = objShapes[i];
+
+					// The shape's corner on the page, moved by the drag.
+					PointF pntPage = objShape.Location;
+					ICanvasElement objOldParent = objShape.Parent;
+					if (objOldParent != null && ReferenceEquals(objOldParent.GetPage(), objPage))
+						pntPage = CanvasElementUtility.ElementToParent(objOldParent, objPage, ETransformOptions.ElementClient, pntPage);
+					pntPage = new PointF(pntPage.X + fltDeltaX, pntPage.Y + fltDeltaY);
+
+					if (objSelection.ShouldSnapToGridOrObjects && objPage.UseGrid)
+						objPage.SnapToGrid(ref pntPage);
+
+					if (ReferenceEquals(objOldParent, objContainer) == false)
+					{
+						if (objOldParent != null)
+							new ShapeNewParentCommand(objUIManager, objShape, objContainer).Execute();
+						else
+							objContainer.Children.Add(objShape);
+					}
+
+					objShape.Location = objPage.PageToElement(objContainer, ETransformOptions.ElementClient, pntPage);
+					objMoved.Add(objShape);
+				}
+
+				objSelection.SelectedShapes.Select(objUIManager, objMoved, false);
+				objTransaction.Commit();
+			}
+		}
+		#endregion
+
+		#region Export
+		/// <summary>
+		/// Paints shapes of one page into a new image: the image covers the shapes' bounds at
+		/// screen resolution, scaled down to fit szMaxSize, on clrBackColor.
+		/// </summary>
+		public static TImage ExportTo<TShape, TImage>(IList<TShape> objShapes, SizeF szMaxSize, Font objFont, Color clrBackColor,
+			EShapeExportPaintOptions intPaintOptions, CanvasPageUtility.CreateImageCallback<TImage> objCreateImageCallback)
+			where TShape : IShape
+			where TImage : Image
+		{
+			if (objShapes == null || objShapes.Count == 0)
+				throw new ArgumentException("No shapes to export.", nameof(objShapes));
+
+			ShapePage objPage = objShapes[0].GetPage();
+			if (objPage == null)
+				throw new InvalidOperationException("The shapes are not on a page.");
+
+			// The shapes' bounds on the page, in page units and then in screen pixels.
+			RectangleF rcPageBounds = RectangleF.Empty;
+			for (int i = 0; i < objShapes.Count; i++)
+			{
+				IShape objShape = objShapes[i];
+				RectangleF rcShape = objShape.GetBounds(Privivan.Drawing.Geometry.EElementBoundType2D.TransformedNormalizedBounds);
+				ICanvasElement objParent = objShape.Parent;
+				if (objParent != null)
+					rcShape = CanvasElementUtility.ElementToParent(objParent, objPage, ETransformOptions.ElementClient, rcShape);
+				rcPageBounds = i == 0 ? rcShape : RectangleF.Union(rcPageBounds, rcShape);
+			}
+
+			Matrix2D mxPage = objPage.GetTransform(ScreenDpiProvider.Default);
+			RectangleF rcPixels = mxPage.TransformRectangleF(rcPageBounds);
+			SizeF szMaximum = szMaxSize;
+			float fltScale = ScaleUtility.ScaleToMaximumF(rcPixels.Size, ref szMaximum);
+
+			float fltWidth = Math.Max(1f, rcPixels.Width * fltScale);
+			float fltHeight = Math.Max(1f, rcPixels.Height * fltScale);
+			TImage objImage = objCreateImageCallback(new SizeF(fltWidth, fltHeight));
+			Rectangle rcClip = new Rectangle(0, 0, (int)Math.Ceiling(fltWidth), (int)Math.Ceiling(fltHeight));
+
+			using (Graphics objGraphics = Graphics.FromImage(objImage))
+			{
+				objGraphics.PageUnit = GraphicsUnit.Pixel;
+				objGraphics.SmoothingMode = SmoothingMode.AntiAlias;
+				objGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				objGraphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+				if (ColorUtility.IsTransparent(clrBackColor) == false)
+					objGraphics.Clear(clrBackColor);
+
+				// Scale, then move the shapes' corner to the origin, then page units to pixels.
+				objGraphics.ScaleTransform(fltScale, fltScale, MatrixOrder.Prepend);
+				objGraphics.TranslateTransform(-rcPixels.X, -rcPixels.Y, MatrixOrder.Prepend);
+				Matrix2D mxPageOnImage = objPage.GetTransform(new GraphicsDpiProvider(objGraphics));
+				objGraphics.MultiplyTransform(ref mxPageOnImage, MatrixOrder.Prepend);
+
+				ECanvasElementPaintOptions intOptions = ECanvasElementPaintOptions.IsExportToImage;
+				if ((intPaintOptions & EShapeExportPaintOptions.Connectors) == EShapeExportPaintOptions.Connectors)
+					intOptions |= ECanvasElementPaintOptions.ShowConnectors;
+
+				using (ControlDrawingContext objContext = new ControlDrawingContext(objGraphics, in rcClip, EControlDrawingContextOptions.None))
+				using (ExportCanvasControlWrapper objHost = new ExportCanvasControlWrapper(objPage, rcClip, objFont, fltScale))
+				using (ShapePageView objPageView = (ShapePageView)objPage.CreatePageView(objHost))
+				{
+					CanvasElementPaintEventArgs objPaintArgs = new CanvasElementPaintEventArgs(objContext, objPageView, intOptions);
+					for (int i = 0; i < objShapes.Count; i++)
+					{
+						IShape objShape = objShapes[i];
+						using (Matrix objOldTransform = objGraphics.Transform)
+						{
+							ICanvasElement objParent = objShape.Parent;
+							Matrix2D mxParent;
+							if (objParent != null && CanvasElementUtility.TryGetElementToParentTransform(objParent, objPage, ETransformOptions.ElementClient, out mxParent))
+								objGraphics.MultiplyTransform(ref mxParent, MatrixOrder.Prepend);
+							if (objShape.SupportsTransform)
+							{
+								Matrix2D mxShape = objShape.GetTransform();
+								objGraphics.MultiplyTransform(ref mxShape, MatrixOrder.Prepend);
+							}
+							objShape.FireOnPaint(new ShapePaintEventArgs(objPaintArgs, EShapePaintState.None));
+							objGraphics.Transform = objOldTransform;
+						}
+					}
+				}
+			}
+
+			return objImage;
 		}
 		#endregion
 
