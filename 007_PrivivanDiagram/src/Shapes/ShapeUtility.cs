@@ -287,7 +287,7 @@ namespace Privivan.Diagram.Shapes
 			Matrix2D mxPage = objPage.GetTransform(ScreenDpiProvider.Default);
 			RectangleF rcPixels = mxPage.TransformRectangleF(rcPageBounds);
 			SizeF szMaximum = szMaxSize;
-			float fltScale = ScaleUtility.ScaleToMaximumF(rcPixels.Size, ref szMaximum);
+			float fltScale = ScaleUtility.ScaleToMaximumF(rcPixels.Size, in szMaximum);
 
 			float fltWidth = Math.Max(1f, rcPixels.Width * fltScale);
 			float fltHeight = Math.Max(1f, rcPixels.Height * fltScale);
