@@ -1,4 +1,6 @@
+using System.Globalization;
 using Privivan.Diagram;
+using Privivan.Diagram.Design;
 using Xunit;
 
 namespace ImagePrint.Tests
@@ -49,6 +51,19 @@ namespace ImagePrint.Tests
 			// CanvasElement.UpdateVisibilityCore passes updates up to AncestorVisibleChanged on.
 			Assert.True(ECanvasElementUpdateVisibility.VisibleChanged <= ECanvasElementUpdateVisibility.AncestorVisibleChanged);
 			Assert.True(ECanvasElementUpdateVisibility.AncestorSuperiorExpandCollapse > ECanvasElementUpdateVisibility.AncestorVisibleChanged);
+		}
+
+		[Fact]
+		public void RotationTextIsReadIntoZeroUpToThreeSixtyDegrees()
+		{
+			RotationConverter objConverter = new RotationConverter();
+			CultureInfo objCulture = CultureInfo.InvariantCulture;
+
+			Assert.Equal(270f, (float)objConverter.ConvertFrom(null, objCulture, "-90\u00B0"));
+			Assert.Equal(30f, (float)objConverter.ConvertFrom(null, objCulture, " 390 "));
+			Assert.Equal(0f, (float)objConverter.ConvertFrom(null, objCulture, ""));
+			Assert.Equal("45.5\u00B0", objConverter.ConvertTo(null, objCulture, 45.5f, typeof(string)));
+			Assert.Throws<System.FormatException>(() => objConverter.ConvertFrom(null, objCulture, "abc"));
 		}
 	}
 }
