@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Windows.Forms;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
 using Privivan.Ui;
+using Privivan.Ui.Forms;
 
 namespace Privivan.Diagram.Shapes
 {
@@ -155,6 +158,191 @@ namespace Privivan.Diagram.Shapes
 		}
 		#endregion
 
+		#region Drop in container
+		/// <summary>
+		/// Sets the effect of a drag over a container: dragged shapes are moved (copied with Ctrl)
+		/// when the container takes every one of them and is not inside one of them; other data
+		/// is copied when a paste handler of the canvas takes it and intOptions allows it.
+		/// </summary>
+		public static void CanDropInContainer(DropTargetElementDragEventArgs e, IDropTargetElement objContainer,
+			EShapeDropInContainerDataObjectFormatOptions intOptions = EShapeDropInContainerDataObjectFormatOptions.UsePreferedItems,
+			Predicate<IShape> objFilter = null)
+		{
+			DragDropEffects intEffect = DragDropEffects.None;
+			ShapeCanvasControl objCanvasControl = e.CanvasControl as ShapeCanvasControl;
+
+			if (objCanvasControl != null && objContainer != null && objContainer.AllowDrop)
+			{
+				using (ICustomDataObject objDataObject = CustomDataObjectUtility.GetCustomDataObject(e.Data))
+				{
+					IShape[] arrShapes;
+					if ((intOptions & EShapeDropInContainerDataObjectFormatOptions.Shapes) == EShapeDropInContainerDataObjectFormatOptions.Shapes &&
+						ShapeDragDataUtility.TryGetShapesFromDataObject(objCanvasControl, objDataObject, out arrShapes) &&
+						arrShapes != null && arrShapes.Length > 0)
+					{
+						bool bAllowed = UIElementUtility.IsChildOfAny(objContainer, arrShapes) == false;
+						for (int i = 0; i < arrShapes.Length && bAllowed; i++)
+						{
+							IShape objShape = arrShapes[i];
+							bAllowed = ReferenceEquals(objShape, objContainer) == false &&
+								objContainer.AllowDropFrom(objShape) && objShape.AllowDropTo(objContainer) &&
+								(objFilter == null || objFilter(objShape));
+						}
+
+						if (bAllowed)
+							intEffect = (e.ShouldCopy || e.AllowMove == false) && e.AllowCopy ? DragDropEffects.Copy : (e.AllowMove ? DragDropEffects.Move : DragDropEffects.None);
+					}
+					else if ((intOptions & EShapeDropInContainerDataObjectFormatOptions.PasteFormats) == EShapeDropInContainerDataObjectFormatOptions.PasteFormats &&
+						e.AllowCopy && objCanvasControl.PasteFormats.CanPaste(objDataObject))
+					{
+						intEffect = DragDropEffects.Copy;
+					}
+				}
+			}
+
+			e.Effect = intEffect;
+			e.Handled = true;
+		}
+
+		/// <summary>
+		/// Moves shapes into a container by the distance the mouse travelled since it was pressed
+		/// (both in page units), snapped to the grid when snapping is on, as one undoable step;
+		/// the moved shapes are selected.
+		/// </summary>
+		public static void DropInContainer<TShape>(UIManager objUIManager, Graphics objGraphics, IShapeSelectionService objSelection, ShapePageView objPageView,
+			IDropTargetElement objContainer, IList<TShape> objShapes, in PointF pntMouseDownPageLocation, in PointF pntPageLocation)
+			where TShape : IShape
+		{
+			if (objShapes == null || objShapes.Count == 0)
+				return;
+
+			ShapePage objPage = objPageView.Page;
+			float fltDeltaX = pntPageLocation.X - pntMouseDownPageLocation.X;
+			float fltDeltaY = pntPageLocation.Y - pntMouseDownPageLocation.Y;
+			List<IShape> objMoved = new List<IShape>(objShapes.Count);
+
+			using (UITransaction objTransaction = objUIManager.CreateTransaction("Drop"))
+			{
+				for (int i = 0; i < objShapes.Count; i++)
+				{
+					IShape objShape = objShapes[i];
+
+					// The shape's corner on the page, moved by the drag.
+					PointF pntPage = objShape.Location;
+					ICanvasElement objOldParent = objShape.Parent;
+					if (objOldParent != null && ReferenceEquals(objOldParent.GetPage(), objPage))
+						pntPage = CanvasElementUtility.ElementToParent(objOldParent, objPage, ETransformOptions.ElementClient, pntPage);
+					pntPage = new PointF(pntPage.X + fltDeltaX, pntPage.Y + fltDeltaY);
+
+					if (objSelection.ShouldSnapToGridOrObjects && objPage.UseGrid)
+						objPage.SnapToGrid(ref pntPage);
+
+					if (ReferenceEquals(objOldParent, objContainer) == false)
+					{
+						if (objOldParent != null)
+							new ShapeNewParentCommand(objUIManager, objShape, objContainer).Execute();
+						else
+							objContainer.Children.Add(objShape);
+					}
+
+					objShape.Location = objPage.PageToElement(objContainer, ETransformOptions.ElementClient, pntPage);
+					objMoved.Add(objShape);
+				}
+
+				objSelection.SelectedShapes.Select(objUIManager, objMoved, false);
+				objTransaction.Commit();
+			}
+		}
+		#endregion
+
+		#region Export
+		/// <summary>
+		/// Paints shapes of one page into a new image: the image covers the shapes' bounds at
+		/// screen resolution, scaled down to fit szMaxSize, on clrBackColor.
+		/// </summary>
+		public static TImage ExportTo<TShape, TImage>(IList<TShape> objShapes, SizeF szMaxSize, Font objFont, Color clrBackColor,
+			EShapeExportPaintOptions intPaintOptions, CanvasPageUtility.CreateImageCallback<TImage> objCreateImageCallback)
+			where TShape : IShape
+			where TImage : Image
+		{
+			if (objShapes == null || objShapes.Count == 0)
+				throw new ArgumentException("No shapes to export.", nameof(objShapes));
+
+			ShapePage objPage = objShapes[0].GetPage();
+			if (objPage == null)
+				throw new InvalidOperationException("The shapes are not on a page.");
+
+			// The shapes' bounds on the page, in page units and then in screen pixels.
+			RectangleF rcPageBounds = RectangleF.Empty;
+			for (int i = 0; i < objShapes.Count; i++)
+			{
+				IShape objShape = objShapes[i];
+				RectangleF rcShape = objShape.GetBounds(Privivan.Drawing.Geometry.EElementBoundType2D.TransformedNormalizedBounds);
+				ICanvasElement objParent = objShape.Parent;
+				if (objParent != null)
+					rcShape = CanvasElementUtility.ElementToParent(objParent, objPage, ETransformOptions.ElementClient, rcShape);
+				rcPageBounds = i == 0 ? rcShape : RectangleF.Union(rcPageBounds, rcShape);
+			}
+
+			Matrix2D mxPage = objPage.GetTransform(ScreenDpiProvider.Default);
+			RectangleF rcPixels = mxPage.TransformRectangleF(rcPageBounds);
+			SizeF szMaximum = szMaxSize;
+			float fltScale = ScaleUtility.ScaleToMaximumF(rcPixels.Size, in szMaximum);
+
+			float fltWidth = Math.Max(1f, rcPixels.Width * fltScale);
+			float fltHeight = Math.Max(1f, rcPixels.Height * fltScale);
+			TImage objImage = objCreateImageCallback(new SizeF(fltWidth, fltHeight));
+			Rectangle rcClip = new Rectangle(0, 0, (int)Math.Ceiling(fltWidth), (int)Math.Ceiling(fltHeight));
+
+			using (Graphics objGraphics = Graphics.FromImage(objImage))
+			{
+				objGraphics.PageUnit = GraphicsUnit.Pixel;
+				objGraphics.SmoothingMode = SmoothingMode.AntiAlias;
+				objGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				objGraphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+				if (ColorUtility.IsTransparent(clrBackColor) == false)
+					objGraphics.Clear(clrBackColor);
+
+				// Scale, then move the shapes' corner to the origin, then page units to pixels.
+				objGraphics.ScaleTransform(fltScale, fltScale, MatrixOrder.Prepend);
+				objGraphics.TranslateTransform(-rcPixels.X, -rcPixels.Y, MatrixOrder.Prepend);
+				Matrix2D mxPageOnImage = objPage.GetTransform(new GraphicsDpiProvider(objGraphics));
+				objGraphics.MultiplyTransform(ref mxPageOnImage, MatrixOrder.Prepend);
+
+				ECanvasElementPaintOptions intOptions = ECanvasElementPaintOptions.IsExportToImage;
+				if ((intPaintOptions & EShapeExportPaintOptions.Connectors) == EShapeExportPaintOptions.Connectors)
+					intOptions |= ECanvasElementPaintOptions.ShowConnectors;
+
+				using (ControlDrawingContext objContext = new ControlDrawingContext(objGraphics, in rcClip, EControlDrawingContextOptions.None))
+				using (ExportCanvasControlWrapper objHost = new ExportCanvasControlWrapper(objPage, rcClip, objFont, fltScale))
+				using (ShapePageView objPageView = (ShapePageView)objPage.CreatePageView(objHost))
+				{
+					CanvasElementPaintEventArgs objPaintArgs = new CanvasElementPaintEventArgs(objContext, objPageView, intOptions);
+					for (int i = 0; i < objShapes.Count; i++)
+					{
+						IShape objShape = objShapes[i];
+						using (Matrix objOldTransform = objGraphics.Transform)
+						{
+							ICanvasElement objParent = objShape.Parent;
+							Matrix2D mxParent;
+							if (objParent != null && CanvasElementUtility.TryGetElementToParentTransform(objParent, objPage, ETransformOptions.ElementClient, out mxParent))
+								objGraphics.MultiplyTransform(ref mxParent, MatrixOrder.Prepend);
+							if (objShape.SupportsTransform)
+							{
+								Matrix2D mxShape = objShape.GetTransform();
+								objGraphics.MultiplyTransform(ref mxShape, MatrixOrder.Prepend);
+							}
+							objShape.FireOnPaint(new ShapePaintEventArgs(objPaintArgs, EShapePaintState.None));
+							objGraphics.Transform = objOldTransform;
+						}
+					}
+				}
+			}
+
+			return objImage;
+		}
+		#endregion
+
 		#region Add
 		/// <summary>
 		/// Adds a new shape of size szDefaultSizeF at objGrabPoint (its top-left corner, in the
@@ -270,6 +458,125 @@ namespace Privivan.Diagram.Shapes
 			float fltRotatedY = (float)(fltDeltaX * dblSin + fltDeltaY * dblCos);
 
 			return new PointF(fltRotatedX - fltDeltaX, fltRotatedY - fltDeltaY);
+		}
+
+		/// <summary>
+		/// Gets the rotation of an element's coordinate frame on its page: its own rotation and
+		/// that of all its ancestors.
+		/// </summary>
+		private static float GetFrameRotationInternal(ICanvasElement objElement)
+		{
+			return objElement != null ? VisualElementUtility.GetOuterRotationInDegrees(objElement) : 0f;
+		}
+
+		/// <summary>
+		/// Gets what changes when a rotated shape of size szSize is moved from the frame of objFrom
+		/// into the frame of objTo: the rotation to take off (fltOutRotationDelta, the frames'
+		/// difference) and the offset to take off the transformed location (the location of a
+		/// rotated rectangle is its unrotated corner, which does not map onto the corner in the
+		/// other frame). False when the frames are not both below objAncestor.
+		/// </summary>
+		private static bool TryGetRotationDeltaAndOffsetInternal(ICanvasElement objAncestor, SizeF szSize, ICanvasElement objFrom, ICanvasElement objTo, out float fltOutRotationDelta, out PointF pntOutOffset)
+		{
+			Matrix2D mxUnused;
+			if (objAncestor == null || objFrom == null || objTo == null ||
+				CanvasElementUtility.TryGetElementToElementTransform(objAncestor, objFrom, ETransformOptions.ElementClient, objTo, ETransformOptions.ElementClient, out mxUnused) == false)
+			{
+				fltOutRotationDelta = 0f;
+				pntOutOffset = PointF.Empty;
+				return false;
+			}
+
+			fltOutRotationDelta = GetFrameRotationInternal(objTo) - GetFrameRotationInternal(objFrom);
+
+			// offset = S/2 - R(-delta) S/2
+			float fltHalfWidth = szSize.Width / 2f, fltHalfHeight = szSize.Height / 2f;
+			double dblRadians = -fltOutRotationDelta * Math.PI / 180.0;
+			float fltRotatedX = (float)(fltHalfWidth * Math.Cos(dblRadians) - fltHalfHeight * Math.Sin(dblRadians));
+			float fltRotatedY = (float)(fltHalfWidth * Math.Sin(dblRadians) + fltHalfHeight * Math.Cos(dblRadians));
+			pntOutOffset = new PointF(fltHalfWidth - fltRotatedX, fltHalfHeight - fltRotatedY);
+			return true;
+		}
+
+		/// <summary>
+		/// Gets the rotation delta and location offset for objShape moved from the frame of
+		/// objFrom into the frame of objTo (see TryGetRotationDeltaAndOffsetInternal).
+		/// </summary>
+		public static bool TryGetRotationDeltaAndOffset(ICanvasElement objAncestor, IShape objShape, ICanvasElement objFrom, ICanvasElement objTo, out float fltOutRotationDelta, out PointF pntOutOffset)
+		{
+			return TryGetRotationDeltaAndOffsetInternal(objAncestor, objShape.Size, objFrom, objTo, out fltOutRotationDelta, out pntOutOffset);
+		}
+
+		/// <summary>
+		/// Gets the rotation delta and location offset for a rectangle given in the frame of
+		/// objFrom moved into the frame of objTo on a page.
+		/// </summary>
+		public static bool TryGetRotationDeltaAndOffset(ShapePage objPage, RectangleF rcBounds, IShape objFrom, ICanvasElement objTo, out float fltOutRotationDelta, out PointF pntOutOffset)
+		{
+			return TryGetRotationDeltaAndOffsetInternal(objPage, rcBounds.Size, objFrom, objTo, out fltOutRotationDelta, out pntOutOffset);
+		}
+		#endregion
+
+		#region Handles
+		/// <summary>
+		/// Gets the polygon of a crop handle at pntHandleLocation on the border of an element of
+		/// size szElementSize: for one edge a bar of length fltLength along it, for two edges an L
+		/// of two such arms from the corner inward. Across the border the bar reaches from
+		/// fltDistance1 to fltDistance2 outward (negative values lie inside).
+		/// </summary>
+		public static PointF[] GetHandlePolygon(PointF pntHandleLocation, SizeF szElementSize, float fltDistance1, float fltDistance2, float fltLength, ERectangleEdges intEdges)
+		{
+			float fltNear = Math.Min(fltDistance1, fltDistance2);
+			float fltFar = Math.Max(fltDistance1, fltDistance2);
+			float fltSignX = szElementSize.Width < 0f ? -1f : 1f;
+			float fltSignY = szElementSize.Height < 0f ? -1f : 1f;
+
+			bool bLeft = (intEdges & ERectangleEdges.Left) == ERectangleEdges.Left;
+			bool bRight = (intEdges & ERectangleEdges.Right) == ERectangleEdges.Right;
+			bool bTop = (intEdges & ERectangleEdges.Top) == ERectangleEdges.Top;
+			bool bBottom = (intEdges & ERectangleEdges.Bottom) == ERectangleEdges.Bottom;
+
+			// Unit vectors pointing into the element from the edges named.
+			float fltInX = bLeft ? fltSignX : (bRight ? -fltSignX : 0f);
+			float fltInY = bTop ? fltSignY : (bBottom ? -fltSignY : 0f);
+
+			if (fltInX != 0f && fltInY != 0f)
+			{
+				// An L: x along the horizontal edge and y along the vertical edge, both inward;
+				// outward offsets are negative in these coordinates.
+				PointF[] arrLocal =
+				{
+					new PointF(-fltFar, -fltFar), new PointF(fltLength, -fltFar), new PointF(fltLength, -fltNear),
+					new PointF(-fltNear, -fltNear), new PointF(-fltNear, fltLength), new PointF(-fltFar, fltLength)
+				};
+				PointF[] arrResult = new PointF[arrLocal.Length];
+				for (int i = 0; i < arrLocal.Length; i++)
+					arrResult[i] = new PointF(pntHandleLocation.X + arrLocal[i].X * fltInX, pntHandleLocation.Y + arrLocal[i].Y * fltInY);
+				return arrResult;
+			}
+
+			float fltHalf = fltLength / 2f;
+			if (fltInY != 0f)
+			{
+				// A bar along a horizontal edge.
+				return new PointF[]
+				{
+					new PointF(pntHandleLocation.X - fltHalf, pntHandleLocation.Y - fltFar * fltInY),
+					new PointF(pntHandleLocation.X + fltHalf, pntHandleLocation.Y - fltFar * fltInY),
+					new PointF(pntHandleLocation.X + fltHalf, pntHandleLocation.Y - fltNear * fltInY),
+					new PointF(pntHandleLocation.X - fltHalf, pntHandleLocation.Y - fltNear * fltInY)
+				};
+			}
+
+			// A bar along a vertical edge; without edges the bar stands as on a left edge.
+			float fltDirX = fltInX != 0f ? fltInX : 1f;
+			return new PointF[]
+			{
+				new PointF(pntHandleLocation.X - fltFar * fltDirX, pntHandleLocation.Y - fltHalf),
+				new PointF(pntHandleLocation.X - fltNear * fltDirX, pntHandleLocation.Y - fltHalf),
+				new PointF(pntHandleLocation.X - fltNear * fltDirX, pntHandleLocation.Y + fltHalf),
+				new PointF(pntHandleLocation.X - fltFar * fltDirX, pntHandleLocation.Y + fltHalf)
+			};
 		}
 		#endregion
 	}
