@@ -6,13 +6,6 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.Versioning;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Windows.Foundation;
-using Windows.Foundation.Collections;
-using Windows.Foundation.Metadata;
-using Windows.Media.Capture;
-using Windows.StartScreen;
-using Windows.System;
-using Windows.UI.Popups;
 
 namespace Privivan.Api.Microsoft.Store {
     public class MicrosoftStoreException : Exception {

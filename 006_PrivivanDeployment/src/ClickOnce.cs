@@ -15,7 +15,6 @@ using Privivan.Drawing;
 using Privivan.Collections;
 using Privivan.Resource;
 using Privivan.Text;
-using Privivan.System;
 using Privivan.Runtime;
 
 namespace Privivan.Deployment
