@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Privivan.Runtime;
 using Privivan.Ui;
 using Privivan.Ui.Forms;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Ui.EntityModel.Forms {
     /// <summary>

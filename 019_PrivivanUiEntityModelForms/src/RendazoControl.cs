@@ -5,8 +5,6 @@ using System.Drawing;
 using Privivan;
 using Privivan.Ui.Forms;
 using Privivan.Ui;
-using Privivan.Ui.ClientServices.ComponentModel;
-using Privivan.Ui.ComponentModel;
 
 namespace Privivan.Ui.EntityModel.Forms
 {

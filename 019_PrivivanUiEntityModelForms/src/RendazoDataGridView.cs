@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Privivan;
 using Privivan.Ui;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 using Privivan.Globalization;
 using Privivan.Undo;
 using Privivan.Ui.EntityModel;

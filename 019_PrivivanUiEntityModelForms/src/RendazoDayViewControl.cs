@@ -3,13 +3,12 @@ using System.ComponentModel;
 using Privivan;
 using Privivan.Drawing;
 using Privivan.Ui;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 using Privivan.Globalization;
 using Privivan.Undo;
 using Privivan.Ui.EntityModel;
 using Privivan.Ui.Forms;
 using Privivan.Calendar;
-using Privivan.Calendar.Forms;
 
 namespace Privivan.Ui.EntityModel.Forms
 {

@@ -21,7 +21,7 @@ using Privivan.Globalization;
 
 namespace Privivan.Ui.EntityModel.Forms
 {
-    public class RendazoDialog : Privivan.Ui.Forms.RendazoForm
+    public class RendazoDialog : RendazoForm
     {   private UIObject m_objCurrentItem;
         private UIObject.ChildBindingSource m_objBindingSource;
         private int m_bIsInitialized;

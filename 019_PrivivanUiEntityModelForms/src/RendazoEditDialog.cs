@@ -7,7 +7,7 @@ using Privivan.Ui;
 using Privivan.Ui.Forms;
 using Privivan.Ui.EntityModel;
 using Privivan.Undo;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 
 namespace Privivan.Ui.EntityModel.Forms
 {

@@ -1,7 +1,6 @@
 using Privivan.ComponentModel;
 using Privivan.Drawing;
 using Privivan.Globalization;
-using Privivan.Globalization.ComponentModel.Design;
 using Privivan.Globalization.Design;
 using Privivan.Ui.Forms;
 using Privivan.Net;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Privivan.Calendar.Forms;
 using Privivan.Deployment;
 using Privivan.Drawing;
 using Privivan.Globalization;

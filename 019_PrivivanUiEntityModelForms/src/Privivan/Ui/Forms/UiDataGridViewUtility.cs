@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Privivan.Ui.UIObject;
+using static Privivan.Ui.UIObject;
 using Privivan.Ui.EntityModel.Forms;
 
 namespace Privivan.Ui.Forms
