@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Text;
+using Privivan.Windows.Win32;
 
 namespace Privivan.Io
 {
