@@ -87,9 +87,9 @@ namespace Privivan.Drawing
             // Once opacity is applied, equal colours would draw a uniform area, so a solid brush
             // is used instead of a hatch.
             if (intValidBackgroundColor == intValidForegroundColor) { return new SolidBrush(intValidBackgroundColor); }
-            // A transparent background uses the one-colour HatchBrush constructor, and the gaps
-            // between hatch lines stay empty.
-            if (ColorUtility.IsTransparent(intValidBackgroundColor)) { return new System.Drawing.Drawing2D.HatchBrush(HatchStyle, intValidForegroundColor); }
+            // A transparent background is passed on as transparent, so the gaps between hatch
+            // lines stay empty; the one-colour HatchBrush constructor would paint them black.
+            if (ColorUtility.IsTransparent(intValidBackgroundColor)) { return new System.Drawing.Drawing2D.HatchBrush(HatchStyle, intValidForegroundColor, Color.Transparent); }
             return new System.Drawing.Drawing2D.HatchBrush(HatchStyle, intValidForegroundColor, intValidBackgroundColor);
         }
         #endregion
