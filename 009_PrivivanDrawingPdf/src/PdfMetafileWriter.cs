@@ -49,6 +49,17 @@ namespace Privivan.Drawing.Pdf
             // copied one to one.
             return new XMatrix(mxTransform.M11, mxTransform.M12, mxTransform.M21, mxTransform.M22, mxTransform.OffsetX, mxTransform.OffsetY);
         }
+
+        /// <summary>
+        /// The PDFsharp build in use reads images from streams only, so the image goes in as PNG.
+        /// </summary>
+        public static XImage FromGdiPlusImage(Image objImage)
+        {
+            var objStream = new System.IO.MemoryStream();
+            objImage.Save(objStream, ImageFormat.Png);
+            objStream.Position = 0;
+            return XImage.FromStream(objStream);
+        }
     }
 
     /// <summary>
@@ -255,7 +266,7 @@ namespace Privivan.Drawing.Pdf
                                             var arrBitmapToClippedImageDistRect = new Rectangle(0, 0, rcSrcClipRect.Width, rcSrcClipRect.Height);
                                             objGraphics.DrawImage(objBitmap, arrBitmapToClippedImageDistRect, rcSrcClipRect, GraphicsUnit.Pixel);
                                         }
-                                        var objClippedImageToPdf = XImage.FromGdiPlusImage(objClippedImage);
+                                        var objClippedImageToPdf = PdfMetafileWriterUtility.FromGdiPlusImage(objClippedImage);
                                         // The cropped pixels fill the intersection rectangle
                                         // rather than the full destination.
                                         m_objXGraphics.DrawImage(objClippedImageToPdf, rcInt);
@@ -268,7 +279,7 @@ namespace Privivan.Drawing.Pdf
                 }
             }
 
-            var objImage = XImage.FromGdiPlusImage(objBitmap);
+            var objImage = PdfMetafileWriterUtility.FromGdiPlusImage(objBitmap);
             m_objXGraphics.DrawImage(objImage, rcDestRect);
         }
 
