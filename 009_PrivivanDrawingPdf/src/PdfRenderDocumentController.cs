@@ -147,7 +147,7 @@ namespace Privivan.Drawing.Pdf
 					objImage = objBitmap;
 					break;
 				}
-				case EImageFormat.EmfAuto:
+				case EImageFormat.EmfPlus:
 				case EImageFormat.EmfPlusDual:
 				{
 					RectangleF objRectangleInch = objPaperBounds.ConvertTo( EScaleUnit.Inch, null );

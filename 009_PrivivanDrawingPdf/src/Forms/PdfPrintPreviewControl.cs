@@ -69,7 +69,7 @@ namespace Privivan.Drawing.Pdf.Forms
 					// Pixel output with JPEG images and nearest-neighbour scaling are fixed here
 					// for every preview. None of them is exposed as a setting.
 					odcRenderDocumentController.OutputUnit = EScaleUnit.Pixel ;
-					odcRenderDocumentController.ImageFormat = EImageFormat.JPEG ;
+					odcRenderDocumentController.ImageFormat = EImageFormat.Jpeg ;
 					odcRenderDocumentController.InterpolationMode = InterpolationMode.NearestNeighbor ;
 					
 					// The placeholders in braces are filled in by the progress dialog, so their
