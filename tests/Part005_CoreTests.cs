@@ -129,6 +129,31 @@ namespace ImagePrint.Tests
 
         #endregion
 
+        #region Cloning
+
+        private class TestCloneable : CloneableObject
+        {
+        }
+
+        [Fact]
+        public void CloneValueCopiesCloneablesAndPassesValueTypes()
+        {
+            int[] arrSource = { 1, 2 };
+            var arrClone = (int[])CloneUtility.CloneValue(arrSource);
+
+            Assert.NotSame(arrSource, arrClone);
+            Assert.Equal(arrSource, arrClone);
+            Assert.Equal(5, CloneUtility.CloneValue(5));
+            Assert.Null(CloneUtility.CloneValue(null));
+
+            var objItem = new TestCloneable();
+            CloneableObject objClone = objItem.Clone();
+            Assert.NotSame(objItem, objClone);
+            Assert.IsType<TestCloneable>(objClone);
+        }
+
+        #endregion
+
         #region Validation
 
         [Fact]
@@ -233,6 +258,40 @@ namespace ImagePrint.Tests
             Assert.Equal(10, objPage.LowestIndexValue);
             Assert.Equal(14, objPage.HighestIndexValue);
             Assert.Equal("c", objPage[12]);
+        }
+
+        private class TestNamedItem : NamedListBaseItem
+        {
+            public TestNamedItem(string strName) : base(strName) { }
+
+            protected override void ValidateName(string strName)
+            {
+                if (strName == null)
+                    throw new ArgumentNullException(nameof(strName));
+            }
+        }
+
+        private class TestNamedList : NamedListBase<TestNamedItem>
+        {
+            protected override bool NameIgnoreCase { get { return true; } }
+        }
+
+        [Fact]
+        public void NamedListFindsItemsByTheirCurrentName()
+        {
+            var objList = new TestNamedList();
+            var objFirst = new TestNamedItem("First");
+            objList.Add(objFirst);
+            objList.Add(new TestNamedItem("Second"));
+
+            Assert.Same(objFirst, objList["FIRST"]);
+            objFirst.Name = "Renamed";
+            Assert.Null(objList.Find("First"));
+            Assert.Same(objFirst, objList.Find("renamed"));
+            Assert.Equal(1, objList.IndexOf(" Second ", StringComparison.Ordinal));
+            Assert.Throws<ArgumentOutOfRangeException>(() => objList["Missing"]);
+            Assert.Throws<ArgumentException>(() => objList.Add(new TestNamedItem("second")));
+            Assert.Equal(2, objList.Count);
         }
 
         [Fact]
