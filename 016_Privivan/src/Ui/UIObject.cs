@@ -1621,7 +1621,7 @@ namespace Privivan.Ui
                     using (IAsyncInvokeManager objInvokes = objProvider.CreateInvokeManager())
                     {
                         this.EnsureLoadedAsync(objInvokes);
-                        objInvokes.WaitAllCompletedOrAborted();
+                        objInvokes.WaitAllCompletedOrAborted(EAsyncInvokeWaitMode.MethodAndCallback);
                         objInvokes.EndInvoke();
                     }
                 }
