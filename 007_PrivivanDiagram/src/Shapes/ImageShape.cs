@@ -15,7 +15,6 @@ using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
 using Privivan.Ui;
-using Privivan.Ui.Data;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Serialization;
 
@@ -29,7 +28,7 @@ namespace Privivan.Diagram.Shapes
 	[ShapeDesigner(typeof(ImageShapeDesigner))]
 	[UIObjectName(typeof(ImageShape), "DisplayName", Default = true)]
 	[UIObjectName(typeof(ImageShape), "DisplayNamePlural", Plural = true)]
-	public class ImageShape : RectangleShape, IImageShape
+	public class ImageShape : RectangleShape, IImageShape, IInPlaceEditableShape
 	{
 		#region Fields /////////////////////////////////////////////////
 		private readonly object m_objLock = new object();
@@ -116,7 +115,7 @@ namespace Privivan.Diagram.Shapes
 					var eResult = f.ShowDialog(objControl);
 					// The transaction is applied with the dialog result, so a cancelled dialog can
 					// roll back the corrections made on the shape.
-					objTransaction.Apply(eResult);
+					objTransaction.Apply(eResult == System.Windows.Forms.DialogResult.OK);
 				}
 			}
 		}
@@ -568,7 +567,7 @@ namespace Privivan.Diagram.Shapes
 		/// </summary>
 		/// <value>The image.</value>
 		[Category("Appearance")]
-		[Editor(typeof(ImageEditor), typeof(UITypeEditor))]
+		[Editor(typeof(Privivan.ComponentModel.Design.ImageEditor), typeof(UITypeEditor))]
 		[TypeConverter(typeof(SimpleImageConverter))]
 		[DefaultValue(null)]
 		[Browsable(false)]
