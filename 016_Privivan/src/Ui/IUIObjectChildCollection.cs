@@ -28,7 +28,7 @@ namespace Privivan.Ui
       /// <summary>
       /// Gets owner of this collection
       /// </summary>
-      [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), UISerializableProperty(EUISerializationVisibility.Setter)]
+      [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), UISerializableProperty(EUISerializationVisibility.Hidden)]
       IUIObject Owner
       {
          // Browsable(false) and DesignerSerializationVisibility.Hidden keep Owner out of the

@@ -266,7 +266,7 @@ namespace Privivan.Ui
 		/// <value><b>true</b> if this element supports parents; otherwise <b>false</b>.</value>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public virtual bool SupportsParents
 		{
 			// Overrides that return false mean the element is never expected to be placed under
@@ -280,7 +280,7 @@ namespace Privivan.Ui
 		/// <value><b>true</b> if this element supports multiple parents; otherwise <b>false</b>.</value>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public virtual bool SupportsMultipleParents
 		{
 			// With the default false, Parents holds at most one entry in normal use, which is what
@@ -294,7 +294,7 @@ namespace Privivan.Ui
 		/// <value><b>true</b> if this element supports children; otherwise <b>false</b>.</value>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public virtual bool SupportsChildren
 		{
 			// Children is still created on demand even when this is false; HasChildren and
@@ -310,7 +310,7 @@ namespace Privivan.Ui
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public ParentCollection Parents
 		{
 			// The collection is created under the lock but returned outside it; the lock only
@@ -338,7 +338,7 @@ namespace Privivan.Ui
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public bool HasChildren
 		{
 			get
@@ -450,7 +450,7 @@ namespace Privivan.Ui
 		/// </remarks>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public IUIElement Parent
 		{
 			get
@@ -483,7 +483,7 @@ namespace Privivan.Ui
 		/// </remarks>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public virtual int Index
 		{
 			get
@@ -954,7 +954,7 @@ namespace Privivan.Ui
 
 			[Browsable(false)]
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-			[UISerializableProperty(EUISerializationVisibility.None)]
+			[UISerializableProperty(EUISerializationVisibility.Hidden)]
 			public IUIElement Owner { get { return m_objOwner; } }
 
 			/// <summary>
