@@ -295,8 +295,6 @@ namespace Privivan.Ui.Forms.Twain.Api
         {
             public short Whole;
             public ushort Frac;
-
-            public float ToFloat() => Whole + Frac / 65536f;
         }
 
         /// <summary>TW_IMAGEINFO.</summary>

@@ -22,11 +22,6 @@ namespace Privivan.Windows.Win32
 		/// <summary>The device context; IntPtr.Zero once disposed.</summary>
 		public IntPtr Value => m_hDC;
 
-		public static implicit operator IntPtr(GraphicsHdc objHdc)
-		{
-			return objHdc != null ? objHdc.Value : IntPtr.Zero;
-		}
-
 		public void Dispose()
 		{
 			if (m_hDC != IntPtr.Zero)

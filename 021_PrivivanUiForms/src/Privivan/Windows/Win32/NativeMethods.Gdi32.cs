@@ -371,11 +371,6 @@ namespace Privivan.Windows.Win32
 				eDx = arrElements[4];
 				eDy = arrElements[5];
 			}
-
-			public Matrix ToMatrix()
-			{
-				return new Matrix(eM11, eM12, eM21, eM22, eDx, eDy);
-			}
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "GetWorldTransform")]

@@ -198,11 +198,6 @@ namespace Privivan.Windows.Win32
 				return new SizeF(Width, Height);
 			}
 
-			public static implicit operator Size(SIZE sz)
-			{
-				return sz.ToSize();
-			}
-
 			public override string ToString()
 			{
 				return "{Width=" + Width + ",Height=" + Height + "}";
