@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Privivan.Calendar.Recurrence;
-using Privivan.Core;
 using Privivan.Ui.Forms.Controls;
 
 namespace Privivan.Ui.Forms
@@ -556,7 +555,7 @@ namespace Privivan.Ui.Forms
             //
             tabPattern.BackColor = Color.Transparent;
             tabPattern.BorderColor = Color.FromArgb(127, 157, 185);
-            tabPattern.BorderStyle = ETabBorderStyle.Solid;
+            tabPattern.BorderStyle = ETabBorderStyle.SolidLeft;
             tabPattern.Controls.Add(tpDaily);
             tabPattern.Controls.Add(tpWeekly);
             tabPattern.Controls.Add(tpMonthly);

@@ -1,5 +1,4 @@
 using Privivan.ComponentModel;
-using Privivan.ComponentModel.Serialization;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
@@ -328,7 +327,7 @@ namespace Privivan.Drawing.Transform
 				SizeF szAbsShapeSizeRatio = SizeUtility.AbsF(szShapeSizeRatio);
 
 
-				RectangleF rcNewBounds = rcOldBounds.ScaleF(szAbsShapeSizeRatio);
+				RectangleF rcNewBounds = RectangleUtility.ScaleF(rcOldBounds, szAbsShapeSizeRatio);
 
 				if (szShapeSizeRatio.Width < 0)
 				{
