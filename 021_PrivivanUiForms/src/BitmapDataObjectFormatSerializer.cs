@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Privivan.Drawing;
 using Privivan.Io;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 
 namespace Privivan.Ui.Forms
 {

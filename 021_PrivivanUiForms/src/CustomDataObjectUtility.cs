@@ -5,10 +5,10 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using Privivan.Collections;
 using Privivan.Drawing;
-using Privivan.IO;
 using Privivan.Io;
 using Privivan.Resource;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 using DataObject = System.Windows.Forms.DataObject;
 using IDataObject = System.Windows.Forms.IDataObject;
 

@@ -11,6 +11,7 @@ namespace Privivan.Ui.Forms
     using Privivan.Text;
     using Privivan.Ui;
     using Privivan.Windows.Win32;
+    using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 
     [DebuggerDisplay("{GetType().Name}, Name = {FormatName}, Serializer = {Serializer}")]
     public class DataObjectFormat

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices.ComTypes;
 using Privivan.Collections;
 using System.Runtime.InteropServices;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 using System.Linq;
 using System.IO;
 using System.Globalization;

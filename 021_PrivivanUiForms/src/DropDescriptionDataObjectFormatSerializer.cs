@@ -4,6 +4,7 @@ using System.Runtime.InteropServices.ComTypes;
 using Privivan.Io;
 using Privivan.Text;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 
 namespace Privivan.Ui.Forms
 {

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Privivan.Io;
 using Privivan.Text;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 
 namespace Privivan.Ui.Forms
 {

@@ -1,5 +1,6 @@
 using Privivan.Drawing;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 using System;
 using System.Runtime.Versioning;
 using System.Runtime.InteropServices;

@@ -1,6 +1,7 @@
 using Privivan.Drawing;
 using Privivan.Io;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;

@@ -470,7 +470,7 @@ namespace Privivan.Ui.Forms
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        [UISerializableProperty(EUISerializationVisibility.None)]
+        [UISerializableProperty(EUISerializationVisibility.Hidden)]
         public OLE.IOleClientSite ClientSite
         {
             get => m_objOleClientSite;

@@ -8,6 +8,7 @@ using Privivan.Collections;
 using System.Runtime.InteropServices.ComTypes;
 using Privivan.Text;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 using Privivan.Windows;
 using System.Security.Permissions;
 using IDataObject = System.Runtime.InteropServices.ComTypes.IDataObject;

@@ -2,6 +2,7 @@ using System.Runtime.InteropServices.ComTypes;
 using Privivan.Io;
 using System.IO;
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 
 namespace Privivan.Ui.Forms
 {

@@ -70,7 +70,7 @@ namespace Privivan.Ui.Forms
     /// </summary>
     private GraphicsCanvas m_objRender;
 
-    private ESpeechBalloonTailLocation m_intTailLocation = ESpeechBalloonTailLocation.LeftTop;
+    private ESpeechBalloonTailLocation m_intTailLocation = ESpeechBalloonTailLocation.LeftNear;
     private Size m_szTailSize = DefaultTailSize;
     private int m_intBallonCornerSize = DefaultBalloonCornerSize;
     private int m_intTailEdgeOffset = DefaultTailEdgeOffset;
@@ -239,7 +239,7 @@ namespace Privivan.Ui.Forms
     /// <summary>
     /// Gets or sets the tail location.
     /// </summary>
-    [System.ComponentModel.DefaultValue(ESpeechBalloonTailLocation.LeftTop)]
+    [System.ComponentModel.DefaultValue(ESpeechBalloonTailLocation.LeftNear)]
     public ESpeechBalloonTailLocation TailLocation
     {
       get
@@ -459,7 +459,7 @@ namespace Privivan.Ui.Forms
 
     /// <summary>
     /// Gets or sets the tail edge offset. The offset from the speech balloons bottom (or left) edge, if
-    /// <see cref="SpeechBalloonControl.TailLocation"/> is <see cref="ESpeechBalloonTailLocation.Bottom"/> (or <see cref="ESpeechBalloonTailLocation.Left"/>).
+    /// <see cref="SpeechBalloonControl.TailLocation"/> is <see cref="ESpeechBalloonTailLocation.BottomCenter"/> (or <see cref="ESpeechBalloonTailLocation.LeftCenter"/>).
     /// </summary>
     [System.ComponentModel.DefaultValue(DefaultTailEdgeOffset)]
     public int TailEdgeOffset
@@ -676,12 +676,12 @@ namespace Privivan.Ui.Forms
       // before the base measures the content.
       switch (this.TailLocation)
       {
-        case ESpeechBalloonTailLocation.LeftBottom:
-        case ESpeechBalloonTailLocation.LeftMedium:
-        case ESpeechBalloonTailLocation.LeftTop:
-        case ESpeechBalloonTailLocation.RightBottom:
-        case ESpeechBalloonTailLocation.RightMedium:
-        case ESpeechBalloonTailLocation.RightTop:
+        case ESpeechBalloonTailLocation.LeftFar:
+        case ESpeechBalloonTailLocation.LeftCenter:
+        case ESpeechBalloonTailLocation.LeftNear:
+        case ESpeechBalloonTailLocation.RightFar:
+        case ESpeechBalloonTailLocation.RightCenter:
+        case ESpeechBalloonTailLocation.RightNear:
           // Example: 200 pixels available, a tail height of 20 and a border of 1 leave 179 pixels
           // for the text.
           e.DisplaySize = new Size(e.DisplaySize.Width - ( this.TailSize.Height + intBorder ), e.DisplaySize.Height);
@@ -694,14 +694,14 @@ namespace Privivan.Ui.Forms
       // sizes the height freely.
       switch (this.TailLocation)
       {
-        case ESpeechBalloonTailLocation.Bottom:
-        case ESpeechBalloonTailLocation.BottomLeft:
-        case ESpeechBalloonTailLocation.BottomRight:
+        case ESpeechBalloonTailLocation.BottomCenter:
+        case ESpeechBalloonTailLocation.BottomNear:
+        case ESpeechBalloonTailLocation.BottomFar:
           szProposed.Height += this.TailSize.Height + intBorder;
           break;
-        case ESpeechBalloonTailLocation.Top:
-        case ESpeechBalloonTailLocation.TopLeft:
-        case ESpeechBalloonTailLocation.TopRight:
+        case ESpeechBalloonTailLocation.TopCenter:
+        case ESpeechBalloonTailLocation.TopNear:
+        case ESpeechBalloonTailLocation.TopFar:
           szProposed.Height += this.TailSize.Height + intBorder;
           break;        
       }

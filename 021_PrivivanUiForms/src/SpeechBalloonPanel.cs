@@ -13,7 +13,7 @@ namespace Privivan.Ui.Forms
   /// </summary>
   public class SpeechBalloonPanel : TransparentPanel
   {
-    private ESpeechBalloonTailLocation m_intTailLocation = ESpeechBalloonTailLocation.LeftTop;
+    private ESpeechBalloonTailLocation m_intTailLocation = ESpeechBalloonTailLocation.LeftNear;
     private Size m_szTailSize = SpeechBalloonControl.DefaultTailSize;
     /// <summary>
     /// The panel keeps its own border colour and size, because it has no HelpBox base to hold them.
@@ -111,7 +111,7 @@ namespace Privivan.Ui.Forms
     /// <summary>
     /// Gets or sets the tail location.
     /// </summary>
-    [System.ComponentModel.DefaultValue(ESpeechBalloonTailLocation.LeftTop)]
+    [System.ComponentModel.DefaultValue(ESpeechBalloonTailLocation.LeftNear)]
     public ESpeechBalloonTailLocation TailLocation
     {
       get
@@ -458,7 +458,7 @@ namespace Privivan.Ui.Forms
 
     /// <summary>
     /// Gets or sets the tail edge offset. The offset from the speech balloons bottom (or left) edge, if
-    /// <see cref="SpeechBalloonControl.TailLocation"/> is <see cref="ESpeechBalloonTailLocation.Bottom"/> (or <see cref="ESpeechBalloonTailLocation.Left"/>).
+    /// <see cref="SpeechBalloonControl.TailLocation"/> is <see cref="ESpeechBalloonTailLocation.BottomCenter"/> (or <see cref="ESpeechBalloonTailLocation.LeftCenter"/>).
     /// </summary>
     [System.ComponentModel.DefaultValue(SpeechBalloonControl.DefaultTailEdgeOffset)]
     public int TailEdgeOffset

@@ -1,4 +1,5 @@
 using Privivan.Windows.Win32;
+using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 using System.Text;
 using System.IO;
 using System.Runtime.InteropServices.ComTypes;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Privivan.Serialization;
 using Privivan.Collections;
 
 namespace Privivan.Ui.Forms;

@@ -9,9 +9,9 @@ namespace Privivan.Ui.Forms
     using System.Text;
     using System.Windows.Forms;
     using Privivan.Collections;
-    using Privivan.Core;
     using Privivan.Io;
     using Privivan.Windows.Win32;
+    using NativeMethods = Privivan.Windows.Win32.NativeMethods;
 
     /// <summary>
     /// Clipboard format serializer for virtual file drop data.

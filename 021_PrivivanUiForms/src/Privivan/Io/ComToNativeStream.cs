@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using Privivan.Windows.Win32;
+using Win32 = Privivan.Windows.Win32.NativeMethods;
 using STATSTG = System.Runtime.InteropServices.ComTypes.STATSTG;
 
 namespace Privivan.Io
@@ -11,17 +11,17 @@ namespace Privivan.Io
     /// </summary>
     public class ComToNativeStream : Stream
     {
-        private NativeMethods.IStream m_objComStream;
+        private Win32.IStream m_objComStream;
         private readonly EComStreamOptions m_intOptions;
 
-        public ComToNativeStream(NativeMethods.IStream objComStream, EComStreamOptions intOptions)
+        public ComToNativeStream(Win32.IStream objComStream, EComStreamOptions intOptions)
         {
             m_objComStream = objComStream ?? throw new ArgumentNullException(nameof(objComStream));
             m_intOptions = intOptions;
         }
 
         /// <summary>The COM stream.</summary>
-        public NativeMethods.IStream ComStream => m_objComStream ?? throw new ObjectDisposedException(GetType().Name);
+        public Win32.IStream ComStream => m_objComStream ?? throw new ObjectDisposedException(GetType().Name);
 
         public EComStreamOptions Options => m_intOptions;
 
@@ -104,7 +104,7 @@ namespace Privivan.Io
         {
             if (CanWrite && !HasOption(EComStreamOptions.Direct))
             {
-                ComStream.Commit(NativeMethods.STGC.DEFAULT);
+                ComStream.Commit(Win32.STGC.DEFAULT);
             }
         }
 
