@@ -1,13 +1,10 @@
-using System.IO;
-
 namespace Privivan.Ui.Forms
 {
     /// <summary>
-    /// A virtual file dropped on the program, whose contents are read from the data object.
+    /// A virtual file dropped on the program, whose contents (GetStream) are read from the data
+    /// object's FileContents format at the file's index.
     /// </summary>
-    public interface IVirtualFileDropGet : IVirtualFileDrop
+    public interface IVirtualFileDropGet : IFileStreamDrop
     {
-        /// <summary>The contents of the file (the FileContents format at the file's index).</summary>
-        Stream GetStream();
     }
 }
