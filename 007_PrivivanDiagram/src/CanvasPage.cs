@@ -501,7 +501,7 @@ namespace Privivan.Diagram
 		[TypeConverter(typeof(PointFConverter))]
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Client)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public sealed override PointF Location
 		{
 			// The page always sits at the origin. Its size follows only from PaperSize and
@@ -513,7 +513,7 @@ namespace Privivan.Diagram
 		[Browsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Client)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public sealed override SizeF Size
 		{
 			// A landscape page swaps the paper width and height. For example, 210 × 297 becomes
@@ -572,7 +572,7 @@ namespace Privivan.Diagram
 			}
 		}
 
-		public void SnapToGrid(ref PointF pntInOutPageClientLocation, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGrid(ref PointF pntInOutPageClientLocation, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(szGridSize.Width > 0 && szGridSize.Height > 0)
 			{
@@ -584,7 +584,7 @@ namespace Privivan.Diagram
 			}
 		}
 
-		public void SnapToGrid(ref PointF pntInOutPageClientLocation, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGrid(ref PointF pntInOutPageClientLocation, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			// The overloads without a grid size snap only when UseGrid is on, and then use
 			// GridSize. When UseGrid is off the value is returned unchanged.
@@ -592,19 +592,19 @@ namespace Privivan.Diagram
 				this.SnapToGrid(ref pntInOutPageClientLocation, this.GridSize, intSnapMode);
 		}
 
-		public PointF SnapToGrid(PointF pntPageClientLocation, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public PointF SnapToGrid(PointF pntPageClientLocation, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			SnapToGrid(ref pntPageClientLocation, intSnapMode);
 			return pntPageClientLocation;
 		}
 
-		public PointF SnapToGrid(PointF pntPageClientLocation, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public PointF SnapToGrid(PointF pntPageClientLocation, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			SnapToGrid(ref pntPageClientLocation, in szGridSize, intSnapMode);
 			return pntPageClientLocation;
 		}
 
-		public void SnapToGrid(ref RectangleF rcInOutBounds, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGrid(ref RectangleF rcInOutBounds, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(szGridSize.Width > 0 && szGridSize.Height > 0)
 			{
@@ -613,25 +613,25 @@ namespace Privivan.Diagram
 			}
 		}
 
-		public void SnapToGrid(ref RectangleF rcInOutBounds, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGrid(ref RectangleF rcInOutBounds, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(this.UseGrid)
 				this.SnapToGrid(ref rcInOutBounds, this.GridSize, intSnapMode);
 		}
 
-		public RectangleF SnapToGrid(RectangleF rcBounds, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public RectangleF SnapToGrid(RectangleF rcBounds, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			SnapToGrid(ref rcBounds, intSnapMode);
 			return rcBounds;
 		}
 
-		public RectangleF SnapToGrid(RectangleF rcBounds, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public RectangleF SnapToGrid(RectangleF rcBounds, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			SnapToGrid(ref rcBounds, in szGridSize, intSnapMode);
 			return rcBounds;
 		}
 
-		public void SnapToGrid(ref SizeF rcInOutItemSize, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGrid(ref SizeF rcInOutItemSize, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(szGridSize.Width > 0 && szGridSize.Height > 0)
 			{
@@ -640,25 +640,25 @@ namespace Privivan.Diagram
 			}
 		}
 
-		public void SnapToGrid(ref SizeF rcInOutItemSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGrid(ref SizeF rcInOutItemSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(this.UseGrid)
 				this.SnapToGrid(ref rcInOutItemSize, this.GridSize, intSnapMode);
 		}
 
-		public SizeF SnapToGrid(SizeF rcItemSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public SizeF SnapToGrid(SizeF rcItemSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			SnapToGrid(ref rcItemSize, intSnapMode);
 			return rcItemSize;
 		}
 
-		public SizeF SnapToGrid(SizeF rcItemSize, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public SizeF SnapToGrid(SizeF rcItemSize, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			SnapToGrid(ref rcItemSize, in szGridSize, intSnapMode);
 			return rcItemSize;
 		}
 
-		public float SnapToGridX(float fltValue, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public float SnapToGridX(float fltValue, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			// Only the width is checked here, so a grid of (10, 0) still snaps X, even though the
 			// point and rectangle overloads skip it entirely.
@@ -667,46 +667,46 @@ namespace Privivan.Diagram
 			return fltValue;
 		}
 
-		public float SnapToGridX(float fltValue, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public float SnapToGridX(float fltValue, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(this.UseGrid)
 				return this.SnapToGridX(fltValue, this.GridSize, intSnapMode);
 			return fltValue;
 		}
 
-		public float SnapToGridY(float fltValue, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public float SnapToGridY(float fltValue, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(szGridSize.Height > 0)
 				return TransformationUtility.SnapToGridF(fltValue, szGridSize.Height, intSnapMode);
 			return fltValue;
 		}
 
-		public float SnapToGridY(float fltValue, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public float SnapToGridY(float fltValue, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(this.UseGrid)
 				return this.SnapToGridY(fltValue, this.GridSize, intSnapMode);
 			return fltValue;
 		}
 
-		public void SnapToGridX(ref PointF pntInOutPageClientLocation, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGridX(ref PointF pntInOutPageClientLocation, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(this.UseGrid)
 				this.SnapToGridX(ref pntInOutPageClientLocation, this.GridSize, intSnapMode);
 		}
 
-		public void SnapToGridX(ref PointF pntInOutPageClientLocation, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGridX(ref PointF pntInOutPageClientLocation, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(szGridSize.Width > 0)
 				pntInOutPageClientLocation.X = TransformationUtility.SnapToGridF(pntInOutPageClientLocation.X, szGridSize.Width, intSnapMode);
 		}
 
-		public void SnapToGridY(ref PointF pntInOutPageClientLocation, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGridY(ref PointF pntInOutPageClientLocation, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(this.UseGrid)
 				this.SnapToGridY(ref pntInOutPageClientLocation, this.GridSize, intSnapMode);
 		}
 
-		public void SnapToGridY(ref PointF pntInOutPageClientLocation, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.MinRounded)
+		public void SnapToGridY(ref PointF pntInOutPageClientLocation, in SizeF szGridSize, ESnapToGridMode intSnapMode = ESnapToGridMode.Round)
 		{
 			if(szGridSize.Height > 0)
 				pntInOutPageClientLocation.Y = TransformationUtility.SnapToGridF(pntInOutPageClientLocation.Y, szGridSize.Height, intSnapMode);
@@ -726,7 +726,7 @@ namespace Privivan.Diagram
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		[UISerializableProperty(EUISerializationVisibility.ClientContent)]
+		[UISerializableProperty(EUISerializationVisibility.Content)]
 		public CanvasPagePrintDocument PrintDocument
 		{ get
 			{
@@ -798,7 +798,7 @@ namespace Privivan.Diagram
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		[UISerializableProperty(EUISerializationVisibility.ClientContent)]
+		[UISerializableProperty(EUISerializationVisibility.Content)]
 		public CanvasPageRenderDocument RenderDocument
 		{ get
 			{
@@ -1021,7 +1021,7 @@ namespace Privivan.Diagram
 		[Browsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Client)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public virtual EScaleUnit Unit
 		{ get { return PaperSize.Unit; } }
 

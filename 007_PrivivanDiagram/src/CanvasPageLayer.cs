@@ -40,14 +40,14 @@ namespace Privivan.Diagram
 		/// Gets the kind of the layer.
 		/// </summary>
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public abstract ECanvasPageLayerType LayerType { get; }
 
 		/// <summary>
 		/// Gets the page the layer belongs to, or null while it has none.
 		/// </summary>
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public CanvasPage Page
 		{
 			get { return this.Parent as CanvasPage; }
@@ -118,7 +118,7 @@ namespace Privivan.Diagram
 		/// Gets a value indicating whether the page layout changed notice is suspended.
 		/// </summary>
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public bool IsPageLayoutChangedEventSuspended
 		{
 			get { return m_objPageLayoutChangedSuspended.IsSuspended; }

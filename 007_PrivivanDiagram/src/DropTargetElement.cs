@@ -54,7 +54,7 @@ namespace Privivan.Diagram {
 		///	</summary>
 		[Browsable(false)]
 		[DefaultValue(false)]
-		[UISerializableProperty(EUISerializationVisibility.Always)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public virtual bool AllowDrop {
 			get { return m_bAllowDrop; }
 			set { m_bAllowDrop = value; }

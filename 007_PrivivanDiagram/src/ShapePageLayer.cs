@@ -42,7 +42,7 @@ namespace Privivan.Diagram
 		/// Gets the shapes of the layer.
 		/// </summary>
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public ShapeCollection Shapes
 		{
 			get { return (ShapeCollection)this.Children; }
@@ -52,7 +52,7 @@ namespace Privivan.Diagram
 		/// Gets a value indicating whether the shapes of the layer can be selected.
 		/// </summary>
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public virtual bool AreShapesSelectable
 		{
 			get { return this.IsSelectable; }

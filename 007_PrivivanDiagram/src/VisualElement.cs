@@ -88,7 +88,7 @@ namespace Privivan.Diagram
 		protected abstract ElementGeometry2D CreateGeometryInstance(
 			ElementTransform2D objTransform);
 
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]
 		protected bool HasGeometry => m_objGeometry != null;
@@ -97,7 +97,7 @@ namespace Privivan.Diagram
 		/// Created on first access: the transform comes first because the geometry is built from
 		/// it, so overriding CreateTransformInstance changes every geometry this element creates.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]
 		public ElementGeometry2D Geometry
@@ -113,7 +113,7 @@ namespace Privivan.Diagram
 			    return m_objGeometry;
 			}
 		}
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]
 		public Path2D TransformedPath => this.Geometry.TransformedPath;
@@ -130,7 +130,7 @@ namespace Privivan.Diagram
 			}
 		}
 
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]
 		public Region TransformedRegion => this.Geometry.TransformedRegion;
@@ -191,7 +191,7 @@ namespace Privivan.Diagram
 		[Category("Appearance")]
 		[TypeConverter(typeof(RotationConverter))]
 		[Editor(typeof(RotationEditor), typeof(UITypeEditor))]
-		[UISerializableProperty(EUISerializationVisibility.Public)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[DefaultValue(0.0f)]
 		public virtual float Rotation
 		{
@@ -218,7 +218,7 @@ namespace Privivan.Diagram
 		public virtual bool IsSelectable => true;
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Public)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[DefaultValue(DefaultAllowCopy)]
 		public virtual bool AllowCopy
 		{
@@ -234,7 +234,7 @@ namespace Privivan.Diagram
 			}
 		}
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Public)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[DefaultValue(DefaultAllowDrag)]
 		public virtual bool AllowDrag
 		{
@@ -256,7 +256,7 @@ namespace Privivan.Diagram
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Public)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[DefaultValue(DefaultIgnoreLock)]
 		public bool IgnoreLock
 		{
@@ -272,7 +272,7 @@ namespace Privivan.Diagram
 			}
 		}
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Public)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[DefaultValue(DefaultLocked)]
 		public virtual bool Locked
 		{
@@ -293,7 +293,7 @@ namespace Privivan.Diagram
 		}
 
 		[Browsable(true)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		[PropertyOrder(0)]
 		public override PointF Location 
 		{
@@ -316,7 +316,7 @@ namespace Privivan.Diagram
 		
 		[Browsable(true)]
 		[TypeConverter(typeof(LockAspectRatioScaleUnitSizeFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		[PropertyOrder(1)]
 		public override SizeF Size
 		{
@@ -338,7 +338,7 @@ namespace Privivan.Diagram
 		[Category("Layout")]
 		[DisplayName("Lock aspect ratio")]
 		[DefaultValue(DefaultLockAspectRatio)]
-		[UISerializableProperty(EUISerializationVisibility.Public)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[PropertyOrder(3)]
 		public virtual bool LockAspectRatio
 		{
@@ -349,7 +349,7 @@ namespace Privivan.Diagram
 
 		[Browsable(false)]
 		[TypeConverter(typeof(RectangleFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.Public)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public virtual RectangleF Bounds
 		{
 			// Reads as empty when bounds are not supported, so assigning any non-empty value then
@@ -707,12 +707,12 @@ namespace Privivan.Diagram
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public virtual bool SupportsScrolling => false;
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public PointF ScrollPosition
 		{
 			get => m_pntScrollPosition;

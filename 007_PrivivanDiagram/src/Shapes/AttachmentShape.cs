@@ -271,7 +271,7 @@ namespace Privivan.Diagram.Shapes
         [DisplayName("Text Style")]
         [PropertyGridExpandedProperty(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [UISerializableProperty(EUISerializationVisibility.Serialized)]
+        [UISerializableProperty(EUISerializationVisibility.Content)]
         public virtual ShapeTextStyle TextStyle
         {
             get

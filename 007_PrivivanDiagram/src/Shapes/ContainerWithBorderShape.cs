@@ -136,7 +136,7 @@ namespace Privivan.Diagram.Shapes
         /// The border to be used to paint the control borders.
         /// </summary>
         [Category("Appearance")]
-        [UISerializableProperty(EUISerializationVisibility.DesignerWindow)]
+        [UISerializableProperty(EUISerializationVisibility.Visible)]
         public RectangleBorder2D Border
         {
             get

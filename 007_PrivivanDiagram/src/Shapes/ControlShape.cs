@@ -195,7 +195,7 @@ namespace Privivan.Diagram.Shapes
         /// The fill to be used to paint the backgound of the shape.
         /// </summary>
         [Category("Appearance")]
-        [UISerializableProperty(EUISerializationVisibility.DesignerWindow)]
+        [UISerializableProperty(EUISerializationVisibility.Visible)]
         public virtual Brush2D Fill
         {
             get

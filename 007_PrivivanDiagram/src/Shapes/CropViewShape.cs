@@ -124,7 +124,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public CropImageShape CropImageShape
 		{
 			get { return m_objCropImageShape; }
@@ -138,7 +138,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public ImageShape SourceImageShape
 		{
 			get { return m_objCropImageShape == null ? null : m_objCropImageShape.SourceImageShape; }
@@ -377,7 +377,7 @@ namespace Privivan.Diagram.Shapes
 		#region - - -   A S S O C I A T E D   P R O P E R T I E S   - - -
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public ImageShape SourceImageShape
 		{
 			get { return m_objSourceImageShape; }
@@ -391,7 +391,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public CropViewShape ViewShape
 		{
 			get { return m_objViewShape; }
@@ -405,7 +405,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public Design.CropViewPreviewShape ViewPreviewShape
 		{
 			get { return m_objViewPreviewShape; }

@@ -251,7 +251,7 @@ namespace Privivan.Diagram.Shapes
 		[DisplayName("Shape")]
 		[Category("Appearance")]
 		[DefaultValue(DefaultCropShapeType)]
-		[UISerializableProperty(EUISerializationVisibility.Default)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public virtual EImageCropShapeType CropShapeType
 		{
 			get { return m_intCropShapeType; }

@@ -147,7 +147,7 @@ namespace Privivan.Diagram.Shapes
 		[DisplayName("Text Style")]
 		[PropertyGridExpandedProperty(true)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		[UISerializableProperty(EUISerializationVisibility.FileOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Content)]
 		public virtual ShapeTextStyle TextStyle
 		{
 			// The style is created on first access, using the shared default control font, which

@@ -55,7 +55,7 @@ namespace Privivan.Diagram.Shapes
     private string m_strTooltipText = null;
 
     [Browsable(false)]
-    [UISerializableProperty(EUISerializationVisibility.Never)]
+    [UISerializableProperty(EUISerializationVisibility.Hidden)]
     [AllowUndo(false)]
     public virtual string TooltipText
     {
@@ -84,7 +84,7 @@ namespace Privivan.Diagram.Shapes
     private string m_strTooltipTitle = null;
 
     [Browsable(false)]
-    [UISerializableProperty(EUISerializationVisibility.Never)]
+    [UISerializableProperty(EUISerializationVisibility.Hidden)]
     [AllowUndo(false)]
     public virtual string TooltipTitle
     {
@@ -111,7 +111,7 @@ namespace Privivan.Diagram.Shapes
 
     [Browsable(false)]
     [DefaultValue(ToolTipIcon.None)]
-    [UISerializableProperty(EUISerializationVisibility.Never)]
+    [UISerializableProperty(EUISerializationVisibility.Hidden)]
     [AllowUndo(false)]
     public virtual ToolTipIcon TooltipIcon
     {
@@ -438,7 +438,7 @@ namespace Privivan.Diagram.Shapes
     #region Children
 
     [Browsable(false)]
-    [UISerializableProperty(EUISerializationVisibility.Always)]
+    [UISerializableProperty(EUISerializationVisibility.Content)]
     public new ShapeCollection Children
     {
       get
@@ -793,7 +793,7 @@ namespace Privivan.Diagram.Shapes
     #region Parent
 
     [Browsable(false)]
-    [UISerializableProperty(EUISerializationVisibility.Never)]
+    [UISerializableProperty(EUISerializationVisibility.Hidden)]
     public new IShapeContainer Parent
     {
       get

@@ -87,7 +87,7 @@ namespace Privivan.Diagram.Shapes
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Internal)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public Font DefaultFont
 		{
 			get
@@ -115,7 +115,7 @@ namespace Privivan.Diagram.Shapes
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Internal)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public bool OwnsDefaultFont
 		{
 			get
@@ -154,7 +154,7 @@ namespace Privivan.Diagram.Shapes
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Internal)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public Color DefaultForeColor
 		{
 			get

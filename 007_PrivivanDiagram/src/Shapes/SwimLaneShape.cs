@@ -54,7 +54,7 @@ namespace Privivan.Diagram.Shapes
 		/// </summary>
 		[
 		DesignerSerializationVisibility(DesignerSerializationVisibility.Content),
-		UISerializableProperty(EUISerializationVisibility.Member),
+		UISerializableProperty(EUISerializationVisibility.Content),
 		Category("Appearance"),
 		PropertyGridExpandedProperty(true)
 		]

@@ -260,7 +260,7 @@ namespace Privivan.Diagram.Shapes
 					// back, so the new size lands on the grid.
 					PointF pntPageLocation = objPage.ElementToPage(
 						this, ETransformOptions.None, pntShapeLocation);
-					objPage.SnapToGrid(ref pntPageLocation, ESnapToGridMode.None);
+					objPage.SnapToGrid(ref pntPageLocation, ESnapToGridMode.Round);
 					pntShapeLocation = objPage.PageToElement(
 						this, ETransformOptions.None, pntPageLocation);
 
@@ -517,7 +517,7 @@ namespace Privivan.Diagram.Shapes
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		protected TableShapeChildCollection Cells
 		{
 			get
@@ -1560,7 +1560,7 @@ namespace Privivan.Diagram.Shapes
 			// The default header size is 4 inches, snapped to the grid width.
 			objHeader.Size = TransformationUtility.SnapToGridF(
 				ScaleUnitUtility.Convert(4.0f, EScaleUnit.Inch, objPage.Unit, null),
-				objPage.GridSize.Width, ESnapToGridMode.None);
+				objPage.GridSize.Width, ESnapToGridMode.Round);
 		}
 
 		protected void CreateDefaultRowsAndColumnsInternal(ShapePage objPage, string strRowNameFormat, string strColumnNameFormat)
@@ -2435,7 +2435,7 @@ namespace Privivan.Diagram.Shapes
 										// Get mousepoint relative to shape
 										Point pntScreenPosition = Control.MousePosition;
 										PointF pntPagePosition = objPageView.ScreenToPage(new GraphicsDpiProvider(objGraphics), in pntScreenPosition);
-										objPage.SnapToGrid(ref pntPagePosition, ESnapToGridMode.None);
+										objPage.SnapToGrid(ref pntPagePosition, ESnapToGridMode.Round);
 										PointF pntLocalPosition = objPage.PageToElement(
 											this, ETransformOptions.None, pntPagePosition);
 

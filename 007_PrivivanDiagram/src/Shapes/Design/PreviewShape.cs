@@ -75,7 +75,7 @@ namespace Privivan.Diagram.Shapes.Design
                 // Snapping uses 15-degree steps, so an angle of 37 snaps to the nearest multiple
                 // of 15.
                 if (intOptions.HasFlag(EShapeMoveHandleToOptions.SnapToGridOrObjects) == true)
-                    sngAngle = TransformationUtility.SnapToGridF(sngAngle, (float)15, ESnapToGridMode.None);
+                    sngAngle = TransformationUtility.SnapToGridF(sngAngle, (float)15, ESnapToGridMode.Round);
 
                 this.Rotation = sngAngle;
             }
@@ -102,8 +102,8 @@ namespace Privivan.Diagram.Shapes.Design
                 {
                     // The mouse point is snapped to the nearest grid line. The minimum size is
                     // snapped with Grow, so snapping never takes it below the real minimum.
-                    objPage.SnapToGrid(ref pntMouseMovePageClientLocation, ESnapToGridMode.None);
-                    objPage.SnapToGrid(ref szMinimum, ESnapToGridMode.Grow);
+                    objPage.SnapToGrid(ref pntMouseMovePageClientLocation, ESnapToGridMode.Round);
+                    objPage.SnapToGrid(ref szMinimum, ESnapToGridMode.Ceiling);
                 }
 
                 // Snap location to containing shape first
