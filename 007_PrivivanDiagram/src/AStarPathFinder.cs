@@ -41,7 +41,7 @@ namespace Privivan.Diagram
    {
       #region private fields
 
-      private const EElementBoundType2D DefaultShapeBoundType = EElementBoundType2D.ShapesOnlyVisible;
+      private const EElementBoundType2D DefaultShapeBoundType = EElementBoundType2D.TransformedPathBounds;
       private const EConnectonPointMode DefaultConnectonPointMode = EConnectonPointMode.All;
       private const int DefaultWaitTimeoutInMilliseconds = 2000;
 
@@ -280,7 +280,7 @@ namespace Privivan.Diagram
                   // Lines closer together than 2 mm, converted to the page unit, count as equal.
                   // The sort and the dedup below both use this tolerance, so near-identical edges
                   // merge into one grid row or column.
-                  FloatComparer objComparer = new FloatComparer(ScaleUnitUtility.Convert(2f, EScaleUnit.MilliMeter, objCurrentPage.Unit), ListSortDirection.Ascending);
+                  FloatComparer objComparer = new FloatComparer(ScaleUnitUtility.Convert(2f, EScaleUnit.Millimeter, objCurrentPage.Unit), ListSortDirection.Ascending);
                   List<float> objLines1 = new List<float>(objShapesLayer.Shapes.Count * 2);
                   List<float> objLines2 = new List<float>(objShapesLayer.Shapes.Count * 2);
 

@@ -448,8 +448,9 @@ namespace Privivan.Diagram
 			this.PerformLayout();
 			this.Invalidate();
 
-			if ((intOptions & EZoomOptions.SuppressZoomedEvent) != EZoomOptions.SuppressZoomedEvent)
-				this.OnZoomChanged(EventArgs.Empty);
+			// Every change is raised, also one made by the user through a zoom control: the other
+			// zoom controls follow it, and the one that made it gets the value it already holds.
+			this.OnZoomChanged(EventArgs.Empty);
 		}
 
 		/// <summary>

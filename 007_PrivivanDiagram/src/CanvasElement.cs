@@ -781,7 +781,7 @@ namespace Privivan.Diagram
 
 			// Only direct-child reorders affect this element's layout; deeper index changes are
 			// ignored here.
-			if (e.ChangedType == UIElement.EIndexChangedType.DirectChild)
+			if (e.ChangedType == UIElement.EIndexChangedType.Move)
 				PerformLayout();
 		}
 

@@ -173,7 +173,7 @@ namespace Privivan.Diagram
 		[DisplayName("Left Margin")]
 		[TypeConverter(typeof(Diagram.Design.ScaleUnitFloatConverter))]
 		[Privivan.ComponentModel.Required]
-		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = 0F, Maximum = nameof(GetMaximumMarginLeftInternal), MaximumType = Privivan.ComponentModel.ERangeValueSourceType.LocalMethod)]
+		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = 0F, Maximum = nameof(GetMaximumMarginLeftInternal), MaximumType = Privivan.ComponentModel.ERangeValueSourceType.Method)]
 		public float MarginLeft
 		{
 			get { return m_fltMarginLeft; }
@@ -214,7 +214,7 @@ namespace Privivan.Diagram
 		[DisplayName("Top Margin")]
 		[TypeConverter(typeof(Diagram.Design.ScaleUnitFloatConverter))]
 		[Privivan.ComponentModel.Required]
-		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = 0F, Maximum = nameof(GetMaximumMarginTopInternal), MaximumType = Privivan.ComponentModel.ERangeValueSourceType.LocalMethod)]
+		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = 0F, Maximum = nameof(GetMaximumMarginTopInternal), MaximumType = Privivan.ComponentModel.ERangeValueSourceType.Method)]
 		public float MarginTop
 		{
 			get { return m_fltMarginTop; }
@@ -247,7 +247,7 @@ namespace Privivan.Diagram
 		[DisplayName("Right Margin")]
 		[TypeConverter(typeof(Diagram.Design.ScaleUnitFloatConverter))]
 		[Privivan.ComponentModel.Required]
-		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = 0F, Maximum = nameof(GetMaximumMarginRightInternal), MaximumType = Privivan.ComponentModel.ERangeValueSourceType.LocalMethod)]
+		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = 0F, Maximum = nameof(GetMaximumMarginRightInternal), MaximumType = Privivan.ComponentModel.ERangeValueSourceType.Method)]
 		public float MarginRight
 		{
 			get { return m_fltMarginRight; }
@@ -280,7 +280,7 @@ namespace Privivan.Diagram
 		[DisplayName("Bottom Margin")]
 		[TypeConverter(typeof(Diagram.Design.ScaleUnitFloatConverter))]
 		[Privivan.ComponentModel.Required]
-		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = 0F, Maximum = nameof(GetMaximumMarginBottomInternal), MaximumType = Privivan.ComponentModel.ERangeValueSourceType.LocalMethod)]
+		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = 0F, Maximum = nameof(GetMaximumMarginBottomInternal), MaximumType = Privivan.ComponentModel.ERangeValueSourceType.Method)]
 		public float MarginBottom
 		{
 			get { return m_fltMarginBottom; }
@@ -341,7 +341,7 @@ namespace Privivan.Diagram
 		[DisplayName("Page Width")]
 		[TypeConverter(typeof(Diagram.Design.ScaleUnitFloatConverter))]
 		[Privivan.ComponentModel.Required]
-		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = nameof(GetMinimumPageWidthInternal), MinimumType = Privivan.ComponentModel.ERangeValueSourceType.LocalMethod)]
+		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = nameof(GetMinimumPageWidthInternal), MinimumType = Privivan.ComponentModel.ERangeValueSourceType.Method)]
 		public float PageWidth
 		{
 			get { return m_fltPageWidth; }
@@ -375,7 +375,7 @@ namespace Privivan.Diagram
 		[DisplayName("Page Height")]
 		[TypeConverter(typeof(Diagram.Design.ScaleUnitFloatConverter))]
 		[Privivan.ComponentModel.Required]
-		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = nameof(GetMinimumPageHeightInternal), MinimumType = Privivan.ComponentModel.ERangeValueSourceType.LocalMethod)]
+		[Privivan.ComponentModel.Range(typeof(CanvasPageSettings), Minimum = nameof(GetMinimumPageHeightInternal), MinimumType = Privivan.ComponentModel.ERangeValueSourceType.Method)]
 		public float PageHeight
 		{
 			get { return m_fltPageHeight; }

@@ -609,7 +609,7 @@ namespace Privivan.Diagram
             if(objPageSettings.PageWidth < sngMinimumUnit || objPageSettings.PageHeight < sngMinimumUnit)
             {
                 MessageBox.Show(this,
-                    "The page size must be larger than or equal to "+ScaleUnitUtility.ToString(sngMinimumUnit,System.Globalization.CultureInfo.CurrentCulture,intTargetUnit,intDisplayUnit,"0.##",EMeasurementType.Size)+".",
+                    "The page size must be larger than or equal to "+ScaleUnitUtility.ToString(sngMinimumUnit,System.Globalization.CultureInfo.CurrentCulture,intTargetUnit,intDisplayUnit,"0.##",EMeasurementType.Normal)+".",
                     "Page size",
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error);
@@ -625,7 +625,7 @@ namespace Privivan.Diagram
                 || objPageSettings.MarginTop+objPageSettings.MarginBottom > objPageSettings.PageHeight)
             {
                 MessageBox.Show(this,
-                    "The margins must be larger than or equal to 0 "+ScaleUnitUtility.ToString(intDisplayUnit,System.Globalization.CultureInfo.CurrentCulture,Privivan.Resource.EStringResourceOptions.None,EMeasurementType.Size)
+                    "The margins must be larger than or equal to 0 "+ScaleUnitUtility.ToString(intDisplayUnit,System.Globalization.CultureInfo.CurrentCulture,Privivan.Resource.EStringResourceOptions.None,EMeasurementType.Normal)
                     +", and must fit within the page size.",
                     "Margins",
                     MessageBoxButtons.OK,

@@ -122,12 +122,11 @@ namespace Privivan.Diagram
 
                 switch (intFormat)
                 {
-                    case EImageFormat.WindowsEnhancedMetafile:
-                        // EMF and EPS both need a metafile instance. Any other image type for
-                        // these formats is rejected.
+                    case EImageFormat.EnhMetafile:
+                        // EMF needs a metafile instance; any other image type is rejected.
                         if (objImage is Metafile objWmfImage)
                         {
-                            MetafileUtility.Save ( objWmfImage, strFilename, EMetafileType.Emf );
+                            MetafileUtility.Save ( objWmfImage, strFilename, EMetafileType.EnhMetafile );
                         }
                         else
                         {
@@ -135,15 +134,9 @@ namespace Privivan.Diagram
                         }
                         break;
                     case EImageFormat.EncapsulatedPostscript:
-                        if (objImage is Metafile objEpsImage)
-                        {
-                            MetafileUtility.Save(objEpsImage, strFilename, EMetafileType.Eps);
-                        }
-                        else
-                        {
-                            throw new ArgumentOutOfRangeException ( nameof ( intFormat ) );
-                        }
-                        break;
+                        // The metafile utility writes EMF and WMF only; no PostScript writer
+                        // exists, so an EPS file is refused rather than written as EMF.
+                        throw new NotSupportedException ( "Saving a page as Encapsulated PostScript is not supported." );
                     case EImageFormat.Png:
                         objImage.Save(strFilename, ImageFormat.Png);
                         break;

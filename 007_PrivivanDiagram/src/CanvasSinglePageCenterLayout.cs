@@ -14,7 +14,7 @@ namespace Privivan.Diagram {
 		public override RectangleF GetContentBoundsInScaleUnits( CanvasPageView objPageView, EShapeLayerBoundsOptions intOptions ) {
 			// The cast throws unless the page view is a ShapePageView.
 			ShapePageView objShapePageView = (ShapePageView)objPageView;
-			return objShapePageView.Page.Layers.GetBounds( objShapePageView, EElementBoundType2D.CoreAndStroke, intOptions );
+			return objShapePageView.Page.Layers.GetBounds( objShapePageView, EElementBoundType2D.TransformedPathBounds, intOptions );
 		}
 
 		protected override void OnContentLayout( ContentLayoutEventArgs e, CanvasControl objCanvasControl ) {

@@ -37,7 +37,7 @@ namespace Privivan.Diagram
         /// </summary>
         public Margins ToMargins()
         {
-            PaddingF objMargins = ScaleUnitUtility.Convert(this.Padding, this.Unit, EScaleUnit.TenthMillimeter, null);
+            PaddingF objMargins = ScaleUnitUtility.Convert(this.Padding, this.Unit, EScaleUnit.TenthsOfAMillimeter, null);
             // The Margins constructor takes its arguments in the order left, right, top, bottom,
             // which differs from the order this class uses.
             return new Margins((int)objMargins.Left, (int)objMargins.Right, (int)objMargins.Top, (int)objMargins.Bottom);

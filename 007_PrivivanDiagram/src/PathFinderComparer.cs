@@ -25,12 +25,12 @@ namespace Privivan.Diagram
 
             if (x == null)
             {
-                return ECompareResult.Less;
+                return ECompareResult.Smallest1;
             }
 
             if (y == null)
             {
-                return ECompareResult.Greater;
+                return ECompareResult.Smallest2;
             }
 
            int intX = x.PreviousNodeCost + x.GetDistanceToEndNode(EndNodeState);

@@ -316,7 +316,7 @@ namespace Privivan.Diagram
 
 		private static RectangleF GetArrangeBoundsInternal(IShape objShape)
 		{
-			return objShape.GetBounds(EElementBoundType2D.TransformedNormalizedBounds);
+			return objShape.GetBounds(EElementBoundType2D.TransformedPathBounds);
 		}
 
 		private static void MoveByInternal(IShape objShape, float fltDeltaX, float fltDeltaY)

@@ -1044,7 +1044,7 @@ namespace Privivan.Diagram
 				delegate (out ObjectDescriptor objOutObjectDescriptor)
 				{
 					ShapePage objPage = objPageView.Page;
-					RectangleF rcFrame = VisualElementUtility.GetParentBounds(arrSelectedShapes, objPage, EElementBoundType2D.Canvas2D);
+					RectangleF rcFrame = VisualElementUtility.GetParentBounds(arrSelectedShapes, objPage, EElementBoundType2D.TransformedPathBounds);
 					SizeF szFrame = rcFrame.Size;
 
 					objOutObjectDescriptor = new ObjectDescriptor()

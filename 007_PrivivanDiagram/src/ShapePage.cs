@@ -145,7 +145,7 @@ namespace Privivan.Diagram
 
         #endregion
 
-        public override RectangleF GetContentBoundsInScaleUnits() { return Layers.GetBounds(EElementBoundType2D.Physical, false); }
+        public override RectangleF GetContentBoundsInScaleUnits() { return Layers.GetBounds(EElementBoundType2D.TransformedPathBounds, false); }
 
         #region Object Creation
 

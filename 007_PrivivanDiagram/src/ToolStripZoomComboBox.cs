@@ -257,7 +257,7 @@ namespace Privivan.Diagram
                 {
                     // The fit mode and the factor are passed together; for a fit mode the factor
                     // is -1.
-                    objZoomProvider.Zoom(m_intAutoZoomType, m_fltZoomFactor, EZoomOptions.SuppressZoomedEvent);
+                    objZoomProvider.Zoom(m_intAutoZoomType, m_fltZoomFactor, EZoomOptions.ChangedByUser);
                 }
                 finally
                 {

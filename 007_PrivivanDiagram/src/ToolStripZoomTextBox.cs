@@ -169,9 +169,9 @@ namespace Privivan.Diagram
                 objZoomProvider.BeginUpdate();
                 try
                 {
-                    // SuppressZoomedEvent keeps the view from raising its own zoom event back at
-                    // this control while applying the value.
-                    objZoomProvider.Zoom(m_fltZoomFactor, EZoomOptions.SuppressZoomedEvent);
+                    // The value comes from the user. The view raises its zoom event back; this control
+                    // then gets the value it already holds.
+                    objZoomProvider.Zoom(m_fltZoomFactor, EZoomOptions.ChangedByUser);
                 }
                 finally
                 {

@@ -613,13 +613,13 @@ namespace Privivan.Diagram
 			// Elements that fail the option check never intersect, whatever their geometry.
 			if (this.CheckHitTestOptions(intOptions))
 			{
-				var intGeometryPathOptions = EGeometry2DHitTestOptions.Geometry;
+				var intGeometryPathOptions = EGeometry2DHitTestOptions.PathBounds;
 				
 				if ((intOptions & 
 				     EVisualElementHitTestOptions.GeometryPath) == 
 				    EVisualElementHitTestOptions.GeometryPath)
 				{
-					intGeometryPathOptions |= EGeometry2DHitTestOptions.GeometryPath;
+					intGeometryPathOptions |= EGeometry2DHitTestOptions.Path;
 				}
 				
 				return this.Geometry.IntersectsWith(rcIntersect, intGeometryPathOptions);
@@ -636,12 +636,12 @@ namespace Privivan.Diagram
 			{
 				return false;
 			}
-			var intGeometryPathOptions = EGeometry2DHitTestOptions.Geometry;
+			var intGeometryPathOptions = EGeometry2DHitTestOptions.PathBounds;
 			
 			if ((intOptions & EVisualElementHitTestOptions.GeometryPath) == 
 			    EVisualElementHitTestOptions.GeometryPath)
 			{
-				intGeometryPathOptions |= EGeometry2DHitTestOptions.GeometryPath;
+				intGeometryPathOptions |= EGeometry2DHitTestOptions.Path;
 			}
 			// Path and selection path options are added independently; the geometry test always
 			// stays included.
@@ -649,7 +649,7 @@ namespace Privivan.Diagram
 			    EVisualElementHitTestOptions.GeometrySelectionPath)
 			{
 				intGeometryPathOptions |= 
-					EGeometry2DHitTestOptions.GeometrySelectionPath;
+					EGeometry2DHitTestOptions.SelectionPath;
 			}
 			
 			return this.Geometry.IsVisible(
@@ -664,7 +664,7 @@ namespace Privivan.Diagram
 			IDpiProvider objDpiProvider, CanvasPageView objPageView)
 		{
 			// Uses the expanded rotated bounds so a rotated shape is fully repainted.
-			return this.GetBounds(EElementBoundType2D.ExpandedRotatedStrict);
+			return this.GetBounds(EElementBoundType2D.TransformedPathBounds);
 		}
 
 		public override bool SupportsTransform => true;

@@ -23,7 +23,7 @@ namespace Privivan.Diagram.Design {
 					// Converts from the system unit to the display unit. "0.##" asks for at most
 					// two decimals.
 					return Privivan.Drawing.ScaleUnitUtility.ToString(
-						value2, localizationCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Privivan.Drawing.EMeasurementType.Size);
+						value2, localizationCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Privivan.Drawing.EMeasurementType.Normal);
 				}
 			}
 			return base.ConvertTo(objContext, objCulture, value, objDestinationType);

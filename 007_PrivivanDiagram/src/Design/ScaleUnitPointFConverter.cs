@@ -87,8 +87,8 @@ namespace Privivan.Diagram.Design
                     if (Privivan.Drawing.ScaleUnitManagerUtility.TryGetScaleUnitManager(objServiceProvider, out objScaleUnitManager))
                     {
                         string strListSeparator = objRequiredCulture.TextInfo.ListSeparator;
-                        string strX = Privivan.Drawing.ScaleUnitUtility.ToString(ptValue.X, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Drawing.EMeasurementType.WithUnit);
-                        string strY = Privivan.Drawing.ScaleUnitUtility.ToString(ptValue.Y, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Drawing.EMeasurementType.WithUnit);
+                        string strX = Privivan.Drawing.ScaleUnitUtility.ToString(ptValue.X, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Drawing.EMeasurementType.Normal);
+                        string strY = Privivan.Drawing.ScaleUnitUtility.ToString(ptValue.Y, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Drawing.EMeasurementType.Normal);
                         // Joined with the list separator and a space so ConvertFrom can split it
                         // again.
                         return strX + strListSeparator + " " + strY;

@@ -126,8 +126,8 @@ namespace Privivan.Diagram.Design
                     if (Privivan.Drawing.ScaleUnitManagerUtility.TryGetScaleUnitManager(objServiceProvider, out objScaleUnitManager))
                     {
                         string strListSeparator = objRequiredCulture.TextInfo.ListSeparator;
-                        string strWidth = Privivan.Drawing.ScaleUnitUtility.ToString(szValue.Width, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Drawing.EMeasurementType.WithUnit);
-                        string strHeight = Privivan.Drawing.ScaleUnitUtility.ToString(szValue.Height, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Drawing.EMeasurementType.WithUnit);
+                        string strWidth = Privivan.Drawing.ScaleUnitUtility.ToString(szValue.Width, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Drawing.EMeasurementType.Normal);
+                        string strHeight = Privivan.Drawing.ScaleUnitUtility.ToString(szValue.Height, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Drawing.EMeasurementType.Normal);
                         // Each side is shown in the display unit with at most two decimals, joined
                         // by the list separator and a space, which ConvertFrom can read back.
                         return strWidth + strListSeparator + " " + strHeight;

@@ -250,11 +250,6 @@ namespace Privivan.Diagram.Forms
 					}
 					break;
 				}
-				case EListBaseChangedType.Clear:
-				{
-					AdjustSize();
-					break;
-				}
 			}
 		}
 	}

@@ -25,7 +25,7 @@ namespace Privivan.Diagram.Shapes
         /// <summary>
         /// Retrieves the available handles for a specified point.
         /// </summary>
-        /// <param name="intOptions">If <see cref="EShapeHandleOptions.TrackingOnly"/> is specified, the available handles are calculated for tracking the given shape. Otherwise, they are calculated for displaying and interacting with the given shape.</param>
+        /// <param name="intOptions">The handle options, passed on unchanged to the base designer.</param>
         /// <returns>An array of available handles.</returns>
         public override object [] GetHandles(EShapeHandleOptions intOptions)
         {

@@ -80,7 +80,7 @@ namespace Privivan.Diagram.Shapes
 			base.OnIndexChanged (e);
 
 			// Swap order of connector shape
-			if(e.ChangedType == EIndexChangedType.Swap)
+			if(e.ChangedType == EIndexChangedType.Move)
 			{
 				// On a swap, both endpoints are told about the index change, the location is
 				// recomputed, and the connector and both shapes are repainted.
@@ -111,8 +111,8 @@ namespace Privivan.Diagram.Shapes
 
 		public virtual void Connect(IShape objFromShape, IShape objToShape)
 		{
-			IConnectionPoint objSource = objFromShape.Designer.GetDefaultConnectionPoint(EConnectionPointDirection.Source);
-			IConnectionPoint objSink = objToShape.Designer.GetDefaultConnectionPoint(EConnectionPointDirection.Sink);
+			IConnectionPoint objSource = objFromShape.Designer.GetDefaultConnectionPoint(EConnectionPointDirection.Out);
+			IConnectionPoint objSink = objToShape.Designer.GetDefaultConnectionPoint(EConnectionPointDirection.In);
 
 			Connect(objSource, objSink);
 		}

@@ -47,7 +47,7 @@ namespace Privivan.Diagram.Shapes
 					{
 						// Create a dummy undo entry for the addition of the new connector shape
 						//
-						using (UIObject.IChildCollectionView objConnectorLayerShapesView = objConnectorLayer.Shapes.CreateDefaultView( UIObject.EChildCollectionViewMode.AppendToUndo ))
+						using (UIObject.IChildCollectionView objConnectorLayerShapesView = objConnectorLayer.Shapes.CreateDefaultView( UIObject.EChildCollectionViewMode.Add ))
 						{
 							// The view appends the addition to undo, so undoing the transaction
 							// removes the connector from the layer again.
@@ -91,8 +91,8 @@ namespace Privivan.Diagram.Shapes
 							{
 								// Only want connectors between outputs to inputs
 								//
-								IConnectionPoint	objSource = objShapes[i].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Output );
-								IConnectionPoint	objSink			= objShapes[i+1].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Input );
+								IConnectionPoint	objSource = objShapes[i].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Out );
+								IConnectionPoint	objSink			= objShapes[i+1].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.In );
 	                            
 								if (objSink.CanConnectFrom( objSource, EConnectionMode.User ))
 								{
@@ -113,11 +113,11 @@ namespace Privivan.Diagram.Shapes
 							{
 								// Only want connectors between outputs to inputs
 								//
-								IConnectionPoint	objSource = objShapes[0].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Output );
+								IConnectionPoint	objSource = objShapes[0].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Out );
 
 								for (int i = 1; i < objShapes.Count; i++)
 								{
-									IConnectionPoint	objSink = objShapes[i].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Input );
+									IConnectionPoint	objSink = objShapes[i].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.In );
                             
 									if (objSink.CanConnectFrom( objSource, EConnectionMode.User ))
 									{
@@ -143,8 +143,8 @@ namespace Privivan.Diagram.Shapes
 
 								for (int i = 0; i < objShapes.Count - 1; i++)
 								{
-									IConnectionPoint	objSource = objShapes[i].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Output );
-									IConnectionPoint	objSinkCP = objSink.Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Input );
+									IConnectionPoint	objSource = objShapes[i].Designer.GetDefaultConnectionPoint( EConnectionPointDirection.Out );
+									IConnectionPoint	objSinkCP = objSink.Designer.GetDefaultConnectionPoint( EConnectionPointDirection.In );
                             
 									if (objSinkCP.CanConnectFrom( objSource, EConnectionMode.User ))
 									{
@@ -177,7 +177,7 @@ namespace Privivan.Diagram.Shapes
 		/// </summary>
 		public static int Unlink( ConnectorShapePageLayer objConnectorLayer, IShape objShape )
 		{
-			using (UIObject.IChildCollectionView objConnectorLayerShapesView = objConnectorLayer.Shapes.CreateDefaultView( UIObject.EChildCollectionViewMode.DeleteFromUndoAndRemove ))
+			using (UIObject.IChildCollectionView objConnectorLayerShapesView = objConnectorLayer.Shapes.CreateDefaultView( UIObject.EChildCollectionViewMode.Remove ))
 			{
 				return Unlink( objConnectorLayer, objConnectorLayerShapesView, objShape );
 			}
@@ -261,7 +261,7 @@ namespace Privivan.Diagram.Shapes
 					{
 						// Unlink multiple connectors
 						//
-						using (UIObject.IChildCollectionView objConnectorLayerShapesView = objConnectorLayer.Shapes.CreateDefaultView( UIObject.EChildCollectionViewMode.DeleteFromUndoAndRemove ))
+						using (UIObject.IChildCollectionView objConnectorLayerShapesView = objConnectorLayer.Shapes.CreateDefaultView( UIObject.EChildCollectionViewMode.Remove ))
 						{
 							switch (intUnlinkType)
 							{

@@ -166,7 +166,7 @@ namespace Privivan.Diagram.Shapes
 		protected override void OnUserChanging(UserChangingEventArgs e)
 		{
 			// Runs only when a user starts a delete, and not while undo or redo is replaying it.
-			if (e.ChangedType == EUIObjectUserChangedType.StartDelete && e.UndoState == EUndoRedoMode.None)
+			if (e.ChangedType == EUIObjectUserChangedType.Remove && e.UndoState == EUndoRedoMode.None)
 			{
 				ShapeUtility.DeleteChildren(e.UIManager, this);
 			}
@@ -236,7 +236,7 @@ namespace Privivan.Diagram.Shapes
 			if (HasChildren)
 			{
 				RectangleF rcChildrenBounds = Children.GetBounds(
-					EElementBoundType2D.Absolute, 
+					EElementBoundType2D.TransformedPathBounds, 
 					EVisualElementBoundOptions2D.IncludeCollision | EVisualElementBoundOptions2D.Visible, 
 					null, 
 					default(Matrix2D));

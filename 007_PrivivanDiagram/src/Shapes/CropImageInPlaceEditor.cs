@@ -320,7 +320,7 @@ namespace Privivan.Diagram.Shapes
 			}
 
 			// Clear layer.
-			objPage.Layers.CreateDefaultView(EChildCollectionViewMode.Delete).Remove(m_objCropLayer);
+			objPage.Layers.CreateDefaultView(EChildCollectionViewMode.Remove).Remove(m_objCropLayer);
 		}
 
 		#endregion

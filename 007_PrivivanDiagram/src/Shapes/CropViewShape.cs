@@ -624,7 +624,7 @@ namespace Privivan.Diagram.Shapes
 		{
 			// Only a hit strictly inside counts; border hits return null so handles and the image
 			// underneath remain reachable.
-			return (HitTest(pntPageClientLocation, fltHitTestBorderInZoomedScaleUnits, objIgnore) == EGeometry2DHitTestOptions.Inside ? Shape : null);
+			return (HitTest(pntPageClientLocation, fltHitTestBorderInZoomedScaleUnits, objIgnore) == EGeometry2DHitTestOptions.Path ? Shape : null);
 		}
 
 		public override object[] GetHandles(EShapeHandleOptions intOptions)
@@ -696,7 +696,7 @@ namespace Privivan.Diagram.Shapes
 							objPath.AddPolygon(arrHandlePolygonPoints, 0, arrHandlePolygonPoints.Length);
 							// Handles are tested in array order, so where polygons overlap at a
 							// corner the first listed handle wins.
-							if(objPath.HitTest(ref pntMouseLocation) == EPath2DHitTestResult.Inside)
+							if(objPath.HitTest(ref pntMouseLocation) == EPath2DHitTestResult.Path)
 							{
 								return objHandle;
 							}

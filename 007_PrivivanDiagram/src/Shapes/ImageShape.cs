@@ -842,9 +842,10 @@ namespace Privivan.Diagram.Shapes
 		/// <param name="e">The <see cref="Privivan.Ui.UIObject.UserChangingEventArgs"/> instance containing the event data.</param>
 		protected override void OnUserChanging(UserChangingEventArgs e)
 		{
-			// Cached resolutions are dropped when a user move starts, so the next paint picks a
+			// Cached resolutions are dropped when the user puts the shape into a parent (a move to
+			// another container is a removal and an insertion), so the next paint picks a
 			// resolution again.
-			if (e.ChangedType == EUIObjectUserChangedType.Move)
+			if (e.ChangedType == EUIObjectUserChangedType.Insert)
 				DisposeImageResolutionsInternal();
 
 			base.OnUserChanging(e);
@@ -942,7 +943,7 @@ namespace Privivan.Diagram.Shapes
 					// The default size is centered in the visible bounds of the drop target. With
 					// no visible bounds, an empty rectangle is used.
 					var szElement = szDefaultSize.Size;
-					var pntLocation = LayoutUtility.GetAlignmentLocation(szElement, rcBounds, EItemAlignment.Center | EItemAlignment.Middle);
+					var pntLocation = LayoutUtility.GetAlignmentLocation(szElement, rcBounds, EItemAlignment.Center);
 
 					//add image shapes
 					AddImages<TImageShape>(objPageView, pntLocation, szDefaultSize, objDropTarget, objCreateCallback, objLoadCallback, intOptions);

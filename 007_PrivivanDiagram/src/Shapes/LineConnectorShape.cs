@@ -194,7 +194,7 @@ namespace Privivan.Diagram.Shapes
         {
             base.OnIndexChanged(e);
 
-            if (e.ChangedType == EIndexChangedType.ZOrder)
+            if (e.ChangedType == EIndexChangedType.Move)
             {
                 if (IsConnected)
                 {
@@ -235,7 +235,7 @@ namespace Privivan.Diagram.Shapes
                     PointF ptEnd = objPoints[intOuter];
                     Line2D objInnerLine = new Line2D(ref ptStart, ref ptEnd);
 
-                    LineStyle2D objLineStyle = new LineStyle2D { JumpStyle = ELineJumpType.Sharped };
+                    LineStyle2D objLineStyle = new LineStyle2D { JumpStyle = ELineJumpType.Arc };
                     objLineStyles.Add(objLineStyle);
 
                     // Only segments before intOuter are checked, so each self-crossing is recorded
@@ -264,7 +264,7 @@ namespace Privivan.Diagram.Shapes
                     {
                         LineConnectorShape objLineShape = objParent.Shapes[intSibling] as LineConnectorShape;
                         if ((objLineShape != null) &&
-                            (objLineShape.Visibility == EVisibility.Visible))
+                            (objLineShape.Visibility == ECanvasElementVisibility.Visible))
                         {
                             objLineShape.PopulateLineJumpsInternal(objPage, objInnerLine, objLineStyle.LineJumps);
                         }
@@ -306,7 +306,7 @@ namespace Privivan.Diagram.Shapes
                 LineConnectorShape objLineShape = objParent.Shapes[intSibling] as LineConnectorShape;
                 if ((objLineShape != null) &&
                     (objLineShape != this) &&
-                    (objLineShape.Visibility == EVisibility.Visible))
+                    (objLineShape.Visibility == ECanvasElementVisibility.Visible))
                 {
                     objLineShape.UpdateJumpsInternal(
                         objPage,

@@ -42,10 +42,10 @@ namespace Privivan.Diagram.Shapes
                 return ECompareResult.Equal;
 
             if (x == null)
-                return ECompareResult.Less;
+                return ECompareResult.Smallest1;
 
             if (y == null)
-                return ECompareResult.Greater;
+                return ECompareResult.Smallest2;
 
             IConnector connectorX = x.Connector;
             IConnector connectorY = y.Connector;

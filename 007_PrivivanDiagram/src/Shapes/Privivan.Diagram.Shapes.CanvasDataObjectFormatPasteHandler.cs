@@ -67,7 +67,7 @@ namespace Privivan.Diagram.Shapes
 					// Layout, property-grid updates, selection and path finding are suspended for
 					// the whole paste and restored in reverse order, so one undo step covers it
 					// all.
-					using (UITransaction uITransaction = uIManager.CreateTransaction("Paste shapes", EUITransactionOptions.None))
+					using (UITransaction uITransaction = uIManager.CreateTransaction("Paste shapes", EUITransactionOptions.Required))
 					{
 						Exception ex = null;
 						bool flag = false;

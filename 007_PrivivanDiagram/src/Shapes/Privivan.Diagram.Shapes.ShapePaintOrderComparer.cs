@@ -29,11 +29,11 @@ namespace Privivan.Diagram.Shapes
 			}
 			if (x == null)
 			{
-				return ECompareResult.LessThan;
+				return ECompareResult.Smallest1;
 			}
 			if (y == null)
 			{
-				return ECompareResult.GreaterThan;
+				return ECompareResult.Smallest2;
 			}
 			// Both chains run root-first, so popping while the tops match walks down to the
 			// deepest shared container.
@@ -51,11 +51,11 @@ namespace Privivan.Diagram.Shapes
 			// painted first.
 			if (uIElement == null)
 			{
-				return ECompareResult.LessThan;
+				return ECompareResult.Smallest1;
 			}
 			if (uIElement2 == null)
 			{
-				return ECompareResult.GreaterThan;
+				return ECompareResult.Smallest2;
 			}
 			// Siblings under the shared container are compared by their index in its Shapes list;
 			// a lower index is painted earlier.

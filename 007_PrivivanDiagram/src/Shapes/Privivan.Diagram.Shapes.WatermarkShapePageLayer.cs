@@ -94,7 +94,7 @@ namespace Privivan.Diagram.Shapes
 			using Matrix matrix = graphics.Transform;
 			matrix.Invert();
 			RectangleF clipRectangle = pageView.ClientToPage(objDip, rectangle);
-			RectangleF shapeRect = page.Layers.GetBounds(pageView, EElementBoundType2D.Shape, EShapeLayerBoundsOptions.None);
+			RectangleF shapeRect = page.Layers.GetBounds(pageView, EElementBoundType2D.TransformedPathBounds, EShapeLayerBoundsOptions.None);
 			RectangleF rectangleF = default(RectangleF);
 			if (e.IsPrinting || e.IsExportToImage)
 			{

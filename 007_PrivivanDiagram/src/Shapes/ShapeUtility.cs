@@ -277,7 +277,7 @@ namespace Privivan.Diagram.Shapes
 			for (int i = 0; i < objShapes.Count; i++)
 			{
 				IShape objShape = objShapes[i];
-				RectangleF rcShape = objShape.GetBounds(Privivan.Drawing.Geometry.EElementBoundType2D.TransformedNormalizedBounds);
+				RectangleF rcShape = objShape.GetBounds(Privivan.Drawing.Geometry.EElementBoundType2D.TransformedPathBounds);
 				ICanvasElement objParent = objShape.Parent;
 				if (objParent != null)
 					rcShape = CanvasElementUtility.ElementToParent(objParent, objPage, ETransformOptions.ElementClient, rcShape);

@@ -586,7 +586,7 @@ namespace Privivan.Diagram.Shapes
 						for (int intCol = 0; intCol < intColMaxAt; intCol++)
 						{
 							TableCellShape objCell = this.Cells[intRow, intCol];
-							RectangleF rcClippedBounds = objCell.GetBounds(EElementBoundType2D.Shape);
+							RectangleF rcClippedBounds = objCell.GetBounds(EElementBoundType2D.NormalizedBounds);
 							RectangleUtility.UnionF(ref rcMaxBounds, rcClippedBounds);
 						}
 					}
@@ -1569,9 +1569,9 @@ namespace Privivan.Diagram.Shapes
 
 			// Both default columns and both default rows go into one transaction, so they undo as
 			// a single step.
-			using (UITransaction objTransaction = objUIManager.CreateTransaction("Add default columns and rows", EUITransactionOptions.None))
+			using (UITransaction objTransaction = objUIManager.CreateTransaction("Add default columns and rows", EUITransactionOptions.Required))
 			{
-				using (IChildCollectionView objCollection = this.Columns.CreateDefaultView(EChildCollectionViewMode.Edit))
+				using (IChildCollectionView objCollection = this.Columns.CreateDefaultView(EChildCollectionViewMode.Add))
 				{
 					for (int i = 0; i < 2; ++i)
 					{
@@ -1583,7 +1583,7 @@ namespace Privivan.Diagram.Shapes
 					}
 				}
 
-				using (IChildCollectionView objCollection = this.Rows.CreateDefaultView(EChildCollectionViewMode.Edit))
+				using (IChildCollectionView objCollection = this.Rows.CreateDefaultView(EChildCollectionViewMode.Add))
 				{
 					for (int i = 0; i < 2; ++i)
 					{

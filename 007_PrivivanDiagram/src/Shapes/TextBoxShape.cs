@@ -898,7 +898,7 @@ namespace Privivan.Diagram.Shapes
 			var intResult = Geometry.HitTest(ref pntLocation, 0);
 
 			if (intResult == EGeometry2DHitTestOptions.None)
-				return EGeometry2DHitTestOptions.OnFill | EGeometry2DHitTestOptions.Inside;
+				return EGeometry2DHitTestOptions.Path;
 
 			return intResult;
 		}
@@ -1301,7 +1301,7 @@ namespace Privivan.Diagram.Shapes
 
 					// If no conversion ratio is available, the scale is left as identity and only
 					// the flip is applied.
-					if (ScaleUnitUtility.TryGetConversionRatio(objDpiProvider, EScaleUnit.TextBox, objPage.Unit, out szDpi))
+					if (ScaleUnitUtility.TryGetConversionRatio(objDpiProvider, EScaleUnit.Pixel, objPage.Unit, out szDpi))
 					{
 						mxOutTransform.ScaleAppend(ref szDpi);
 					}
@@ -1443,7 +1443,7 @@ namespace Privivan.Diagram.Shapes
 				if (objPage != null)
 				{
 					var intPageUnit = objPage.Unit;
-					rcClient = ScaleUnitUtility.Convert(rcPage, intPageUnit, EScaleUnit.TextBox, objDpiProvider);
+					rcClient = ScaleUnitUtility.Convert(rcPage, intPageUnit, EScaleUnit.Pixel, objDpiProvider);
 				}
 
 				return Rectangle.Round(rcClient);

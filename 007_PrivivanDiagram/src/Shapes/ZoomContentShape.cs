@@ -172,7 +172,7 @@ namespace Privivan.Diagram.Shapes
             if (SupportsChildren && HasChildren)
             {
                 m_rcChildrenBounds = Children.GetBounds(
-                    EElementBoundType2D.InclusiveBoundsExcludeScissors,
+                    EElementBoundType2D.TransformedPathBounds,
                     EVisualElementBoundOptions2D.ApplyInflation);
             }
             else

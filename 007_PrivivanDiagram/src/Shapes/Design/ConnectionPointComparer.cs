@@ -29,15 +29,15 @@ namespace Privivan.Diagram.Shapes.Design
 			// Null sorts before any point; reference-equal points are equal.
 			if (object.ReferenceEquals(x, y))
 			{
-				return ECompareResult.EqualTo;
+				return ECompareResult.Equal;
 			}
 			else if (x == null)
 			{
-				return ECompareResult.LessThan;
+				return ECompareResult.Smallest1;
 			}
 			else if (y == null)
 			{
-				return ECompareResult.GreaterThan;
+				return ECompareResult.Smallest2;
 			}
 
 			int intSourceIndex;
@@ -53,7 +53,7 @@ namespace Privivan.Diagram.Shapes.Design
 				{
 					// Connected points sort before unconnected ones; two unconnected points
 					// compare equal.
-					return ECompareResult.LessThan;
+					return ECompareResult.Smallest1;
 				}
 			}
 			else
@@ -62,11 +62,11 @@ namespace Privivan.Diagram.Shapes.Design
 
 				if (ConnectionPointUtility.TryGetMinimumZOrder(y, out intTargetIndex))
 				{
-					return ECompareResult.GreaterThan;
+					return ECompareResult.Smallest2;
 				}
 				else
 				{
-					return ECompareResult.EqualTo;
+					return ECompareResult.Equal;
 				}
 			}
 		}

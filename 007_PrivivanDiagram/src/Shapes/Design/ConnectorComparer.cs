@@ -29,15 +29,15 @@ namespace Privivan.Diagram.Shapes.Design
 		{
 			if (object.ReferenceEquals(x, y))
 			{
-				return ECompareResult.EqualTo;
+				return ECompareResult.Equal;
 			}
 			else if (x == null)
 			{
-				return ECompareResult.LessThan;
+				return ECompareResult.Smallest1;
 			}
 			else if (y == null)
 			{
-				return ECompareResult.GreaterThan;
+				return ECompareResult.Smallest2;
 			}
 
 			IConnectorShape objSource = x.ConnectorShape;

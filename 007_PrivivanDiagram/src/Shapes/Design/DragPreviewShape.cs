@@ -98,7 +98,7 @@ namespace Privivan.Diagram.Shapes.Design
 
             // If there are no children, the bounds come only from this shape, because IncludeThis
             // is set.
-            var rcBounds = objChildren.GetBounds(Privivan.Drawing.Geometry.EElementBoundType2D.ArrangeBounds, EVisualElementBoundOptions2D.IncludeThis, null, matTransform);
+            var rcBounds = objChildren.GetBounds(Privivan.Drawing.Geometry.EElementBoundType2D.NormalizedBounds, EVisualElementBoundOptions2D.IncludeThis, null, matTransform);
 
             // Offset bounds by the original location
             RectangleUtility.OffsetF(ref rcBounds, ref m_pntOriginalLocation);

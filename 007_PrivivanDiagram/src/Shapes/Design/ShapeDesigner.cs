@@ -183,7 +183,7 @@ namespace Privivan.Diagram.Shapes.Design
 			// One device pixel expressed in zoomed scale units, so the pen stays one pixel wide
 			// whatever the zoom or DPI.
 			float fltZoomedPenWidth = objPageView.GetZoomedScaleUnitsFrom(
-				EScaleUnit.DeviceUnit,
+				EScaleUnit.Pixel,
 				1,
 				new GraphicsDpiProvider(objGraphics)
 				);
@@ -249,13 +249,13 @@ namespace Privivan.Diagram.Shapes.Design
 		/// </summary>
 		protected virtual void DrawDragHandles(Graphics objGraphics, ShapePageView objPageView, ETrackerState intState)
 		{
-			if (intState == ETrackerState.Selected || intState == ETrackerState.PrimarySelected)
+			if (intState == ETrackerState.Selected || intState == ETrackerState.Active)
 			{
 				ShapePage objPage = objPageView.Page;
 				System.Drawing.Drawing2D.SmoothingMode oldSmoothingMode = objGraphics.SmoothingMode;
 				// Device-unit pages draw without anti-aliasing so handle edges land on whole
 				// pixels. Other units are anti-aliased.
-				if (objPage.Unit == EScaleUnit.DeviceUnit)
+				if (objPage.Unit == EScaleUnit.Pixel)
 				{
 					objGraphics.SmoothingMode = SmoothingMode.None;
 				}
@@ -270,7 +270,7 @@ namespace Privivan.Diagram.Shapes.Design
 					using (Brush objBrush = new SolidBrush(Color.White))
 					{
 						float fltZoomedPenWidth = objPageView.GetZoomedScaleUnitsFrom(
-							EScaleUnit.DeviceUnit,
+							EScaleUnit.Pixel,
 							1,
 							new GraphicsDpiProvider(objGraphics)
 							);
@@ -320,7 +320,7 @@ namespace Privivan.Diagram.Shapes.Design
 				{
 					GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
 					float fltZoomedPenWidth = objPageView.GetZoomedScaleUnitsFrom(
-						EScaleUnit.DeviceUnit,
+						EScaleUnit.Pixel,
 						1,
 						objDpiProvider
 						);
@@ -328,12 +328,12 @@ namespace Privivan.Diagram.Shapes.Design
 					{
 						objBorderPen.DashStyle = DashStyle.Solid;
 						RectangleF rcNormalizedBounds = this.Shape.NormalizedBounds;
-						RectangleF rcOuterBounds = this.Shape.GetBounds(EElementBoundType2D.Normalized);
+						RectangleF rcOuterBounds = this.Shape.GetBounds(EElementBoundType2D.NormalizedBounds);
 						// The border sits 3 device pixels outside the outer bounds on each side.
 						// For example, outer bounds 0,0,100,50 at 1 unit per pixel give a border
 						// at -3,-3,106,56.
 						float fltMargin = objPageView.GetZoomedScaleUnitsFrom(
-							EScaleUnit.DeviceUnit,
+							EScaleUnit.Pixel,
 							3,
 							objDpiProvider
 							);
@@ -1006,7 +1006,7 @@ namespace Privivan.Diagram.Shapes.Design
 				if (objConnectionPoints != null)
 				{
 					float fltZoomedPenWidth = objPageView.GetZoomedScaleUnitsFrom(
-						EScaleUnit.DeviceUnit,
+						EScaleUnit.Pixel,
 						1,
 						new GraphicsDpiProvider(objGraphics)
 						);
@@ -1174,7 +1174,7 @@ namespace Privivan.Diagram.Shapes.Design
 		public SizeF GetHandleSizeFDefault(ShapePageView objPageView, Graphics objGraphics)
 		{
 			float v = objPageView.GetZoomedScaleUnitsFrom(
-				EScaleUnit.DeviceUnit,
+				EScaleUnit.Pixel,
 				DragHandleSizeInPixels,
 				new GraphicsDpiProvider(objGraphics)
 				);
@@ -1265,7 +1265,7 @@ namespace Privivan.Diagram.Shapes.Design
 			if (objHandle == RotationHandle)
 			{
 				var pntRotationLocation = rcBounds.GetTopCenter();
-                float t = ScaleUnitUtility.Convert(RotateHandleOffsetInPixels, EScaleUnit.DeviceUnit, objPageView.Page.Unit, new GraphicsDpiProvider(objGraphics));
+                float t = ScaleUnitUtility.Convert(RotateHandleOffsetInPixels, EScaleUnit.Pixel, objPageView.Page.Unit, new GraphicsDpiProvider(objGraphics));
                 // remove zoom from handle location
 				t /= objPageView.CanvasControl.ZoomFactor; 
                 // Shapes with a negative height have the handle placed below instead of above, so

@@ -136,7 +136,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
                                         objShape.Location = pntLocation;
 
-                                        using (var objCurrentView = objCurrentDropTarget.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.AllLayers))
+                                        using (var objCurrentView = objCurrentDropTarget.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Add))
                                             objCurrentView.Add(objShape);
 
                                         ShapeUtility.BringToFront(objUIManager, objPageView, objShape);
