@@ -96,7 +96,7 @@ namespace Privivan.Ui.Forms
                     m_strStatusTemplateText.FormatWith
                     (
                         objFormatKeywordResolver,
-                        new StringFormatterFormatProvider()
+                        new StringFormatterErrorFormatter()
                     );
 
                 m_objProgressState.Description = strStatusText;
