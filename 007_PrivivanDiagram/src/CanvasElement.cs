@@ -71,7 +71,7 @@ namespace Privivan.Diagram
 		/// </summary>
 		[Category("Layout")]
 		[TypeConverter(typeof(Design.ScaleUnitPointFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public abstract PointF Location { get; set; }
 
 		/// <summary>
@@ -79,7 +79,7 @@ namespace Privivan.Diagram
 		/// </summary>
 		[Category("Layout")]
 		[TypeConverter(typeof(Design.ScaleUnitSizeFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public abstract SizeF Size { get; set; }
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace Privivan.Diagram
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public abstract bool SupportsTransform { get; }
 
 		/// <summary>
@@ -111,7 +111,7 @@ namespace Privivan.Diagram
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public abstract bool SupportsClientTransform { get; }
 
 		/// <summary>
@@ -172,7 +172,7 @@ namespace Privivan.Diagram
 		[field: NonSerialized]
 		public event CanvasElementParentChangeEventHandler AncestorParentChanged;
 
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -225,7 +225,7 @@ namespace Privivan.Diagram
 			}
 		}
 
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ECanvasElementVisibility Visibility
@@ -391,7 +391,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Determines whether layout is suspended.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public bool IsLayoutSuspended
@@ -443,7 +443,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets parent element.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public new ICanvasElement Parent
@@ -456,7 +456,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets <see cref="CanvasDocument" /> which hosts this element or null if none.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public CanvasDocument Document
@@ -479,7 +479,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets a value indicating whether bound-related members are supported.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public virtual bool SupportsBounds
@@ -490,7 +490,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets rectanle describing element's boundaries.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		public RectangleF Bounds
 		{
@@ -508,7 +508,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets normalized element's boundaries rectangle.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public virtual RectangleF NormalizedBounds
@@ -527,7 +527,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets element's bounds using viewport's coordinate space.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public RectangleF RelativeBounds
@@ -546,7 +546,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets normalized element's bounds using viewport's coordinate space.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public RectangleF RelativeNormalizedBounds
@@ -565,7 +565,7 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets value indicating whether element provides a client area.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public virtual bool SupportsClientRectangle
@@ -579,7 +579,7 @@ namespace Privivan.Diagram
 		/// <remarks>
 		/// The client rectangle of an element is its bounds, excluding frame, title bar, scroll bars and any other elements not part of actual client area.
 		/// </remarks>
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public virtual RectangleF ClientRectangle

@@ -271,7 +271,7 @@ namespace Privivan.Diagram.Shapes
         [DisplayName("Text Style")]
         [PropertyGridExpandedProperty(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [UISerializableProperty(EUISerializationVisibility.Content)]
+        [UISerializableProperty(EUISerializationVisibility.Visible)]
         public virtual ShapeTextStyle TextStyle
         {
             get

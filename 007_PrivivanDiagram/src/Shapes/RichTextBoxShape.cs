@@ -430,7 +430,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
     /// TextDocument
     /// </summary>
     [Browsable(false)]
-    [UISerializableProperty(EUISerializationVisibility.Visible)]
+    [UISerializableProperty(EUISerializationVisibility.Hidden)]
     public TomDocument? TextDocument
     {
         get
