@@ -53,7 +53,7 @@ namespace Privivan.Ui.EntityModel
 
             // Copies the given properties into the table's own collection, which disposes them
             // with the table.
-            ListUtility.AddRange(this.ChildProperties, objChildProperties);
+            ListUtility.AddRange(this.ChildProperties, System.Linq.Enumerable.Cast<EntityProperty>(objChildProperties));
             m_intPermission = intChildPermission;
             m_objDisplayProperty = objChildDisplayProperty;
         }
@@ -465,8 +465,8 @@ namespace Privivan.Ui.EntityModel
                 EntityRelationManager objManager = objRelation.CreateManager(this.EntityService, objUIManager, objEntity, bUserAdded);
                 switch (objRelation.RelationProperty.EntityPropertyType)
                 {
-                    case EEntityPropertyType.OneToOne:
-                    case EEntityPropertyType.OneToMany:
+                    case EEntityPropertyType.OneToOneRelation:
+                    case EEntityPropertyType.OneToManyRelation:
                         objRelation.RelationProperty.SetRelationManager(objEntity, objManager);
                         break;
                 }

@@ -9,7 +9,6 @@ using Privivan.IO;
 using Privivan.Io;
 using Privivan.Resource;
 using Privivan.Windows.Win32;
-using Privivan.Windows.Win32.WinUser;
 using DataObject = System.Windows.Forms.DataObject;
 using IDataObject = System.Windows.Forms.IDataObject;
 
@@ -17,6 +16,11 @@ namespace Privivan.Ui.Forms
 {
     public static class CustomDataObjectUtility
     {
+        /// <summary>
+        /// S_OK, the HRESULT of a successful OLE clipboard or data object call.
+        /// </summary>
+        public const int S_OK = NativeMethods.S_OK;
+
         /// <summary>
         /// Casts the stored state directly, so a state of another type throws InvalidCastException
         /// rather than returning false.

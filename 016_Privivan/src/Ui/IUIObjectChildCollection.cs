@@ -5,11 +5,8 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 
 using Privivan.Collections;
-using Privivan.Exceptions;
 using Privivan.Undo;
-using Privivan.Ui.Rendering;
 using Privivan.Ui.Serialization;
-using Privivan.Undo.Serialization;
 
 namespace Privivan.Ui
 {
@@ -31,7 +28,7 @@ namespace Privivan.Ui
       /// <summary>
       /// Gets owner of this collection
       /// </summary>
-      [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), UISerializableProperty(EUISerializationVisibility.Setter)]
+      [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), UISerializableProperty(EUISerializationVisibility.Hidden)]
       IUIObject Owner
       {
          // Browsable(false) and DesignerSerializationVisibility.Hidden keep Owner out of the
