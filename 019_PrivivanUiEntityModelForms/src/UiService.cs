@@ -401,7 +401,7 @@ namespace Privivan.Ui.EntityModel.Forms
                         using (UIObject.ChildBindingSource objBindingSource = new UIObject.ChildBindingSource(objCollection)) {
                             // Starts on the first item of the selection view.
                             objBindingSource.Position = 0;
-                            using (Undo.UndoControllerContext objContext = UIManager.UndoController.CreateContext("Edit items")) {
+                            using (Undo.UndoControllerContext objContext = UIManager.UndoController.CreateContext("Edit items", Undo.EUndoControllerContextLockMode.All)) {
                                 try {
                                     using (RendazoEditDialog objDialog = CreateInstance<RendazoEditDialog>()) {
                                         objDialog.InitializeDialog(typeof(T), objContext, objBindingSource, intOptions);
