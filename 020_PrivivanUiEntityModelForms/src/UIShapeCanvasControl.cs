@@ -6,8 +6,9 @@ using System.Windows.Forms;
 
 namespace Privivan.Ui.EntityModel.Forms
 {
-    public partial class UIShapeCanvasControl : ShapeCanvasControl
+    public partial class UIShapeCanvasControl : ShapeCanvasControl, IUiServiceConsumer
     {
+        private UiService m_objUiService;
 
         #region Overrides
 
