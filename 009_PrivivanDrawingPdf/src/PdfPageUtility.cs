@@ -1,5 +1,6 @@
 using System.Drawing.Printing;
 using Privivan.Drawing.Printing;
+using PdfSharp;
 using PdfSharp.Pdf;
 
 namespace Privivan.Drawing.Pdf

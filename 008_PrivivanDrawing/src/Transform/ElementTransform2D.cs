@@ -180,7 +180,7 @@ namespace Privivan.Drawing.Transform
 		}
 
 		[TypeConverter(typeof(RectangleFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.DebugOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public RectangleF Bounds
 		{
 			// Location and Size are kept as given, so Width or Height may be negative; the
@@ -196,27 +196,27 @@ namespace Privivan.Drawing.Transform
 		}
 
 		[TypeConverter(typeof(RectangleFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.DebugOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public RectangleF NormalizedBounds
 		{
 			get { return RectangleUtility.NormalizeRectangleF(this.Bounds); }
 		}
 
-		[UISerializableProperty(EUISerializationVisibility.DebugOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public RectangleF RelativeBounds
 		{
 			get { return RectangleUtility.GetRelativeRectangleF(this.Bounds); }
 		}
 
 		[TypeConverter(typeof(RectangleFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.DebugOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public RectangleF RelativeNormalizedBounds
 		{
 			get { return RectangleUtility.GetRelativeNormalizedRectangleF(this.Bounds); }
 		}
 
 		[TypeConverter(typeof(RectangleFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.DebugOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public RectangleF TransformedRelativeNormalizedBounds
 		{
 			get
@@ -232,13 +232,13 @@ namespace Privivan.Drawing.Transform
 		}
 
 		[TypeConverter(typeof(PointFConverter))]
-		[UISerializableProperty(EUISerializationVisibility.DebugOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public PointF NormalizedLocation
 		{
 			get { return this.NormalizedBounds.Location; }
 		}
 
-		[UISerializableProperty(EUISerializationVisibility.DebugOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public SizeF NormalizedSize
 		{
 			get { return this.NormalizedBounds.Size; }
