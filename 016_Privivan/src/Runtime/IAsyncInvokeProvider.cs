@@ -20,6 +20,12 @@ namespace Privivan.Runtime
 
         IAsyncInvokeManager CreateInvokeManager();
 
+        /// <summary>
+        /// Gets the synchronization context that the invokes call back on, created for the calling
+        /// thread when it has none.
+        /// </summary>
+        System.Threading.SynchronizationContext GetCreateSynchronizationContext();
+
         AsyncInvokeVoid BeginInvoke(AsyncInvokeVoid.InvokeVoidCallback objMethod);
 
         AsyncInvokeVoid BeginInvoke(AsyncInvokeVoid.InvokeVoidCallback objMethod, AsyncInvoke.AsyncInvokeCallback objCompletedCallback);
