@@ -136,7 +136,7 @@ namespace Privivan.Deployment
 					{
 						if (objAbortEvent.WaitOne(20))
 							// notify wait
-							return EAsyncInvokeCompletedStatus.Abort;
+							return EAsyncInvokeCompletedStatus.Aborted;
 						// loop
 					}
 					else
@@ -145,7 +145,7 @@ namespace Privivan.Deployment
 						Thread.Sleep(20);
 					}
 				}
-				return EAsyncInvokeCompletedStatus.Success;
+				return EAsyncInvokeCompletedStatus.Completed;
 			}
 
 			#endregion
@@ -453,7 +453,7 @@ namespace Privivan.Deployment
 
 					// wait
 					EAsyncInvokeCompletedStatus intStatus = objManager.Wait(objAbortEvent);
-					if (intStatus == EAsyncInvokeCompletedStatus.Abort)
+					if (intStatus == EAsyncInvokeCompletedStatus.Aborted)
 					{
 						// The cancel is requested but not awaited, so a late completion may still
 						// reach the disposed manager.
