@@ -8,6 +8,7 @@ using Privivan.Text;
 using System.ComponentModel;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 using System.Text;
 using System.Drawing;
@@ -220,7 +221,7 @@ namespace Privivan.Diagram
                            // instead of on the worker thread. By the time the posted callback
                            // runs, the shape may have been disposed, so disposal is checked again
                            // inside it.
-                           objContext.Post(objState =>
+                           objContext.SynchronizationContext.Post(objState =>
                            {
                               if (!DisposeUtility.IsDisposingOrDisposed(objOrthogonalLineShape))
                               {
@@ -265,7 +266,7 @@ namespace Privivan.Diagram
 
                // The union of all inflated obstacle bounds. If its width or height is zero, no
                // grid is built and the method returns false.
-               RectangleF bounds = objRectangles.UnionF();
+               RectangleF bounds = RectangleUtility.UnionF(objRectangles);
 
                if (bounds.Width > 0 && bounds.Height > 0)
                {
@@ -311,7 +312,7 @@ namespace Privivan.Diagram
 
                         if (objDesigner.SupportsConnectionPoints)
                         {
-                           List<IConnectionPoint> connectionPoints = objDesigner.GetConnectionPoints(EConnectionPointDirection.Any, EConnectonPointMode.All);
+                           List<IConnectionPoint> connectionPoints = objDesigner.GetConnectionPoints(EConnectionPointDirection.Any, EConnectonPointMode.All).ToList();
 
                            foreach (IConnectionPoint objConnectionPoint in connectionPoints)
                            {
@@ -460,8 +461,8 @@ namespace Privivan.Diagram
             if (rowCount > 0 && columnCount > 0)
             {
                SizeF gridSizeVector = this.GetDistanceToObstacles(objPage);
-               PathFinderNodeState objSourceNodeState = this.GetNodeStateFromConnectionPointInternal(arrSearchGrid, objFromShape, objSource, objSourceLocation, objStateManager);
-               PathFinderNodeState objSinkNodeState = this.GetNodeStateFromConnectionPointInternal(arrSearchGrid, objToShape, objSink, objSinkLocation, objStateManager);
+               PathFinderNodeState objSourceNodeState = GetNodeStateFromConnectionPointInternal(arrSearchGrid, objFromShape, objSource, objSourceLocation, objStateManager);
+               PathFinderNodeState objSinkNodeState = GetNodeStateFromConnectionPointInternal(arrSearchGrid, objToShape, objSink, objSinkLocation, objStateManager);
 
                if (objSourceNodeState is not null && objSinkNodeState is not null)
                {
@@ -822,7 +823,7 @@ namespace Privivan.Diagram
 
             for (int intColumnIndex = 0; intColumnIndex < intColumnCount; intColumnIndex++)
             {
-               objResult.AppendAligned(intColumnIndex.ToString(), intMaxColumnWidth);
+               objResult.AppendAligned(intColumnIndex.ToString(), intMaxColumnWidth, StringAlignment.Far);
             }
 
             objResult.Append("\r\n");
@@ -832,7 +833,7 @@ namespace Privivan.Diagram
 
             for (int intColumnIndex = 0; intColumnIndex < intColumnCount; intColumnIndex++)
             {
-               objResult.AppendAligned("(" + arrSearchGrid[0, intColumnIndex].Location.X.ToString("0.00", objFormatProvider) + ")", intMaxColumnWidth);
+               objResult.AppendAligned("(" + arrSearchGrid[0, intColumnIndex].Location.X.ToString("0.00", objFormatProvider) + ")", intMaxColumnWidth, StringAlignment.Far);
             }
 
             objResult.Append("\r\n");
@@ -840,9 +841,9 @@ namespace Privivan.Diagram
             for (int intRowIndex = 0; intRowIndex < intRowCount; intRowIndex++)
             {
                // Add row header, aligned right
-               objResult.AppendAligned(intRowIndex.ToString(), intMaxRowHeaderWidth);
+               objResult.AppendAligned(intRowIndex.ToString(), intMaxRowHeaderWidth, StringAlignment.Far);
                // Add row location, aligned right
-               objResult.AppendAligned("(" + arrSearchGrid[intRowIndex, 0].Location.Y.ToString("0.00", objFormatProvider) + ")", intMaxRowLocationWidth);
+               objResult.AppendAligned("(" + arrSearchGrid[intRowIndex, 0].Location.Y.ToString("0.00", objFormatProvider) + ")", intMaxRowLocationWidth, StringAlignment.Far);
 
                for (int intColumnIndex = 0; intColumnIndex < intColumnCount; intColumnIndex++)
                {
@@ -880,12 +881,12 @@ namespace Privivan.Diagram
                      }
                      else
                      {
-                        objResult.AppendAligned(strValue, intMaxColumnWidth);
+                        objResult.AppendAligned(strValue, intMaxColumnWidth, StringAlignment.Far);
                      }
                   }
                   else
                   {
-                     objResult.AppendAligned(strValue, intMaxColumnWidth);
+                     objResult.AppendAligned(strValue, intMaxColumnWidth, StringAlignment.Far);
                   }
                }
 
@@ -904,16 +905,16 @@ namespace Privivan.Diagram
 
                         if (objCurrentStateWithPrevious.Neighbours.Contains(objCurrentStateWithNext))
                         {
-                           objResult.AppendAligned("|", intMaxColumnWidth);
+                           objResult.AppendAligned("|", intMaxColumnWidth, StringAlignment.Far);
                         }
                         else
                         {
-                           objResult.AppendAligned("", intMaxColumnWidth);
+                           objResult.AppendAligned("", intMaxColumnWidth, StringAlignment.Far);
                         }
                      }
                      else
                      {
-                        objResult.AppendAligned("", intMaxColumnWidth);
+                        objResult.AppendAligned("", intMaxColumnWidth, StringAlignment.Far);
                      }
                   }
 

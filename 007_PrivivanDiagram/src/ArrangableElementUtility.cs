@@ -68,7 +68,7 @@ namespace Privivan.Diagram {
 
 		public static Boolean TryGetBounds<T>( this IList<T> objItems, EElementBoundType2D intBoundType, out RectangleF rcOutBounds )
 			where T : IArrangableElement {
-			return objItems.TryGetBounds( intBoundType, null, in Matrix2D.Identity, out rcOutBounds );
+			return objItems.TryGetBounds( intBoundType, null, Matrix2D.Identity, out rcOutBounds );
 		}
 	}
 }

@@ -27,6 +27,12 @@ namespace Privivan.Diagram
 		public const bool DefaultIsUserInputEnabled = true;
 
 		/// <summary>
+		/// The background of a page saved as an image file: white, as the paper it is printed on
+		/// (the metafile on the clipboard stays transparent).
+		/// </summary>
+		public static readonly Color DefaultExportBackColor = Color.White;
+
+		/// <summary>
 		/// Pixels the view scrolls per auto scroll tick and per pixel the mouse is beyond the edge.
 		/// </summary>
 		private const int AutoScrollIntervalInMilliseconds = 50;

@@ -11,7 +11,7 @@ namespace Privivan.Diagram
         /// The rectangle is passed by readonly reference to the base, and the element is stored as
         /// given.
         /// </summary>
-        public CanvasDocumentElementChangingEventArgs(ICanvasElement objElement, ECanvasElementChangeOptions intOptions, ECanvasElementChangeType intChangeType, in RectangleF? rcInvalidate)
+        public CanvasDocumentElementChangingEventArgs(ICanvasElement objElement, ECanvasElementChangeOptions intOptions, ECanvasElementChangeType intChangeType, in RectangleF? rcInvalidate = null)
             : base(intOptions, intChangeType, in rcInvalidate)
         {
             this.Element = objElement;

@@ -14,7 +14,7 @@ namespace Privivan.Diagram
 		/// <param name="intOptions">Options.</param>
 		/// <param name="intChangeType">Change type.</param>
 		/// <param name="rcInvalidate">Invalidate rectangle.</param>
-		public CanvasElementChangingEventArgs(ECanvasElementChangeOptions intOptions, ECanvasElementChangeType intChangeType, in RectangleF? rcInvalidate)
+		public CanvasElementChangingEventArgs(ECanvasElementChangeOptions intOptions, ECanvasElementChangeType intChangeType, in RectangleF? rcInvalidate = null)
 		{
 			Options = intOptions;
 			ChangeType = intChangeType;

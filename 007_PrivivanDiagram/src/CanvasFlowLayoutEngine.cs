@@ -77,7 +77,7 @@ namespace Privivan.Diagram
                 var childElement = (IVisualElement)objContainerElement.Children[intChildIndex];
                 {
                     SizeF szMeasured;
-                    if (childElement.Visibility == Privivan.Ui.EVisibilityType.Visible)
+                    if (childElement.Visibility == ECanvasElementVisibility.Visible)
                     {
                         szMeasured = childElement.Size;
                         // The child is positioned before the fit test, so the child that overflows

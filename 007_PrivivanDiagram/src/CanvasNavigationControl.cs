@@ -120,7 +120,7 @@ namespace Privivan.Diagram
 
         // The tick can arrive after disposal or cancellation, so both are checked before queueing
         // the repaint.
-        if (!this.IsDisposingOrDisposed && !InvokeManager.IsCancelled)
+        if (!DisposeUtility.IsDisposingOrDisposed(this) && !InvokeManager.IsCancelled)
         {
           InvokeManager.BeginInvoke(new MethodInvoker(() =>
           {
@@ -128,7 +128,7 @@ namespace Privivan.Diagram
             {
               // Rechecked inside the queued call because disposal may happen between queueing and
               // running.
-              if (!this.IsDisposingOrDisposed)
+              if (!DisposeUtility.IsDisposingOrDisposed(this))
               {
                 InvalidateCanvasInternal();
               }
@@ -350,7 +350,7 @@ namespace Privivan.Diagram
                   using (CanvasPageView objPageView = objPage.CreatePageView(objCanvasControlWrapper))
                   {
                     Rectangle rcClip = e.ClipRectangle;
-                    using (ControlDrawingContext objDrawing = new ControlDrawingContext(objGraphics, ref rcClip, objCanvasControl.GetControlDrawingContextOptions()))
+                    using (ControlDrawingContext objDrawing = new ControlDrawingContext(objGraphics, ref rcClip, objCanvasControl.GetControlDrawingContextOptions(EControlDrawingContextOptions.None)))
                     {
                       RectangleF pageLayoutBoundsF = objCanvasLayout.GetPageBoundsInScaleUnits(objPageView, EShapeLayerBoundsOptions.None);
                       objPageView.Draw(objDrawing, pageLayoutBoundsF, ECanvasPageViewPaintOptions.Default, ECanvasElementPaintOptions.IsPreviewControl | ECanvasElementPaintOptions.ShowConnectors);

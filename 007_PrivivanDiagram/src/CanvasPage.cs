@@ -766,7 +766,7 @@ namespace Privivan.Diagram
 				// the page paper is a printer paper size), raw kind, kind and size in the page
 				// unit. If nothing matches, the printer's first paper is taken. If the printer
 				// lists no papers, the paper size stays null and null is assigned below.
-				if(!Privivan.Drawing.PrinterPaperSizeF.TryGetPaperSize<Privivan.Drawing.PrinterPaperSizeF>(objPrinter.PaperSizes, strPrinterPaperName, objPaperSize.RawKind, objPaperSize.Kind, null, ref szPaperSize, objPaperSize.Unit, ref objPaperSizeF)
+				if(!Privivan.Drawing.PrinterPaperSizeF.TryGetPaperSize<Privivan.Drawing.PrinterPaperSizeF>(objPrinter.PaperSizes, strPrinterPaperName, objPaperSize.RawKind, objPaperSize.Kind, null, ref szPaperSize, objPaperSize.Unit, out objPaperSizeF)
 					&& objPrinter.PaperSizes.Count > 0)
 					objPaperSizeF = objPrinter.PaperSizes[0];
 				objPrinterSettings.DefaultPagePrinterSettings.PaperSize = objPaperSizeF;

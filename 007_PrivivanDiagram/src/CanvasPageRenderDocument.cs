@@ -169,9 +169,9 @@ namespace Privivan.Diagram
                     // Dividing by the custom scale widens the control bounds, so more content fits
                     // on a sheet when it is scaled down. At scale 0.5, a 100 px wide sheet covers
                     // 200 px.
-                    RectangleF rcClientBounds = ((RectangleF)rcPaint)
-                        .ScaleF(1.0F / fltCustomPageScale, 1.0F / fltCustomPageScale)
-                        .OffsetF(fltXOffset / fltCustomPageScale, fltYOffset / fltCustomPageScale);
+                    RectangleF rcClientBounds = (RectangleF)rcPaint;
+                    rcClientBounds.ScaleF(1.0F / fltCustomPageScale, 1.0F / fltCustomPageScale);
+                    rcClientBounds.OffsetF(fltXOffset / fltCustomPageScale, fltYOffset / fltCustomPageScale);
                     Rectangle rcControlBounds = RectangleUtility.Ceiling(ref rcClientBounds);
 
                     using (ExportCanvasControlWrapper objControl = new ExportCanvasControlWrapper(objDividedPage, rcControlBounds, System.Windows.Forms.Control.DefaultFont, 1.0F))

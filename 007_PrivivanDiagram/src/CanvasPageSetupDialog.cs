@@ -573,7 +573,7 @@ namespace Privivan.Diagram
                                 PaperSizeF.TryGetPaperSize(
                                     objPaperSizes,
                                     objNewPaperSize.RawKind,objNewPaperSize.Kind,null,
-                                    ref objNewSize,objNewPaperSize.Unit,ref objNewPrintDocumentPaperSize)
+                                    ref objNewSize,objNewPaperSize.Unit,out objNewPrintDocumentPaperSize)
                                 && objSettings1.PaperSize!=objNewPrintDocumentPaperSize)
                             {
                                 new ObjectPropertyChangedCommand<DocumentPagePrinterSettings,PrinterPaperSizeF>(

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Globalization;
@@ -138,7 +139,7 @@ public class CanvasPaperSizeDialog : RendazoForm
 	{
 		base.OnLoad(e);
 
-		this.SetApplicationIcon();
+		WindowsApplicationUtility.SetApplicationIcon(this);
 		this.CenterToParent();
 
 		// Must run before LoadPaperSizes, since CurrentCulture reads this manager to format names
@@ -148,7 +149,7 @@ public class CanvasPaperSizeDialog : RendazoForm
 		// Rows hold two lines of text plus padding, and are fixed so the user cannot resize them.
 		int intRowHeight = (m_gridPaperSizes.Font.Height * 2) + 20;
 
-		m_gridPaperSizes.InitializeListViewLayout();
+		DataGridViewUtility.InitializeListViewLayout(m_gridPaperSizes);
 		m_gridPaperSizes.BorderStyle = BorderStyle.None;
 		m_gridPaperSizes.RowHeadersVisible = true;
 		m_gridPaperSizes.AllowUserToResizeRows = false;
@@ -322,7 +323,7 @@ public class CanvasPaperSizeDialog : RendazoForm
 
 		public string Name => PaperSize.GetName(this.PaperSizeCulture);
 
-		public string OrientationString => EnumValueResourceManagerUtility.GetString(Orientation, this.OrientationCulture);
+		public string OrientationString => EnumValueResourceManagerUtility.GetString(Orientation, this.OrientationCulture, EStringResourceOptions.None);
 
 		public int TotalPages
 		{
@@ -368,13 +369,13 @@ public class CanvasPaperSizeDialog : RendazoForm
 			}
 
 			ECompareResult intResult = CompareUtility.Compare(TotalPages, objOther.TotalPages);
-			if(intResult == ECompareResult.Equals)
+			if(intResult == ECompareResult.Equal)
 			{
 				intResult = CompareUtility.Compare(UsedArea.Value, objOther.UsedArea.Value);
-				if(intResult == ECompareResult.Equals)
+				if(intResult == ECompareResult.Equal)
 				{
 					intResult = CompareUtility.Compare(Orientation, objOther.Orientation);
-					if(intResult == ECompareResult.Equals)
+					if(intResult == ECompareResult.Equal)
 					{
 						intResult = CompareUtility.Compare(Name, objOther.Name);
 					}
@@ -390,7 +391,8 @@ public class CanvasPaperSizeDialog : RendazoForm
 	/// </summary>
 	public PaperSizeAndOrientationF GetSelectedPaperSize()
 	{
-		return m_gridPaperSizes.SelectedRows.GetDataBoundItem<PaperSizeWrapper>(EDataBoundItemOptions.IgnoreDataSourceTypeMismatch);
+		DataGridViewSelectedRowCollection objSelectedRows = m_gridPaperSizes.SelectedRows;
+		return objSelectedRows.Count > 0 ? DataGridViewUtility.GetDataBoundItem<PaperSizeWrapper>(objSelectedRows[0], EDataBoundItemOptions.IgnoreDataSourceTypeMismatch) : null;
 	}
 
 	private void m_gridPaperSizes_SelectionChanged(object sender, EventArgs e)

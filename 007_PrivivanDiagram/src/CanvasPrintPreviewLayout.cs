@@ -149,7 +149,7 @@ namespace Privivan.Diagram
                     {
                         objPage = objDocument.Pages[i];
 
-                        if (objPage.Visibility == EUIVisibility.Visible)
+                        if (objPage.Visibility == ECanvasElementVisibility.Visible)
                         {
                             objPageView = objCanvasControl.GetPageView(objPage);
                             rcPageMetrics = ScaleUnitUtility.Convert(this.SourceLayout.GetPageBoundsInScaleUnits(objPageView, EShapeLayerBoundsOptions.None), objPage.Unit, EScaleUnit.Pixel, new GraphicsDpiProvider(objGraphics));

@@ -35,7 +35,7 @@ namespace Privivan.Diagram
 
            int intX = x.PreviousNodeCost + x.GetDistanceToEndNode(EndNodeState);
            int intY = y.PreviousNodeCost + y.GetDistanceToEndNode(EndNodeState);
-           return intX.Compare(intY);
+           return CompareUtility.Compare(intX, intY);
         }
     }
 }

@@ -154,7 +154,7 @@ namespace Privivan.Diagram
 						if (objPageView.SystemHiddenShapes.Contains(objShape)) continue;
 					}
 
-					if (objShape.Visibility != EVisibility.Visible) continue;
+					if (objShape.Visibility != ECanvasElementVisibility.Visible) continue;
 					// Layout is brought up to date before the paint and intersection checks,
 					// because those checks depend on the current geometry.
 					objShape.EnsureLayoutUpdated(e);

@@ -613,7 +613,7 @@ namespace Privivan.Diagram
                 {
                     Shape objShape = (Shape)objShapes[x];
 
-                    if (!ShapeUtility.IsPreview(objShape) && objShape.Visibility == EVisibility.Visible)
+                    if (!ShapeUtility.IsPreview(objShape) && objShape.Visibility == ECanvasElementVisibility.Visible)
                     {
                         if (objShape.SupportsDesigner)
                         {

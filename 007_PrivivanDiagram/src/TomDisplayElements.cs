@@ -402,7 +402,7 @@ namespace Privivan.Diagram {
 				if (count > 0) {
 					TomDisplayParagraph lastPara = this[count - 1];
 					if (lastPara.HasRuns) {
-						return lastPara.Runs.GetLast();
+						return ListUtility.GetLast(lastPara.Runs);
 					}
 				}
 
@@ -420,7 +420,7 @@ namespace Privivan.Diagram {
 					TomDisplayParagraph nextParagraph = this.FindNext(paragraph);
 
 					if (nextParagraph != null) {
-						return nextParagraph.Runs.GetFirst();
+						return ListUtility.GetFirst(nextParagraph.Runs);
 					}
 				}
 

@@ -578,12 +578,12 @@ namespace Privivan.Diagram.Shapes
 			{
 				if (value != m_objImage)
 				{
-					OnPropertyChanging("Image", ECanvasElementChangeOptions.UpdateBounds);
+					OnPropertyChanging("Image", ECanvasElementChangeOptions.UpdateBounds, ECanvasElementChangeType.Content);
 					m_objImage = value;
 					// The cached resolutions were derived from the previous image and would
 					// otherwise keep drawing it.
 					DisposeImageResolutionsInternal();
-					OnPropertyChanged(nameof(Image), ECanvasElementChangeOptions.UpdateBounds);
+					OnPropertyChanged(nameof(Image), ECanvasElementChangeOptions.UpdateBounds, ECanvasElementChangeType.Content);
 				}
 			}
 		}

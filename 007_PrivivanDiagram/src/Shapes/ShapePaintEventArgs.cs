@@ -15,7 +15,7 @@ namespace Privivan.Diagram.Shapes
 		/// <param name="intPaintOptions">Options used to control element painting.</param>
 		/// <param name="intState">State of the shape during painting.</param>
 		public ShapePaintEventArgs(ControlDrawingContext objDrawing, ShapePageView objPageView, 
-			                       ECanvasElementPaintOptions intPaintOptions, EShapePaintState intState ) 
+			                       ECanvasElementPaintOptions intPaintOptions, EShapePaintState intState = EShapePaintState.None ) 
 			: base( objDrawing, objPageView, intPaintOptions)
 		{
 			// State is a set of flags. One value can combine Selected, Hover and the other flags,
