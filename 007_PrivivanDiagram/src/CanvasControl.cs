@@ -40,6 +40,7 @@ namespace Privivan.Diagram
 
 		#region Vars
 		private CanvasDocument m_objDocument;
+		private UIManager m_objUIManager;
 		private int m_intSelectedPageIndex = -1;
 		private CanvasLayout m_objPageLayout;
 		private float m_fltZoomFactor = DefaultZoomFactor;
@@ -1196,12 +1197,45 @@ namespace Privivan.Diagram
 		}
 
 		/// <summary>
-		/// Gets the UI manager of the document.
+		/// The font the rulers write their numbers in: the font of the control.
+		/// </summary>
+		public virtual Font GetRulerFont()
+		{
+			return this.Font;
+		}
+
+		/// <summary>
+		/// The unit the rulers count in: the display unit of the document's scale unit manager,
+		/// otherwise the unit of the selected page, otherwise millimetres.
+		/// </summary>
+		public virtual EScaleUnit GetRulerUnit()
+		{
+			if (m_objDocument != null && ScaleUnitManagerUtility.TryGetScaleUnitManager((object)m_objDocument, out IScaleUnitManager objScaleUnitManager))
+				return objScaleUnitManager.DisplayUnit;
+
+			CanvasPageView objPageView = this.SelectedPageView;
+			if (objPageView != null && objPageView.Page != null)
+				return objPageView.Page.Unit;
+
+			return EScaleUnit.Millimeter;
+		}
+
+		/// <summary>
+		/// Gets or sets the UI manager: the one set here (a preview sets it before it builds the
+		/// document it shows), otherwise that of the document, or null without either.
 		/// </summary>
 		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public UIManager UIManager
 		{
-			get { return m_objDocument != null ? UIManagerUtility.GetRequiredUIManager(m_objDocument) : null; }
+			get
+			{
+				if (m_objUIManager != null)
+					return m_objUIManager;
+
+				return m_objDocument != null ? UIManagerUtility.GetRequiredUIManager(m_objDocument) : null;
+			}
+			set { m_objUIManager = value; }
 		}
 
 		/// <summary>

@@ -26,13 +26,14 @@ namespace Privivan.Diagram
 		{
 			for(int i = 0; i < Count; i++)
 			{
-				this[i].UpdateTransformedPath();
+				// Only visual elements hold a geometry; the update does not create one.
+				(this[i] as VisualElement)?.UpdateTransformedPath();
 			}	
 		}
 
 		public RectangleF GetBounds(EElementBoundType2D intBoundType, EVisualElementBoundOptions2D intOptions = EVisualElementBoundOptions2D.IsVisible, Predicate<IShape> objPredicate = null, in Matrix2D mxTransform = default)
 		{
-			return ArrangableElementUtility.GetBounds
+			return ArrangableElementUtility.GetBounds<IShape>
 			(
 				this,
 				intBoundType,
@@ -51,7 +52,7 @@ namespace Privivan.Diagram
 
 		public bool TryGetBounds(EElementBoundType2D intBoundType, EVisualElementBoundOptions2D intOptions, Predicate<IShape> objPredicate, in Matrix2D mxTransform, out RectangleF rcOutBounds)
 		{
-			return ArrangableElementUtility.TryGetBounds
+			return ArrangableElementUtility.TryGetBounds<IShape>
 			(
 				this,
 				intBoundType,
@@ -128,7 +129,7 @@ namespace Privivan.Diagram
 
 			Graphics objGraphics = e.Graphics;
 			ShapePageView objPageView = (ShapePageView)e.PageView;
-			IPage objPage = objPageView.Page;
+			ShapePage objPage = objPageView.Page;
 			ECanvasElementPaintOptions intCanvasElementPaintOptions = e.PaintOptions;
 
 			// The inverted device transform maps the pixel clip rectangle back into page

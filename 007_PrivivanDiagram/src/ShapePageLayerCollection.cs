@@ -25,14 +25,14 @@ namespace Privivan.Diagram
             {
                 // The bound options are cast directly to hit-test options, so the two enums are
                 // relied upon to share values.
-                return ArrangableElementUtility.GetBounds( this, intBoundType,
+                return ArrangableElementUtility.GetBounds<ShapePageLayer>( this, intBoundType,
                                                            objItem => ( objItem.CheckHitTestOptions( (EVisualElementHitTestOptions) intOptions ) ) );
             }
             else
             {
                 // Preview layers are left out, so temporary preview shapes do not widen the
                 // bounds.
-                return ArrangableElementUtility.GetBounds( this, intBoundType,
+                return ArrangableElementUtility.GetBounds<ShapePageLayer>( this, intBoundType,
                                                            objItem => ( objItem.CheckHitTestOptions( (EVisualElementHitTestOptions) intOptions ) &&
                                                                         ( false == PreviewShapePageLayer.IsPreviewShapeLayer( objItem ) ) ) );
             }
@@ -52,12 +52,12 @@ namespace Privivan.Diagram
 
             if ((intOptions & EShapeLayerBoundsOptions.IncludePreviewShapes) == EShapeLayerBoundsOptions.IncludePreviewShapes)
             {
-                rctBounds = ArrangableElementUtility.GetBounds(this, intBoundType,
+                rctBounds = ArrangableElementUtility.GetBounds<ShapePageLayer>(this, intBoundType,
                                                            objItem => (objItem.CheckHitTestOptions(intHitTestOptions)));
             }
             else
             {
-                rctBounds = ArrangableElementUtility.GetBounds(this, intBoundType,
+                rctBounds = ArrangableElementUtility.GetBounds<ShapePageLayer>(this, intBoundType,
                                                            objItem => (objItem.CheckHitTestOptions(intHitTestOptions) && 
                                                                       (false == PreviewShapePageLayer.IsPreviewShapeLayer(objItem))));
             }

@@ -117,7 +117,7 @@ public class OrgChartGroupShape : SwimLaneShape, IOrgChartNodeShape, IDropTarget
 
         if ((arrNodes != null) && (arrNodes.Length > 0))
         {
-          if (!UIElementUtility.IsChildOfAny(NodeView, arrNodes))
+          if (!UIElementUtility.IsChildOfAny((IUIElement)NodeView, System.Array.ConvertAll(arrNodes, objNode => (IUIElement)objNode)))
           {
             return true;
           }
@@ -192,7 +192,7 @@ public class OrgChartGroupShape : SwimLaneShape, IOrgChartNodeShape, IDropTarget
           {
             // Repeats the descendant check at drop time so a node never becomes a child of itself
             // or its own subtree.
-            if (!UIElementUtility.IsChildOfAny(NodeView, arrNodes))
+            if (!UIElementUtility.IsChildOfAny((IUIElement)NodeView, System.Array.ConvertAll(arrNodes, objNode => (IUIElement)objNode)))
             {
               Graphics objGraphics = e.Graphics;
               GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);

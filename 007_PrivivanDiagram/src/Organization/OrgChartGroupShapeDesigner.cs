@@ -78,7 +78,7 @@ public class OrgChartGroupShapeDesigner : SwimLaneShapeDesigner, IOrgChartNodeSh
     // While the shape is a drop target, a drop tracker replaces the normal selection tracker.
     if (intState == ETrackerState.Drop)
     {
-      ShapeUtility.DrawDropTracker(objGraphics, objPageView, Shape);
+      Privivan.Diagram.Shapes.ShapeUtility.DrawDropTracker(objGraphics, objPageView, Shape);
     }
     else
     {

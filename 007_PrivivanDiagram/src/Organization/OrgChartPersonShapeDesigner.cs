@@ -77,7 +77,7 @@ public class OrgChartPersonShapeDesigner : RectangleShapeDesigner, IOrgChartNode
     // A drop tracker is drawn only in the Drop state; every other state uses the base tracker.
     if (intState == ETrackerState.Drop)
     {
-      ShapeUtility.DrawDropTracker(objGraphics, objPageView, Shape);
+      Privivan.Diagram.Shapes.ShapeUtility.DrawDropTracker(objGraphics, objPageView, Shape);
     }
     else
     {

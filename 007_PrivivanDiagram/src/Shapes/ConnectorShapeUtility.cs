@@ -37,7 +37,7 @@ namespace Privivan.Diagram.Shapes
 
 				// Layer updates stay suspended while the connector is created, added and
 				// connected, and resume before the commit.
-				using (objUITransaction.Suspend<ConnectorShapePageLayer>( objConnectorLayer ))
+				using (UIUndoCanvasElementSuspendLayout.Begin( objUIManager, objConnectorLayer ))
 				{
 					objConnectorShape = objSourceConnectorPointProvider.CreateConnectorShape( objSource, objSink );
 

@@ -11,6 +11,7 @@ using Privivan.Drawing.Transform;
 
 using Privivan.Ui;
 using Privivan.Ui.Serialization;
+using Privivan.Undo;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing.RichText;
 
@@ -266,7 +267,7 @@ namespace Privivan.Diagram.Shapes
 		public override SizeF GetMinimumSizeInScaleUnits(ShapePageView objPageView, Graphics objGraphics)
 		{
 			// Get parent page
-			IPageInUse objParentPage = objPageView.Page;
+			ShapePage objParentPage = objPageView.Page;
 
 			// Lazy initialize
 			if (m_rcCachedChildrenBounds == null)

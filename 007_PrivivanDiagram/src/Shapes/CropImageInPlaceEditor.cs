@@ -149,7 +149,7 @@ namespace Privivan.Diagram.Shapes
 			// shape layer's index places the crop layer in front of or at the shape layer's
 			// position, and a missing shape layer (-1) leaves the default position.
 			int iIndex = objPage.Layers.IndexOf(ECanvasPageLayerType.Items);
-			using (IChildCollectionView objLayersView = objPage.Layers.CreateDefaultView())
+			using (IChildCollectionView objLayersView = objPage.Layers.CreateDefaultView(EChildCollectionViewMode.Add))
 			{
 				objLayersView.Add(m_objCropLayer);
 			}
@@ -175,7 +175,7 @@ namespace Privivan.Diagram.Shapes
 				};
 
 				UISiteManagerUtility.InitializeObject(objUIManager, m_objCropImageShape);
-				using (IChildCollectionView objShapesView = m_objCropLayer.Shapes.CreateDefaultView())
+				using (IChildCollectionView objShapesView = m_objCropLayer.Shapes.CreateDefaultView(EChildCollectionViewMode.Add))
 				{
 					objShapesView.Add(m_objCropImageShape);
 				}
@@ -229,7 +229,7 @@ namespace Privivan.Diagram.Shapes
 				};
 
 				UISiteManagerUtility.InitializeObject(objUIManager, m_objCropViewShape);
-				using (IChildCollectionView objShapesView = m_objCropLayer.Shapes.CreateDefaultView())
+				using (IChildCollectionView objShapesView = m_objCropLayer.Shapes.CreateDefaultView(EChildCollectionViewMode.Add))
 				{
 					objShapesView.Add(m_objCropViewShape);
 				}
@@ -285,7 +285,7 @@ namespace Privivan.Diagram.Shapes
 				// counts as zero.
 				if ((fltRotation % 360f).IsZero() &&
 					pntCropImageLocation.EqualsF(ref pntCropViewLocation) &&
-					szCropImageSize.EqualsF(ref szCropViewSize))
+					SizeUtility.EqualsF(szCropImageSize, szCropViewSize))
 				{
 					// Clear transform data.
 					if (objImageShape.HasFormat && objImageShape.Format.Transform != null)
@@ -296,7 +296,7 @@ namespace Privivan.Diagram.Shapes
 				else
 				{
 					// Update transform data.
-					if (pntTransformLocation.IsZeroF())
+					if (PointUtility.IsZeroF(pntTransformLocation))
 					{
 						pntTransformLocation = PointF.Empty;
 					}

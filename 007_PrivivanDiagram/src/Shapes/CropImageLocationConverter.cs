@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
+using Privivan.Drawing;
 using Privivan.Diagram.Design;
 
 namespace Privivan.Diagram.Shapes

@@ -78,7 +78,7 @@ namespace Privivan.Diagram.Shapes
                 IDropTargetElement objDropTarget = e.DropTarget;
                 // With a Z order requested, the shape is inserted at that index instead of being
                 // brought to the front, which is why two add options are dropped below.
-                bool blnInsert = (objSettings.Fields & DataObjectFormatPasteFields.ZOrder) == DataObjectFormatPasteFields.ZOrder;
+                bool blnInsert = (objSettings.Fields & EDataObjectFormatPasteSettingsFields.ZOrder) == EDataObjectFormatPasteSettingsFields.ZOrder;
                 SizeF szImageSize = ScaleUnitUtility.Convert(objImage.Size.ToSizeF(), EScaleUnit.Pixel, objPage.Unit, new GraphicsDpiProvider(objGraphics));
                 // A size given by the object descriptor overrides the pixel size, so the source's
                 // own physical size wins over the DPI-based conversion.
@@ -92,7 +92,7 @@ namespace Privivan.Diagram.Shapes
                 // location come out at the origin.
                 if (!objPageView.TryGetElementVisibleRelativeBounds(objGraphics, objDropTarget, out RectangleF rcVisibleBounds)) rcVisibleBounds = new RectangleF(0, 0, szImageSize.Width, szImageSize.Height);
                 PointF fltLocation = LayoutUtility.GetAlignmentLocation(ref szImageSize, ref rcVisibleBounds, ContentAlignment.MiddleCenter);
-                if ((objSettings.Fields & DataObjectFormatPasteFields.Location) == DataObjectFormatPasteFields.Location)
+                if ((objSettings.Fields & EDataObjectFormatPasteSettingsFields.MouseLocation) == EDataObjectFormatPasteSettingsFields.MouseLocation)
                 {
                     PointF fltMouseLocation = objSettings.MouseLocation;
                     PointF fltMouseLocation2 = objPage.PageToElement(objDropTarget, ETransformOptions.Default, fltMouseLocation);
@@ -102,7 +102,7 @@ namespace Privivan.Diagram.Shapes
                 }
                 // Clamped to non-negative so no part of the shape starts above or left of the drop
                 // target's origin.
-                fltLocation = fltLocation.MaxF(PointF.Empty);
+                fltLocation = PointUtility.MaxF(fltLocation, PointF.Empty);
                 SizeF szGridSize = objPage.UseGrid ? objPage.GridSize : SizeF.Empty;
                 // Shifts the nth image by n grid cells on both axes, e.g. index 2 on a 10 x 10
                 // grid moves it 20 right and 20 down; no shift when the grid is off.

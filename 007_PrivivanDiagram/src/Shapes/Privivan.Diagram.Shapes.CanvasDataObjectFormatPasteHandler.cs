@@ -40,7 +40,7 @@ namespace Privivan.Diagram.Shapes
 				IDropTargetElement objDropTarget = null;
 				// The drop target is the shape under the mouse when a location is given. Otherwise
 				// it is the single selected shape, or else the handler's layer.
-				if ((objSettings.Fields & EDataObjectFormatPasteFields.MouseLocation) == EDataObjectFormatPasteFields.MouseLocation)
+				if ((objSettings.Fields & EDataObjectFormatPasteSettingsFields.MouseLocation) == EDataObjectFormatPasteSettingsFields.MouseLocation)
 				{
 					PointF ptObj = objSettings.MouseLocation;
 					if (!selectedPageView.TryGetDropTarget(graphics, in ptObj, out objDropTarget))

@@ -63,7 +63,7 @@ namespace Privivan.Diagram.Shapes
                     if (!objPageView.TryGetElementVisibleRelativeBounds(e.Graphics, objDropTarget, out rcVisibleBounds)) rcVisibleBounds = rcShapesBounds.GetRelativeRectangleF();
                     SizeF szBounds = rcShapesBounds.Size;
                     PointF fltLocation2 = LayoutUtility.GetAlignmentLocation(ref szBounds, ref rcVisibleBounds, ContentAlignment.MiddleCenter);
-                    fltLocation2 = fltLocation2.MaxF(PointF.Empty);
+                    fltLocation2 = PointUtility.MaxF(fltLocation2, PointF.Empty);
                     // The snapped and adjusted paste bounds are not read again in this method;
                     // shapes are positioned one by one in the loop.
                     RectangleF rcPasteBounds = rcShapesBounds.GetRelativeRectangleF();
@@ -82,7 +82,7 @@ namespace Privivan.Diagram.Shapes
                                 {
                                     using (PathFinder.Suspend<IDropTargetElement>(objTransaction, objDropTarget))
                                     {
-                                        using (UIObject.IChildCollectionView objArrangableItems = objDropTarget.Children.CreateDefaultView())
+                                        using (UIObject.IChildCollectionView objArrangableItems = objDropTarget.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Add))
                                         {
                                             for (int i = 0; i < arrShapes.Length; i++)
                                             {

@@ -69,7 +69,7 @@ namespace Privivan.Diagram.Shapes
                 PointF fltLocation = LayoutUtility.GetAlignmentLocation(ref szSize, ref rcVisibleBounds, ContentAlignment.MiddleCenter);
                 // Clamped to non-negative so the label does not start above or left of the drop
                 // target's origin.
-                fltLocation = fltLocation.MaxF(PointF.Empty);
+                fltLocation = PointUtility.MaxF(fltLocation, PointF.Empty);
                 ShapeUtility.AddShape(objPageView, fltLocation, szDefaultSize, e.DropTarget, "Paste Text", EAddShapeOptions.SelectionAppend | EAddShapeOptions.BringToFront | EAddShapeOptions.EnsureVisibleInDropTarget, (ShapePageView objPageView2, in RectangleF rcBounds2) => m_objCreateCallback(objPageView2, rcBounds2), (objPageView2, objShape2) => m_objLoadCallback(objPageView2, (ILabelShape)objShape2, strText));
                 return true;
             }
