@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Windows.Forms;
+using Privivan.Collections;
 
 namespace Privivan.Diagram
 {
@@ -221,7 +222,7 @@ namespace Privivan.Diagram
                     SizeF szLayoutParent = rcCanvasInPixels.Size;
                     // A negative offset means the pages are larger than the canvas. Clamping it to
                     // zero keeps the layout anchored at the top left so it can scroll.
-                    ptLayout = LayoutUtility.GetAlignmentOffset(ref szLayout, ref szLayoutParent, this.Alignment, bAddBorders: false);
+                    ptLayout = LayoutUtility.GetAlignmentOffset(szLayout, szLayoutParent, this.Alignment);
 
                     if (ptLayout.X < 0)
                     {
@@ -445,8 +446,10 @@ namespace Privivan.Diagram
                                 if (FloatUtility.Equals(rcPageBoundsInPixels.Width, rcNextPageBoundsInPixels.Width) &&
                                     FloatUtility.Equals(rcPageBoundsInPixels.Height, rcNextPageBoundsInPixels.Height))
                                 {
-                                    float fltPageArea = RectangleUtility.IntersectF(rcCanvas2, ref rcPageBoundsInPixels).Area();
-                                    float fltCurrentPageArea = RectangleUtility.IntersectF(rcCanvas2, ref rcNextPageBoundsInPixels).Area();
+                                    RectangleF rcPageAreaIntersection = RectangleUtility.IntersectF(rcCanvas2, ref rcPageBoundsInPixels);
+                                    float fltPageArea = rcPageAreaIntersection.Width * rcPageAreaIntersection.Height;
+                                    RectangleF rcCurrentPageAreaIntersection = RectangleUtility.IntersectF(rcCanvas2, ref rcNextPageBoundsInPixels);
+                                    float fltCurrentPageArea = rcCurrentPageAreaIntersection.Width * rcCurrentPageAreaIntersection.Height;
 
                                     if (fltCurrentPageArea >= fltPageArea)
                                     {

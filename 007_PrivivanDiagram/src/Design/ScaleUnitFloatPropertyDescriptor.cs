@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Privivan.Drawing;
 
 namespace Privivan.Diagram.Design
 {
@@ -16,7 +17,8 @@ namespace Privivan.Diagram.Design
         /// </summary>
         private static readonly Attribute[] DefaultAttributes = new Attribute[]
         {
-            DesignerUtility.NoDefaultValueAttribute,
+            // A default of null, which no float equals, so every value shows as set.
+            new DefaultValueAttribute((object)null),
             new System.ComponentModel.TypeConverterAttribute(typeof(ScaleUnitConverter)),
         };
 

@@ -776,7 +776,7 @@ namespace Privivan.Diagram.Shapes
 
 				// --------------------------------------------
 				//draw image if any
-				var rcBounds = rcNormalizedBounds.GetRelativeNormalizedRectangleF();
+				var rcBounds = RectangleUtility.GetRelativeNormalizedRectangleF(rcNormalizedBounds);
 				if (rcBounds.Width > 0 && rcBounds.Height > 0)
 				{
 					if (objImage != null)
@@ -929,7 +929,7 @@ namespace Privivan.Diagram.Shapes
 			objCanvasControl.EndInPlaceEdit();
 
 			//get target layer for drop
-			if (objCanvasControl.TryGetSelectedPageView<ShapePageView>(out var objPageView) && objPageView.TryGetDropTargetLayer(out var objDropTarget))
+			if (objCanvasControl.TryGetSelectedPageView<ShapePageView>(out var objPageView) && objPageView.TryGetDropTargetLayer(out IDropTargetElement objDropTarget))
 			{
 				//get center of window to insert layers there
 				using (var objGraphics = objPageView.CreateGraphics())

@@ -133,7 +133,7 @@ namespace Privivan.Diagram.Shapes
 			{
 				Image objImage = SelectedImages[i];
 				IImageShape objShape = CreateImageShapeInstance(objPageView,
-					new RectangleF(pntLocation.OffsetF(szGridSize.Width * 4 * i, szGridSize.Height * 4 * i), new SizeF(fltSize, fltSize)));
+					new RectangleF(PointUtility.OffsetF(pntLocation, szGridSize.Width * 4 * i, szGridSize.Height * 4 * i), new SizeF(fltSize, fltSize)));
 				objResult.Add(objShape, objImage);
 			}
 

@@ -131,8 +131,8 @@ namespace Privivan.Diagram.Shapes
             IConnectionPoint objSource = objConnector.Source;
             IConnectionPoint objSink = objConnector.Sink;
 
-            Shape objSourceShape = objSource.Shape;
-            Shape objSinkShape = objSink.Shape;
+            IShape objSourceShape = objSource.Shape;
+            IShape objSinkShape = objSink.Shape;
 
             PointF ptSource = objSource.GetPageLocation(objPage, EConnectonPointMode.All);
             PointF ptSink = objSink.GetPageLocation(objPage, EConnectonPointMode.All);
@@ -400,7 +400,7 @@ namespace Privivan.Diagram.Shapes
 	        RectangleF rcControlBounds = NormalizedBounds;
 	        objGraphics.TranslateTransform(-rcControlBounds.X, -rcControlBounds.Y);
 	        
-            Geometry.DrawFill(objGraphics);
+            // A segment encloses no area, so only its border is drawn.
 	        
             // The preview control always draws the normal border, even when the shape is selected.
             if (e.IsPreviewControl)

@@ -17,7 +17,7 @@ namespace Privivan.Diagram.Shapes
 
 		public EShapeParentBoundsScope BoundsScope { get; set; }
 
-		public SizeF ImageMaxSize { get; set; } = SizeExtension.ToSizeF(ref Privivan.Drawing.BitmapFactory.BmpMaxSize);
+		public SizeF ImageMaxSize { get; set; } = Privivan.Drawing.BitmapFactory.BmpMaxSize.ToSizeF();
 
 		public CanvasPageDragData(CanvasControl objCanvasControl, CanvasPage objPage)
 		{

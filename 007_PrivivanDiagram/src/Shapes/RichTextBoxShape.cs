@@ -95,7 +95,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
         // Returns PointF.Empty when no transform is available, so callers cannot tell that case
         // apart from a real origin.
         if (TryGetShapeToTextBoxTransformInternal(out var mxOutTransform))
-            return mxOutTransform.TransformPointF(in pntShapeLocationInScaleUnits);
+            return mxOutTransform.TransformPointF(pntShapeLocationInScaleUnits);
         return PointF.Empty;
     }
 
@@ -107,7 +107,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
     public PointF TextBoxLocationToShape(PointF pntTextBoxLocation)
     {
         if (TryGetTextBoxToShapeTransformInternal(out var mxOutTransform))
-            return mxOutTransform.TransformPointF(in pntTextBoxLocation);
+            return mxOutTransform.TransformPointF(pntTextBoxLocation);
         return PointF.Empty;
     }
 
@@ -358,7 +358,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
                 float fltSize = sizes[(i * 6 + j) % sizes.Length];
                 Color color = colors[(i * 6 + j) % colors.Length];
                 FontStyle style = styles[(i * 6 + j) % styles.Length];
-                Font hFont = fontManager.GetFont(baseFont.Name, fltSize, style, baseFont.Unit);
+                TomFont hFont = fontManager.GetFont(baseFont.Name, fltSize, style, baseFont.Unit);
                 TomTextStyle textStyle = new TomTextStyle(hFont)
                 {
                     ForeColor = color,

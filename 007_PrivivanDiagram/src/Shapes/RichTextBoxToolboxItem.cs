@@ -1,6 +1,7 @@
 using Privivan.Ui;
 using System.Drawing;
 using Privivan.Diagram.Shapes.Tools;
+using Privivan.Drawing;
 
 namespace Privivan.Diagram.Shapes;
 

@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Privivan.Ui.Forms;
 
 namespace Privivan.Diagram.Shapes
 {
@@ -692,7 +693,7 @@ namespace Privivan.Diagram.Shapes
           // leaves its area paintable.
           if(objChild.Visibility == ECanvasElementVisibility.Visible)
           {
-            objGraphics.ExcludeClip(objChild.TransformedRegion);
+            objGraphics.ExcludeClip(objChild.Geometry.TransformedRegion);
           }
 				}
 			}

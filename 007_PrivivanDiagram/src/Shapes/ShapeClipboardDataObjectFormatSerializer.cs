@@ -134,7 +134,8 @@ namespace Privivan.Diagram.Shapes
 
 					objUIObjects.Serialize(new Privivan.Ui.Serialization.UISerializationContext(objPage), objShapes);
 
-					Privivan.Runtime.Serialization.XmlSerializationUtility.SerializeToStream(e.Stream, objUIObjects, DebugUtility.IsDebugMode);
+					// The XML is indented for reading while a debugger is attached.
+					Privivan.Runtime.Serialization.XmlSerializationUtility.SerializeToStream(e.Stream, objUIObjects, Debugger.IsAttached);
 					// Rewound so a reader can start at the first byte.
 					e.Stream.Position = 0;
 

@@ -5,6 +5,7 @@ using Privivan.Drawing;
 using Privivan.Ui;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Serialization;
+using Privivan.Drawing.Geometry;
 
 namespace Privivan.Diagram.Shapes
 {
@@ -55,18 +56,18 @@ namespace Privivan.Diagram.Shapes
                 {
                     IShape[] arrShapes = objObjects.ToArray<IShape>();
                     IDropTargetElement objDropTarget = e.DropTarget;
-                    RectangleF rcShapesBounds = arrShapes.GetBounds();
+                    RectangleF rcShapesBounds = arrShapes.GetBounds(EElementBoundType2D.TransformedPathBounds);
 
                     RectangleF rcVisibleBounds;
                     // Without visible bounds, the group is centred on a rectangle of its own size,
                     // so the offset comes out at the origin.
-                    if (!objPageView.TryGetElementVisibleRelativeBounds(e.Graphics, objDropTarget, out rcVisibleBounds)) rcVisibleBounds = rcShapesBounds.GetRelativeRectangleF();
+                    if (!objPageView.TryGetElementVisibleRelativeBounds(e.Graphics, objDropTarget, out rcVisibleBounds)) rcVisibleBounds = RectangleUtility.GetRelativeRectangleF(rcShapesBounds);
                     SizeF szBounds = rcShapesBounds.Size;
                     PointF fltLocation2 = LayoutUtility.GetAlignmentLocation(ref szBounds, ref rcVisibleBounds, ContentAlignment.MiddleCenter);
                     fltLocation2 = PointUtility.MaxF(fltLocation2, PointF.Empty);
                     // The snapped and adjusted paste bounds are not read again in this method;
                     // shapes are positioned one by one in the loop.
-                    RectangleF rcPasteBounds = rcShapesBounds.GetRelativeRectangleF();
+                    RectangleF rcPasteBounds = RectangleUtility.GetRelativeRectangleF(rcShapesBounds);
                     objPage.SnapToGrid(ref rcPasteBounds, ESnapToGridMode.Default);
                     ShapeUtility.EnsureVisibleInDropTarget(ref rcPasteBounds, ref objDropTarget);
 

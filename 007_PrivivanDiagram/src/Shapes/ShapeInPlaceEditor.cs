@@ -102,7 +102,7 @@ namespace Privivan.Diagram.Shapes
 
 			UIManager objUIManager = UIManagerUtility.GetRequiredUIManager(objPageView);
 			ShapePage objPage = objPageView.Page;
-			CanvasControl objCanvasControl = (CanvasControl)objPageView.CanvasControl;
+			ShapeCanvasControl objCanvasControl = (ShapeCanvasControl)objPageView.CanvasControl;
 			// Everything below runs in one transaction, so a single undo reverts the whole start
 			// of editing, including the shape and page edit flags and the selection.
 			using (UITransaction objUITransaction = objUIManager.CreateTransaction("Begin Crop"))
@@ -167,7 +167,7 @@ namespace Privivan.Diagram.Shapes
 			{
 				ShapePage objPage = objPageView.Page;
 				UIManager objUIManager = UIManagerUtility.GetRequiredUIManager(objPageView);
-				CanvasControl objCanvasControl = (CanvasControl)objPageView.CanvasControl;
+				ShapeCanvasControl objCanvasControl = (ShapeCanvasControl)objPageView.CanvasControl;
 				using (UITransaction objUITransaction = objUIManager.CreateTransaction("End Crop"))
 				{
 					// Add and remove must be resumed before CloseCore and the reselect below, or

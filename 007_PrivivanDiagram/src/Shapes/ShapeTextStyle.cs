@@ -5,6 +5,7 @@ using Privivan.ComponentModel;
 using Privivan.Drawing.Design;
 using Privivan.Ui;
 using Privivan.Ui.Serialization;
+using Privivan.Drawing;
 
 namespace Privivan.Diagram.Shapes
 {

@@ -337,7 +337,7 @@ namespace Privivan.Diagram.Shapes
 								}
 
 								// Draw border after drawing the header.
-								Geometry2DBorder objBorder = Border;
+								RectangleBorder2D objBorder = Border;
 								if(objBorder != null)
 								{
 									// Enter and Leave bracket use of the border pen. Leave sits in
@@ -519,7 +519,7 @@ namespace Privivan.Diagram.Shapes
 
 							// The header rectangle is scaled by the zoom factor before the point
 							// is compared with it.
-							RectangleF rcHeaderScaled = rcHeader.ScaleF(fltZoomFactor);
+							RectangleF rcHeaderScaled = RectangleUtility.ScaleF(rcHeader, fltZoomFactor);
 
 							return rcHeaderScaled.Contains(pntShapeLocation);
 						}

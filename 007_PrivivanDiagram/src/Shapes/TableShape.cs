@@ -2227,7 +2227,7 @@ namespace Privivan.Diagram.Shapes
 								RectangleBorder2D border = this.Border;
 								float fltPenWidth = (border != null) ? border.GetPenWidth() : 0;
 
-								CanvasControl objCC = objPageView.CanvasControl;
+								CanvasControl objCC = (CanvasControl)objPageView.CanvasControl;
 
 								// First, determine the dimensions of the table column headers
 								if (Rows.Count > 0 && Columns.Count > 0)

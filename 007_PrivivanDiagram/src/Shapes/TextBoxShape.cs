@@ -829,7 +829,7 @@ namespace Privivan.Diagram.Shapes
 									{
 										// The layout rectangle is passed both as the bounds and as
 										// the rectangle the engine may update.
-										TextServices.TxDrawInScaleUnits(objGraphics, rcLayout, ref rcLayout, intPageUnit, TXTVIEW.TXTVIEWACTIVE);
+										TextServices.TxDrawInScaleUnits(objGraphics, rcLayout, ref rcLayout, intPageUnit, TXTVIEW.TXTVIEW_ACTIVE);
 									}
 									catch (COMException)
 									{
@@ -1172,11 +1172,11 @@ namespace Privivan.Diagram.Shapes
 				if (objCanvasControl != null)
 				{
 					pOutWnd = objCanvasControl.Handle;
-					return S_OK;
+					return NativeMethods.S_OK;
 				}
 				
 				pOutWnd = default(IntPtr);
-				return S_OK;
+				return NativeMethods.S_OK;
 			}
 			
 
@@ -1615,7 +1615,7 @@ namespace Privivan.Diagram.Shapes
 			public override int TxGetViewInsetInHimetric(out ScaleUnitPaddingF objOutPadding)
 			{
 				objOutPadding = null;
-				return S_OK;
+				return NativeMethods.S_OK;
 			}
 			
 

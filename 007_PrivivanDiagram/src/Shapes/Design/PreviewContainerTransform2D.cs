@@ -16,6 +16,13 @@ namespace Privivan.Diagram.Shapes.Design
 	public sealed partial class PreviewContainerTransform2D : 
 		ContainerTransform2D
 	{
+		#region Fields
+		/// <summary>
+		/// The drag preview whose original location the transform moves the origin to.
+		/// </summary>
+		private readonly DragPreviewShape m_objOwner;
+		#endregion
+
 		#region Constructors
 		/// <summary>
 		/// Initializes a new instance of the PreviewContainerTransform2D class.

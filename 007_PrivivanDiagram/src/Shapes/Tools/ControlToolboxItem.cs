@@ -110,7 +110,7 @@ namespace Privivan.Diagram.Shapes.Tools
                             objPageView.SelectedShapes.ClearSelection(objUIManager);
 
 
-                            using (new ControlDrawingContext(new PaintEventArgs(objGraphics, objCanvasControl.ClientRectangle)))
+                            using (new ControlDrawingContext(objGraphics, objCanvasControl.ClientRectangle, EControlDrawingContextOptions.None))
                             {
                                 for (int icntr = 0; icntr < objResult.Count; icntr++)
                                 {

@@ -151,7 +151,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
                 RectangleF rctRectangle = new RectangleF(MouseDownArgs.X, MouseDownArgs.Y, LastMouseArgs.X - MouseDownArgs.X, LastMouseArgs.Y - MouseDownArgs.Y);
                 RectangleUtility.NormalizeRectangleF(ref rctRectangle);
-                objPageView.PageToClient(objInfo, ref rctRectangle);
+                rctRectangle = objPageView.PageToClient(objInfo, rctRectangle);
 
                 // The rectangle is already in client pixels, so the transform is reset while
                 // drawing and restored afterwards. This stops the zoom from being applied twice.

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 
 using Privivan.Drawing;
+using Privivan.Ui;
 
 namespace Privivan.Diagram.Shapes.Tools
 {
@@ -39,7 +40,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
             // Initialized through the UI manager, not through the page's site manager as in the
             // base class.
-            objUIManager.InitializeObject(objObject);
+            UISiteManagerUtility.InitializeObject(objUIManager, objObject);
 
             objResult.Add(objObject);
 
