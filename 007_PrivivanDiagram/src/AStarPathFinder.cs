@@ -227,7 +227,7 @@ namespace Privivan.Diagram
                               {
                                  objOrthogonalLineShape.SetConnectorLines((PointFCollection)objState!);
                               }
-                           }, objConnectorLines, true);
+                           }, objConnectorLines);
                         }
                         else if (!DisposeUtility.IsDisposingOrDisposed(objOrthogonalLineShape))
                         {
