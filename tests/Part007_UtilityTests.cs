@@ -50,6 +50,26 @@ namespace ImagePrint.Tests
 		}
 
 		[Fact]
+		public void SortedListKeepsThePathFindersOpenListInOrder()
+		{
+			// The open list takes new nodes at their sorted place (equal costs after the ones
+			// already there) and gives the cheapest first.
+			List<KeyValuePair<int, string>> objOpen = new List<KeyValuePair<int, string>>();
+			IComparer<KeyValuePair<int, string>> objByCost = Comparer<KeyValuePair<int, string>>.Create((x, y) => x.Key.CompareTo(y.Key));
+
+			objOpen.AddSorted(new KeyValuePair<int, string>(5, "a"), objByCost);
+			objOpen.AddSorted(new KeyValuePair<int, string>(2, "b"), objByCost);
+			objOpen.AddSorted(new KeyValuePair<int, string>(5, "c"), objByCost);
+			Assert.Equal(0, objOpen.AddSorted(new KeyValuePair<int, string>(1, "d"), objByCost));
+
+			Assert.Equal("d", objOpen.PopFirst().Value);
+			Assert.Equal("b", objOpen.PopFirst().Value);
+			Assert.Equal("a", objOpen.PopFirst().Value);
+			Assert.Equal("c", objOpen.PopFirst().Value);
+			Assert.Throws<InvalidOperationException>(() => objOpen.PopFirst());
+		}
+
+		[Fact]
 		public void StackUtilityPutsTheLastEnumeratedItemOnTop()
 		{
 			// Ancestors come from the element up to the root; the root must be on top.
