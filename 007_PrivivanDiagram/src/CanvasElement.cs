@@ -172,7 +172,8 @@ namespace Privivan.Diagram
 		[field: NonSerialized]
 		public event CanvasElementParentChangeEventHandler AncestorParentChanged;
 
-		[UISerializableProperty(EUISerializationVisibility.Visible)]
+		// Not saved: the order of the parent's saved children gives the index again.
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -443,7 +444,8 @@ namespace Privivan.Diagram
 		/// <summary>
 		/// Gets parent element.
 		/// </summary>
-		[UISerializableProperty(EUISerializationVisibility.Visible)]
+		// Not saved: the parent saves the element among its children and puts it back there.
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public new ICanvasElement Parent
