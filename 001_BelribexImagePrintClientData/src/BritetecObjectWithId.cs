@@ -21,7 +21,7 @@ namespace Belribex.ImagePrint.Client.Data
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Private)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public int Id
 		{
 			get

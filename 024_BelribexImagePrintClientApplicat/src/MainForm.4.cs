@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 
 using Privivan;
-using Privivan.Abstraction;
 using Privivan.Api.Microsoft.Store;
 using Privivan.Diagram;
 using Privivan.Drawing;
@@ -15,8 +14,6 @@ using Privivan.Ui.Forms.Controls;
 using Privivan.Undo;
 
 using Belribex.ImagePrint.Client.Data;
-using Belribex.ImagePrint.Client.Commands;
-using Belribex.ImagePrint.Client.Source.Commands;
 using Privivan.Ui.EntityModel;
 namespace Belribex.ImagePrint.Client.Application
 {

@@ -5,16 +5,12 @@ namespace Belribex.ImagePrint.Client.Application
 
 	using Privivan.Ui.Forms;
 	using Privivan.Ui.EntityModel.Forms;
-	using Privivan.Ui.EntityModel.Forms.Diagram;
 	using Belribex.ImagePrint.Client.Data;
 	using Privivan.Diagram;
 	using Privivan.Diagram.Shapes;
-	using Privivan.IO;
-	using Privivan.Printing;
 	using Privivan.Drawing;
 	using Privivan.Undo;
 	using System.ComponentModel;
-	using Privivan.Diagram.Commands;
 	using System.Drawing.Printing;
 	using Privivan.Api.Microsoft.Store;
 

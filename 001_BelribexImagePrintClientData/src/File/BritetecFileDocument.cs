@@ -4,10 +4,8 @@ using System.Xml.Serialization;
 //
 using Privivan;
 using Privivan.Ui;
-using Privivan.Ui.Controls;
 using Privivan.Drawing;
 using Privivan.Drawing.Printing;
-using Privivan.Drawing.Diagram;
 using Privivan.Security;
 using Privivan.Diagram;
 //
@@ -19,7 +17,7 @@ namespace Belribex.ImagePrint.Client.Data.File
 	/// <summary>Provides an editor document for a <see cref="BritetecFileObject"/> type.</summary>
 	/// <date>09/08/2022</date>
 	[Serializable()]
-	[XmlRoot(ElementName = "document", Namespace = BritetecFileObject.TARGET_NAMESPACE, IsNullable = false), XmlType(TypeName = "document", Namespace = BritetecFileObject.TARGET_NAMESPACE)]
+	[XmlRoot(ElementName = "document", Namespace = BritetecFileObject.Namespace, IsNullable = false), XmlType(TypeName = "document", Namespace = BritetecFileObject.Namespace)]
 	public class BritetecFileDocument : BritetecFileObject
 	{
 		//******************************************************************

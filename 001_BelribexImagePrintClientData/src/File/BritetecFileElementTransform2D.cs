@@ -7,14 +7,13 @@ using System.Drawing;
 using System.Diagnostics;
 using Privivan;
 using Privivan.Drawing.Transform;
-using Privivan.Drawing.Diagram;
 namespace Belribex.ImagePrint.Client.Data.File
 {
 	//******************************************************************
 	/// <summary>Provides the file representation of a rotated element transform.</summary>
 	/// <date>09/09/2022</date>
 	[Serializable()]
-	[XmlRoot(ElementName = "elementTransform2D", Namespace = BritetecFileObject.TARGET_NAMESPACE), XmlType(TypeName = "elementTransform2D", Namespace = BritetecFileObject.TARGET_NAMESPACE)]
+	[XmlRoot(ElementName = "elementTransform2D", Namespace = BritetecFileObject.Namespace), XmlType(TypeName = "elementTransform2D", Namespace = BritetecFileObject.Namespace)]
 	[DebuggerDisplay("{GetType().Name}, X = {X}, Y = {Y}, Width = {Width}, Height = {Height}, Rotation = {Rotation}")]
 	public class BritetecFileElementTransform2D : BritetecFileRectangleF
 	{

@@ -11,8 +11,6 @@ using Privivan;
 using Privivan.Ui;
 using Privivan.Drawing;
 using Privivan.Drawing.Printing;
-using Privivan.Drawing.Diagram;
-using Privivan.Drawing.Diagram.Shapes;
 using Privivan.Drawing.Transform;
 using Privivan.Diagram;
 //
@@ -22,7 +20,7 @@ namespace Belribex.ImagePrint.Client.Data.File
 	/// <summary>Provides the file representation of an image, stored as Base64 data.</summary>
 	/// <date>09/10/2022</date>
 	[Serializable()]
-	[XmlRoot(ElementName = "image", Namespace = BritetecFileObject.TARGET_NAMESPACE), XmlType(TypeName = "image", Namespace = BritetecFileObject.TARGET_NAMESPACE)]
+	[XmlRoot(ElementName = "image", Namespace = BritetecFileObject.Namespace), XmlType(TypeName = "image", Namespace = BritetecFileObject.Namespace)]
 	[DebuggerDisplay("{GetType().Name}, Format = {Format}, Width = {Width}, Height = {Height}, FileName = {FileName}")]
 	public class BritetecFileImage : BritetecFileObject
 	{

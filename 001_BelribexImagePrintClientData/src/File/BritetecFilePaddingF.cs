@@ -6,14 +6,13 @@ using System.Xml.Serialization;
 using System.Diagnostics;
 using Privivan;
 using Privivan.Drawing;
-using Privivan.Drawing.Diagram;
 namespace Belribex.ImagePrint.Client.Data.File
 {
 	//******************************************************************
 	/// <summary>Provides the file representation of a padding.</summary>
 	/// <date>09/13/2022</date>
 	[Serializable()]
-	[XmlRoot(ElementName = "padding", Namespace = BritetecFileObject.TARGET_NAMESPACE), XmlType(TypeName = "padding", Namespace = BritetecFileObject.TARGET_NAMESPACE)]
+	[XmlRoot(ElementName = "padding", Namespace = BritetecFileObject.Namespace), XmlType(TypeName = "padding", Namespace = BritetecFileObject.Namespace)]
 	[DebuggerDisplay("{GetType().Name}, Left = {Left}, Top = {Top}, Right = {Right}, Bottom = {Bottom}")]
 	public class BritetecFilePaddingF : BritetecFileObject
 	{

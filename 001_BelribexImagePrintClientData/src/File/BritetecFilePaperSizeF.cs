@@ -13,7 +13,7 @@ namespace Belribex.ImagePrint.Client.Data.File
 	/// <summary>Provides the file representation of a paper size.</summary>
 	/// <date>09/13/2022</date>
 	[Serializable()]
-	[XmlRoot(ElementName = "paper", Namespace = BritetecFileObject.TARGET_NAMESPACE), XmlType(TypeName = "paper", Namespace = BritetecFileObject.TARGET_NAMESPACE)]
+	[XmlRoot(ElementName = "paper", Namespace = BritetecFileObject.Namespace), XmlType(TypeName = "paper", Namespace = BritetecFileObject.Namespace)]
 	public class BritetecFilePaperSizeF : BritetecFileObject
 	{
 		//******************************************************************

@@ -7,14 +7,13 @@ using System.Drawing;
 using System.Diagnostics;
 using Privivan;
 using Privivan.Drawing;
-using Privivan.Drawing.Diagram;
 namespace Belribex.ImagePrint.Client.Data.File
 {
 	//******************************************************************
 	/// <summary>Provides the file representation of a rectangle.</summary>
 	/// <date>09/08/2022</date>
 	[Serializable()]
-	[XmlRoot(ElementName = "rectangle", Namespace = BritetecFileObject.TARGET_NAMESPACE), XmlType(TypeName = "rectangle", Namespace = BritetecFileObject.TARGET_NAMESPACE)]
+	[XmlRoot(ElementName = "rectangle", Namespace = BritetecFileObject.Namespace), XmlType(TypeName = "rectangle", Namespace = BritetecFileObject.Namespace)]
 	[XmlInclude(typeof(BritetecFileElementTransform2D))]
 	[DebuggerDisplay("{GetType().Name}, X = {X}, Y = {Y}, Width = {Width}, Height = {Height}")]
 	public class BritetecFileRectangleF : BritetecFileObject
