@@ -124,7 +124,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public CropImageShape CropImageShape
 		{
 			get { return m_objCropImageShape; }
@@ -138,7 +138,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public ImageShape SourceImageShape
 		{
 			get { return m_objCropImageShape == null ? null : m_objCropImageShape.SourceImageShape; }
@@ -377,7 +377,7 @@ namespace Privivan.Diagram.Shapes
 		#region - - -   A S S O C I A T E D   P R O P E R T I E S   - - -
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public ImageShape SourceImageShape
 		{
 			get { return m_objSourceImageShape; }
@@ -391,7 +391,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public CropViewShape ViewShape
 		{
 			get { return m_objViewShape; }
@@ -405,7 +405,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Asynchronous)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public Design.CropViewPreviewShape ViewPreviewShape
 		{
 			get { return m_objViewPreviewShape; }
@@ -624,7 +624,7 @@ namespace Privivan.Diagram.Shapes
 		{
 			// Only a hit strictly inside counts; border hits return null so handles and the image
 			// underneath remain reachable.
-			return (HitTest(pntPageClientLocation, fltHitTestBorderInZoomedScaleUnits, objIgnore) == EGeometry2DHitTestOptions.Inside ? Shape : null);
+			return (HitTest(pntPageClientLocation, fltHitTestBorderInZoomedScaleUnits, objIgnore) == EGeometry2DHitTestOptions.Path ? Shape : null);
 		}
 
 		public override object[] GetHandles(EShapeHandleOptions intOptions)
@@ -696,7 +696,7 @@ namespace Privivan.Diagram.Shapes
 							objPath.AddPolygon(arrHandlePolygonPoints, 0, arrHandlePolygonPoints.Length);
 							// Handles are tested in array order, so where polygons overlap at a
 							// corner the first listed handle wins.
-							if(objPath.HitTest(ref pntMouseLocation) == EPath2DHitTestResult.Inside)
+							if(objPath.HitTest(ref pntMouseLocation) == EPath2DHitTestResult.Path)
 							{
 								return objHandle;
 							}

@@ -260,7 +260,7 @@ namespace Privivan.Diagram.Shapes
 					// back, so the new size lands on the grid.
 					PointF pntPageLocation = objPage.ElementToPage(
 						this, ETransformOptions.None, pntShapeLocation);
-					objPage.SnapToGrid(ref pntPageLocation, ESnapToGridMode.None);
+					objPage.SnapToGrid(ref pntPageLocation, ESnapToGridMode.Round);
 					pntShapeLocation = objPage.PageToElement(
 						this, ETransformOptions.None, pntPageLocation);
 
@@ -517,7 +517,7 @@ namespace Privivan.Diagram.Shapes
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.None)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		protected TableShapeChildCollection Cells
 		{
 			get
@@ -586,7 +586,7 @@ namespace Privivan.Diagram.Shapes
 						for (int intCol = 0; intCol < intColMaxAt; intCol++)
 						{
 							TableCellShape objCell = this.Cells[intRow, intCol];
-							RectangleF rcClippedBounds = objCell.GetBounds(EElementBoundType2D.Shape);
+							RectangleF rcClippedBounds = objCell.GetBounds(EElementBoundType2D.NormalizedBounds);
 							RectangleUtility.UnionF(ref rcMaxBounds, rcClippedBounds);
 						}
 					}
@@ -1560,7 +1560,7 @@ namespace Privivan.Diagram.Shapes
 			// The default header size is 4 inches, snapped to the grid width.
 			objHeader.Size = TransformationUtility.SnapToGridF(
 				ScaleUnitUtility.Convert(4.0f, EScaleUnit.Inch, objPage.Unit, null),
-				objPage.GridSize.Width, ESnapToGridMode.None);
+				objPage.GridSize.Width, ESnapToGridMode.Round);
 		}
 
 		protected void CreateDefaultRowsAndColumnsInternal(ShapePage objPage, string strRowNameFormat, string strColumnNameFormat)
@@ -1569,9 +1569,9 @@ namespace Privivan.Diagram.Shapes
 
 			// Both default columns and both default rows go into one transaction, so they undo as
 			// a single step.
-			using (UITransaction objTransaction = objUIManager.CreateTransaction("Add default columns and rows", EUITransactionOptions.None))
+			using (UITransaction objTransaction = objUIManager.CreateTransaction("Add default columns and rows", EUITransactionOptions.Required))
 			{
-				using (IChildCollectionView objCollection = this.Columns.CreateDefaultView(EChildCollectionViewMode.Edit))
+				using (IChildCollectionView objCollection = this.Columns.CreateDefaultView(EChildCollectionViewMode.Add))
 				{
 					for (int i = 0; i < 2; ++i)
 					{
@@ -1583,7 +1583,7 @@ namespace Privivan.Diagram.Shapes
 					}
 				}
 
-				using (IChildCollectionView objCollection = this.Rows.CreateDefaultView(EChildCollectionViewMode.Edit))
+				using (IChildCollectionView objCollection = this.Rows.CreateDefaultView(EChildCollectionViewMode.Add))
 				{
 					for (int i = 0; i < 2; ++i)
 					{
@@ -2435,7 +2435,7 @@ namespace Privivan.Diagram.Shapes
 										// Get mousepoint relative to shape
 										Point pntScreenPosition = Control.MousePosition;
 										PointF pntPagePosition = objPageView.ScreenToPage(new GraphicsDpiProvider(objGraphics), in pntScreenPosition);
-										objPage.SnapToGrid(ref pntPagePosition, ESnapToGridMode.None);
+										objPage.SnapToGrid(ref pntPagePosition, ESnapToGridMode.Round);
 										PointF pntLocalPosition = objPage.PageToElement(
 											this, ETransformOptions.None, pntPagePosition);
 
