@@ -3,6 +3,7 @@ namespace Belribex.ImagePrint.Client.Data
     using System;
     using System.ComponentModel;
     using System.Drawing;
+    using Privivan;
     using Privivan.Api.Microsoft.Store;
     using Privivan.Collections;
     using Privivan.Diagram;

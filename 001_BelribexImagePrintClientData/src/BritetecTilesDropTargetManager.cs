@@ -8,6 +8,7 @@ using Privivan.Collections;
 using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
 using Privivan.Drawing;
+using Privivan.Drawing.Geometry;
 using Privivan.Ui;
 using Privivan.Ui.Forms;
 
@@ -69,7 +70,7 @@ namespace Belribex.ImagePrint.Client.Data
         /// </summary>
         private RectangleF GetChildBoundsInternal(Int32 intIndex, in PaddingF objMargins)
         {
-            RectangleF rc = Owner.Children[intIndex].TransformedPath.GetBounds();
+            RectangleF rc = Owner.Children[intIndex].GetBounds(EElementBoundType2D.TransformedPathBounds);
             rc.InflateF(objMargins);
 
             return rc;
@@ -198,7 +199,9 @@ namespace Belribex.ImagePrint.Client.Data
                     Single sngOutlineWidth = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, 1, objDpiProvider);
 
 
-                    SizeF szIBarSize = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, new SizeF(7f, 7f), objDpiProvider);
+                    Single sngIBarSize = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, 7f, objDpiProvider);
+
+                    SizeF szIBarSize = new SizeF(sngIBarSize, sngIBarSize);
 
 
                     Single sngIBarOutlineWidth = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, 2f, objDpiProvider);
@@ -222,7 +225,7 @@ namespace Belribex.ImagePrint.Client.Data
 
                         // Example: a default height of 1 inch on a page measured in millimetres
                         // becomes 25.4 units, less twice the cap height for the bar.
-                        Single sngHeight = ScaleUnitUtility.Convert(objDefaultSize.Height, EScaleUnit.WorldInch, objPage.Unit, objDpiProvider);
+                        Single sngHeight = ScaleUnitUtility.Convert(objDefaultSize.Height, EScaleUnit.Inch, objPage.Unit, objDpiProvider);
 
                         objGraphics.DrawDropIBar(
                             new PointF(rc.Left, rc.Top), szIBarSize, new SizeF(sngIBarOutlineWidth, sngHeight - szIBarSize.Height * 2f), objForeBrush, FlowDirection.LeftToRight, sngOutlineWidth, objBackBrush
@@ -376,8 +379,8 @@ namespace Belribex.ImagePrint.Client.Data
                             // uncommitted.
                             using (UITransaction objTransaction = objUIManager.CreateTransaction("Drop"))
                             {
-                                objUIManager.DropInContainer(
-                                    objGraphics, objPageView, objPageView, objOwner, acolDropped, objDragData.MouseDownPageLocation, e.PageLocation
+                                ShapeUtility.DropInContainer(
+                                    objUIManager, objGraphics, objPageView, objPageView, objOwner, acolDropped, objDragData.MouseDownPageLocation, e.PageLocation
                                    );
 
                                 if (e.ShouldCopy)
@@ -395,7 +398,7 @@ namespace Belribex.ImagePrint.Client.Data
                                     e.Effect = DragDropEffects.Move;
                                 }
 
-                                using (IChildCollectionView objChildView = objOwner.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Live)) // We do not need to copy, single op.
+                                using (UIObject.IChildCollectionView objChildView = objOwner.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Move)) // We do not need to copy, single op.
                                 {
                                     // Set z-order of successfully moved items.
                                     for (Int32 intIndex2 = acolDropped.Length - 1; intIndex2 >= 0; intIndex2--) // Order by descending Z-Order.
@@ -421,7 +424,7 @@ namespace Belribex.ImagePrint.Client.Data
 
                                             // Keeps the index in range when the slot was Count or
                                             // -1.
-                                            list.Clamp(ref intNewZOrder);
+                                            intNewZOrder.Clamp(0, list.Count - 1);
 
                                             if (intOldZOrder != intNewZOrder)
                                             {

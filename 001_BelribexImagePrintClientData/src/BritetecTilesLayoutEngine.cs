@@ -99,7 +99,7 @@ namespace Belribex.ImagePrint.Client.Data
                     {
                         SizeF szItemSize = curChildShape.Size;
 
-                        RectangleF rcElementBounds = curChildShape.GetBounds(EElementBoundType2D.Display);
+                        RectangleF rcElementBounds = curChildShape.GetBounds(EElementBoundType2D.TransformedPathBounds);
 
                         RectangleF rcNormalizedBounds = curChildShape.NormalizedBounds;
 

@@ -148,8 +148,8 @@ namespace Belribex.ImagePrint.Client.Data
             {
                 objLocalTransform.Invert();
 
-                RectangleF rcClipBounds = objLocalTransform.TransformRectangleF(e.Drawing.ClipRectangleInPixels)
-                    .IntersectF(ref rcPreview);
+                RectangleF rcClipBounds = RectangleUtility.IntersectF(objLocalTransform.TransformRectangleF(e.Drawing.ClipRectangleInPixels),
+                    in rcPreview);
 
                 if (rcClipBounds.Width > 0 &&
                     rcClipBounds.Height > 0)
@@ -159,7 +159,7 @@ namespace Belribex.ImagePrint.Client.Data
                     GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
                     // The placeholder outline is one half-point wide at the current zoom, so it
                     // keeps the same look at any zoom level.
-                    float fltThicknessInPixels = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.HalfPoint, 1.0f, objDpiProvider);
+                    float fltThicknessInPixels = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Point, 0.5f, objDpiProvider);
 
                     SizeF szPlaceholderImageSize = ScaleUnitUtility.Convert(DefaultPlaceholderImageSizeInInches, EScaleUnit.Inch,
                         objPage.Unit, objDpiProvider);
@@ -174,7 +174,7 @@ namespace Belribex.ImagePrint.Client.Data
                         // are never used for printing, the preview control, image export, or a
                         // preview shape.
                         bool bDrawPlaceholder = !e.IsPrinting && !e.IsPreviewControl && !e.IsExportToImage &&
-                            (e.State.HasAnyFlags(ECanvasElementPaintState.SelishMode) || bHasSelectedChildShapes || e.State.HasAnyFlags(ECanvasElementPaintState.HoverMode))
+                            (e.IsSelected || bHasSelectedChildShapes || e.IsHover)
                             && !bIsPreview;
 
                         // Tiles are clipped to the shape's client area, so the last column and row
@@ -199,7 +199,7 @@ namespace Belribex.ImagePrint.Client.Data
                                     // children, tile 4 repeats child 0.
                                     int intLoopIndex = intIndex % cntChildren;
                                     Shape objChild = (Shape)objSourceShape.Children[intLoopIndex];
-                                    RectangleF rcBounds = objChild.GetBounds(EElementBoundType2D.Stroke);
+                                    RectangleF rcBounds = objChild.GetBounds(EElementBoundType2D.TransformedPathBounds);
                                     RectangleF rcItem = objChild.NormalizedBounds;
 
                                     bool bUsePlaceholderImage = false;
@@ -215,7 +215,7 @@ namespace Belribex.ImagePrint.Client.Data
                                         bUsePlaceholderImage = true;
                                     }
 
-                                    RectangleF rcItemBounds = rcBounds.NormalizeRectangleF();
+                                    RectangleF rcItemBounds = RectangleUtility.NormalizeRectangleF(rcBounds);
 
                                     SizeF szGap = rcItemBounds.Size;
 
@@ -476,7 +476,7 @@ namespace Belribex.ImagePrint.Client.Data
 
         protected override void OnGiveFeedback(DropTargetElementGiveFeedbackEventArgs e)
         {
-            e.TryApplyEffectCursor(includeSpecialCursors: true);
+            e.TryApplyEffectCursor(true);
             DropTargetManager.OnGiveFeedback(e);
             base.OnGiveFeedback(e);
         }
@@ -540,7 +540,7 @@ namespace Belribex.ImagePrint.Client.Data
                     {
                         SizeF szSizeInScaleUnits = objSize.Size;
 
-                        pntLocation = szSizeInScaleUnits.GetAlignmentLocation(ref rcDropTargetBounds, EItemAlignment.TopLeft);
+                        pntLocation = LayoutUtility.GetAlignmentLocation(in szSizeInScaleUnits, in rcDropTargetBounds, EItemAlignment.TopLeft);
                     }
 
                     _ = ShapeUtility.AddShape(objPageView, pntLocation, objSize, objDropTargetLayer, "Add Tiles", intOptions,

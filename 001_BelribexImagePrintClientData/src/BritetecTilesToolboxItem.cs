@@ -21,7 +21,7 @@ namespace Belribex.ImagePrint.Client.Data
 			PointF pntLocation,
 			LoadShapeStateCollection objResult)
 		{
-			if(objPageView.Page is CanvasPage objShapePage)
+			if(objPageView.Page is ShapePage objShapePage)
 			{
 				UISiteManagerUtility.GetUISiteManager(objPageView);
 
@@ -38,7 +38,7 @@ namespace Belribex.ImagePrint.Client.Data
 				return true;
 			}
 
-			// Pages that are not a CanvasPage get no shape, so the tool does nothing there.
+			// Pages that are not a ShapePage get no shape, so the tool does nothing there.
 			return false;
 		}
 	}

@@ -57,7 +57,7 @@ namespace Belribex.ImagePrint.Client.Data
 					// The system unit is centimetres for storage, while the display unit follows
 					// the system default.
 					m_objScaleUnitManager.SupportedUnits.AddRange(ScaleUnitManager.DefaultSupportedMetricUnits);
-					m_objScaleUnitManager.SystemUnit = EScaleUnit.CentiMeter;
+					m_objScaleUnitManager.SystemUnit = EScaleUnit.Centimeter;
 					m_objScaleUnitManager.DisplayUnit = SystemScaleUnitUtility.DefaultScaleUnit;
 				}
 

@@ -154,8 +154,8 @@ namespace Belribex.ImagePrint.Client.Data
                   CultureInfo				objRequiredCulture	= objServiceProvider.GetRequiredCulture(objCulture);
                   IScaleUnitManager			objScaleUnitManager	= objServiceProvider.GetRequiredScaleUnitManager();
                   string					strListSeparater		= objRequiredCulture.TextInfo.ListSeparator;
-                  string					strXFarValue			= ScaleUnitUtility.ToString(theTileMarginsF.Horizontal, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", EMeasurementType.Length);
-                  string					strYFarValue			= ScaleUnitUtility.ToString(theTileMarginsF.Vertical, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", EMeasurementType.Length);
+                  string					strXFarValue			= ScaleUnitUtility.ToString(theTileMarginsF.Horizontal, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", EMeasurementType.Normal);
+                  string					strYFarValue			= ScaleUnitUtility.ToString(theTileMarginsF.Vertical, objRequiredCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", EMeasurementType.Normal);
                   return strXFarValue + strListSeparater + " " + strYFarValue;
                }
                // An empty string is what ConvertFrom reads back as Empty.

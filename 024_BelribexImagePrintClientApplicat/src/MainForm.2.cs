@@ -631,7 +631,7 @@ namespace Belribex.ImagePrint.Client.Application
             mnuMain_File_SaveAs.Enabled = false;
             try
             {
-                SaveAsyncInternal(EBritetecFileSaveOptions.SingleFile, null);
+                SaveAsyncInternal(EBritetecFileSaveOptions.SaveAs, null);
             }
             finally
             {
@@ -685,10 +685,10 @@ namespace Belribex.ImagePrint.Client.Application
                 objCanvasControl.EndInPlaceEdit();
 
                 // Saving goes ahead when there are unsaved changes, when the document can be saved
-                // as it is, or when a single-file save is asked for and the document allows Save
+                // as it is, or when Save As is asked for and the document allows Save
                 // As. The non-short-circuit | evaluates both sides, so the Document checks run
                 // even when HasChanges is already true.
-                if (HasChanges | (Document.CanSave || ((intOptions & EBritetecFileSaveOptions.SingleFile) == EBritetecFileSaveOptions.SingleFile) && Document.CanSaveAs))
+                if (HasChanges | (Document.CanSave || ((intOptions & EBritetecFileSaveOptions.SaveAs) == EBritetecFileSaveOptions.SaveAs) && Document.CanSaveAs))
                 {
                     string strFileName;
                     if (Document.SaveDialogPrompt(this, intOptions, out strFileName))

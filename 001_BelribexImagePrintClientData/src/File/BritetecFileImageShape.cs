@@ -75,7 +75,7 @@ public sealed class BritetecFileImageShape : BritetecFileShapeWithBounds
             Format.ApplyFrom(objContext, objSource.Format);
         }
 
-        CropShapeType = objSource.CropShapeType;
+        CropShapeType = (EBritetecFileImageCropShapeType)objSource.CropShapeType;
     }
 
     public override void ApplyTo(IBritetecFileDataSourceContext objContext, object objObject)
@@ -102,7 +102,7 @@ public sealed class BritetecFileImageShape : BritetecFileShapeWithBounds
 
         if (CropShapeTypeSpecified)
         {
-            objTarget.CropShapeType = CropShapeType;
+            objTarget.CropShapeType = (EImageCropShapeType)CropShapeType;
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Belribex.ImagePrint.Client.Data.File
         public static BritetecFilePageLayoutSettings FromPage(CanvasPage objPage)
         {
             BritetecFilePageLayoutSettings objPageSettings = new BritetecFilePageLayoutSettings();
-            objPageSettings.Orientation = objPage.Orientation;
+            objPageSettings.Orientation = (EFilePaperOrientation)objPage.Orientation;
             if (objPage.HasPaperMargins)
             {
                 objPageSettings.Margins = BritetecFilePaddingF.FromPaddingF(objPage.PaperMargins);
@@ -59,7 +59,7 @@ namespace Belribex.ImagePrint.Client.Data.File
             {
                 // Unset values fall back to Portrait, A4 and empty margins, so a file without them
                 // resets the page instead of keeping old values.
-                objPage.Orientation = OrientationSpecified ? Orientation : EFilePaperOrientation.Portrait;
+                objPage.Orientation = (EPaperOrientation)(OrientationSpecified ? Orientation : EFilePaperOrientation.Portrait);
                 IScaleUnitManager objScaleUnitManager = ScaleUnitManagerUtility.GetRequiredScaleUnitManager(objContext);
                 if (PaperSizeSpecified)
                 {

@@ -57,7 +57,7 @@ namespace Belribex.ImagePrint.Client.Data.File
             if (objPrinterSettings.HasDefaultPagePrinterSettings)
             {
                 DocumentPagePrinterSettings objDefaultPagePrinterSettings = objPrinterSettings.DefaultPagePrinterSettings;
-                objPrinterPageSettings.Orientation = objDefaultPagePrinterSettings.Orientation;
+                objPrinterPageSettings.Orientation = (EFilePaperOrientation)objDefaultPagePrinterSettings.Orientation;
                 objPrinterPageSettings.PaperSize = BritetecFilePaperSizeF.FromPaperSize(objDefaultPagePrinterSettings.PaperSize);
             }
             
@@ -106,7 +106,7 @@ namespace Belribex.ImagePrint.Client.Data.File
                 // Orientation is applied even when the printer lookup fails.
                 if (OrientationSpecified)
                 {
-                    objPrinterSettings.DefaultPagePrinterSettings.Orientation = Orientation;
+                    objPrinterSettings.DefaultPagePrinterSettings.Orientation = (EPaperOrientation)Orientation;
                 }
             }
         }

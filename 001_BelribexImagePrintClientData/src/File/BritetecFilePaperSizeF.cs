@@ -146,7 +146,7 @@ namespace Belribex.ImagePrint.Client.Data.File
 		{
 			// The stored unit is passed along so the lookup can compare the width and height in
 			// the same units.
-			return PrinterPaperSizeF.TryGetPaperSize<TPrinterPaperSizeF>(objPaperSizes, Name, (System.Drawing.Printing.PaperKind)RawKind, (System.Drawing.Printing.PaperKind)Kind, null, new SizeF(Width,Height), Unit, out objOutPaperSize);
+			return PrinterPaperSizeF.TryGetPaperSize<TPrinterPaperSizeF>(objPaperSizes, Name, (System.Drawing.Printing.PaperKind)RawKind, (System.Drawing.Printing.PaperKind)Kind, null, new SizeF(Width,Height), (EScaleUnit)Unit, out objOutPaperSize);
 		}
 		//*
 		public PrinterPaperSizeF ToPrinterPaperSizeF(Printer objPrinter)
@@ -167,7 +167,7 @@ namespace Belribex.ImagePrint.Client.Data.File
 			}
 			else if((RawKind == 0) && (Kind == 0) && (Width > 0) && (Height > 0))
 			{
-				return (new CustomPaperSizeF(Name, Width, Height, Unit).ChangeUnit(intSystemUnit, null));
+				return (new CustomPaperSizeF(Name, Width, Height, (EScaleUnit)Unit).ChangeUnit(intSystemUnit, null));
 			}
 			else
 			{
