@@ -110,7 +110,7 @@ namespace Belribex.ImagePrint.Client.Application
 					using (var objTransaction = UiService.UIManager.CreateTransaction("Edit options"))
 					{
 						DialogResult eDialogResult = objDialog.ShowDialog(this);
-						objTransaction.Apply(eDialogResult);
+						objTransaction.Apply(eDialogResult == DialogResult.OK);
 					}
 				}
 			}
@@ -601,7 +601,7 @@ namespace Belribex.ImagePrint.Client.Application
 
 			try
 			{
-				objCanvasControl.SelectedShapes.Align(EItemAlignment.Center);
+				objCanvasControl.SelectedShapes.Align(EItemAlignment.CenterHorizontally);
 			}
 			finally
 			{
@@ -649,7 +649,7 @@ namespace Belribex.ImagePrint.Client.Application
 
 			try
 			{
-				objCanvasControl.SelectedShapes.Align(EItemAlignment.Middle);
+				objCanvasControl.SelectedShapes.Align(EItemAlignment.CenterVertically);
 			}
 			finally
 			{
