@@ -5,10 +5,7 @@ using System.ComponentModel;
 using Privivan.Globalization;
 using Privivan.Drawing;
 using Privivan.Ui.Serialization;
-using Privivan.Windows.Forms.VirtualDesktop.Transform;
 using Privivan.Ui.Forms.Controls;
-using Privivan.Ui.Forms.Controls.TextBox;
-using Privivan.Ui.EntityModel.Forms.Controls.Lookup;
 
 namespace Privivan.Diagram {
 	#region DropTargetElement
@@ -57,7 +54,7 @@ namespace Privivan.Diagram {
 		///	</summary>
 		[Browsable(false)]
 		[DefaultValue(false)]
-		[UISerializableProperty(EUISerializationVisibility.Always)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public virtual bool AllowDrop {
 			get { return m_bAllowDrop; }
 			set { m_bAllowDrop = value; }

@@ -15,7 +15,6 @@ namespace Privivan.Diagram
 	using System.Windows.Forms;
 	using Privivan.Diagram.Shapes;
 	using Privivan.Diagram.Shapes.Tools;
-	using Privivan.Drawing.Designer;
 
 	/// <summary>
 	/// A drawing surface that passes input, focus, paint and drag events to the selected tool, and
@@ -1045,7 +1044,7 @@ namespace Privivan.Diagram
 				delegate (out ObjectDescriptor objOutObjectDescriptor)
 				{
 					ShapePage objPage = objPageView.Page;
-					RectangleF rcFrame = VisualElementUtility.GetParentBounds(arrSelectedShapes, objPage, EElementBoundType2D.Canvas2D);
+					RectangleF rcFrame = VisualElementUtility.GetParentBounds(arrSelectedShapes, objPage, EElementBoundType2D.TransformedPathBounds);
 					SizeF szFrame = rcFrame.Size;
 
 					objOutObjectDescriptor = new ObjectDescriptor()

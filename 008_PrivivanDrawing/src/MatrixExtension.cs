@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Privivan.Core;
 
 namespace Privivan.Drawing
 {
@@ -263,6 +262,15 @@ namespace Privivan.Drawing
 			Single fltX = rcNormalizedBounds.Left + (rcNormalizedBounds.Width / 2);
 			Single fltY = rcNormalizedBounds.Top + (rcNormalizedBounds.Height / 2);
 			objMatrix.RotateAt(fltAngle, new PointF(fltX, fltY), intOrder);
+		}
+
+		/// <summary>
+		/// The angle, in degrees from -180 to 180, by which the matrix turns the x axis.
+		/// </summary>
+		public static float GetRotationAngle(this Matrix objMatrix)
+		{
+			float[] arrElements = objMatrix.Elements;
+			return (float)MathUtility.ConvertRadiansToDegrees(Math.Atan2(arrElements[1], arrElements[0]));
 		}
 
 		/// <summary>

@@ -9,9 +9,7 @@ using System.Windows.Forms;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
-using Privivan.Io.DataFormats.Serialization;
 using Privivan.Ui.Serialization;
-using Privivan.Ui.Types.Actions;
 
 #endregion
 
@@ -138,7 +136,7 @@ namespace Privivan.Diagram.Shapes
         /// The border to be used to paint the control borders.
         /// </summary>
         [Category("Appearance")]
-        [UISerializableProperty(EUISerializationVisibility.DesignerWindow)]
+        [UISerializableProperty(EUISerializationVisibility.Visible)]
         public RectangleBorder2D Border
         {
             get

@@ -11,14 +11,10 @@ using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
 using Privivan.Globalization;
-using Privivan.Io.DataFormats.Serialization;
 using Privivan.Resource;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Forms.Controls;
 using Privivan.Ui.Serialization;
-using Privivan.Ui.Types.Actions;
-using Privivan.Ui.Types.Attributes;
-using Privivan.Ui.Types.Options;
 
 #endregion
 
@@ -199,7 +195,7 @@ namespace Privivan.Diagram.Shapes
         /// The fill to be used to paint the backgound of the shape.
         /// </summary>
         [Category("Appearance")]
-        [UISerializableProperty(EUISerializationVisibility.DesignerWindow)]
+        [UISerializableProperty(EUISerializationVisibility.Visible)]
         public virtual Brush2D Fill
         {
             get

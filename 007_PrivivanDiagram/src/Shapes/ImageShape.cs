@@ -15,7 +15,6 @@ using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
 using Privivan.Ui;
-using Privivan.Ui.Data;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Serialization;
 
@@ -29,7 +28,7 @@ namespace Privivan.Diagram.Shapes
 	[ShapeDesigner(typeof(ImageShapeDesigner))]
 	[UIObjectName(typeof(ImageShape), "DisplayName", Default = true)]
 	[UIObjectName(typeof(ImageShape), "DisplayNamePlural", Plural = true)]
-	public class ImageShape : RectangleShape, IImageShape
+	public class ImageShape : RectangleShape, IImageShape, IInPlaceEditableShape
 	{
 		#region Fields /////////////////////////////////////////////////
 		private readonly object m_objLock = new object();
@@ -116,7 +115,7 @@ namespace Privivan.Diagram.Shapes
 					var eResult = f.ShowDialog(objControl);
 					// The transaction is applied with the dialog result, so a cancelled dialog can
 					// roll back the corrections made on the shape.
-					objTransaction.Apply(eResult);
+					objTransaction.Apply(eResult == System.Windows.Forms.DialogResult.OK);
 				}
 			}
 		}
@@ -252,7 +251,7 @@ namespace Privivan.Diagram.Shapes
 		[DisplayName("Shape")]
 		[Category("Appearance")]
 		[DefaultValue(DefaultCropShapeType)]
-		[UISerializableProperty(EUISerializationVisibility.Default)]
+		[UISerializableProperty(EUISerializationVisibility.Visible)]
 		public virtual EImageCropShapeType CropShapeType
 		{
 			get { return m_intCropShapeType; }
@@ -568,7 +567,7 @@ namespace Privivan.Diagram.Shapes
 		/// </summary>
 		/// <value>The image.</value>
 		[Category("Appearance")]
-		[Editor(typeof(ImageEditor), typeof(UITypeEditor))]
+		[Editor(typeof(Privivan.ComponentModel.Design.ImageEditor), typeof(UITypeEditor))]
 		[TypeConverter(typeof(SimpleImageConverter))]
 		[DefaultValue(null)]
 		[Browsable(false)]
@@ -843,9 +842,10 @@ namespace Privivan.Diagram.Shapes
 		/// <param name="e">The <see cref="Privivan.Ui.UIObject.UserChangingEventArgs"/> instance containing the event data.</param>
 		protected override void OnUserChanging(UserChangingEventArgs e)
 		{
-			// Cached resolutions are dropped when a user move starts, so the next paint picks a
+			// Cached resolutions are dropped when the user puts the shape into a parent (a move to
+			// another container is a removal and an insertion), so the next paint picks a
 			// resolution again.
-			if (e.ChangedType == EUIObjectUserChangedType.Move)
+			if (e.ChangedType == EUIObjectUserChangedType.Insert)
 				DisposeImageResolutionsInternal();
 
 			base.OnUserChanging(e);
@@ -943,7 +943,7 @@ namespace Privivan.Diagram.Shapes
 					// The default size is centered in the visible bounds of the drop target. With
 					// no visible bounds, an empty rectangle is used.
 					var szElement = szDefaultSize.Size;
-					var pntLocation = LayoutUtility.GetAlignmentLocation(szElement, rcBounds, EItemAlignment.Center | EItemAlignment.Middle);
+					var pntLocation = LayoutUtility.GetAlignmentLocation(szElement, rcBounds, EItemAlignment.Center);
 
 					//add image shapes
 					AddImages<TImageShape>(objPageView, pntLocation, szDefaultSize, objDropTarget, objCreateCallback, objLoadCallback, intOptions);

@@ -6,9 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Globalization;
 using Privivan.ComponentModel.Design;
-using Privivan.Diagram.Generation;
-using Privivan.Diagram.Persistence;
-using Privivan.Diagram.Serialization;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Drawing.Transform;
@@ -150,7 +147,7 @@ namespace Privivan.Diagram.Shapes
 		[DisplayName("Text Style")]
 		[PropertyGridExpandedProperty(true)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		[UISerializableProperty(EUISerializationVisibility.FileOnly)]
+		[UISerializableProperty(EUISerializationVisibility.Content)]
 		public virtual ShapeTextStyle TextStyle
 		{
 			// The style is created on first access, using the shared default control font, which

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Privivan.ComponentModel;
 using Privivan.Drawing.Design;
-using Privivan.Drawing.Text;
 using Privivan.Ui;
 using Privivan.Ui.Serialization;
 
@@ -88,7 +87,7 @@ namespace Privivan.Diagram.Shapes
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Internal)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public Font DefaultFont
 		{
 			get
@@ -116,7 +115,7 @@ namespace Privivan.Diagram.Shapes
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Internal)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public bool OwnsDefaultFont
 		{
 			get
@@ -155,7 +154,7 @@ namespace Privivan.Diagram.Shapes
 
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[UISerializableProperty(EUISerializationVisibility.Internal)]
+		[UISerializableProperty(EUISerializationVisibility.Hidden)]
 		public Color DefaultForeColor
 		{
 			get

@@ -1,0 +1,69 @@
+using System.Globalization;
+using Privivan.Diagram;
+using Privivan.Diagram.Design;
+using Xunit;
+
+namespace ImagePrint.Tests
+{
+	/// <summary>
+	/// Rules of the diagram engine that its jobs rest on: the bound options of a set of shapes
+	/// are cast to hit-test options, a drag's key state comes straight from Windows, visibility
+	/// values are combined, and visibility updates cascade only up to AncestorVisibleChanged.
+	/// </summary>
+	public class Part007_CanvasRulesTests
+	{
+		[Fact]
+		public void BoundOptionsCastToHitTestOptionsKeepOnlyTheVisibilityFilter()
+		{
+			// ShapeCollection.GetBounds filters shapes with (EVisualElementHitTestOptions)intOptions.
+			Assert.Equal(EVisualElementHitTestOptions.IsVisible, (EVisualElementHitTestOptions)EVisualElementBoundOptions2D.IsVisible);
+
+			EVisualElementHitTestOptions intOthers = (EVisualElementHitTestOptions)(EVisualElementBoundOptions2D.FullBounds |
+				EVisualElementBoundOptions2D.IncludeThis | EVisualElementBoundOptions2D.IncludeCollision | EVisualElementBoundOptions2D.ApplyInflation);
+			const EVisualElementHitTestOptions Filters = EVisualElementHitTestOptions.IsVisible | EVisualElementHitTestOptions.IsSelectable | EVisualElementHitTestOptions.AllowDrop;
+			Assert.Equal(EVisualElementHitTestOptions.None, intOthers & Filters);
+		}
+
+		[Theory]
+		[InlineData(1, EKeyState.MouseLeft)]
+		[InlineData(2, EKeyState.MouseRight)]
+		[InlineData(4, EKeyState.Shift)]
+		[InlineData(8, EKeyState.Control)]
+		[InlineData(16, EKeyState.MouseMiddle)]
+		[InlineData(32, EKeyState.Alt)]
+		public void DragKeyStateIsTakenAsWindowsReportsIt(int intWindowsKeyState, EKeyState intExpected)
+		{
+			// CanvasControl casts DragEventArgs.KeyState to EKeyState.
+			Assert.Equal(intExpected, (EKeyState)intWindowsKeyState);
+		}
+
+		[Fact]
+		public void AHiddenAncestorNeverLeavesAShapeVisible()
+		{
+			// Shape.GetVisibilityCore adds AncestorHidden to the container's visibility.
+			Assert.NotEqual(ECanvasElementVisibility.Visible, ECanvasElementVisibility.Visible | ECanvasElementVisibility.AncestorHidden);
+			Assert.NotEqual(ECanvasElementVisibility.Visible, ECanvasElementVisibility.Collapsed | ECanvasElementVisibility.AncestorHidden);
+		}
+
+		[Fact]
+		public void OnlyOwnAndAncestorVisibleChangesCascadeToChildren()
+		{
+			// CanvasElement.UpdateVisibilityCore passes updates up to AncestorVisibleChanged on.
+			Assert.True(ECanvasElementUpdateVisibility.VisibleChanged <= ECanvasElementUpdateVisibility.AncestorVisibleChanged);
+			Assert.True(ECanvasElementUpdateVisibility.AncestorSuperiorExpandCollapse > ECanvasElementUpdateVisibility.AncestorVisibleChanged);
+		}
+
+		[Fact]
+		public void RotationTextIsReadIntoZeroUpToThreeSixtyDegrees()
+		{
+			RotationConverter objConverter = new RotationConverter();
+			CultureInfo objCulture = CultureInfo.InvariantCulture;
+
+			Assert.Equal(270f, (float)objConverter.ConvertFrom(null, objCulture, "-90\u00B0"));
+			Assert.Equal(30f, (float)objConverter.ConvertFrom(null, objCulture, " 390 "));
+			Assert.Equal(0f, (float)objConverter.ConvertFrom(null, objCulture, ""));
+			Assert.Equal("45.5\u00B0", objConverter.ConvertTo(null, objCulture, 45.5f, typeof(string)));
+			Assert.Throws<System.FormatException>(() => objConverter.ConvertFrom(null, objCulture, "abc"));
+		}
+	}
+}
