@@ -400,9 +400,9 @@ namespace Privivan.Calendar
                 switch (intLength)
                 {
                     case ECalendarNameLength.Short:
-                        return strName.Truncate(ShortNameLength);
+                        return StringUtility.Truncate(strName, ShortNameLength);
                     case ECalendarNameLength.Minimum:
-                        return strName.Truncate(MinimumNameLength);
+                        return StringUtility.Truncate(strName, MinimumNameLength);
                 }
             }
             return strName;
@@ -501,7 +501,7 @@ namespace Privivan.Calendar
             return (ECalendarDaysOfTheWeek)(ushort)((ushort)1 << (int)intDayOfWeek);
         }
 
-        public static ECalendarDaysOfTheWeek DayOfWeekToDaysOfTheWeek(ECalendarDayOfWeek intDayOfWeek)
+        public static ECalendarDaysOfTheWeek DayOfWeekToDaysOfTheWeek(this ECalendarDayOfWeek intDayOfWeek)
         {
             return (ECalendarDaysOfTheWeek)(ushort)((ushort)1 << (short)intDayOfWeek);
         }

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 namespace Privivan.Calendar.Recurrence
 {
     /// <summary>
-    /// A stored calendar item. It is either a series master (RecurrenceState None) or an exception
+    /// A stored calendar item. It is either a series master (RecurrenceState Master) or an exception
     /// to one occurrence of a master.
     /// </summary>
     public class CalendarRecurrenceItem : CalendarCore
@@ -51,7 +51,7 @@ namespace Privivan.Calendar.Recurrence
             {
                 // A master must have no master id and a negative occurrence index.
                 // RecurrenceEndDate is optional.
-                case ECalendarRecurrenceState.None:
+                case ECalendarRecurrenceState.Master:
                     if (RecurrenceEndDate != null)
                         objContext.Validate(RecurrenceEndDate);
                     RecurrenceCalculatorUtility.GetCalculator(RecurrencePattern).Validate(RecurrencePattern, objContext);

@@ -21,7 +21,7 @@ namespace Privivan.Calendar.Recurrence
             {
                 switch (objItem.RecurrenceState)
                 {
-                    case ECalendarRecurrenceState.None:
+                    case ECalendarRecurrenceState.Master:
                         RecurrenceMasterDescriptor objMaster = null;
                         // An exception may already have created a placeholder under this Id. In
                         // that case the placeholder is reused, so the exceptions it collected are

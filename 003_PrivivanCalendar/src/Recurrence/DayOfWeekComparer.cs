@@ -32,8 +32,8 @@ namespace Privivan.Calendar.Recurrence
             int intOffsetX = CalendarUtility.DayOfWeekOffset(x, intFirstDayOfWeek);
             int intOffsetY = CalendarUtility.DayOfWeekOffset(y, intFirstDayOfWeek);
             if (intOffsetX == intOffsetY) return ECompareResult.Equal;
-            if (intOffsetX < intOffsetY) return ECompareResult.LessThan;
-            return ECompareResult.GreaterThan;
+            if (intOffsetX < intOffsetY) return ECompareResult.Smallest1;
+            return ECompareResult.Smallest2;
         }
     }
 }

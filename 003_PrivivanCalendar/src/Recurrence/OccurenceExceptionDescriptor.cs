@@ -32,8 +32,8 @@ namespace Privivan.Calendar.Recurrence
 
             objContext.Validate(this.StartDateTimeUtc);
             objContext.Validate(this.EndDateTimeUtc);
-            // An exception can never have state None, because None marks a master.
-            if (this.RecurrenceState == ECalendarRecurrenceState.None) throw new CalendarException("Invalid recurrence state!");
+            // An exception can never have state Master, because Master marks a master.
+            if (this.RecurrenceState == ECalendarRecurrenceState.Master) throw new CalendarException("Invalid recurrence state!");
         }
     }
 }

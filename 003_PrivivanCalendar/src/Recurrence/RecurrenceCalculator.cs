@@ -213,7 +213,10 @@ namespace Privivan.Calendar.Recurrence
 						}
 					}
 					else
+					{
 						strResourceKey = "template_enddate_notime";
+						strEndDateTime = DateTimeUtility.ToShortDateString(dtRecurrenceEndDate.Value, objCulture);
+					}
 				}
 			}
 			else

@@ -198,7 +198,7 @@ public static class RecurrencePatternUtility
     /// A pattern counts as single if its type flag says so or if it implements
     /// ISingleRecurrencePattern.
     /// </summary>
-    public static bool IsSingleRecurrencePattern(IRecurrencePattern objRecurrencePattern) =>
+    public static bool IsSingleRecurrencePattern(this IRecurrencePattern objRecurrencePattern) =>
         objRecurrencePattern.RecurrencePatternType == ERecurrencePatternType.Single ||
         objRecurrencePattern is ISingleRecurrencePattern;
 }

@@ -34,7 +34,7 @@ namespace Privivan.Calendar.Recurrence
             if (this.EndDateTime != null)
             {
                 objContext.Validate(this.EndDateTime);
-                this.StartDateTime.ValidateStartAndEndDates(EndDateTime);
+                DateUtility.ValidateStartAndEndDates(this.StartDateTime, this.EndDateTime);
             }
             // ECalendarDayOfWeek.None is rejected, so week-based patterns always have a reference
             // day.

@@ -32,8 +32,8 @@ namespace Privivan.Calendar.Recurrence
         {
             // Reference equality comes first, so two nulls compare as Equal.
             if (x == y) return ECompareResult.Equal;
-            if (x == null) return ECompareResult.LessThan;
-            if (y == null) return ECompareResult.GreaterThan;
+            if (x == null) return ECompareResult.Smallest1;
+            if (y == null) return ECompareResult.Smallest2;
 
             return DayOfWeekComparer.Compare(x.Value, y.Value, this.FirstDayOfWeek);
         }

@@ -1,5 +1,6 @@
 namespace Privivan.Calendar.Recurrence;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Yearly occurrence on Easter Sunday, using the pattern's EasterMethod, with the time of day taken
@@ -161,5 +162,23 @@ public sealed class YearlyMovableEasterRecurrenceCalculator : YearlyMovableRecur
         {
             throw new RecurrencePatternException("Invalid easter calculation method!");
         }
+    }
+    protected sealed override string GetRecurrencePatternTexNameCore(
+        IRecurrencePattern objRecurrencePattern, CultureInfo objCulture)
+    {
+        return Privivan.Resource.UIResourceManager.GetString<YearlyMovableEasterRecurrenceCalculator>("pattern_yearlyeaster_name", objCulture);
+    }
+
+    /// <summary>
+    /// Format argument {0} is the interval. The interval text is used only when Interval is
+    /// greater than 1.
+    /// </summary>
+    protected sealed override string GetRecurrencePatternTextOccursCore(
+        IRecurrencePattern objRecurrencePattern, CultureInfo objCulture)
+    {
+        IYearlyMovableEasterRecurrencePattern objYearlyMovableEasterRecurrencePattern = (IYearlyMovableEasterRecurrencePattern)objRecurrencePattern;
+        return string.Format(
+            Privivan.Resource.UIResourceManager.GetString<YearlyMovableEasterRecurrenceCalculator>(objYearlyMovableEasterRecurrencePattern.Interval > 1 ? "pattern_yearlyeaster_interval" : "pattern_yearlyeaster_single", objCulture),
+            objYearlyMovableEasterRecurrencePattern.Interval.ToString(objCulture));
     }
 }

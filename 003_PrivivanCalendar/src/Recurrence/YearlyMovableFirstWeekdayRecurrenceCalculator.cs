@@ -1,6 +1,9 @@
 namespace Privivan.Calendar.Recurrence;
 using Privivan.Globalization;
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
 
 /// <summary>
 /// Occurs on the first day in Weekdays that falls on or after Month/DayOfMonth each year.
@@ -55,5 +58,32 @@ public sealed class YearlyMovableFirstWeekdayRecurrenceCalculator : YearlyMovabl
         {
             throw new RecurrencePatternException("At least one day must be specified!");
         }
+    }
+    protected sealed override string GetRecurrencePatternTexNameCore(
+        IRecurrencePattern objRecurrencePattern, CultureInfo objCulture)
+    {
+        return Privivan.Resource.UIResourceManager.GetString<YearlyMovableFirstWeekdayRecurrenceCalculator>("pattern_yearlyfirstweekday_name", objCulture);
+    }
+
+    /// <summary>
+    /// Format arguments are {0} the interval, {1} the month name, {2} the day of month and {3} the
+    /// weekday names, listed from the culture's first day of the week.
+    /// </summary>
+    protected sealed override string GetRecurrencePatternTextOccursCore(
+        IRecurrencePattern objRecurrencePattern, CultureInfo objCulture)
+    {
+        IYearlyMovableFirstWeekdayRecurrencePattern objYearlyMovableFirstWeekdayRecurrencePattern = (IYearlyMovableFirstWeekdayRecurrencePattern)objRecurrencePattern;
+        string strMonthName = RecurrencePatternUtility.GetMonthName(objYearlyMovableFirstWeekdayRecurrencePattern.Month);
+
+        List<DayOfWeek> lstDaysOfWeek = RecurrencePatternUtility.GetDaysOfWeek(objYearlyMovableFirstWeekdayRecurrencePattern.Weekdays);
+        lstDaysOfWeek.Sort(new DayOfWeekComparer(CalendarUtility.GetFirstDayOfWeek(objCulture), ListSortDirection.Ascending));
+        string[] arrWeekdayNames = lstDaysOfWeek.ConvertAll(RecurrencePatternUtility.GetWeekdayName).ToArray();
+
+        return string.Format(
+            Privivan.Resource.UIResourceManager.GetString<YearlyMovableFirstWeekdayRecurrenceCalculator>(objYearlyMovableFirstWeekdayRecurrencePattern.Interval > 1 ? "pattern_yearlyfirstweekday_interval" : "pattern_yearlyfirstweekday_single", objCulture),
+            objYearlyMovableFirstWeekdayRecurrencePattern.Interval.ToString(objCulture),
+            strMonthName,
+            objYearlyMovableFirstWeekdayRecurrencePattern.DayOfMonth.ToString(objCulture),
+            string.Join(objCulture.TextInfo.ListSeparator + " ", arrWeekdayNames));
     }
 }

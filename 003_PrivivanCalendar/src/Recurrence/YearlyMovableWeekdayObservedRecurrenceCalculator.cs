@@ -57,5 +57,21 @@ namespace Privivan.Calendar.Recurrence
 
 			return true;
 		}
+
+		protected sealed override string GetRecurrencePatternTexNameCore(IRecurrencePattern objRecurrencePattern, CultureInfo objCulture)
+		{
+			return UIResourceManager.GetString<YearlyMovableWeekdayObservedRecurrenceCalculator>("pattern_yearlyweekdayobserved_name", objCulture);
+		}
+
+		/// <summary>
+		/// Format arguments are {0} the interval, {1} the month name and {2} the day of month.
+		/// The interval text is used only when Interval is greater than 1.
+		/// </summary>
+		protected sealed override string GetRecurrencePatternTextOccursCore(IRecurrencePattern objRecurrencePattern, CultureInfo objCulture)
+		{
+			IYearlyMovableWeekdayObservedRecurrencePattern objYearlyMovableWeekdayObservedRecurrencePattern = (IYearlyMovableWeekdayObservedRecurrencePattern)objRecurrencePattern;
+			string strMonthName = RecurrencePatternUtility.GetMonthName(objYearlyMovableWeekdayObservedRecurrencePattern.Month);
+			return string.Format(UIResourceManager.GetString<YearlyMovableWeekdayObservedRecurrenceCalculator>(objYearlyMovableWeekdayObservedRecurrencePattern.Interval > 1 ? "pattern_yearlyweekdayobserved_interval" : "pattern_yearlyweekdayobserved_single", objCulture), objYearlyMovableWeekdayObservedRecurrencePattern.Interval.ToString(objCulture), strMonthName, objYearlyMovableWeekdayObservedRecurrencePattern.DayOfMonth.ToString(objCulture));
+		}
 	}
 }

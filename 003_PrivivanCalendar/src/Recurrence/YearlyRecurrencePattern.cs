@@ -8,7 +8,7 @@ namespace Privivan.Calendar.Recurrence
     /// A yearly pattern without a day offset. The three-argument base constructor is used.
     /// </summary>
     [Serializable]
-    public sealed class YearlyRecurrencePattern : YearlyMovableDayOfMonthRecurrencePattern
+    public sealed class YearlyRecurrencePattern : YearlyMovableDayOfMonthRecurrencePattern, IYearlyRecurrencePattern
     {
         public YearlyRecurrencePattern()
         {
