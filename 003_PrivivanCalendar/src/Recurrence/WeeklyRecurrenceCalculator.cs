@@ -54,13 +54,14 @@ namespace Privivan.Calendar.Recurrence
 
 			int intDaysToAdd = (int)arrCurrentRecurrencyDays[intNextRecurrencyDayIndex] - (int)arrCurrentRecurrencyDays[intCurrentRecurrencyDayIndex];
 
-			if ((int)intDaysToAdd + ((int)dtRangeStartDateTimeLocal.DayOfWeek - (int)objRange.FirstDayOfWeek) + ((int)objRange.FirstDayOfWeek - (int)dtCurrentOccurenceDateTimeLocal.DayOfWeek) > 7)
-				intDaysToAdd += 7 * (objWeeklyRecurrencePattern.Interval - 1);
-			else if ((int)intDaysToAdd + ((int)dtRangeStartDateTimeLocal.DayOfWeek - (int)objRange.FirstDayOfWeek) < 0)
-				intDaysToAdd -= 7 * (objWeeklyRecurrencePattern.Interval - 1);
+			// The days to the occurrence if the pattern occurred every week.
+			intDaysToAdd += 7 * intWeekNumber;
 
-			// Each completed cycle through the days spans Interval weeks.
-			intDaysToAdd += 7 * intWeekNumber * objWeeklyRecurrencePattern.Interval;
+			// Each week boundary crossed on the way, counted with the range's first day of the
+			// week, skips Interval - 1 weeks. Example: Monday weeks, Interval 2, Sunday and Monday
+			// from Sunday 8 March: Monday 9 March is in the next week, so it moves to 16 March.
+			int intWeeksCrossed = (CalendarUtility.DayOfWeekOffset(dtCurrentOccurenceDateTimeLocal.DayOfWeek, CalendarUtility.ToDayOfWeek(objRange.FirstDayOfWeek)) + intDaysToAdd) / 7;
+			intDaysToAdd += 7 * intWeeksCrossed * (objWeeklyRecurrencePattern.Interval - 1);
 
 			dtCurrentOccurenceDateTimeLocal = dtCurrentOccurenceDateTimeLocal.AddDays(intDaysToAdd);
 
@@ -89,22 +90,6 @@ namespace Privivan.Calendar.Recurrence
 			return intRecurrencyDayIndex;
 		}
 
-		private int AdjustOccurenceToRecurrencyDays(IWeeklyRecurrencePattern objRecurrencePattern, ECalendarDayOfWeek[] arrRecurrencyDays, DateTime dtAdjustedStartDateLocal, ref DateTime dtOccurenceDateLocal)
-		{
-			int intRecurrencyDayIndex = this.AdjustStartDateLocalToRecurrencyDays(arrRecurrencyDays, ref dtOccurenceDateLocal);
-
-			int intTotalWeeks = CalendarUtility.GetWeeks(dtAdjustedStartDateLocal, dtOccurenceDateLocal);
-
-			// Rounds forward into a week that belongs to the Interval cycle.
-			if (intTotalWeeks % objRecurrencePattern.Interval != 0)
-			{
-				int intIntervalWeeksDifference = objRecurrencePattern.Interval - (intTotalWeeks % objRecurrencePattern.Interval);
-				dtOccurenceDateLocal = dtOccurenceDateLocal.AddDays(intIntervalWeeksDifference * 7);
-			}
-
-			return intRecurrencyDayIndex;
-		}
-
 		protected override bool TryGetOccurenceIndexCore(IRecurrencePattern objRecurrencePattern, IValidateContext objContext, RecurrenceRange objRange, DateTime dtOccurenceStartDateUtc, out int intOutOccurenceIndex)
 		{
 			#region Parametros
@@ -118,7 +103,7 @@ namespace Privivan.Calendar.Recurrence
 
 			#endregion
 
-			int intRecurrencyDayIndexInitialSearch = this.AdjustStartDateLocalToRecurrencyDays(arrRecurrencyDayIndexes, ref dtRangeStartDateTimeLocal);
+			this.AdjustStartDateLocalToRecurrencyDays(arrRecurrencyDayIndexes, ref dtRangeStartDateTimeLocal);
 
 			//Check if the given date/time is lower or equal than the pattern's start date/time:
 
@@ -128,15 +113,19 @@ namespace Privivan.Calendar.Recurrence
 				return true;
 			}
 
-			int intRecurrencyDayIndex = this.AdjustOccurenceToRecurrencyDays(objWeeklyRecurrencePattern, arrRecurrencyDayIndexes, dtRangeStartDateTimeLocal, ref dtOccurenceDateTimeLocal);
+			// Starts a whole cycle of Interval weeks before the week of the date, which is never
+			// past the index sought, and steps on to the first occurrence on or after its day.
+			DayOfWeek intFirstDayOfWeek = CalendarUtility.ToDayOfWeek(objRange.FirstDayOfWeek);
+			int intTotalWeeks = CalendarUtility.GetWeeks(CalendarUtility.GetFirstDateOfWeek(dtRangeStartDateTimeLocal, intFirstDayOfWeek), CalendarUtility.GetFirstDateOfWeek(dtOccurenceDateTimeLocal, intFirstDayOfWeek));
 
-			int intTotalWeeks = CalendarUtility.GetWeeks(dtRangeStartDateTimeLocal, dtOccurenceDateTimeLocal);
+			intOutOccurenceIndex = Math.Max(0, (intTotalWeeks / objWeeklyRecurrencePattern.Interval - 1) * arrRecurrencyDayIndexes.Length);
 
-			dtOccurenceDateTimeLocal.AddDays(-7 * intTotalWeeks);
-
-			// Offset within the week plus completed cycles times the number of days per week.
-			intOutOccurenceIndex = intRecurrencyDayIndex - intRecurrencyDayIndexInitialSearch;
-			intOutOccurenceIndex = intOutOccurenceIndex + (intTotalWeeks / objWeeklyRecurrencePattern.Interval) * arrRecurrencyDayIndexes.Length;
+			DateTime dtIndexOccurenceStartDateUtc;
+			while (this.TryGetOccurenceStartDateUtcCore(objRecurrencePattern, objContext, objRange, intOutOccurenceIndex, out dtIndexOccurenceStartDateUtc)
+				&& objRange.TimeZone.ToLocalTime(dtIndexOccurenceStartDateUtc).Date < dtOccurenceDateTimeLocal.Date)
+			{
+				intOutOccurenceIndex++;
+			}
 
 			return true;
 		}
