@@ -20,7 +20,7 @@ namespace Privivan.Ui.Forms
     /// can be displayed in lists that can flatten the tree displaying the nodes
     /// within the tree structure with multiple columns.
     /// </remarks>
-    public class TreeGridViewDataSource : DisposableObject, IBindingTreeView, IBindingListEx, ITypedList
+    public class TreeGridViewDataSource : DisposableObject, IBindingTreeView, IBindingListView, ICancelAddNew, IBindingListEx, ITypedList
     {
         /// <summary>
         /// This field stores the tree view provided as a data source.
