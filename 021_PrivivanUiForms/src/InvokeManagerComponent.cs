@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
-using Privivan.Threading;
 
 namespace Privivan.Ui.Forms
 {
