@@ -101,5 +101,43 @@ namespace Privivan.Drawing.Pdf
 
 			return arrPoints;
 		}
+
+		/// ------------------------------------------------------------------------------------
+		public static float[] ReadSingles(this BinaryReader objReader, int intCount)
+		{
+			var arrValues = new float[intCount];
+
+			for (int i = 0; i < intCount; i++)
+				arrValues[i] = objReader.ReadSingle();
+
+			return arrValues;
+		}
+
+		/// ------------------------------------------------------------------------------------
+		/// <summary>
+		/// The length of the payload the reader reads (its whole stream).
+		/// </summary>
+		public static long GetLength(this BinaryReader objReader)
+		{
+			return objReader.BaseStream.Length;
+		}
+
+		/// ------------------------------------------------------------------------------------
+		/// <summary>
+		/// The bytes left between the reader's position and the end of the payload.
+		/// </summary>
+		public static long GetRemainingLength(this BinaryReader objReader)
+		{
+			return objReader.BaseStream.Length - objReader.BaseStream.Position;
+		}
+
+		/// ------------------------------------------------------------------------------------
+		/// <summary>
+		/// Reads the rest of the payload, from the reader's position to its end.
+		/// </summary>
+		public static byte[] ReadToEnd(this BinaryReader objReader)
+		{
+			return objReader.ReadBytes((int)objReader.GetRemainingLength());
+		}
 	}
 }

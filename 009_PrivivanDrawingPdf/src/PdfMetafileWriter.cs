@@ -36,11 +36,41 @@ namespace Privivan.Drawing.Pdf
         public static XGraphicsPath ToXGraphicsPath(Path2D objPath)
         {
             var arrTypes = objPath.Types.ToByteArray();
-            return new XGraphicsPath(
-                objPath.Points.ToArray(),
-                arrTypes,
-                objPath.FillMode == FillMode.Alternate ? XFillMode.Alternate : XFillMode.Winding
-                );
+            var arrPoints = objPath.Points.ToArray();
+            // The PDFsharp build in use has no constructor from GDI+ points and types, so the
+            // figures are added segment by segment.
+            var objXPath = new XGraphicsPath();
+            objXPath.FillMode = objPath.FillMode == FillMode.Alternate ? XFillMode.Alternate : XFillMode.Winding;
+
+            for (int i = 0; i < arrPoints.Length; i++)
+            {
+                var intType = (PathPointType)(arrTypes[i] & (byte)PathPointType.PathTypeMask);
+
+                if (intType == PathPointType.Start)
+                    objXPath.StartFigure();
+                else if (intType == PathPointType.Bezier && i + 2 < arrPoints.Length)
+                {
+                    objXPath.AddBezier(ToXPoint(arrPoints[i - 1]), ToXPoint(arrPoints[i]), ToXPoint(arrPoints[i + 1]), ToXPoint(arrPoints[i + 2]));
+                    i += 2;
+                }
+                else
+                    objXPath.AddLine(ToXPoint(arrPoints[i - 1]), ToXPoint(arrPoints[i]));
+
+                if ((arrTypes[i] & (byte)PathPointType.CloseSubpath) != 0)
+                    objXPath.CloseFigure();
+            }
+
+            return objXPath;
+        }
+
+        public static XPoint ToXPoint(PointF pntPoint)
+        {
+            return new XPoint(pntPoint.X, pntPoint.Y);
+        }
+
+        public static XRect ToXRect(in RectangleF rcRect)
+        {
+            return new XRect(rcRect.X, rcRect.Y, rcRect.Width, rcRect.Height);
         }
 
         public static XMatrix ToXMatrix(in Matrix2D mxTransform)
@@ -269,7 +299,7 @@ namespace Privivan.Drawing.Pdf
                                         var objClippedImageToPdf = PdfMetafileWriterUtility.FromGdiPlusImage(objClippedImage);
                                         // The cropped pixels fill the intersection rectangle
                                         // rather than the full destination.
-                                        m_objXGraphics.DrawImage(objClippedImageToPdf, rcInt);
+                                        m_objXGraphics.DrawImage(objClippedImageToPdf, PdfMetafileWriterUtility.ToXRect(rcInt));
                                         return;
                                     }
                                 }
@@ -280,7 +310,7 @@ namespace Privivan.Drawing.Pdf
             }
 
             var objImage = PdfMetafileWriterUtility.FromGdiPlusImage(objBitmap);
-            m_objXGraphics.DrawImage(objImage, rcDestRect);
+            m_objXGraphics.DrawImage(objImage, PdfMetafileWriterUtility.ToXRect(rcDestRect));
         }
 
         protected override void OnDrawImagePoints(EmfPlusImage objImage,
@@ -517,7 +547,7 @@ namespace Privivan.Drawing.Pdf
                     {
                         // The raster is stretched to the full page, whatever the page's aspect
                         // ratio.
-                        m_objXGraphics.DrawImage(objImage, new XRect(0, 0, objPdfPage.Width.Point, objPdfPage.Height.Point));
+                        m_objXGraphics.DrawImage(PdfMetafileWriterUtility.FromGdiPlusImage(objImage), new XRect(0, 0, objPdfPage.Width.Point, objPdfPage.Height.Point));
                     }
                 }
             }
@@ -564,7 +594,7 @@ namespace Privivan.Drawing.Pdf
             // combine mode. Union, exclude and xor regions are therefore not reproduced.
             if (objRegionNode is EmfPlusRectRegionNode objRectNode)
             {
-                objXGraphics.IntersectClip(objRectNode.Rectangle);
+                objXGraphics.IntersectClip(PdfMetafileWriterUtility.ToXRect(objRectNode.Rectangle));
                 return;
             }
             if (objRegionNode is EmfPlusPathRegionNode objPathNode)

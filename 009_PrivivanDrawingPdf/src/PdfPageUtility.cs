@@ -30,7 +30,7 @@ namespace Privivan.Drawing.Pdf
             {
                 // Paper dimensions are given in portrait terms, so they are converted to PDF
                 // points (1/72 inch) before being assigned.
-                var szPageSizeInPdfPoints = objPaperSize.ConvertTo(EScaleUnit.PdfPoint);
+                var szPageSizeInPdfPoints = objPaperSize.ConvertTo(EScaleUnit.Point);
                 if (intOrientation == EPaperOrientation.Portrait)
                 {
                     objPdfPage.Orientation = PdfSharp.PageOrientation.Portrait;

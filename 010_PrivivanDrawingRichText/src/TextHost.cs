@@ -170,7 +170,7 @@ namespace Privivan.Drawing.RichText
 				{
 					IDpiProvider objDpiProvider = new HdcDpiProvider( hdc );
 
-					SizeF szCmPer100Pixels = ( SizeF )ScaleUnitUtility.Convert( rcClient.Size, EScaleUnit.Pixel, EScaleUnit.Himetric, objDpiProvider );
+					SizeF szCmPer100Pixels = ( SizeF )ScaleUnitUtility.Convert( rcClient.ToRectangle().Size, EScaleUnit.Pixel, EScaleUnit.Himetric, objDpiProvider );
 
 					lpExtent = new NativeMethods.SIZE( ( int )Math.Ceiling( szCmPer100Pixels.Width ), ( int )Math.Ceiling( szCmPer100Pixels.Height ) );
 

@@ -445,10 +445,10 @@ namespace Privivan.Windows.Win32
 			}
 		}
 
-		private const short DC_MAXEXTENT = 5;
+		public const short DC_MAXEXTENT = 5;
 
 		[DllImport("winspool.drv", EntryPoint = "DeviceCapabilitiesW", CharSet = CharSet.Unicode, SetLastError = true)]
-		private static extern int DeviceCapabilities(string pDevice, string pPort, short fwCapability, IntPtr pOutput, IntPtr pDevMode);
+		public static extern int DeviceCapabilities(string pDevice, string pPort, short fwCapability, IntPtr pOutput, IntPtr pDevMode);
 
 		/// <summary>Whether the printer takes paper of a custom size: its driver reports a maximum paper extent.</summary>
 		public static bool SupportsCustomPaperSizes(string strPrinterName, string strPortName)
