@@ -48,7 +48,7 @@ namespace Privivan.Drawing.RichText
 			IntPtr pResult;
 			// The KeyData value, which includes the modifier bits, is passed as the wParam. The
 			// event counts as handled only when the call succeeds and the engine returns zero.
-			return TxSendMessage((uint)User32.WM.KEYDOWN, new IntPtr((int)e.KeyData), IntPtr.Zero, out pResult)==HRESULT.S_OK && pResult==IntPtr.Zero;
+			return TxSendMessage((uint)User32.WM.KEYDOWN, new IntPtr((int)e.KeyData), IntPtr.Zero, out pResult)==Win32.S_OK && pResult==IntPtr.Zero;
 		}
 		/// <summary>Method to be called by the current window when the '<see cref="E:System.Windows.Forms.Control.KeyUp"/>' event is called.</summary>
 		/// <param name="e">The '<see cref="T:System.Windows.Forms.KeyEventArgs"/>' instance containing the event data.</param>
@@ -58,7 +58,7 @@ namespace Privivan.Drawing.RichText
 			IntPtr pResult;
 			// This follows the same convention as OnKeyDown: handled means S_OK together with a
 			// zero result.
-			return TxSendMessage((uint)User32.WM.KEYUP, new IntPtr((int)e.KeyData), IntPtr.Zero, out pResult)==HRESULT.S_OK && pResult==IntPtr.Zero;
+			return TxSendMessage((uint)User32.WM.KEYUP, new IntPtr((int)e.KeyData), IntPtr.Zero, out pResult)==Win32.S_OK && pResult==IntPtr.Zero;
 		}
 		/// <summary>Method to be called by the current window when the '<see cref="E:System.Windows.Forms.Control.KeyPress"/>' event is called.</summary>
 		/// <param name="e">The '<see cref="T:System.Windows.Forms.KeyPressEventArgs"/>' instance containing the event data.</param>
@@ -68,7 +68,7 @@ namespace Privivan.Drawing.RichText
 			IntPtr pResult;
 			// KeyChar is widened to an IntPtr and sent as WM_CHAR, separately from the key-down
 			// message.
-			return TxSendMessage((uint)User32.WM.CHAR, new IntPtr(e.KeyChar), IntPtr.Zero, out pResult)==HRESULT.S_OK && pResult==IntPtr.Zero;
+			return TxSendMessage((uint)User32.WM.CHAR, new IntPtr(e.KeyChar), IntPtr.Zero, out pResult)==Win32.S_OK && pResult==IntPtr.Zero;
 		}
 		/// <summary>Method to be called by the current window when the '<see cref="E:System.Windows.Forms.Control.MouseCaptureChanged"/>' event is called.</summary>
 		/// <param name="e">The '<see cref="T:System.EventArgs"/>' instance containing the event data.</param>
@@ -308,7 +308,7 @@ namespace Privivan.Drawing.RichText
 					try
 					{
 						Guid objGuid=typeof(Win32.IRichEditOleCallback).GUID;
-						if(Marshal.QueryInterface(pUnknown, ref objGuid, out IntPtr pRichEditOleCallback)==HRESULT.S_OK)
+						if(Marshal.QueryInterface(pUnknown, ref objGuid, out IntPtr pRichEditOleCallback)==Win32.S_OK)
 						{
 							try
 							{
@@ -704,7 +704,7 @@ namespace Privivan.Drawing.RichText
 		{
 			// The result is cleared first, so callers read zero when the instance is disposed and
 			// E_FAIL is returned.
-			plresult=default; return m_objITextServices_VTable!=null ? m_objITextServices_VTable.TxSendMessage(m_pTextServices, msg, wparam, lparam, out plresult) : HRESULT.E_FAIL;
+			plresult=default; return m_objITextServices_VTable!=null ? m_objITextServices_VTable.TxSendMessage(m_pTextServices, msg, wparam, lparam, out plresult) : Win32.E_FAIL;
 		}
 		/// <summary>Method to be called by the current instance to send a message to the message queue of the text element.</summary>
 		/// <param name="msg">The message identifier.</param>
@@ -803,7 +803,7 @@ namespace Privivan.Drawing.RichText
 			uint DoLoadCallback(IntPtr dwCookie, IntPtr pbBuff, int cb, out int pcb)
 			{
 				// Returning a count of zero tells the engine the input has ended.
-				pcb=(int)StreamUtility.Read(objStream, pbBuff, 0, cb); return HRESULT.S_OK;
+				pcb=(int)StreamUtility.Read(objStream, pbBuff, 0, cb); return Win32.S_OK;
 			}
 		}
 		/// <summary>Copies the contents of the text element to the specified stream using the specified File Format.</summary>
@@ -820,7 +820,7 @@ namespace Privivan.Drawing.RichText
 			{
 				// The whole buffer is reported as written, because the stream write either
 				// completes or throws.
-				StreamUtility.Write(objStream, pbBuff, 0, cb); pcb=cb; return HRESULT.S_OK;
+				StreamUtility.Write(objStream, pbBuff, 0, cb); pcb=cb; return Win32.S_OK;
 			}
 		}
 		#endregion

@@ -103,7 +103,7 @@ namespace Privivan.Windows.Win32
 
 		[DllImport("ole32.dll", PreserveSig = false)]
 		[return: MarshalAs(UnmanagedType.Interface)]
-		private static extern ILockBytes CreateILockBytesOnHGlobal(IntPtr hGlobal, [MarshalAs(UnmanagedType.Bool)] bool fDeleteOnRelease);
+		public static extern ILockBytes CreateILockBytesOnHGlobal(IntPtr hGlobal, [MarshalAs(UnmanagedType.Bool)] bool fDeleteOnRelease);
 
 		[DllImport("ole32.dll", PreserveSig = false)]
 		[return: MarshalAs(UnmanagedType.Interface)]
@@ -111,7 +111,7 @@ namespace Privivan.Windows.Win32
 
 		[DllImport("ole32.dll", PreserveSig = false)]
 		[return: MarshalAs(UnmanagedType.Interface)]
-		private static extern IStorage StgCreateDocfileOnILockBytes([MarshalAs(UnmanagedType.Interface)] ILockBytes plkbyt, STGM grfMode, int reserved);
+		public static extern IStorage StgCreateDocfileOnILockBytes([MarshalAs(UnmanagedType.Interface)] ILockBytes plkbyt, STGM grfMode, int reserved);
 
 		/// <summary>Opens the compound file held in the stream's bytes (from its position to its end) as a storage in memory.</summary>
 		public static IStorage IStorage_OpenExisting(Stream objStream, STGM intMode)
