@@ -2,15 +2,10 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using Privivan.Diagram;
-using Privivan.Diagram.Commands;
-using Privivan.Diagram.Configuration;
-using Privivan.Diagram.Configuration.Controls;
 using Privivan.Diagram.Forms;
 using Privivan.Diagram.Shapes;
-using Privivan.Diagram.Shapes.Clipboard;
 using Privivan.Diagram.Shapes.Tools;
 using Privivan.Drawing;
-using Privivan.Drawing.Forms;
 using Privivan.Drawing.Pdf.Forms;
 using Privivan.Drawing.Printing;
 using Privivan.Ui.EntityModel.Forms;
@@ -115,7 +110,7 @@ namespace Belribex.ImagePrint.Client.Application
 					using (var objTransaction = UiService.UIManager.CreateTransaction("Edit options"))
 					{
 						DialogResult eDialogResult = objDialog.ShowDialog(this);
-						objTransaction.Apply(eDialogResult);
+						objTransaction.Apply(eDialogResult == DialogResult.OK);
 					}
 				}
 			}
@@ -606,7 +601,7 @@ namespace Belribex.ImagePrint.Client.Application
 
 			try
 			{
-				objCanvasControl.SelectedShapes.Align(EItemAlignment.Center);
+				objCanvasControl.SelectedShapes.Align(EItemAlignment.CenterHorizontally);
 			}
 			finally
 			{
@@ -654,7 +649,7 @@ namespace Belribex.ImagePrint.Client.Application
 
 			try
 			{
-				objCanvasControl.SelectedShapes.Align(EItemAlignment.Middle);
+				objCanvasControl.SelectedShapes.Align(EItemAlignment.CenterVertically);
 			}
 			finally
 			{
