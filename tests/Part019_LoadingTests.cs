@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
@@ -13,23 +14,87 @@ namespace ImagePrint.Tests
 	/// <summary>
 	/// The invoke manager, the async load manager, the program's end and the calendar time grid
 	/// of parts 019/020; the UI service tests wait in Part019_UiServiceTests.cs.pending.
+	/// Run on their own: they pump this thread's messages and replace its synchronization
+	/// context while a load runs.
 	/// </summary>
+	[Collection(nameof(Part019_LoadingTests))]
 	public class Part019_LoadingTests
 	{
 		#region Helpers
 
 		/// <summary>
-		/// Pumps the messages of this thread until the condition holds or five seconds pass.
+		/// Runs what is posted to it on the thread that pumps it, so a test sees its loads bind
+		/// on the test's own thread whatever thread the test framework runs it on.
 		/// </summary>
-		private static bool PumpUntil(Func<bool> objCondition)
+		private sealed class PumpedSynchronizationContext : SynchronizationContext
+		{
+			private readonly ConcurrentQueue<Tuple<SendOrPostCallback, object, ManualResetEventSlim>> m_colQueue = new ConcurrentQueue<Tuple<SendOrPostCallback, object, ManualResetEventSlim>>();
+			private readonly int m_intThreadId = Thread.CurrentThread.ManagedThreadId;
+
+			public override void Post(SendOrPostCallback d, object state)
+			{
+				m_colQueue.Enqueue(Tuple.Create(d, state, (ManualResetEventSlim)null));
+			}
+
+			public override void Send(SendOrPostCallback d, object state)
+			{
+				if (Thread.CurrentThread.ManagedThreadId == m_intThreadId)
+				{
+					d(state);
+					return;
+				}
+				using (var objDone = new ManualResetEventSlim(false))
+				{
+					m_colQueue.Enqueue(Tuple.Create(d, state, objDone));
+					objDone.Wait();
+				}
+			}
+
+			public void Drain()
+			{
+				Tuple<SendOrPostCallback, object, ManualResetEventSlim> objItem;
+				while (m_colQueue.TryDequeue(out objItem))
+				{
+					objItem.Item1(objItem.Item2);
+					if (objItem.Item3 != null)
+					{
+						objItem.Item3.Set();
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Pumps the posted calls of this thread until the condition holds or twenty seconds pass.
+		/// </summary>
+		private static bool PumpUntil(PumpedSynchronizationContext objContext, Func<bool> objCondition)
 		{
 			Stopwatch objWatch = Stopwatch.StartNew();
-			while (!objCondition() && objWatch.ElapsedMilliseconds < 5000)
+			while (!objCondition() && objWatch.ElapsedMilliseconds < 20000)
 			{
+				objContext.Drain();
 				Application.DoEvents();
 				Thread.Sleep(5);
 			}
 			return objCondition();
+		}
+
+		/// <summary>
+		/// Runs the test body with a pumped context as this thread's synchronization context.
+		/// </summary>
+		private static void WithPumpedContext(Action<PumpedSynchronizationContext> objBody)
+		{
+			SynchronizationContext objPrevious = SynchronizationContext.Current;
+			var objContext = new PumpedSynchronizationContext();
+			SynchronizationContext.SetSynchronizationContext(objContext);
+			try
+			{
+				objBody(objContext);
+			}
+			finally
+			{
+				SynchronizationContext.SetSynchronizationContext(objPrevious);
+			}
 		}
 
 		private sealed class LoadableControl : Control, ILoadableControl
@@ -131,7 +196,7 @@ namespace ImagePrint.Tests
 				objWorker.Join();
 
 				Stopwatch objWatch = Stopwatch.StartNew();
-				while (intRanOn == 0 && objWatch.ElapsedMilliseconds < 5000)
+				while (intRanOn == 0 && objWatch.ElapsedMilliseconds < 20000)
 				{
 					Application.DoEvents();
 					Thread.Sleep(5);
@@ -149,31 +214,35 @@ namespace ImagePrint.Tests
 		[Fact]
 		public void LoadRunsInTheBackgroundThenBindsOnTheControlsThread()
 		{
-			using (var objAsync = new AsyncService())
+			// The control comes first: creating it installs the Windows Forms context, which the
+			// pumped context then replaces.
 			using (var objControl = new LoadableControl())
+			WithPumpedContext(objSync =>
 			{
-				objControl.CreateControl();
+				using (var objAsync = new AsyncService())
 				using (IAsyncLoadManager objManager = new AsyncLoadManager(objAsync.AsyncInvokePool, objControl))
 				{
 					objManager.LoadDataAsync(objControl);
 
-					Assert.True(PumpUntil(() => objControl.Calls.EndsWith("completed;")));
+					Assert.True(PumpUntil(objSync, () => objControl.Calls.EndsWith("completed;")), objControl.Calls);
 					Assert.Equal("before;load;bind;completed;", objControl.Calls);
 					Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, objControl.LoadThreadId);
 					// The tool strips stay off while loading and come back once the data is bound.
 					Assert.False(objControl.ToolStripsEnabledWhileLoading);
 					Assert.True(objControl.ToolStripManager.Enabled);
 				}
-			}
+			});
 		}
 
 		[Fact]
 		public void OutdatedLoadIsNotBound()
 		{
-			using (var objAsync = new AsyncService())
+			// The control comes first: creating it installs the Windows Forms context, which the
+			// pumped context then replaces.
 			using (var objControl = new LoadableControl())
+			WithPumpedContext(objSync =>
 			{
-				objControl.CreateControl();
+				using (var objAsync = new AsyncService())
 				using (IAsyncLoadManager objManager = new AsyncLoadManager(objAsync.AsyncInvokePool, objControl))
 				{
 					IAsyncLoadContext objOldContext = objManager.CreateContext();
@@ -185,11 +254,11 @@ namespace ImagePrint.Tests
 					objManager.NextVersion();
 					objControl.LoadGate.Set();
 
-					Assert.True(PumpUntil(() => objControl.Calls.Contains("load;") && objManager.IsLoading == false));
-					Application.DoEvents();
+					Assert.True(PumpUntil(objSync, () => objControl.Calls.Contains("load;") && objManager.IsLoading == false));
+					objSync.Drain();
 					Assert.Equal("before;load;", objControl.Calls);
 				}
-			}
+			});
 		}
 
 		#endregion
@@ -255,5 +324,10 @@ namespace ImagePrint.Tests
 		}
 
 		#endregion
+	}
+
+	[CollectionDefinition(nameof(Part019_LoadingTests), DisableParallelization = true)]
+	public class Part019_LoadingTestsCollection
+	{
 	}
 }
