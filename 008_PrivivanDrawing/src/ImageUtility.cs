@@ -34,7 +34,7 @@ namespace Privivan.Drawing
 		/// <summary>
 		/// The image's size in pixels, read under the image's lock.
 		/// </summary>
-		public static Size GetSizeLocked(Image objImage)
+		public static Size GetSizeLocked(this Image objImage)
 		{
 			lock (objImage)
 			{

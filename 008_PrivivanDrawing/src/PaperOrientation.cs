@@ -47,6 +47,8 @@ namespace Privivan.Drawing
 		/// </summary>
 		public void Draw(Graphics objGraphics, in RectangleF rcBounds, in SizeF szCornerCurl) => PageUtility.DrawIcon(objGraphics, rcBounds, in szCornerCurl, EPageDrawIconFillType.Gradient);
 
+		public void Draw(Graphics objGraphics, float fltX, float fltY, float fltWidth, float fltHeight) => Draw(objGraphics, new RectangleF(fltX, fltY, fltWidth, fltHeight));
+
 		/// <summary>
 		///     Returns a <see cref="string" /> representing the value of this instance.
 		/// </summary>

@@ -172,7 +172,7 @@ namespace Privivan.Drawing
 
         #region PointF
 
-        public static bool IsZeroF(in PointF pntValue) => FloatUtility.IsZero(pntValue.X) && FloatUtility.IsZero(pntValue.Y);
+        public static bool IsZeroF(this in PointF pntValue) => FloatUtility.IsZero(pntValue.X) && FloatUtility.IsZero(pntValue.Y);
 
         /// <summary>
         /// Math.Atan2 returns radians in the range -π..π, so the result lies in -180..180 degrees.
@@ -418,7 +418,7 @@ namespace Privivan.Drawing
         /// Each component is chosen independently, so the result need not equal either input. For
         /// example, (1,5) and (3,2) give (3,5).
         /// </summary>
-        public static PointF MaxF(in PointF pntValue1, in PointF pntValue2)
+        public static PointF MaxF(this in PointF pntValue1, in PointF pntValue2)
         {
             return new PointF(Math.Max(pntValue1.X, pntValue2.X), Math.Max(pntValue1.Y, pntValue2.Y));
         }

@@ -633,7 +633,7 @@ namespace Privivan.Drawing
         /// </summary>
         /// <param name="rcInValue">The rectangle.</param>
         /// <returns>The relative rectangle.</returns>
-        public static RectangleF GetRelativeRectangleF(RectangleF rcInValue)
+        public static RectangleF GetRelativeRectangleF(this RectangleF rcInValue)
         {
             RelativeRectangleF(ref rcInValue);
 
@@ -657,11 +657,19 @@ namespace Privivan.Drawing
         /// </summary>
         /// <param name="rcInValue">The rectangle.</param>
         /// <returns>The relative rectangle.</returns>
-        public static RectangleF GetRelativeNormalizedRectangleF(RectangleF rcInValue)
+        public static RectangleF GetRelativeNormalizedRectangleF(this RectangleF rcInValue)
         {
             RelativeNormalizedRectangleF(ref rcInValue);
 
             return rcInValue;
+        }
+
+        /// <summary>
+        /// The area the rectangle covers (width times height).
+        /// </summary>
+        public static float Area(this in RectangleF rcValue)
+        {
+            return rcValue.Width * rcValue.Height;
         }
 
         /// <summary>
