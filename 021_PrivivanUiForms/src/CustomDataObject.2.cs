@@ -716,14 +716,14 @@ namespace Privivan.Ui.Forms
                 // The store is asked QueryGetData before GetData, and only S_OK counts as
                 // available. Any other outcome, including a missing store after Dispose, becomes
                 // E_FAIL.
-                if (m_objStore != null && m_objStore.ComQueryGetData(this, ref objInFormatEtc, out intScode) && intScode == HResults.S_OK 
+                if (m_objStore != null && m_objStore.ComQueryGetData(this, ref objInFormatEtc, out intScode) && intScode == NativeMethods.S_OK 
                     && m_objStore.ComGetData(this, ref objInFormatEtc, out objOutStorageMedium))
                 {
                     return;
                 }
             }
 
-			throw Marshal.GetExceptionForHR( HResults.E_FAIL );
+			throw Marshal.GetExceptionForHR( NativeMethods.E_FAIL );
         }
 
         /// <summary>
@@ -736,7 +736,7 @@ namespace Privivan.Ui.Forms
 			// is touched.
 			if ( objInOutStorageMedium.tymed != TYMED.TYMED_ISTORAGE && objInOutStorageMedium.tymed != TYMED.TYMED_ISTREAM )
 			{
-				throw Marshal.GetExceptionForHR( HResults.DV_E_TYMED );
+				throw Marshal.GetExceptionForHR( NativeMethods.DV_E_TYMED );
 			}
 
 			lock ( m_objLock )
@@ -744,14 +744,14 @@ namespace Privivan.Ui.Forms
                 EnsureLoadedInternal(ECustomDataObjectScope.Remote);
 				
                 int intScode;
-                if (m_objStore != null && m_objStore.ComQueryGetData(this, ref objInFormatEtc, out intScode) && intScode == HResults.S_OK 
+                if (m_objStore != null && m_objStore.ComQueryGetData(this, ref objInFormatEtc, out intScode) && intScode == NativeMethods.S_OK 
                     && m_objStore.ComGetDataHere( this, ref objInFormatEtc, ref objInOutStorageMedium ))
                 {
                     return;
                 }
             }
 			
-			throw Marshal.GetExceptionForHR( HResults.E_FAIL );
+			throw Marshal.GetExceptionForHR( NativeMethods.E_FAIL );
         }
 
         /// <summary>
@@ -764,7 +764,7 @@ namespace Privivan.Ui.Forms
                 EnsureLoadedInternal(ECustomDataObjectScope.Remote);
 
                 int intScode;
-                if (m_objStore != null && m_objStore.ComQueryGetData(this, ref objInFormatEtc, out intScode) && intScode == HResults.S_OK)
+                if (m_objStore != null && m_objStore.ComQueryGetData(this, ref objInFormatEtc, out intScode) && intScode == NativeMethods.S_OK)
                 {
                     // This only returns when the result is S_OK. Every other outcome, including a
                     // store error code, is reported as S_FALSE.
@@ -772,7 +772,7 @@ namespace Privivan.Ui.Forms
                 }
 			}
 
-			return HResults.S_FALSE;
+			return NativeMethods.S_FALSE;
         }
 
         /// <summary>
@@ -790,7 +790,7 @@ namespace Privivan.Ui.Forms
                 }
             }
 
-			throw Marshal.GetExceptionForHR( HResults.E_NOTIMPL );
+			throw Marshal.GetExceptionForHR( NativeMethods.E_NOTIMPL );
         }
 
         /// <summary>
@@ -807,7 +807,7 @@ namespace Privivan.Ui.Forms
 			// DV_E_LINDEX without loading.
 			if ( objInFormatEtc.lindex != DefaultGetDataIndex )
 			{
-				return HResults.DV_E_LINDEX;
+				return NativeMethods.DV_E_LINDEX;
 			}
 
 			lock ( m_objLock )
@@ -823,7 +823,7 @@ namespace Privivan.Ui.Forms
 
 			// When the store gives no canonical form, the request is reported as already
 			// canonical.
-			return HResults.DATA_S_SAMEFormatETC;
+			return NativeMethods.DATA_S_SAMEFORMATETC;
         }
 
         /// <summary>
@@ -842,7 +842,7 @@ namespace Privivan.Ui.Forms
                 }
             }
 
-			throw Marshal.GetExceptionForHR( HResults.E_NOTIMPL );
+			throw Marshal.GetExceptionForHR( NativeMethods.E_NOTIMPL );
         }
 
         /// <summary>
@@ -862,7 +862,7 @@ namespace Privivan.Ui.Forms
             }
 
             intOutConnectionId = 0;
-            return HResults.E_NOTIMPL;
+            return NativeMethods.E_NOTIMPL;
         }
 
         /// <summary>
@@ -880,7 +880,7 @@ namespace Privivan.Ui.Forms
                 }
             }
 
-			throw Marshal.GetExceptionForHR( HResults.E_NOTIMPL );
+			throw Marshal.GetExceptionForHR( NativeMethods.E_NOTIMPL );
         }
 
         /// <summary>
@@ -900,7 +900,7 @@ namespace Privivan.Ui.Forms
             }
 
             objOutEnumAdvise = null;
-            return HResults.OLE_E_ADVISENOTSUPPORTED;
+            return NativeMethods.OLE_E_ADVISENOTSUPPORTED;
         }
 
         /// <summary>

@@ -362,7 +362,7 @@ namespace Privivan.Ui.Forms
                 if (m_objDataObject != null)
                 {
                     return m_objDataObject.GetDataPresent(format,
-                        DataObjectConstants.DefaultResolveScope);
+                        CustomDataObject.DefaultScope);
                 }
                 throw new NotSupportedException();
             }
@@ -670,7 +670,7 @@ namespace Privivan.Ui.Forms
             bool bShouldDispose = false, ECustomDataObjectScope intScope = ECustomDataObjectScope.All)
         {
             objDataObject.SetData(DataObjectFormat.ObjectDescriptor, objValue, false,
-                DataObjectConstants.DefaultResolveScope);
+                CustomDataObject.DefaultScope);
         }
 
         /// <summary>
@@ -818,7 +818,7 @@ namespace Privivan.Ui.Forms
         public static bool GetDataPresent(this ICustomDataObject objDataObject, DataObjectFormat objFormat)
         {
             return objDataObject.GetDataPresent(objFormat.FormatName, objFormat.Serializer,
-                DataObjectConstants.DefaultResolveScope);
+                CustomDataObject.DefaultScope);
         }
 
         /// <summary>
@@ -950,7 +950,7 @@ namespace Privivan.Ui.Forms
             {
                 var strFormat = objFormats[i];
 
-                if (objDataObject.GetDataPresent(strFormat, DataObjectConstants.DefaultResolveScope))
+                if (objDataObject.GetDataPresent(strFormat, CustomDataObject.DefaultScope))
                 {
                     return true;
                 }
@@ -1065,7 +1065,7 @@ namespace Privivan.Ui.Forms
         public static void SetDropDescription(this ICustomDataObject objDataObject, DropDescription objValue)
         {
             objDataObject.SetData(DataObjectFormat.DropDescription, objValue, false,
-                DataObjectConstants.DefaultResolveScope);
+                CustomDataObject.DefaultScope);
         }
 
         /// <summary>
@@ -1080,10 +1080,10 @@ namespace Privivan.Ui.Forms
             {
                 objDataObject.SetData(DataObjectFormat.DropDescription,
                     new DropDescription {ImageType = intImageType, Message = strMessage, Insert = strInsert}, false,
-                    DataObjectConstants.DefaultResolveScope);
+                    CustomDataObject.DefaultScope);
                 return true;
             }
-            catch (COMException objException) when (objException.ErrorCode == HRESULTCodes.DRAGDROP_E_INVALIDHWND)
+            catch (COMException objException) when (objException.ErrorCode == NativeMethods.DRAGDROP_E_INVALIDHWND)
             {
                 // ignore
             }

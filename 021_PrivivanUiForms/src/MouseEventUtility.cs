@@ -207,31 +207,31 @@ namespace Privivan.Ui.Forms
                         // Over another window.
                         if (m_intScope == default(ETrackMouseLeaveScope))
                         {
-                            NativeMethods.PostMessage(m_hWnd, (int)WindowsMessages.WM_MOUSELEAVE, IntPtr.Zero, IntPtr.Zero);
+                            NativeMethods.PostMessage(m_hWnd, (int)NativeMethods.WM_MOUSELEAVE, IntPtr.Zero, IntPtr.Zero);
                         }
                         else
                         {
-                            NativeMethods.PostMessage(m_hWnd, (int)WindowsMessages.WM_NCMOUSELEAVE, IntPtr.Zero, IntPtr.Zero);
+                            NativeMethods.PostMessage(m_hWnd, (int)NativeMethods.WM_NCMOUSELEAVE, IntPtr.Zero, IntPtr.Zero);
                         }
                     }
                     else
                     {
                         // Still over this window, either its client or its NC area.
-                        IntPtr intHitTest = NativeMethods.SendMessage(m_hWnd, (int)WindowsMessages.WM_NCHITTEST, IntPtr.Zero, NativeMethods.MAKELPARAM(pntScreen.X, pntScreen.Y));
+                        IntPtr intHitTest = NativeMethods.SendMessage(m_hWnd, (int)NativeMethods.WM_NCHITTEST, IntPtr.Zero, NativeMethods.MAKELPARAM(pntScreen.X, pntScreen.Y));
                         // A client hit ends only non-client tracking; any other hit code ends only
                         // whole-window tracking. Other scopes get no message here.
                         if (intHitTest.ToInt32() == (int)NativeMethods.ENcHitTest.Client)
                         {
                             if (m_intScope == ETrackMouseLeaveScope.NonClient)
                             {
-                                NativeMethods.PostMessage(m_hWnd, (int)WindowsMessages.WM_NCMOUSELEAVE, IntPtr.Zero, IntPtr.Zero);
+                                NativeMethods.PostMessage(m_hWnd, (int)NativeMethods.WM_NCMOUSELEAVE, IntPtr.Zero, IntPtr.Zero);
                             }
                         }
                         else
                         {
                             if (m_intScope == default(ETrackMouseLeaveScope))
                             {
-                                NativeMethods.PostMessage(m_hWnd, (int)WindowsMessages.WM_MOUSELEAVE, IntPtr.Zero, IntPtr.Zero);
+                                NativeMethods.PostMessage(m_hWnd, (int)NativeMethods.WM_MOUSELEAVE, IntPtr.Zero, IntPtr.Zero);
                             }
                         }
                     }

@@ -145,7 +145,7 @@ namespace Privivan.Ui.Forms
 			}
 			finally
 			{	
-				Kernel32.GlobalFree(ptrBitMapHandle);
+				NativeMethods.GlobalFree(ptrBitMapHandle);
 			}
 		}
 

@@ -407,12 +407,12 @@ namespace Privivan.Ui.Forms
 			{
 				// A new status text can change the layout. A change of minimum, maximum or value
 				// only needs a repaint.
-				if ((e.Changed & EProgressStateProperties.Description) == EProgressStateProperties.Description)
+				if ((e.Changed & EProgressStateChangedOptions.Description) == EProgressStateChangedOptions.Description)
 					Owner.PerformLayout();
 				else if ((e.Changed & (
-					EProgressStateProperties.Minimum |
-					EProgressStateProperties.Maximum |
-					EProgressStateProperties.Value
+					EProgressStateChangedOptions.Minimum |
+					EProgressStateChangedOptions.Maximum |
+					EProgressStateChangedOptions.Value
 					)) != 0)
 					Owner.Invalidate();
 			}

@@ -2641,7 +2641,7 @@ namespace Privivan.Ui.Forms
 
                 foreach (TokenItem objToken in this.SelectedItems)
                 {
-                    if (objToken.ErrorState == ETokenErrorState.Normal && !objToken.IsLoading)
+                    if (objToken.ErrorState == ETokenItemErrorState.None && !objToken.IsLoading)
                     {
                         string s = objToken.Text;
                         if (!string.IsNullOrEmpty(s))

@@ -452,7 +452,7 @@ namespace Privivan.Ui.Forms
             EUndoRedoMode intUndoState = EUndoRedoMode.None;
             switch (e.ChangingType)
             {
-                case EBindingTreeViewChangeType.NodeExpanded:
+                case EBindingTreeViewChangeType.Expand:
                     if (this.SupportsChildren(e.Node) == true)
                     {
                         // make sure the parent exists in the view
@@ -469,7 +469,7 @@ namespace Privivan.Ui.Forms
                         }
                     }
                     break;
-                case EBindingTreeViewChangeType.NodeCollapsed:
+                case EBindingTreeViewChangeType.Collapse:
                     // The children list is only read here. The collapsed node's own row stays in
                     // the view.
                     if (this.SupportsChildren(e.Node) == true)
@@ -481,7 +481,7 @@ namespace Privivan.Ui.Forms
                         this.RemoveChildrenFromView(objChildren, intUndoState);
                     }
                     break;
-                case EBindingTreeViewChangeType.NodeAdded:
+                case EBindingTreeViewChangeType.ItemAdd:
                     // If the node is not visible then do nothing
                     if (this.RootTreeView.IsVisible(e.Node) == false)
                     {
@@ -523,7 +523,7 @@ namespace Privivan.Ui.Forms
                         }
                     }
                     break;
-                case EBindingTreeViewChangeType.NodeRemoved:
+                case EBindingTreeViewChangeType.ItemDelete:
                         // If the node is not visible then do nothing
                         if (this.RootTreeView.IsVisible(e.Node) == false)
                         {
@@ -568,7 +568,7 @@ namespace Privivan.Ui.Forms
                             RemoveChildrenFromView(objCachedChildren, intUndoState);
                         }
                     break;
-                case EBindingTreeViewChangeType.NodeChanged:
+                case EBindingTreeViewChangeType.ItemChange:
                     // A node that is not visible gives -1 and raises no event. A change inside a
                     // collapsed subtree is therefore silent.
                     int intNodeChangedIndex = this.Items.IndexOf(e.Node);
@@ -578,14 +578,14 @@ namespace Privivan.Ui.Forms
                     }
                     break;
                 case EBindingTreeViewChangeType.Reset:
-                case EBindingTreeViewChangeType.SortComplete:
+                case EBindingTreeViewChangeType.ApplySort:
                 // Changes that may reorder or replace many rows rebuild the whole view and report
                 // one Reset instead of single row events.
-                case EBindingTreeViewChangeType.ChildrenChanged:
+                case EBindingTreeViewChangeType.RemoveSort:
                     // Notification must come after changes
                     ReBuildView();
                     break;
-                case EBindingTreeViewChangeType.CompleteChange:
+                case EBindingTreeViewChangeType.ItemMove:
                     // Notification must come after changes
                     ReBuildView();
                     break;

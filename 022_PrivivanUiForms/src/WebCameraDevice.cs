@@ -251,7 +251,7 @@ namespace Privivan.Ui.Forms
 
 				intParentHWND = objParentControl.Handle;
 				szClientSize = objParentControl.ClientSize;
-				intWindowStyle = (uint)(((int)(WindowCreateStyles.WsChild)) | ((int)(WindowCreateStyles.WsVisible)));
+				intWindowStyle = (uint)(((int)(Privivan.Ui.Forms.WebCamera.Api.User32.WS_CHILD)) | ((int)(Privivan.Ui.Forms.WebCamera.Api.User32.WS_VISIBLE)));
 			}
 
 			// Without a parent the window is created with style 0 and a 0 by 0 size.
@@ -280,7 +280,7 @@ namespace Privivan.Ui.Forms
 			else if (intDeviceNumber < 0)
 			  throw new ArgumentOutOfRangeException("intDeviceNumber");
 
-			if (Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, WindowMessages.WM_CAP_DRIVER_CONNECT, new IntPtr(intDeviceNumber), new IntPtr(0)).ToInt32() <= 0)
+			if (Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_DRIVER_CONNECT, new IntPtr(intDeviceNumber), new IntPtr(0)).ToInt32() <= 0)
 			{
 				throw new WebCameraException("Unable to connect to the device #" + intDeviceNumber.ToString() + "!");
 			}
@@ -293,7 +293,7 @@ namespace Privivan.Ui.Forms
 			else if (intDeviceNumber < 0)
 			  throw new ArgumentOutOfRangeException("intDeviceNumber");
 
-			Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, WindowMessages.WM_CAP_DRIVER_DISCONNECT, new IntPtr(intDeviceNumber), new IntPtr(0));
+			Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_DRIVER_DISCONNECT, new IntPtr(intDeviceNumber), new IntPtr(0));
 		}
 
 		private static void aviCapSetScale(IntPtr hWnd, bool bScaling)
@@ -304,7 +304,7 @@ namespace Privivan.Ui.Forms
 			}
 
 			// A false value is passed as -1 here, not 0.
-			if (Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, WindowMessages.WM_CAP_SET_SCALE, (bScaling ? new IntPtr(1) : new IntPtr(-1)), new IntPtr(0)).ToInt32() <= 0)
+			if (Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_SET_SCALE, (bScaling ? new IntPtr(1) : new IntPtr(-1)), new IntPtr(0)).ToInt32() <= 0)
 			{
 				throw new WebCameraException("Unable to enable/disable scaling of device!");
 			}
@@ -315,7 +315,7 @@ namespace Privivan.Ui.Forms
 			if (hWnd == IntPtr.Zero)
 			  throw new ArgumentNullException("hWnd");
 
-			if (Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, WindowMessages.WM_CAP_SET_PREVIEW, (bPreview ? new IntPtr(1) : new IntPtr(-1)), new IntPtr(0)).ToInt32() <= 0)
+			if (Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_SET_PREVIEW, (bPreview ? new IntPtr(1) : new IntPtr(-1)), new IntPtr(0)).ToInt32() <= 0)
 			{
 				throw new WebCameraException("Unable to set preview mode!");
 			}
@@ -326,7 +326,7 @@ namespace Privivan.Ui.Forms
 			if (hWnd == IntPtr.Zero)
 			  throw new ArgumentNullException("hWnd");
 
-			if (Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, WindowMessages.WM_CAP_SET_PREVIEWRATE, new IntPtr(intPreviewRate), new IntPtr(0)).ToInt32() <= 0)
+			if (Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_SET_PREVIEWRATE, new IntPtr(intPreviewRate), new IntPtr(0)).ToInt32() <= 0)
 			{
 				throw new WebCameraException("Unsupported preview rate: " + intPreviewRate.ToString() + "!");
 			}
@@ -339,7 +339,7 @@ namespace Privivan.Ui.Forms
 
 			NativeMethods.BITMAPINFO tmpBMP = new NativeMethods.BITMAPINFO();
 
-			if (Gdi32.SendBitmapMessage(hWnd, WindowMessages.WM_CAP_GET_VIDEOFORMAT, Marshal.SizeOf(tmpBMP), ref tmpBMP) <= 0)
+			if (Gdi32.SendBitmapMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_GET_VIDEOFORMAT, Marshal.SizeOf(tmpBMP), ref tmpBMP) <= 0)
 			{
 				throw new WebCameraException("Unsupported videoformat!");
 			}
@@ -352,7 +352,7 @@ namespace Privivan.Ui.Forms
 			if (hWnd == IntPtr.Zero)
 				throw new ArgumentNullException("hWnd");
 
-			if (Gdi32.SendBitmapMessage(hWnd, WindowMessages.WM_CAP_SET_VIDEOFORMAT, Marshal.SizeOf(objBmpInfo), ref objBmpInfo) <= 0)
+			if (Gdi32.SendBitmapMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_SET_VIDEOFORMAT, Marshal.SizeOf(objBmpInfo), ref objBmpInfo) <= 0)
 			{
 				throw new WebCameraException("Unsupported videoformat!");
 			}
@@ -535,7 +535,7 @@ namespace Privivan.Ui.Forms
 				throw new WebCameraException("Device not started!");
 			}
 
-			Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(m_hWnd, WindowMessages.WM_CAP_DLG_VIDEOSOURCE, new IntPtr(0), new IntPtr(0));
+			Privivan.Ui.Forms.WebCamera.Api.User32.SendMessage(m_hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_DLG_VIDEOSOURCE, new IntPtr(0), new IntPtr(0));
 		}
 
 		public override string ToString()

@@ -82,7 +82,7 @@ public sealed class ShadowForm : Form
             // shows a lone shadow.
             if (Owner is { Visible: true })
             {
-                objCP.Style |= (int)MessageHelper.WS_VISIBLE;
+                objCP.Style |= (int)NativeMethods.WS_VISIBLE;
             }
 
             objCP.ExStyle = 0;
@@ -90,8 +90,8 @@ public sealed class ShadowForm : Form
             // so clicks reach what lies beneath.
             if (SupportsLayeredWindows)
             {
-                objCP.ExStyle |= (int)MessageHelper.WS_EX_LAYERED;
-                objCP.ExStyle |= (int)MessageHelper.WS_EX_TRANSPARENT;
+                objCP.ExStyle |= (int)NativeMethods.WS_EX_LAYERED;
+                objCP.ExStyle |= (int)NativeMethods.WS_EX_TRANSPARENT;
             }
 
             // WS_EX_NOACTIVATE

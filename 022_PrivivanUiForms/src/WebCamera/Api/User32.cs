@@ -25,7 +25,7 @@ namespace Privivan.Ui.Forms.WebCamera.Api
 		public const UInt32 WM_CAP_DRIVER_DISCONNECT = 0x40B;
 
 		/// <summary>Message constant: Displays a video source dialog box.</summary>
-		public const UInt32 WM_CAP_DLG_VIDEODISPLAY = 0x42A;
+		public const UInt32 WM_CAP_DLG_VIDEOSOURCE = 0x42A;
 
 		/// <summary>Message constant: Retrieves the current video format.</summary>
 		public const UInt32 WM_CAP_GET_VIDEOFORMAT = 0x42C;

@@ -26,6 +26,14 @@ namespace Privivan.Windows.Win32
 		public const int E_FAIL = unchecked((int)0x80004005);
 		/// <summary>DATA_S_SAMEFORMATETC: the FORMATETC structure is the same as the one given.</summary>
 		public const int DATA_S_SAMEFORMATETC = 0x00040130;
+		/// <summary>OLE_E_ADVISENOTSUPPORTED: the object does not support advise connections.</summary>
+		public const int OLE_E_ADVISENOTSUPPORTED = unchecked((int)0x80040003);
+		/// <summary>DV_E_LINDEX: invalid value for lindex.</summary>
+		public const int DV_E_LINDEX = unchecked((int)0x80040068);
+		/// <summary>DV_E_TYMED: invalid tymed (storage medium type).</summary>
+		public const int DV_E_TYMED = unchecked((int)0x80040069);
+		/// <summary>DRAGDROP_E_INVALIDHWND: invalid window handle (the window is not registered as a drop target).</summary>
+		public const int DRAGDROP_E_INVALIDHWND = unchecked((int)0x80040102);
 		/// <summary>ERROR_SUCCESS: the Win32 operation succeeded.</summary>
 		public const int ERROR_SUCCESS = 0;
 		/// <summary>ERROR_INSUFFICIENT_BUFFER: the data area passed to a system call is too small.</summary>
