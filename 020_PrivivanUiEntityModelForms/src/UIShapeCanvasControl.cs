@@ -23,7 +23,7 @@ namespace Privivan.Ui.EntityModel.Forms
                         // True only when the selected page has a shape layer holding at least one
                         // shape; a page with no shape layer, or an empty one, gives false.
                         return SelectedPage.Layers.TryGetLayer<ShapePageLayer>(
-                            ECanvasPageLayerType.SHAPE_LAYER,
+                            ECanvasPageLayerType.Items,
                             out ShapePageLayer objSectorLayer) && objSectorLayer.Shapes.Count > 0;
                     }
 

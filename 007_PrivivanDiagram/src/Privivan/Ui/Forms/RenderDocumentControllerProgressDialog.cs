@@ -78,20 +78,18 @@ namespace Privivan.Ui.Forms
                 CultureInfo objCulture = CultureInfo.CurrentCulture;
                 // Keywords that the status template can reference. page_index is one-based, e.g.
                 // ProgressValue 0 of 12 pages shows "1 / 12".
-                var objFormatKeywordResolver =
-                    new FormatKeywordResolver()
-                    {
-                        { "file_name", c => m_objRenderDocument.Name },
-                        {
-                            "page_index",
-                            c => String.Format
-                            (
-                                "{0} / {1}",
-                                (e.ProgressValue + 1).ToString(objCulture),
-                                m_intTotalPages.ToString(objCulture)
-                            )
-                        }
-                    };
+                var objFormatKeywordResolver = new FormatKeywordResolver();
+                objFormatKeywordResolver.Add<string>("file_name", () => m_objRenderDocument.Name);
+                objFormatKeywordResolver.Add<string>
+                (
+                    "page_index",
+                    () => String.Format
+                    (
+                        "{0} / {1}",
+                        (e.ProgressValue + 1).ToString(objCulture),
+                        m_intTotalPages.ToString(objCulture)
+                    )
+                );
                 string strStatusText =
                     m_strStatusTemplateText.FormatWith
                     (
