@@ -54,7 +54,7 @@ namespace Privivan.Ui
             IUIElement objOwner = this.Owner;
 
             if (HasOption(intOptions, EChildInsertOptions.CheckParentingCycle) && IsParentingCycle(objItem))
-                throw new InvalidOperationException("An element cannot be a child of itself or of one of its descendants!");
+                throw new CircularReferenceException();
 
             if (HasOption(intOptions, EChildInsertOptions.CheckInitialized) && objItem.Site == null)
             {

@@ -19,7 +19,8 @@ namespace Privivan.Ui
     /// The manager UI objects are sited in. It hands each object a site through which the object
     /// reaches the manager's services: the services registered in <see cref="Services"/>, the
     /// manager itself, its change service, its undo controller (with the undo engine) and its
-    /// culture manager. The built-in services are created on first use.
+    /// culture manager. The undo controller is there from the start, so it records every change
+    /// made through the manager; the other built-in services are created on first use.
     /// <para>
     /// Changes are grouped by transactions (<see cref="CreateTransaction(string, EUITransactionOptions)"/>);
     /// transactions nest, and one is closed before the one it was opened in.
@@ -55,6 +56,7 @@ namespace Privivan.Ui
 
         public UIManager()
         {
+            m_objUndoController = new UndoController(new UIUndoEngine(this));
         }
 
         #endregion Constructor
@@ -87,18 +89,16 @@ namespace Privivan.Ui
 
         /// <summary>
         /// The undo controller; it records through a <see cref="UIUndoEngine"/> of this manager.
+        /// Null once the manager is disposed.
         /// </summary>
         public UndoController UndoController
         {
-            get
-            {
-                if (m_objUndoController == null)
-                    m_objUndoController = new UndoController(new UIUndoEngine(this));
-
-                return m_objUndoController;
-            }
+            get { return m_objUndoController; }
         }
 
+        /// <summary>
+        /// False once the manager is disposed.
+        /// </summary>
         public bool HasUndoController
         {
             get { return m_objUndoController != null; }
@@ -126,8 +126,7 @@ namespace Privivan.Ui
         }
 
         /// <summary>
-        /// Tells whether the undo history holds changes that are not saved; a manager whose undo
-        /// controller was never used has none.
+        /// Tells whether the undo history holds changes that are not saved.
         /// </summary>
         public bool HasChanges
         {
