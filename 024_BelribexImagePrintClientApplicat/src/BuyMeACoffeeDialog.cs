@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 using Privivan.Ui.Forms;
 
@@ -108,7 +107,7 @@ namespace Belribex.ImagePrint.Client.Application
 			base.OnShown(e);
 
 			// The date of this prompt, kept with the user's settings.
-			WindowsApplicationUtility.SetUserRegistryValue<string>(BuyMeACoffeeUtility.BuyMeACoffeeUserPromptDateFieldName, DateTime.Now.ToString("o", CultureInfo.InvariantCulture));
+			WindowsApplicationUtility.SetUserRegistryValue<DateTime>(BuyMeACoffeeUtility.BuyMeACoffeeUserPromptDateFieldName, DateTime.Now);
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
