@@ -70,7 +70,7 @@ namespace Privivan.Ui.Forms
             strText = StringUtility.Trim(strText);
             // The text is limited to 99 characters before it is measured, and the shortened form
             // is kept so that painting draws exactly what was measured.
-            strText = strText.TruncateWithDots(MAX_TEXT_LENGTH);
+            strText = StringUtility.TruncateWithDots(strText, MAX_TEXT_LENGTH);
             this.Text = strText;
             SizeF szTextSize = MeasureText(e, strText,
                 fltMaxWidth - fltImageWidth);

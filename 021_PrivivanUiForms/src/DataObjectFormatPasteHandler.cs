@@ -185,7 +185,7 @@ namespace Privivan.Ui.Forms
 						}
 					},
 					() => AsyncInvokeContext.Current.EndInvokeIgnoreAbort(),
-					EAsyncInvokeMode.BlockingOrNonBlocking);
+					EAsyncInvokeMode.NewThreadSTA);
 
 				return true;
 			}

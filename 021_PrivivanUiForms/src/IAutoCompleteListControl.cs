@@ -33,6 +33,12 @@ namespace Privivan.Ui.Forms
 
         int SelectedIndex { get; set; }
 
+        /// <summary>The height of one item row.</summary>
+        int ItemHeight { get; }
+
+        /// <summary>Scrolls the list so that the selected item shows.</summary>
+        void ScrollToSelected();
+
         object SelectedItem { get; }
 
         /// <summary>Raised when the user picks an item.</summary>

@@ -7,7 +7,7 @@ namespace Privivan.Ui.Forms
     /// A data object that carries data in named formats, each read and written through a data
     /// object format serializer and kept for the scopes it was set for.
     /// </summary>
-    public interface ICustomDataObject : System.Windows.Forms.IDataObject, IDisposable
+    public interface ICustomDataObject : System.Windows.Forms.IDataObject, IPinneableObject, IDisposable
     {
         /// <summary>Where the data object came from.</summary>
         ECustomDataObjectSource Source { get; }

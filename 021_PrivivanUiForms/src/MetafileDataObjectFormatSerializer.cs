@@ -368,11 +368,11 @@ namespace Privivan.Ui.Forms
                     {
                         if (IsFormatEqual(e.Format, DataFormats.EnhancedMetafile))
                         {
-                            return MetafileUtility.Save(objMetafile, e.Stream, EMetafileType.EnhancedMetafile);
+                            return MetafileUtility.Save(objMetafile, e.Stream, EMetafileType.EnhMetafile);
                         }
                         if (IsFormatEqual(e.Format, DataFormats.MetafilePict))
                         {
-                            return MetafileUtility.Save(objMetafile, e.Stream, EMetafileType.WindowsMetafile);
+                            return MetafileUtility.Save(objMetafile, e.Stream, EMetafileType.MetafilePict);
                         }
                     }
                 }

@@ -125,7 +125,7 @@ namespace Privivan.Ui.Forms
 
                     // The converted rectangle and the transform above must use the same Unit and
                     // DPI, or OnPaint's coordinates will not line up with what it draws.
-                    RectangleF rcBounds = ScaleUnitUtility.Convert(objRect.ToRectangleF(), EScaleUnit.Device, Unit, new GraphicsDpiProvider(objNetGDI));
+                    RectangleF rcBounds = ScaleUnitUtility.Convert(objRect.ToRectangleF(), EScaleUnit.Pixel, Unit, new GraphicsDpiProvider(objNetGDI));
 
                     OnPaint(objNetGDI, rcBounds);
                 }
@@ -154,7 +154,7 @@ namespace Privivan.Ui.Forms
                 return UNSUPPORTED_DRAW_ASPECT;
             }
 
-            var szSize = ScaleUnitUtility.Convert(Size, Unit, EScaleUnit.HiMetric);
+            var szSize = ScaleUnitUtility.Convert(Size, Unit, EScaleUnit.Himetric);
 
             szOutSizeInHimetric = new OLE.SIZE((int)szSize.Width, (int)szSize.Height);
             return S_OK;
@@ -179,7 +179,7 @@ namespace Privivan.Ui.Forms
 
                 try
                 {
-                    SizeF szNew = ScaleUnitUtility.Convert(szComSizeInHimetric.ToSizeF(), EScaleUnit.HiMetric, Unit);
+                    SizeF szNew = ScaleUnitUtility.Convert(szComSizeInHimetric.ToSizeF(), EScaleUnit.Himetric, Unit);
 
                     // An unchanged size raises no notifications and leaves the dirty bit alone.
                     if (m_szSize != szNew)
@@ -190,7 +190,7 @@ namespace Privivan.Ui.Forms
                         {
                             if (m_objOleClientSite is OLE.IOleInPlaceSite objInPlaceSite)
                             {
-                                var szScaledSizeInCom = ScaleUnitUtility.Convert(szComSizeInHimetric.ToSize(), EScaleUnit.HiMetric, EScaleUnit.Device);
+                                var szScaledSizeInCom = ScaleUnitUtility.Convert(szComSizeInHimetric.ToSize(), EScaleUnit.Himetric, EScaleUnit.Pixel);
                                 Rectangle rcBounds = new Rectangle();
 
                                 // The rectangle starts at 0,0 and only its width and height come

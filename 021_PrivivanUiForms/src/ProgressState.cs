@@ -16,6 +16,7 @@ namespace Privivan.Ui.Forms
         private string m_strDescription;
         private EProgressStyle m_intStyle;
         private EProgressStateChangedOptions m_intChanged;
+        private bool m_bIsEnded;
 
         protected ProgressState(IProgressStateProvider objOwner)
         {
@@ -98,11 +99,21 @@ namespace Privivan.Ui.Forms
         /// <summary>Shows the changed values at the owner.</summary>
         protected abstract void OnUpdate(ProgressStateUpdateEventArgs e);
 
+        /// <summary>Ends the progress at its owner, once; disposing the state ends it too.</summary>
+        public void End()
+        {
+            if (!m_bIsEnded)
+            {
+                m_bIsEnded = true;
+                m_objOwner.EndProgress(this);
+            }
+        }
+
         protected override void Dispose(bool bIsDisposing)
         {
             if (bIsDisposing)
             {
-                m_objOwner.EndProgress(this);
+                End();
             }
             base.Dispose(bIsDisposing);
         }

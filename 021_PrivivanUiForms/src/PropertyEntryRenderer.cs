@@ -28,7 +28,7 @@ namespace Privivan.Ui.Forms
 			// Indent 1px for ComboBox box height when not using custom drawing (Button control height too low).
 			int nVisualStylesIndent = ComboBoxRenderer.IsSupported ? 1 : 2;
 			// Skip border for non-combo types.
-			int nIndent = objPropertyEntry.EditControlType == EEditControlType.DropDownList ? nVisualStylesIndent : 0;
+			int nIndent = objPropertyEntry.HasDropdownControl ? nVisualStylesIndent : 0;
 			// Drop-down lists are inset on all sides, by 1 px with visual styles or 2 px without.
 			rcClient.X += nIndent;
 			rcClient.Y += nIndent;
@@ -41,7 +41,7 @@ namespace Privivan.Ui.Forms
 			// control is placed in the space left after them.
 			if (objPropertyEntry.HasBrowseControl)
 			{
-				if (intControl == EDisplayControl.BrowseButton)
+				if (intControl == EDisplayControl.Browse)
 				{
 					// Select-Button (Url or File)
 					return new Rectangle(rcClient.Right - nButtonWidth, rcClient.Y, nButtonWidth, rcClient.Height);
@@ -54,7 +54,7 @@ namespace Privivan.Ui.Forms
 			}
 			if (objPropertyEntry.HasDropdownControl)
 			{
-				if (intControl == EDisplayControl.DropdownButton)
+				if (intControl == EDisplayControl.Dropdown)
 				{
 					// ComboBox does not use flat button
 					return new Rectangle(rcClient.Right - nButtonWidth, rcClient.Y, nButtonWidth, rcClient.Height);
@@ -68,7 +68,7 @@ namespace Privivan.Ui.Forms
 
 			if (bShowPreviewControl && objPropertyEntry.HasPreviewControl)
 			{
-				if (intControl == EDisplayControl.PreviewControl)
+				if (intControl == EDisplayControl.Preview)
 				{
 					// Indent 1px on left border. We are right behind type descriptor with no margin or border!
 					Rectangle rcPreview = new Rectangle(rcClient.X + 1, rcClient.Y + 1, PAINT_VALUE_WIDTH, rcClient.Height - 2);
@@ -83,7 +83,7 @@ namespace Privivan.Ui.Forms
 				}
 			}
 
-			if (objPropertyEntry.HasTextboxControl && intControl == EDisplayControl.UpDownTextbox)
+			if (objPropertyEntry.HasTextboxControl && intControl == EDisplayControl.Textbox)
 			{
 				if (bMultiline)
 				{

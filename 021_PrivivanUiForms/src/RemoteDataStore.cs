@@ -306,7 +306,7 @@ namespace Privivan.Ui.Forms
 			// the medium is filled in.
 			lock (objDataObject)
 			{
-				if (objSerializer.TryWriteDataToStorageMedium(objDataObject, this, in objFormatEtc, ref objStorageMedium, strFormat, objData, isComSource: true))
+				if (objSerializer.TryWriteDataToStorageMedium(objDataObject, this, in objFormatEtc, ref objStorageMedium, strFormat, objData, bAllocateNew: true))
 				{
 					try
 					{

@@ -188,7 +188,7 @@ namespace Privivan.Ui.Forms
 
 
 
-                ToolStripAutoRepeatButtonRepeatClickEventArgs objArgs = new ToolStripAutoRepeatButtonRepeatClickEventArgs(EScrollValueReason.FirstTime, null);
+                ToolStripAutoRepeatButtonRepeatClickEventArgs objArgs = new ToolStripAutoRepeatButtonRepeatClickEventArgs(EScrollValueReason.Begin, null);
                 OnRepeatClick(objArgs);
                 m_objCustomState = objArgs.State;
 
@@ -229,7 +229,7 @@ namespace Privivan.Ui.Forms
                     {
                         ControlUtility.InvokeIfRequired(objToolStrip, new MethodInvoker(delegate
                         {
-                            OnRepeatClick(new ToolStripAutoRepeatButtonRepeatClickEventArgs(EScrollValueReason.LastTime, m_objCustomState));
+                            OnRepeatClick(new ToolStripAutoRepeatButtonRepeatClickEventArgs(EScrollValueReason.End, m_objCustomState));
                             m_objCustomState = null;
                         }), EInvokeOptions.Default);
                     }
@@ -292,7 +292,7 @@ namespace Privivan.Ui.Forms
 
 
 
-                    ToolStripAutoRepeatButtonRepeatClickEventArgs objArgs = new ToolStripAutoRepeatButtonRepeatClickEventArgs(EScrollValueReason.KeepOn, m_objCustomState);
+                    ToolStripAutoRepeatButtonRepeatClickEventArgs objArgs = new ToolStripAutoRepeatButtonRepeatClickEventArgs(EScrollValueReason.Scroll, m_objCustomState);
                     OnRepeatClick(objArgs);
                     m_objCustomState = objArgs.State;
 

@@ -110,7 +110,7 @@ namespace Privivan.Ui.Forms
         {
             switch (e.ListChangedType)
             {
-                case EListBaseChangedType.ItemAdded:
+                case EListBaseChangedType.Insert:
 
                     // Before the children are loaded, only the placeholder matters: it is added
                     // when the first child arrives.
@@ -128,7 +128,7 @@ namespace Privivan.Ui.Forms
                     }
                     break;
 
-                case EListBaseChangedType.ItemRemoved:
+                case EListBaseChangedType.Remove:
                 {
                     if (m_bChildrenLoaded)
                     {

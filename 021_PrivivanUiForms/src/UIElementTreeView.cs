@@ -83,12 +83,12 @@ namespace Privivan.Ui.Forms
 		private void RootElement_Children_ListChanged(object sender, ListBaseChangedEventArgs e)
 		{
 			switch (e.ListChangedType) {
-				case EListBaseChangedType.ItemAdded: {
+				case EListBaseChangedType.Insert: {
 					UIElement objElement = (UIElement) e.Item;
 					UIElementTreeNode.HandleChildAdded(this, tvElements.Nodes, objElement);
 					break;
 				}
-				case EListBaseChangedType.ItemDeleted: {
+				case EListBaseChangedType.Remove: {
 					UIElement objElement = (UIElement) e.Item;
 					UIElementTreeNode.HandleChildRemoved(this, tvElements.Nodes, objElement);
 					break;

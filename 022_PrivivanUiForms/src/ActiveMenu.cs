@@ -120,9 +120,9 @@ namespace Privivan.Ui.Forms
         {
             switch (e.ListChangedType)
             {
-                case Privivan.Collections.EListBaseChangedType.ItemAdded:
-                case Privivan.Collections.EListBaseChangedType.ItemRemoved:
-                case Privivan.Collections.EListBaseChangedType.ItemChanged:
+                case Privivan.Collections.EListBaseChangedType.Insert:
+                case Privivan.Collections.EListBaseChangedType.Remove:
+                case Privivan.Collections.EListBaseChangedType.Move:
                     {
                         this.PerformLayout();
                         this.Invalidate();

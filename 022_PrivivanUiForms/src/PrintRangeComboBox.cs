@@ -75,13 +75,13 @@ namespace Privivan.Ui.Forms
 									var czIcon = new System.Drawing.SizeF(objIconBounds.Width * PageUtility.DefaultIconWidthOverHeightRatio, objIconBounds.Width);
 									for (var i = 0; i < 3; i++)
 									{
-										PageUtility.DrawIcon(g, objIconBounds.Location, czIcon, EPaperOrientation.Portrait, EPageDrawIconFillType.Solid);
+										PageUtility.DrawIcon(g, objIconBounds.Location, czIcon, EPaperOrientation.Portrait, EPageDrawIconFillType.White);
 										objIconBounds.X += 3;
 										objIconBounds.Y += 3;
 									}
 								}
 								break;
-							case EPrintRange.SelectedCellsRange:
+							case EPrintRange.SomePages:
 								{
 									// Three cells with two 3 px gaps fill the width, e.g. a width
 									// of 24 gives cells of 6.

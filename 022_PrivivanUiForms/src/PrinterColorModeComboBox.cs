@@ -69,10 +69,10 @@ namespace Privivan.Ui.Forms
             get { return SelectedColorModeValue == EPrinterColorMode.Color; }
             set
             {
-                // Setting false selects MonoChrome; the mode must be one of the items for the
+                // Setting false selects GrayScale; the mode must be one of the items for the
                 // selection to take effect.
                 SelectedColorModeValue = value
-                    ? EPrinterColorMode.Color : EPrinterColorMode.MonoChrome;
+                    ? EPrinterColorMode.Color : EPrinterColorMode.GrayScale;
             }
         }
 
@@ -124,7 +124,7 @@ namespace Privivan.Ui.Forms
                             }
                             break;
 
-                        case EPrinterColorMode.MonoChrome:
+                        case EPrinterColorMode.GrayScale:
                             using (PathGradientBrush objBrush = new PathGradientBrush(
                                 points, WrapMode.TileFlipXY))
                             {

@@ -429,7 +429,7 @@ namespace Privivan.Ui.Forms
 
                         if (objComponent != null)
                         {
-                            var objPropertyValidationResult = ValidationUtility.ValidateCurrentPropertyValue(objComponent, EValidationPropertyOptions.AllValidators, objPropertyDescriptor, CultureInfo.CurrentCulture);
+                            var objPropertyValidationResult = ValidationUtility.ValidateCurrentPropertyValue(objComponent, EValidationPropertyOptions.AllProperties, objPropertyDescriptor, CultureInfo.CurrentCulture);
 
                             if (objPropertyValidationResult.Failed)
                             {

@@ -34,7 +34,7 @@ namespace Privivan.Ui.Forms
 				Privivan.Drawing.IDpiProvider objDpi = new Privivan.Drawing.HdcDpiProvider(hDc);
 				// The bounds are converted using the DPI of the target device, not of the text
 				// box.
-				System.Drawing.RectangleF rcDestinationBoundsInPixels = rcDestinationBounds.ConvertTo(Privivan.Drawing.EScaleUnit.Pixels, objDpi);
+				System.Drawing.RectangleF rcDestinationBoundsInPixels = rcDestinationBounds.ConvertTo(Privivan.Drawing.EScaleUnit.Pixel, objDpi);
 
 				Win32.NativeMethods.RECT objStandardRectangle = new Win32.NativeMethods.RECT()
 				{

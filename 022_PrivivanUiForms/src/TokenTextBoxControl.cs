@@ -1915,7 +1915,7 @@ namespace Privivan.Ui.Forms
         /// </summary>
         protected virtual void OnItemsChanging(ListBaseChangingEventArgs e)
         {
-            if (e.ListChangedType == EListBaseChangedType.ItemRemoved
+            if (e.ListChangedType == EListBaseChangedType.Remove
                 && !e.IsDisposing)
             {
                 ITokenItem objItem = (ITokenItem)e.Item;
@@ -1936,14 +1936,14 @@ namespace Privivan.Ui.Forms
         {
             switch (e.ListChangedType)
             {
-                case EListBaseChangedType.ItemAdded:
+                case EListBaseChangedType.Insert:
                     {
                         ITokenItem objNewItem = (ITokenItem)e.Item;
                         AdjustSize();
                         OnItemAdded(new TokenItemEventArgs(objNewItem));
                         break;
                     }
-                case EListBaseChangedType.ItemRemoved:
+                case EListBaseChangedType.Remove:
                     {
                         if (!e.IsDisposing)
                         {
@@ -1953,7 +1953,7 @@ namespace Privivan.Ui.Forms
                         }
                         break;
                     }
-                case EListBaseChangedType.ListCleared:
+                case EListBaseChangedType.Move:
                     {
                         AdjustSize();
                         break;
@@ -1969,13 +1969,13 @@ namespace Privivan.Ui.Forms
         {
             switch (e.ListChangedType)
             {
-                case EListBaseChangedType.ItemAdded:
+                case EListBaseChangedType.Insert:
                     {
                         EditMode = ETokenEditMode.Select;
                         Invalidate();
                         break;
                     }
-                case EListBaseChangedType.ItemRemoved:
+                case EListBaseChangedType.Remove:
                     {
                         if (!e.IsDisposing)
                         {

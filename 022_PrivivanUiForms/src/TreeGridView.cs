@@ -782,7 +782,7 @@ namespace Privivan.Ui.Forms
 									{
 										if (DataSource is IList objList)
 										{
-											var objPropertyDescriptors = objList.GetItemProperties();
+											var objPropertyDescriptors = ListUtility.GetItemProperties(objList);
 											var objPropertyDescriptor = objPropertyDescriptors.Find(strDataPropertyName, false);
 											if (objPropertyDescriptor != null)
 											{
@@ -823,7 +823,7 @@ namespace Privivan.Ui.Forms
 		{
 			if (DataSource is IList objList)
 			{
-				var objResult = objList.ValidateList(EValidationPropertyOptions.PersistentFirst, CultureInfo.CurrentCulture);
+				var objResult = ValidationUtility.ValidateList(objList, EValidationPropertyOptions.AllProperties, CultureInfo.CurrentCulture);
 				if (objResult.Failed)
 				{
 					ShowRowErrors = true;

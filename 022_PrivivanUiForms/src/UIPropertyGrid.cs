@@ -560,7 +560,7 @@ namespace Privivan.Ui.Forms
         /// </summary>
         protected override DesignerTransaction CreateDesignerTransaction(RuntimeDesignerHost objDesignerHost, string strDescription)
         {
-            UITransaction objUITransaction = UIManager.CreateTransaction(strDescription, EUITransactionOptions.None);
+            UITransaction objUITransaction = UIManager.CreateTransaction(strDescription, EUITransactionOptions.Required);
             return new UIRuntimeDesignerTransaction(objDesignerHost, objUITransaction, strDescription);
         }
 

@@ -297,23 +297,23 @@ namespace Privivan.Ui.Forms
             base.OnLoad(e);
         }
         /// <summary>
-        /// Only updates, removals and clears resize; a clear caused by disposal is skipped so no
-        /// graphics are created on a control being torn down.
+        /// Only insertions, removals and moves resize; a removal caused by disposal is skipped so
+        /// no graphics are created on a control being torn down.
         /// </summary>
         protected virtual void OnItemsChanged(ListBaseChangedEventArgs e)
         {
             switch (e.ListChangedType)
             {
-                case EListBaseChangedType.Updated:
+                case EListBaseChangedType.Insert:
                     this.AdjustSize();
                     break;
-                case EListBaseChangedType.Cleared:
+                case EListBaseChangedType.Remove:
                     if (!e.IsDisposing)
                     {
                         this.AdjustSize();
                     }
                     break;
-                case EListBaseChangedType.Removed:
+                case EListBaseChangedType.Move:
                     this.AdjustSize();
                     break;
                 default:

@@ -158,7 +158,7 @@ public sealed class ShadowForm : Form
         if (objOwner.IsHandleCreated)
         {
             // create handle
-            ControlUtility.EnsureCreated(this, ensureVisible: false);
+            ControlUtility.EnsureCreated(this);
 
             // Without layered windows and with no resize modes, the shadow fakes transparency by
             // copying the screen behind it, so that copy is taken now while the owner is visible.
@@ -201,7 +201,7 @@ public sealed class ShadowForm : Form
         // second listener.
         objOwner.HandleCreated -= Owner_HandleCreated;
 
-        ControlUtility.EnsureCreated(this, ensureVisible: false);
+        ControlUtility.EnsureCreated(this);
         // ReSharper disable once AssignNullToNotNullAttribute
         // ReSharper disable once PossibleNullReferenceException
         m_objNativeOwner = new OwnerNativeWindow(objOwner, this);

@@ -242,6 +242,8 @@ namespace Privivan.Windows.Win32
 
 			public int Height => Bottom - Top;
 
+			public Size Size => new Size(Width, Height);
+
 			public Rectangle ToRectangle()
 			{
 				return Rectangle.FromLTRB(Left, Top, Right, Bottom);
@@ -303,7 +305,16 @@ namespace Privivan.Windows.Win32
 		/// <summary>Copies the structure into new movable global memory (GMEM_MOVEABLE); the receiver frees it with GlobalFree.</summary>
 		public static IntPtr StructureToHGlobal<T>(T objStructure) where T : struct
 		{
-			IntPtr hGlobal = GlobalAlloc(GMEM.DEFAULT, new UIntPtr((uint)Marshal.SizeOf<T>()));
+			return StructureToHGlobal(objStructure, false, GMEM.DEFAULT);
+		}
+
+		/// <summary>
+		/// Copies the structure into new global memory allocated with the flags (0 is GMEM_FIXED);
+		/// bDeleteOld is passed to Marshal.StructureToPtr. The receiver frees it with GlobalFree.
+		/// </summary>
+		public static IntPtr StructureToHGlobal<T>(T objStructure, bool bDeleteOld, GMEM intFlags) where T : struct
+		{
+			IntPtr hGlobal = GlobalAlloc(intFlags, new UIntPtr((uint)Marshal.SizeOf<T>()));
 			if (hGlobal == IntPtr.Zero)
 			{
 				throw new OutOfMemoryException();
@@ -311,7 +322,7 @@ namespace Privivan.Windows.Win32
 			IntPtr pData = GlobalLock(hGlobal);
 			try
 			{
-				Marshal.StructureToPtr(objStructure, pData, false);
+				Marshal.StructureToPtr(objStructure, pData, bDeleteOld);
 			}
 			finally
 			{
