@@ -55,12 +55,12 @@ namespace Privivan.Ui.Forms
             if (EndDate != null)
             {
                 DateTime localStart =
-                    TimeUtility.RoundUpEndOfDay(dtEndDateTime);
+                    TimeUtility.RoundUpEndOfDay(dtEndDateTime, ETimeEndOfDay.Today235959);
 
                 result =
                     DateTimeUtility.Max(
                         localStart,
-                        TimeUtility.RoundUpEndOfDay(EndDate.Value));
+                        TimeUtility.RoundUpEndOfDay(EndDate.Value, ETimeEndOfDay.Today235959));
             }
             else
             {

@@ -75,7 +75,7 @@ namespace Privivan.Ui.Forms
 									var czIcon = new System.Drawing.SizeF(objIconBounds.Width * PageUtility.DefaultIconWidthOverHeightRatio, objIconBounds.Width);
 									for (var i = 0; i < 3; i++)
 									{
-										PageUtility.DrawIcon(g, objIconBounds.Location, czIcon, EPaperOrientation.Portrait, EPageDrawIconFillType.White);
+										PageUtility.DrawIcon(g, new System.Drawing.RectangleF(objIconBounds.Location, czIcon), EPaperOrientation.Portrait, EPageDrawIconFillType.White);
 										objIconBounds.X += 3;
 										objIconBounds.Y += 3;
 									}

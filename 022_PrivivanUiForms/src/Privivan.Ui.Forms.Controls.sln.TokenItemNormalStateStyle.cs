@@ -345,7 +345,7 @@ public class TokenItemNormalStateStyle : DisposableObject
         using var brush = new SolidBrush(intColor);
         // The brush and path are disposed when this method returns, so the bitmap is expected to
         // be fully rendered before then.
-        return drawingGraphicsPathExtension.ToBitmap(path, brush);
+        return drawingGraphicsPathExtension.ToBitmap(path, brush, null, true);
     }
 
     #endregion Methods (2)

@@ -1382,8 +1382,8 @@ namespace Privivan.Ui.Forms
             // Places the edit box at the item's padded content origin in client coordinates, one
             // pixel to the right, with values rounded up to whole pixels.
             var intPos = new Point(
-                (int)Math.Ceiling(rcItem.Left + (objItem.Padding.Left - 0)) + 1,
-                (int)Math.Ceiling(rcItem.Top + (objItem.Padding.Top - 0)));
+                (int)Math.Ceiling(rcItem.Left + TokenItem.ITEM_PADDING) + 1,
+                (int)Math.Ceiling(rcItem.Top + TokenItem.ITEM_PADDING));
 
 
             return intPos;

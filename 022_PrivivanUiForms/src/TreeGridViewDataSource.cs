@@ -1590,9 +1590,8 @@ namespace Privivan.Ui.Forms
             using (IAsyncInvokeManager objInvokes = objProvider.CreateInvokeManager())
             {
                 this.EnsureLoadedAsync(objInvokes);
-                // This blocks until every queued load finishes or is aborted. The wait mode aborts
-                // the thread on timeout.
-                objInvokes.WaitAllCompletedOrAborted(EAsyncInvokeWaitMode.ThreadAbortOnTimeout);
+                // This blocks until every queued load and its callback finish or are aborted.
+                objInvokes.WaitAllCompletedOrAborted(EAsyncInvokeWaitMode.MethodAndCallback);
                 // The using block disposes the manager even if the wait throws.
                 objInvokes.EndInvoke();
             }
