@@ -51,6 +51,10 @@ namespace Privivan.Diagram
 		private bool m_bIsMouseInside;
 		private DataObjectFormatPasteHandlerCollection m_objPasteFormats;
 		private StringList m_objPreferredPasteFormats;
+		private CanvasRuler m_objTopRuler;
+		private CanvasRuler m_objLeftRuler;
+		private ESystemScaleUnit m_intRulerUnit = ESystemScaleUnit.Default;
+		private UiProfessionalColorTable m_objColorTable;
 		#endregion
 
 		#region Events
@@ -330,6 +334,7 @@ namespace Privivan.Diagram
 				m_objPageLayout.PerformContentLayout(e, this);
 			}
 
+			this.UpdateRulerBoundsInternal(new GraphicsDpiProvider(e.Drawing.Graphics));
 			base.OnContentLayout(e);
 		}
 
@@ -850,6 +855,157 @@ namespace Privivan.Diagram
 
 				objGraphics.Transform = objOldTransform;
 			}
+
+			if (this.IsRulerVisible)
+				this.PaintRulersInternal(e, objPageView);
+		}
+		#endregion
+
+		#region Rulers
+		/// <summary>
+		/// Gets a value indicating whether the rulers are shown: the document asks for them
+		/// (<see cref="CanvasDocument.ShowRuler" />) and a page is shown.
+		/// </summary>
+		[Browsable(false)]
+		public bool IsRulerVisible
+		{
+			get { return m_objDocument != null && m_objDocument.ShowRuler && this.SelectedPage != null; }
+		}
+
+		/// <summary>
+		/// Gets the ruler along the top edge, created on first use.
+		/// </summary>
+		[Browsable(false)]
+		public CanvasRuler TopRuler
+		{
+			get { return m_objTopRuler ?? (m_objTopRuler = this.CreateTopRuler()); }
+		}
+
+		/// <summary>
+		/// Gets the ruler along the left edge, created on first use.
+		/// </summary>
+		[Browsable(false)]
+		public CanvasRuler LeftRuler
+		{
+			get { return m_objLeftRuler ?? (m_objLeftRuler = this.CreateLeftRuler()); }
+		}
+
+		protected virtual CanvasRuler CreateTopRuler()
+		{
+			return new TopScaleUnitCanvasRuler(this);
+		}
+
+		protected virtual CanvasRuler CreateLeftRuler()
+		{
+			return new LeftScaleUnitCanvasRuler(this);
+		}
+
+		/// <summary>
+		/// Gets or sets the unit the rulers count in; <see cref="ESystemScaleUnit.Default" /> leaves it
+		/// to the document's scale unit manager, the page and the region (see <see cref="GetRulerUnit" />).
+		/// </summary>
+		[DefaultValue(ESystemScaleUnit.Default)]
+		public ESystemScaleUnit RulerUnit
+		{
+			get { return m_intRulerUnit; }
+			set
+			{
+				if (value != m_intRulerUnit)
+				{
+					m_intRulerUnit = value;
+					if (this.IsRulerVisible)
+					{
+						this.InvalidateCanvas(this.TopRuler.BoundsInPixels);
+						this.InvalidateCanvas(this.LeftRuler.BoundsInPixels);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the colours of the strips the rulers lie in.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public UiProfessionalColorTable ColorTable
+		{
+			get { return m_objColorTable ?? (m_objColorTable = new UiProfessionalColorTable()); }
+			set
+			{
+				if (ReferenceEquals(value, m_objColorTable) == false)
+				{
+					m_objColorTable = value;
+					this.Invalidate();
+				}
+			}
+		}
+
+		/// <summary>
+		/// With rulers shown, the canvas starts right of the left ruler and below the top ruler.
+		/// </summary>
+		public override Rectangle GetCanvasRectangleInPixels(IDpiProvider objDpiProvider, in Rectangle rcClientInPixels)
+		{
+			Rectangle rcCanvas = base.GetCanvasRectangleInPixels(objDpiProvider, in rcClientInPixels);
+			if (this.IsRulerVisible)
+			{
+				int intLeft = Math.Min(rcCanvas.Left + this.LeftRuler.GetRulerSizeInPixels(objDpiProvider), rcCanvas.Right);
+				int intTop = Math.Min(rcCanvas.Top + this.TopRuler.GetRulerSizeInPixels(objDpiProvider), rcCanvas.Bottom);
+				rcCanvas = Rectangle.FromLTRB(intLeft, intTop, rcCanvas.Right, rcCanvas.Bottom);
+			}
+			return rcCanvas;
+		}
+
+		/// <summary>
+		/// The top ruler spans the canvas' width above it, the left one its height left of it;
+		/// hidden rulers get empty bounds.
+		/// </summary>
+		private void UpdateRulerBoundsInternal(IDpiProvider objDpiProvider)
+		{
+			if (this.IsRulerVisible)
+			{
+				Rectangle rcClient = this.ClientRectangle;
+				Rectangle rcCanvas = this.GetCanvasRectangleInPixels(objDpiProvider, in rcClient);
+				this.TopRuler.BoundsInPixels = Rectangle.FromLTRB(rcCanvas.Left, rcClient.Top, rcCanvas.Right, rcCanvas.Top);
+				this.LeftRuler.BoundsInPixels = Rectangle.FromLTRB(rcClient.Left, rcCanvas.Top, rcCanvas.Left, rcCanvas.Bottom);
+			}
+			else
+			{
+				if (m_objTopRuler != null)
+					m_objTopRuler.BoundsInPixels = Rectangle.Empty;
+				if (m_objLeftRuler != null)
+					m_objLeftRuler.BoundsInPixels = Rectangle.Empty;
+			}
+		}
+
+		/// <summary>
+		/// Fills the ruler strips and their corner with the colour table's tool strip colour, draws
+		/// the border toward the canvas, then lets each ruler paint the page's extent and ticks.
+		/// </summary>
+		private void PaintRulersInternal(ControlDrawingContext e, CanvasPageView objPageView)
+		{
+			Graphics objGraphics = e.Graphics;
+			Rectangle rcTop = this.TopRuler.BoundsInPixels;
+			Rectangle rcLeft = this.LeftRuler.BoundsInPixels;
+			Rectangle rcCorner = Rectangle.FromLTRB(rcLeft.Left, rcTop.Top, rcLeft.Right, rcTop.Bottom);
+			UiProfessionalColorTable objColorTable = this.ColorTable;
+
+			SmoothingMode intSmoothingMode = objGraphics.SmoothingMode;
+			objGraphics.SmoothingMode = SmoothingMode.None;
+			using (SolidBrush objBrush = new SolidBrush(objColorTable.ToolStripGradientMiddle))
+			{
+				objGraphics.FillRectangle(objBrush, rcCorner);
+				objGraphics.FillRectangle(objBrush, rcTop);
+				objGraphics.FillRectangle(objBrush, rcLeft);
+			}
+			using (Pen objPen = new Pen(objColorTable.ToolStripBorder))
+			{
+				objGraphics.DrawLine(objPen, rcCorner.Left, rcTop.Bottom - 1, rcTop.Right, rcTop.Bottom - 1);
+				objGraphics.DrawLine(objPen, rcLeft.Right - 1, rcCorner.Top, rcLeft.Right - 1, rcLeft.Bottom);
+			}
+			objGraphics.SmoothingMode = intSmoothingMode;
+
+			this.TopRuler.OnPaint(e, objPageView);
+			this.LeftRuler.OnPaint(e, objPageView);
 		}
 		#endregion
 
@@ -912,7 +1068,16 @@ namespace Privivan.Diagram
 				m_bIsMouseInside = true;
 				this.DispatchEventInternal(this.OnCanvasMouseEnter);
 			}
-			this.DispatchMouseInternal(e, this.OnCanvasMouseMove);
+			this.DispatchMouseInternal(e, objArgs =>
+			{
+				// The rulers mark where the mouse is on the page.
+				if (this.IsRulerVisible)
+				{
+					this.TopRuler.OnMouseMove(objArgs);
+					this.LeftRuler.OnMouseMove(objArgs);
+				}
+				this.OnCanvasMouseMove(objArgs);
+			});
 		}
 
 		protected override void OnMouseClick(MouseEventArgs e)
@@ -933,7 +1098,11 @@ namespace Privivan.Diagram
 			if (m_bIsMouseInside)
 			{
 				m_bIsMouseInside = false;
-				this.DispatchEventInternal(this.OnCanvasMouseLeave);
+				this.DispatchEventInternal(objArgs =>
+				{
+					this.RulersMouseLeaveInternal(objArgs);
+					this.OnCanvasMouseLeave(objArgs);
+				});
 			}
 		}
 
@@ -946,6 +1115,17 @@ namespace Privivan.Diagram
 				using (Graphics objGraphics = this.CreateGraphics())
 					this.OnCanvasMouseCaptureReleased(new CanvasElementMouseCaptureReleasedEventArgs(objPageView, objGraphics));
 			}
+		}
+
+		/// <summary>
+		/// The rulers drop their mouse mark.
+		/// </summary>
+		private void RulersMouseLeaveInternal(CanvasElementEventArgs e)
+		{
+			if (m_objTopRuler != null)
+				m_objTopRuler.OnMouseLeave(e);
+			if (m_objLeftRuler != null)
+				m_objLeftRuler.OnMouseLeave(e);
 		}
 
 		private delegate void CanvasEventHandler(CanvasElementEventArgs e);
@@ -1137,7 +1317,15 @@ namespace Privivan.Diagram
 		protected override void OnDragOver(DragEventArgs e)
 		{
 			base.OnDragOver(e);
-			this.DispatchDragInternal(e, this.OnCanvasDragOver);
+			this.DispatchDragInternal(e, objArgs =>
+			{
+				if (this.IsRulerVisible)
+				{
+					this.TopRuler.OnDragOver(objArgs);
+					this.LeftRuler.OnDragOver(objArgs);
+				}
+				this.OnCanvasDragOver(objArgs);
+			});
 		}
 
 		protected override void OnDragDrop(DragEventArgs e)
@@ -1153,7 +1341,15 @@ namespace Privivan.Diagram
 			if (objPageView != null && this.IsHandleCreated)
 			{
 				using (Graphics objGraphics = this.CreateGraphics())
-					this.OnCanvasDragLeave(new DropTargetElementEventArgs(objPageView, objGraphics));
+				{
+					DropTargetElementEventArgs objArgs = new DropTargetElementEventArgs(objPageView, objGraphics);
+					if (m_objTopRuler != null)
+						m_objTopRuler.OnDragLeave(objArgs);
+					if (m_objLeftRuler != null)
+						m_objLeftRuler.OnDragLeave(objArgs);
+					this.RulersMouseLeaveInternal(new CanvasElementEventArgs(objPageView, objGraphics));
+					this.OnCanvasDragLeave(objArgs);
+				}
 			}
 		}
 
@@ -1205,19 +1401,23 @@ namespace Privivan.Diagram
 		}
 
 		/// <summary>
-		/// The unit the rulers count in: the display unit of the document's scale unit manager,
-		/// otherwise the unit of the selected page, otherwise millimetres.
+		/// The unit the rulers count in: the display unit of the document's scale unit manager (it
+		/// follows the user's choice), otherwise the <see cref="RulerUnit" /> set, otherwise the unit
+		/// of the selected page, otherwise the region's unit.
 		/// </summary>
 		public virtual EScaleUnit GetRulerUnit()
 		{
 			if (m_objDocument != null && ScaleUnitManagerUtility.TryGetScaleUnitManager((object)m_objDocument, out IScaleUnitManager objScaleUnitManager))
 				return objScaleUnitManager.DisplayUnit;
 
+			if (m_intRulerUnit != ESystemScaleUnit.Default)
+				return SystemScaleUnitUtility.GetScaleUnit(m_intRulerUnit);
+
 			CanvasPageView objPageView = this.SelectedPageView;
 			if (objPageView != null && objPageView.Page != null)
 				return objPageView.Page.Unit;
 
-			return EScaleUnit.Millimeter;
+			return SystemScaleUnitUtility.DefaultScaleUnit;
 		}
 
 		/// <summary>
@@ -1381,6 +1581,17 @@ namespace Privivan.Diagram
 
 				this.ClearPageViewsInternal();
 				m_objPageLayout = null;
+
+				if (m_objTopRuler != null)
+				{
+					m_objTopRuler.Dispose();
+					m_objTopRuler = null;
+				}
+				if (m_objLeftRuler != null)
+				{
+					m_objLeftRuler.Dispose();
+					m_objLeftRuler = null;
+				}
 
 				DocumentChanging = null;
 				DocumentChanged = null;
