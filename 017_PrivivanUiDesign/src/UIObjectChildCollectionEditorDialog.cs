@@ -278,7 +278,7 @@ namespace Privivan.Ui.Design
 		private void UpdateToolbarButtons()
 		{
 			bool bIsReadOnly = this.View.IsReadOnly;
-			UiOperationInfo objCurrentOperationInfo = gridItems.GetActiveControl(EUiOperation.AddRemove);
+			UiOperationInfo objCurrentOperationInfo = UiOperationControlUtility.GetActiveControl(gridItems, EUiOperation.AddRemove);
 
             this.cmdNew.Enabled = ((!bIsReadOnly) && (this.View.AllowInsert));
 			this.cmdNewMultiple.Enabled = ((!bIsReadOnly) && (this.View.AllowInsert));

@@ -59,7 +59,6 @@ namespace Privivan.Reflection
 				if (m_colProperties == null)
 				{
 					m_colProperties = new DynamicPropertyCollection(this);
-					m_colProperties.ListChanged += Properties_ListChanged;
 				}
 				return m_colProperties;
 			}
@@ -77,14 +76,24 @@ namespace Privivan.Reflection
 			}
 		}
 
-		private void Properties_ListChanged(object sender, ListBaseChangedEventArgs e)
+		/// <summary>
+		/// Called by <see cref="Properties"/> once objProperty was inserted at intIndex; the new
+		/// property has no value yet and reads as its default.
+		/// </summary>
+		internal void Property_Inserted(int intIndex, DynamicProperty objProperty)
 		{
-			// A removed property takes its value with it.
-			DynamicProperty objRemovedProperty = e.Item as DynamicProperty;
+			OnPropertiesChanged();
+		}
 
-			if ((objRemovedProperty != null) && (m_objValueFromPropertyId != null) && (this.Properties.Contains(objRemovedProperty) == false))
+		/// <summary>
+		/// Called by <see cref="Properties"/> before objProperty is removed: a removed property takes
+		/// its value with it.
+		/// </summary>
+		internal void Property_Removed(DynamicProperty objProperty)
+		{
+			if (m_objValueFromPropertyId != null)
 			{
-				m_objValueFromPropertyId.Remove(objRemovedProperty.UniqueId);
+				m_objValueFromPropertyId.Remove(objProperty.UniqueId);
 			}
 			OnPropertiesChanged();
 		}
@@ -196,7 +205,6 @@ namespace Privivan.Reflection
 					{
 						// The properties may be shared with other objects (the columns of a
 						// table), so they are only let go, not disposed.
-						m_colProperties.ListChanged -= Properties_ListChanged;
 						m_colProperties.Clear();
 						m_colProperties = null;
 					}
