@@ -77,8 +77,7 @@ namespace Privivan.Reflection
 		}
 
 		/// <summary>
-		/// Called by <see cref="Properties"/> once objProperty was inserted at intIndex; the new
-		/// property has no value yet and reads as its default.
+		/// Called by <see cref="Properties"/> after a property was inserted.
 		/// </summary>
 		internal void Property_Inserted(int intIndex, DynamicProperty objProperty)
 		{
@@ -86,8 +85,8 @@ namespace Privivan.Reflection
 		}
 
 		/// <summary>
-		/// Called by <see cref="Properties"/> before objProperty is removed: a removed property takes
-		/// its value with it.
+		/// Called by <see cref="Properties"/> before a property is removed; the property takes its
+		/// value with it.
 		/// </summary>
 		internal void Property_Removed(DynamicProperty objProperty)
 		{
