@@ -1,11 +1,12 @@
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Privivan.Ui;
 
 namespace Privivan.Api.Microsoft.Store {
     /// <summary>
     /// The app's licence and rating in the Microsoft Store.
     /// </summary>
-    public interface IMicrosoftStoreService {
+    public interface IMicrosoftStoreService : IUIService {
         /// <summary>
         /// The window that owns the store's dialogs; null until the main form is loaded.
         /// </summary>

@@ -88,8 +88,8 @@ namespace Privivan.Ui.EntityModel.Forms {
             this.m_objExcludeItemsCallback = null;
 
             // initialize lists
-            this.m_objDisplayItems = new ChildExcludeCollectionView<Entity>(this.m_objAllItems.Clone(EChildCollectionViewMode.Automatic),
-                   EChildCollectionViewMode.Automatic, this.m_objExcludeItems.Clone(EChildCollectionViewMode.Automatic));
+            this.m_objDisplayItems = new ChildExcludeCollectionView<Entity>(this.m_objAllItems.Clone(EChildCollectionViewMode.Default),
+                   EChildCollectionViewMode.Default, this.m_objExcludeItems.Clone(EChildCollectionViewMode.Default));
 
             // bind data grid view
             this.m_gridItems.SuspendLayout();
@@ -175,7 +175,7 @@ namespace Privivan.Ui.EntityModel.Forms {
                 if (DialogResult.OK == objForm.ShowDialog(objOwner)) {
                     List<CircularReferenceException> arrCircularReferenceExceptions = new List<CircularReferenceException>();
 
-                    using (UITransaction objTran = objRendazoService.UIManager.CreateTransaction("Add items", EUITransactionOptions.Default)) {
+                    using (UITransaction objTran = objRendazoService.UIManager.CreateTransaction("Add items", EUITransactionOptions.Required)) {
                         using (WaitCursor.Show(objOwner)) {
                             try {
                                 // A circular reference aborts this single AddRange call; the

@@ -258,7 +258,7 @@ namespace Privivan.Ui.EntityModel.Forms
 
             // The snapshot view wraps a Record-mode clone of the view and is disposed once the
             // data is copied into the object.
-            using (EntitySelectionCollectionView objEntitySelectionCollectionView = new EntitySelectionCollectionView(((IEntityCollectionView) ((IChildCollectionView) objEntityCollectionView).Clone(EChildCollectionViewMode.Record)), EChildCollectionViewMode.Record, entities)) {
+            using (EntitySelectionCollectionView objEntitySelectionCollectionView = new EntitySelectionCollectionView(((IEntityCollectionView) ((IChildCollectionView) objEntityCollectionView).Clone(EChildCollectionViewMode.Default)), EChildCollectionViewMode.Default, entities)) {
               EntityClipboardUtility.CopyTo(objDataObject, objService.ApplicationName, objEntitySelectionCollectionView);
             }
           }

@@ -315,7 +315,7 @@ namespace Privivan.Ui.EntityModel.Forms
             {	BindingSource.EndEdit();
                 // The bound values are committed first so that validation checks what the user
                 // typed rather than the last committed state.
-                var validationResult = BindingSource.Validate(EValidationPropertyOptions.Root | EValidationPropertyOptions.Child, System.Globalization.CultureInfo.CurrentCulture);
+                var validationResult = BindingSource.Validate(EValidationPropertyOptions.AllProperties | EValidationPropertyOptions.TraverseObjects, System.Globalization.CultureInfo.CurrentCulture);
                 if (validationResult != null && validationResult.Failed)
                 {   ForceValidation = true;
                     // Only the first exception result is reported; the dialog moves to the record

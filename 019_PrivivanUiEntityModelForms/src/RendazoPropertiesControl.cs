@@ -595,7 +595,7 @@ namespace Privivan.Ui.EntityModel.Forms
         {
             if (e.SelectedObject is ILoadableObject objLoadableObject)
             {
-                objLoadableObject.EnsureLoadedAsync(e.Invokes, LoadableObjectPropertyEnsureLoadedOptions.Async);
+                objLoadableObject.EnsureLoadedAsync(e.Invokes, LoadableObjectPropertyEnsureLoadedOptions.Default);
             }
         }
 

@@ -397,7 +397,7 @@ namespace Privivan.Ui.EntityModel.Forms
             using (UITransaction objTransaction = UIManager.CreateTransaction("Edit items")) {
                 try {
                     bool bApply;
-                    using (UIObject.IChildMultiEditSelectionCollectionView objCollection = objView.CreateSelectionView(UIObject.EChildCollectionViewMode.MultiEdit, objSelectedItems)) {
+                    using (UIObject.IChildMultiEditSelectionCollectionView objCollection = objView.CreateSelectionView(UIObject.EChildCollectionViewMode.Default, objSelectedItems)) {
                         using (UIObject.ChildBindingSource objBindingSource = new UIObject.ChildBindingSource(objCollection)) {
                             // Starts on the first item of the selection view.
                             objBindingSource.Position = 0;

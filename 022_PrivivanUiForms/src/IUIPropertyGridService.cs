@@ -4,7 +4,7 @@ namespace Privivan.Ui.Forms
 	/// The property grid of a window as a UI service: what it shows, and when it refreshes the
 	/// values it shows. <see cref="UIPropertyGrid"/> registers itself under this type.
 	/// </summary>
-	public interface IUIPropertyGridService
+	public interface IUIPropertyGridService : IUIService
 	{
 		/// <summary>
 		/// Gets or sets the objects the grid shows; null shows none.

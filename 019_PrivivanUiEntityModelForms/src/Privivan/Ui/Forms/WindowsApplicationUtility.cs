@@ -109,7 +109,7 @@ namespace Privivan.Ui.Forms
 		/// <summary>
 		/// Gives the form the icon of the program's executable, read once.
 		/// </summary>
-		public static void SetApplicationIcon(Form objForm)
+		public static void SetApplicationIcon(this Form objForm)
 		{
 			lock (s_objLock)
 			{
