@@ -10,6 +10,8 @@ namespace Privivan.Ui.Forms
 		/// <summary>The parent control was disposed.</summary>
 		ParentDisposed,
 		/// <summary>The invoke manager itself was disposed.</summary>
-		Disposed
+		Disposed,
+		/// <summary>The invoke manager was cancelled by its owner.</summary>
+		Cancelled
 	}
 }

@@ -30,6 +30,11 @@ namespace Privivan.Ui.Forms
 		/// </summary>
 		private volatile bool m_bIsCancelled;
 
+		/// <summary>
+		/// The calls queued to the parent's thread that have not run yet.
+		/// </summary>
+		private int m_intPendingCount;
+
 		#endregion
 
 		#region Constructors
@@ -132,10 +137,26 @@ namespace Privivan.Ui.Forms
 				return new DroppedAsyncResult();
 			}
 			OnBeforeInvoke(objParentComponent, false);
-			return objParentComponent.BeginInvoke(new Func<object>(delegate()
+			Interlocked.Increment(ref m_intPendingCount);
+			try
 			{
-				return InvokeCoreInternal(objMethod, arrArguments);
-			}));
+				return objParentComponent.BeginInvoke(new Func<object>(delegate()
+				{
+					try
+					{
+						return InvokeCoreInternal(objMethod, arrArguments);
+					}
+					finally
+					{
+						Interlocked.Decrement(ref m_intPendingCount);
+					}
+				}));
+			}
+			catch
+			{
+				Interlocked.Decrement(ref m_intPendingCount);
+				throw;
+			}
 		}
 
 		public object EndInvoke(IAsyncResult objResult)
@@ -189,6 +210,40 @@ namespace Privivan.Ui.Forms
 				return null;
 			}
 			return objMethod.DynamicInvoke(arrArguments);
+		}
+
+		#endregion
+
+		#region Wait and Cancel
+
+		/// <summary>
+		/// Lets the calls queued so far run: on the parent's thread they run here, from another thread
+		/// the caller waits for them. A cancelled manager, or a parent without a window, has nothing
+		/// left to run.
+		/// </summary>
+		public void Wait()
+		{
+			Control objParentComponent = ParentComponent;
+			while (Thread.VolatileRead(ref m_intPendingCount) > 0 && IsCancelled == false &&
+				objParentComponent != null && objParentComponent.IsHandleCreated)
+			{
+				if (objParentComponent.InvokeRequired)
+				{
+					Thread.Sleep(1);
+				}
+				else
+				{
+					Application.DoEvents();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Closes the manager: no more calls are queued, and those still queued are dropped.
+		/// </summary>
+		public void Cancel()
+		{
+			CloseInternal(EInvokeManagerCloseAction.Cancelled);
 		}
 
 		#endregion
