@@ -50,12 +50,6 @@ namespace Privivan.Windows.Win32
 			[PreserveSig] int OleDrop([In, MarshalAs(UnmanagedType.Interface)] IComDataObject pDataObj, [In, MarshalAs(UnmanagedType.U4)] int grfKeyState, [In] POINT pt, [In, Out] ref DROPEFFECT pdwEffect);
 		}
 
-		[DllImport("ole32.dll")]
-		public static extern int RegisterDragDrop(IntPtr hwnd, [MarshalAs(UnmanagedType.Interface)] IOleDropTarget pDropTarget);
-
-		[DllImport("ole32.dll")]
-		public static extern int RevokeDragDrop(IntPtr hwnd);
-
 		/// <summary>SHDRAGIMAGE, the drag image handed to the shell drag source helper.</summary>
 		[StructLayout(LayoutKind.Sequential)]
 		public struct SHDRAGIMAGE
