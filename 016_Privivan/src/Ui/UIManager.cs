@@ -171,10 +171,15 @@ namespace Privivan.Ui
         /// <summary>
         /// Transactions close innermost first; closing one that another was opened in throws.
         /// </summary>
-        internal void CloseTransactionInternal(UITransaction objTransaction, bool bCommit)
+        internal void ValidateInnermostInternal(UITransaction objTransaction)
         {
             if (CurrentTransaction != objTransaction)
                 throw new InvalidOperationException("The transaction '" + objTransaction.Description + "' is not the innermost open transaction!");
+        }
+
+        internal void CloseTransactionInternal(UITransaction objTransaction, bool bCommit)
+        {
+            ValidateInnermostInternal(objTransaction);
 
             m_lstTransactions.RemoveAt(m_lstTransactions.Count - 1);
 
@@ -254,8 +259,13 @@ namespace Privivan.Ui
             {
                 if (bIsDisposing)
                 {
-                    while (m_lstTransactions.Count > 0)
-                        m_lstTransactions[m_lstTransactions.Count - 1].Dispose();
+                    for (int intIndex = m_lstTransactions.Count - 1; intIndex >= 0; intIndex--)
+                    {
+                        if (intIndex < m_lstTransactions.Count)
+                            m_lstTransactions[intIndex].Dispose();
+                    }
+
+                    m_lstTransactions.Clear();
 
                     if (m_objUndoController != null)
                     {

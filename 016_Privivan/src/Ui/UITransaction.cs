@@ -93,6 +93,9 @@ namespace Privivan.Ui
             if (m_intState != EUITransactionState.Recording)
                 throw new InvalidOperationException("The transaction '" + m_strDescription + "' is already " + m_intState + "!");
 
+            // Checked before anything changes, so a transaction closed out of turn stays open.
+            m_objUIManager.ValidateInnermostInternal(this);
+
             m_intState = bCommit ? EUITransactionState.Committed : EUITransactionState.Canceled;
 
             try
