@@ -397,11 +397,11 @@ namespace Privivan.Ui.EntityModel.Forms
             using (UITransaction objTransaction = UIManager.CreateTransaction("Edit items")) {
                 try {
                     bool bApply;
-                    using (UIObject.IChildMultiEditSelectionCollectionView objCollection = objView.CreateSelectionView(UIObject.EChildCollectionViewMode.MultiEdit, objSelectedItems)) {
+                    using (UIObject.IChildMultiEditSelectionCollectionView objCollection = objView.CreateSelectionView(UIObject.EChildCollectionViewMode.Default, objSelectedItems)) {
                         using (UIObject.ChildBindingSource objBindingSource = new UIObject.ChildBindingSource(objCollection)) {
                             // Starts on the first item of the selection view.
                             objBindingSource.Position = 0;
-                            using (Undo.UndoControllerContext objContext = UIManager.UndoController.CreateContext("Edit items")) {
+                            using (Undo.UndoControllerContext objContext = UIManager.UndoController.CreateContext("Edit items", Undo.EUndoControllerContextLockMode.All)) {
                                 try {
                                     using (RendazoEditDialog objDialog = CreateInstance<RendazoEditDialog>()) {
                                         objDialog.InitializeDialog(typeof(T), objContext, objBindingSource, intOptions);

@@ -1382,8 +1382,8 @@ namespace Privivan.Ui.Forms
             // Places the edit box at the item's padded content origin in client coordinates, one
             // pixel to the right, with values rounded up to whole pixels.
             var intPos = new Point(
-                (int)Math.Ceiling(rcItem.Left + (objItem.Padding.Left - 0)) + 1,
-                (int)Math.Ceiling(rcItem.Top + (objItem.Padding.Top - 0)));
+                (int)Math.Ceiling(rcItem.Left + TokenItem.ITEM_PADDING) + 1,
+                (int)Math.Ceiling(rcItem.Top + TokenItem.ITEM_PADDING));
 
 
             return intPos;
@@ -1915,7 +1915,7 @@ namespace Privivan.Ui.Forms
         /// </summary>
         protected virtual void OnItemsChanging(ListBaseChangingEventArgs e)
         {
-            if (e.ListChangedType == EListBaseChangedType.ItemRemoved
+            if (e.ListChangedType == EListBaseChangedType.Remove
                 && !e.IsDisposing)
             {
                 ITokenItem objItem = (ITokenItem)e.Item;
@@ -1936,14 +1936,14 @@ namespace Privivan.Ui.Forms
         {
             switch (e.ListChangedType)
             {
-                case EListBaseChangedType.ItemAdded:
+                case EListBaseChangedType.Insert:
                     {
                         ITokenItem objNewItem = (ITokenItem)e.Item;
                         AdjustSize();
                         OnItemAdded(new TokenItemEventArgs(objNewItem));
                         break;
                     }
-                case EListBaseChangedType.ItemRemoved:
+                case EListBaseChangedType.Remove:
                     {
                         if (!e.IsDisposing)
                         {
@@ -1953,7 +1953,7 @@ namespace Privivan.Ui.Forms
                         }
                         break;
                     }
-                case EListBaseChangedType.ListCleared:
+                case EListBaseChangedType.Move:
                     {
                         AdjustSize();
                         break;
@@ -1969,13 +1969,13 @@ namespace Privivan.Ui.Forms
         {
             switch (e.ListChangedType)
             {
-                case EListBaseChangedType.ItemAdded:
+                case EListBaseChangedType.Insert:
                     {
                         EditMode = ETokenEditMode.Select;
                         Invalidate();
                         break;
                     }
-                case EListBaseChangedType.ItemRemoved:
+                case EListBaseChangedType.Remove:
                     {
                         if (!e.IsDisposing)
                         {
@@ -2641,7 +2641,7 @@ namespace Privivan.Ui.Forms
 
                 foreach (TokenItem objToken in this.SelectedItems)
                 {
-                    if (objToken.ErrorState == ETokenErrorState.Normal && !objToken.IsLoading)
+                    if (objToken.ErrorState == ETokenItemErrorState.None && !objToken.IsLoading)
                     {
                         string s = objToken.Text;
                         if (!string.IsNullOrEmpty(s))
