@@ -4,6 +4,7 @@ using Xunit;
 
 namespace ImagePrint.Tests
 {
+    [Collection(WindowsFormsCollection.Name)]
     public class Part004_CalendarTests
     {
         [Fact]

@@ -12,6 +12,18 @@ using Xunit;
 
 namespace ImagePrint.Tests
 {
+    /// <summary>
+    /// Mono's Windows Forms keeps one X11 event queue for the process: controls built and messages
+    /// pumped on several test threads at once disturb each other. The forms tests of parts
+    /// 004/021/022 therefore run in this collection, one at a time, after the parallel ones.
+    /// </summary>
+    [CollectionDefinition(WindowsFormsCollection.Name, DisableParallelization = true)]
+    public sealed class WindowsFormsCollection
+    {
+        public const string Name = "Windows Forms";
+    }
+
+    [Collection(WindowsFormsCollection.Name)]
     public class Part021_UiFormsTests
     {
         #region Win32 word macros and file times (virtual file drop descriptors)

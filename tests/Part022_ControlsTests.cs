@@ -7,6 +7,7 @@ using Xunit;
 
 namespace ImagePrint.Tests
 {
+    [Collection(WindowsFormsCollection.Name)]
     public class Part022_ControlsTests
     {
         [Fact]

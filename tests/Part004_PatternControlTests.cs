@@ -6,6 +6,7 @@ using Xunit;
 
 namespace ImagePrint.Tests
 {
+    [Collection(WindowsFormsCollection.Name)]
     public class Part004_PatternControlTests
     {
         private sealed class Factory : IRecurrencePatternFactory

@@ -4,6 +4,7 @@ using Xunit;
 
 namespace ImagePrint.Tests
 {
+    [Collection(WindowsFormsCollection.Name)]
     public class Part022_TabControlTests
     {
         private static TabControlBase CreateTabControl(params string[] arrTexts)

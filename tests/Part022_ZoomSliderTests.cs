@@ -5,6 +5,7 @@ using Xunit;
 
 namespace ImagePrint.Tests
 {
+    [Collection(WindowsFormsCollection.Name)]
     public class Part022_ZoomSliderTests
     {
         private static ZoomSliderControl CreateSlider()

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace ImagePrint.Tests
 {
+    [Collection(WindowsFormsCollection.Name)]
     public class Part004_DayViewTests
     {
         private static DayViewControl CreateDayView(params Appointment[] arrAppointments)
