@@ -29,6 +29,15 @@ namespace Privivan.Diagram
 		}
 
 		/// <summary>
+		/// A shape layer holds shapes as its children (a layer that holds none, as the watermark,
+		/// says false).
+		/// </summary>
+		public override bool SupportsChildren
+		{
+			get { return true; }
+		}
+
+		/// <summary>
 		/// The children of a shape layer are shapes.
 		/// </summary>
 		protected override UIElementChildCollection CreateChildrenInstance()
