@@ -28,6 +28,18 @@ namespace ImagePrint.Tests
 		{
 		}
 
+		/// <summary>
+		/// Paints the canvas into a graphics, as a paint message does.
+		/// </summary>
+		private sealed class TestCanvasControl : ShapeCanvasControl
+		{
+			public void PaintTo(Graphics objGraphics)
+			{
+				using (ControlDrawingContext objContext = this.CreateControlDrawingContext(objGraphics))
+					this.OnPaintControl(objContext);
+			}
+		}
+
 		private sealed class TestClipboardSerializer : XmlShapeClipboardDataObjectFormatSerializer
 		{
 			/// <summary>
@@ -247,6 +259,44 @@ namespace ImagePrint.Tests
 						Assert.Equal(objShape.Size, objCopy.Size);
 					}
 				}
+			}
+		}
+
+		[Fact]
+		public void TheCanvasPaintsThePageAndItsShapesBesideTheRulers()
+		{
+			using (Fixture objFixture = new Fixture())
+			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			using (Bitmap objBitmap = new Bitmap(600, 500))
+			using (Graphics objGraphics = Graphics.FromImage(objBitmap))
+			{
+				objFixture.Page.PaperSize = PaperSizeF.A4;
+				RectangleShape objShape = objFixture.AddRectangle(20f, 20f, 100f, 80f);
+				objShape.Fill = new SolidBrush2D(Color.Red);
+				objControl.CreateControl();
+				objControl.Document = objFixture.Document;
+				GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
+
+				// Without rulers the canvas starts at the control's corner.
+				Assert.False(objControl.IsRulerVisible);
+				Assert.Equal(Point.Empty, objControl.GetCanvasRectangleInPixels(objDpiProvider).Location);
+
+				objFixture.Document.ShowRuler = true;
+				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
+				objControl.PerformLayout();
+				Rectangle rcCanvas = objControl.GetCanvasRectangleInPixels(objDpiProvider);
+				Assert.True(objControl.IsRulerVisible);
+				Assert.Equal(objControl.LeftRuler.BoundsInPixels.Right, rcCanvas.Left);
+				Assert.Equal(objControl.TopRuler.BoundsInPixels.Bottom, rcCanvas.Top);
+
+				objControl.PaintTo(objGraphics);
+				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+				Point pntInShape = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(70f, 60f)));
+				Point pntOnPaper = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(150f, 200f)));
+				Assert.Equal(Color.Red.ToArgb(), objBitmap.GetPixel(pntInShape.X, pntInShape.Y).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), objBitmap.GetPixel(pntOnPaper.X, pntOnPaper.Y).ToArgb());
+				// The corner between the rulers has the colour table's tool strip colour.
+				Assert.Equal(objControl.ColorTable.ToolStripGradientMiddle.ToArgb(), objBitmap.GetPixel(5, 5).ToArgb());
 			}
 		}
 	}
