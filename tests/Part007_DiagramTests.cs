@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
 using Privivan.Drawing;
@@ -33,6 +34,19 @@ namespace ImagePrint.Tests
 		/// </summary>
 		private sealed class TestCanvasControl : ShapeCanvasControl
 		{
+			public void Mouse(string strEvent, MouseButtons intButton, Point pntClient)
+			{
+				// The control repeats the last mouse move after a layout, at the cursor's position.
+				Cursor.Position = this.PointToScreen(pntClient);
+				MouseEventArgs e = new MouseEventArgs(intButton, 1, pntClient.X, pntClient.Y, 0);
+				switch (strEvent)
+				{
+					case "down": this.OnMouseDown(e); break;
+					case "move": this.OnMouseMove(e); break;
+					default: this.OnMouseUp(e); break;
+				}
+			}
+
 			public void PaintTo(Graphics objGraphics)
 			{
 				using (ControlDrawingContext objContext = this.CreateControlDrawingContext(objGraphics))
@@ -297,6 +311,42 @@ namespace ImagePrint.Tests
 				Assert.Equal(Color.White.ToArgb(), objBitmap.GetPixel(pntOnPaper.X, pntOnPaper.Y).ToArgb());
 				// The corner between the rulers has the colour table's tool strip colour.
 				Assert.Equal(objControl.ColorTable.ToolStripGradientMiddle.ToArgb(), objBitmap.GetPixel(5, 5).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void ClickingAShapeSelectsItAndDraggingMovesIt()
+		{
+			using (Fixture objFixture = new Fixture())
+			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			{
+				objFixture.Page.PaperSize = PaperSizeF.A4;
+				RectangleShape objShape = objFixture.AddRectangle(20f, 20f, 100f, 80f);
+				objControl.CreateControl();
+				objControl.Document = objFixture.Document;
+				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
+				objControl.PerformLayout();
+				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+
+				Point pntDown;
+				float fltFiftyPixels;
+				using (Graphics objGraphics = objControl.CreateGraphics())
+				{
+					GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
+					pntDown = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(70f, 60f)));
+					fltFiftyPixels = objPageView.ClientToPage(objDpiProvider, new PointF(pntDown.X + 50, pntDown.Y)).X - objPageView.ClientToPage(objDpiProvider, pntDown).X;
+				}
+				objControl.Mouse("down", MouseButtons.Left, pntDown);
+				objControl.Mouse("up", MouseButtons.Left, pntDown);
+				Assert.Equal(new IShape[] { objShape }, objPageView.SelectedShapes.ToArray());
+
+				objControl.Mouse("down", MouseButtons.Left, pntDown);
+				for (int i = 1; i <= 5; i++)
+					objControl.Mouse("move", MouseButtons.Left, new Point(pntDown.X + i * 10, pntDown.Y));
+				objControl.Mouse("up", MouseButtons.Left, new Point(pntDown.X + 50, pntDown.Y));
+				// The shape follows the mouse: 50 pixels to the right, not further.
+				Assert.Equal(20f + fltFiftyPixels, objShape.Location.X, 2);
+				Assert.Equal(20f, objShape.Location.Y, 2);
 			}
 		}
 	}

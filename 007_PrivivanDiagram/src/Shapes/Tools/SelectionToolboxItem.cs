@@ -47,6 +47,7 @@ namespace Privivan.Diagram.Shapes.Tools
 		private float m_fltDragHandleStartRotation;
 		private UITransaction m_objTransaction;
 		private RectangleF? m_rcSelectionRectangle;
+		private Dictionary<IShape, PointF> m_objMoveStartLocations;
 		#endregion
 
 		public SelectionToolboxItem()
@@ -200,13 +201,15 @@ namespace Privivan.Diagram.Shapes.Tools
 				if (Math.Abs(e.Location.X - pntDown.X) < fltThreshold && Math.Abs(e.Location.Y - pntDown.Y) < fltThreshold)
 					return;
 				m_bHasDragStarted = true;
+				if (m_intDragMode == EDragMode.Move)
+					this.BeginMoveInternal(objPageView);
 				objPageView.StartAutoScroll();
 			}
 
 			switch (m_intDragMode)
 			{
 				case EDragMode.Move:
-					this.MoveSelectedShapesInternal(objPageView, e.Location.X - this.LastMouseArgs.X, e.Location.Y - this.LastMouseArgs.Y);
+					this.MoveDraggedShapesInternal(objPageView, e.Location.X - this.MouseDownArgs.X, e.Location.Y - this.MouseDownArgs.Y);
 					break;
 				case EDragMode.Resize:
 					this.MoveDragHandleInternal(objPageView, e.Location);
@@ -249,8 +252,34 @@ namespace Privivan.Diagram.Shapes.Tools
 		}
 
 		/// <summary>
+		/// Notes where the selected, unlocked shapes lie when a move by drag starts.
+		/// </summary>
+		private void BeginMoveInternal(ShapePageView objPageView)
+		{
+			m_objMoveStartLocations = objPageView.SelectedShapes.GetSafeSelectedShapes<IShape>(EShapeSelectionMode.All)
+				.Where(objShape => objShape.Locked == false).ToDictionary(objShape => objShape, objShape => objShape.Location);
+		}
+
+		/// <summary>
+		/// Places the dragged shapes at their start locations plus the distance the mouse has
+		/// travelled since it was pressed, in page units. Placing rather than adding keeps a shape
+		/// under the mouse when the same location comes again (the control repeats the last mouse
+		/// move after each layout, for instance after a shape has moved).
+		/// </summary>
+		private void MoveDraggedShapesInternal(ShapePageView objPageView, float fltDeltaX, float fltDeltaY)
+		{
+			if (m_objMoveStartLocations == null || m_objMoveStartLocations.Count == 0)
+				return;
+
+			this.BeginTransactionInternal(objPageView, "Move");
+			foreach (KeyValuePair<IShape, PointF> objStart in m_objMoveStartLocations)
+				objStart.Key.Location = new PointF(objStart.Value.X + fltDeltaX, objStart.Value.Y + fltDeltaY);
+			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
+		}
+
+		/// <summary>
 		/// Moves the selected, unlocked shapes by a distance in page units (applied in their
-		/// parents' coordinates), snapping the first shape to the grid when snapping is on.
+		/// parents' coordinates).
 		/// </summary>
 		private void MoveSelectedShapesInternal(ShapePageView objPageView, float fltDeltaX, float fltDeltaY)
 		{
@@ -437,6 +466,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
 			m_intDragMode = EDragMode.None;
 			m_bHasDragStarted = false;
+			m_objMoveStartLocations = null;
 			if (this.HasMouseCapture)
 				this.SetMouseCapture(objPageView, false);
 			if (objPageView.IsAutoScrolling)
