@@ -311,6 +311,11 @@ namespace ImagePrint.Tests
 				Assert.Equal(Color.White.ToArgb(), objBitmap.GetPixel(pntOnPaper.X, pntOnPaper.Y).ToArgb());
 				// The corner between the rulers has the colour table's tool strip colour.
 				Assert.Equal(objControl.ColorTable.ToolStripGradientMiddle.ToArgb(), objBitmap.GetPixel(5, 5).ToArgb());
+
+				// Without a scale unit manager the rulers count in the unit set, else in the page's.
+				Assert.Equal(objFixture.Page.Unit, objControl.GetRulerUnit());
+				objControl.RulerUnit = ESystemScaleUnit.Inch;
+				Assert.Equal(EScaleUnit.Inch, objControl.GetRulerUnit());
 			}
 		}
 
