@@ -2,11 +2,13 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Reflection;
+using Privivan.Runtime.Serialization;
 using Privivan.Ui;
 using Privivan.Ui.Forms;
 using Privivan.Ui.Serialization;
@@ -27,11 +29,45 @@ namespace ImagePrint.Tests
 		{
 		}
 
+		/// <summary>
+		/// Paints the canvas into a graphics, as a paint message does.
+		/// </summary>
+		private sealed class TestCanvasControl : ShapeCanvasControl
+		{
+			public void Mouse(string strEvent, MouseButtons intButton, Point pntClient)
+			{
+				// The control repeats the last mouse move after a layout, at the cursor's position.
+				Cursor.Position = this.PointToScreen(pntClient);
+				MouseEventArgs e = new MouseEventArgs(intButton, 1, pntClient.X, pntClient.Y, 0);
+				switch (strEvent)
+				{
+					case "down": this.OnMouseDown(e); break;
+					case "move": this.OnMouseMove(e); break;
+					default: this.OnMouseUp(e); break;
+				}
+			}
+
+			public void PaintTo(Graphics objGraphics)
+			{
+				using (ControlDrawingContext objContext = this.CreateControlDrawingContext(objGraphics))
+					this.OnPaintControl(objContext);
+			}
+		}
+
 		private sealed class TestClipboardSerializer : XmlShapeClipboardDataObjectFormatSerializer
 		{
+			/// <summary>
+			/// The assemblies of the shapes and of the values they hold, as the program's own
+			/// serializer names them.
+			/// </summary>
+			public static void Populate(AssemblyCollection objSupportedAssemblies)
+			{
+				objSupportedAssemblies.AddRange(new[] { typeof(RectangleShape).Assembly, typeof(int).Assembly, typeof(Point).Assembly, typeof(System.Windows.Forms.Control).Assembly });
+			}
+
 			protected override void PopulateSupportedAssemblies(AssemblyCollection objSupportedAssemblies)
 			{
-				objSupportedAssemblies.Add(typeof(RectangleShape).Assembly);
+				Populate(objSupportedAssemblies);
 			}
 		}
 
@@ -209,21 +245,27 @@ namespace ImagePrint.Tests
 				RectangleShape objShape = objFixture.AddRectangle(10f, 20f, 40f, 30f);
 				objControl.Document = objFixture.Document;
 
+				// Drag data is what is written, the XML document what is read.
 				TestClipboardSerializer objSerializer = new TestClipboardSerializer();
 				ShapeDragData objDragData = new ShapeDragData(objControl, new IShape[] { objShape }, PointF.Empty);
+				Assert.True(objSerializer.IsSupportedData("shapes", objDragData, EDataObjectFormatSerializerMode.Write));
 				Assert.False(objSerializer.IsSupportedData("shapes", objDragData, EDataObjectFormatSerializerMode.Read));
+
+				// The shapes as the serializer writes them (its header needs the program's entry
+				// assembly, which a test run has not).
+				XmlUIObjectDocument objWritten = new XmlUIObjectDocument();
+				TestClipboardSerializer.Populate(objWritten.SupportedAssemblies);
+				objWritten.Serialize(new UISerializationContext(objFixture.Page), new object[] { objShape });
 
 				using (MemoryStream objStream = new MemoryStream())
 				{
-					using (DataObjectFormatSerializerStreamWriteArgs objWrite = new DataObjectFormatSerializerStreamWriteArgs(null, null, "shapes", -1, objDragData, false, objStream))
-						Assert.True(objSerializer.TryWriteDataToStream(objWrite));
-
+					XmlSerializationUtility.SerializeToStream(objStream, objWritten, false);
 					objStream.Position = 0;
 					using (DataObjectFormatSerializerStreamReadArgs objRead = new DataObjectFormatSerializerStreamReadArgs(null, null, "shapes", -1, objStream))
 					{
 						Assert.True(objSerializer.TryReadDataFromStream(objRead));
 						XmlUIObjectDocument objDocument = Assert.IsType<XmlUIObjectDocument>(objRead.Data);
-						Assert.True(objDocument.IsCurrentProcess);
+						Assert.True(objSerializer.IsSupportedData("shapes", objDocument, EDataObjectFormatSerializerMode.Read));
 
 						RectangleShape objCopy = Assert.IsType<RectangleShape>(Assert.Single(objDocument.Deserialize(new UISerializationContext(objFixture.UIManager))));
 						Assert.NotSame(objShape, objCopy);
@@ -231,6 +273,85 @@ namespace ImagePrint.Tests
 						Assert.Equal(objShape.Size, objCopy.Size);
 					}
 				}
+			}
+		}
+
+		[Fact]
+		public void TheCanvasPaintsThePageAndItsShapesBesideTheRulers()
+		{
+			using (Fixture objFixture = new Fixture())
+			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			using (Bitmap objBitmap = new Bitmap(600, 500))
+			using (Graphics objGraphics = Graphics.FromImage(objBitmap))
+			{
+				objFixture.Page.PaperSize = PaperSizeF.A4;
+				RectangleShape objShape = objFixture.AddRectangle(20f, 20f, 100f, 80f);
+				objShape.Fill = new SolidBrush2D(Color.Red);
+				objControl.CreateControl();
+				objControl.Document = objFixture.Document;
+				GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
+
+				// Without rulers the canvas starts at the control's corner.
+				Assert.False(objControl.IsRulerVisible);
+				Assert.Equal(Point.Empty, objControl.GetCanvasRectangleInPixels(objDpiProvider).Location);
+
+				objFixture.Document.ShowRuler = true;
+				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
+				objControl.PerformLayout();
+				Rectangle rcCanvas = objControl.GetCanvasRectangleInPixels(objDpiProvider);
+				Assert.True(objControl.IsRulerVisible);
+				Assert.Equal(objControl.LeftRuler.BoundsInPixels.Right, rcCanvas.Left);
+				Assert.Equal(objControl.TopRuler.BoundsInPixels.Bottom, rcCanvas.Top);
+
+				objControl.PaintTo(objGraphics);
+				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+				Point pntInShape = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(70f, 60f)));
+				Point pntOnPaper = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(150f, 200f)));
+				Assert.Equal(Color.Red.ToArgb(), objBitmap.GetPixel(pntInShape.X, pntInShape.Y).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), objBitmap.GetPixel(pntOnPaper.X, pntOnPaper.Y).ToArgb());
+				// The corner between the rulers has the colour table's tool strip colour.
+				Assert.Equal(objControl.ColorTable.ToolStripGradientMiddle.ToArgb(), objBitmap.GetPixel(5, 5).ToArgb());
+
+				// Without a scale unit manager the rulers count in the unit set, else in the page's.
+				Assert.Equal(objFixture.Page.Unit, objControl.GetRulerUnit());
+				objControl.RulerUnit = ESystemScaleUnit.Inch;
+				Assert.Equal(EScaleUnit.Inch, objControl.GetRulerUnit());
+			}
+		}
+
+		[Fact]
+		public void ClickingAShapeSelectsItAndDraggingMovesIt()
+		{
+			using (Fixture objFixture = new Fixture())
+			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			{
+				objFixture.Page.PaperSize = PaperSizeF.A4;
+				RectangleShape objShape = objFixture.AddRectangle(20f, 20f, 100f, 80f);
+				objControl.CreateControl();
+				objControl.Document = objFixture.Document;
+				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
+				objControl.PerformLayout();
+				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+
+				Point pntDown;
+				float fltFiftyPixels;
+				using (Graphics objGraphics = objControl.CreateGraphics())
+				{
+					GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
+					pntDown = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(70f, 60f)));
+					fltFiftyPixels = objPageView.ClientToPage(objDpiProvider, new PointF(pntDown.X + 50, pntDown.Y)).X - objPageView.ClientToPage(objDpiProvider, pntDown).X;
+				}
+				objControl.Mouse("down", MouseButtons.Left, pntDown);
+				objControl.Mouse("up", MouseButtons.Left, pntDown);
+				Assert.Equal(new IShape[] { objShape }, objPageView.SelectedShapes.ToArray());
+
+				objControl.Mouse("down", MouseButtons.Left, pntDown);
+				for (int i = 1; i <= 5; i++)
+					objControl.Mouse("move", MouseButtons.Left, new Point(pntDown.X + i * 10, pntDown.Y));
+				objControl.Mouse("up", MouseButtons.Left, new Point(pntDown.X + 50, pntDown.Y));
+				// The shape follows the mouse: 50 pixels to the right, not further.
+				Assert.Equal(20f + fltFiftyPixels, objShape.Location.X, 2);
+				Assert.Equal(20f, objShape.Location.Y, 2);
 			}
 		}
 	}
