@@ -13,6 +13,23 @@ namespace Privivan.Drawing
 		}
 
 		/// <summary>
+		/// The item's rectangle with a positive width and height, whichever way its size points.
+		/// </summary>
+		public static RectangleF GetNormalizedBounds(this IArrangableItem objItem)
+		{
+			return RectangleUtility.NormalizeRectangleF(objItem.GetBounds());
+		}
+
+		/// <summary>
+		/// Places the item on the rectangle: its location and size.
+		/// </summary>
+		public static void SetBounds(this IArrangableItem objItem, ref RectangleF rcBounds)
+		{
+			objItem.Location = rcBounds.Location;
+			objItem.Size = rcBounds.Size;
+		}
+
+		/// <summary>
 		/// The item's rectangle in its own coordinates: its size at the origin.
 		/// </summary>
 		public static RectangleF GetRelativeBounds(this IArrangableItem objItem)

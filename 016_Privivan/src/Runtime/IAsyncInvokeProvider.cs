@@ -29,5 +29,7 @@ namespace Privivan.Runtime
         AsyncInvokeVoid BeginInvoke(AsyncInvokeVoid.InvokeVoidCallback objMethod);
 
         AsyncInvokeVoid BeginInvoke(AsyncInvokeVoid.InvokeVoidCallback objMethod, AsyncInvoke.AsyncInvokeCallback objCompletedCallback);
+
+        AsyncInvokeVoid BeginInvoke(AsyncInvokeVoid.InvokeVoidCallback objMethod, AsyncInvoke.AsyncInvokeCallback objCompletedCallback, Object objAsyncState);
     }
 }
