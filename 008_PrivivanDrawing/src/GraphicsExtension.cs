@@ -931,22 +931,22 @@ namespace Privivan.Drawing
         {
             // An identity matrix would leave the transform unchanged, so creating and multiplying
             // a GDI+ Matrix is skipped.
-            if (!mxMatrix.IsIdentity)
-            {
-                using (Matrix objMatrix = mxMatrix.CreateMatrix())
-                {
-                    objGraphics.MultiplyTransform(objMatrix);
-                }
-            }
+            objGraphics.MultiplyTransform(in mxMatrix, MatrixOrder.Prepend);
         }
 
+        /// <summary>
+        /// The product is set as the new transform rather than multiplied in place: libgdiplus
+        /// (Mono) keeps the clip right only when the whole transform is set.
+        /// </summary>
         public static void MultiplyTransform(this Graphics objGraphics, in Matrix2D mxMatrix, MatrixOrder intOrder)
         {
             if (!mxMatrix.IsIdentity)
             {
                 using (Matrix objMatrix = mxMatrix.CreateMatrix())
+                using (Matrix objTransform = objGraphics.Transform)
                 {
-                    objGraphics.MultiplyTransform(objMatrix, intOrder);
+                    objTransform.Multiply(objMatrix, intOrder);
+                    objGraphics.Transform = objTransform;
                 }
             }
         }
