@@ -23,6 +23,7 @@ namespace ImagePrint.Tests
 	/// a drop climbs to the first parent that takes it, and shapes copied to the clipboard come
 	/// back with their bounds.
 	/// </summary>
+	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
 	public class Part007_DiagramTests
 	{
 		private sealed class TestItemsLayer : ItemsShapePageLayer

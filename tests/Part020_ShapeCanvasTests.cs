@@ -13,6 +13,7 @@ namespace ImagePrint.Tests
 	/// The program's canvas offers "copy special" only for a shown page whose item layer holds
 	/// shapes, while the user may work on it; without its UI service it cannot copy at all.
 	/// </summary>
+	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
 	public class Part020_ShapeCanvasTests
 	{
 		private sealed class TestItemsLayer : ItemsShapePageLayer

@@ -846,8 +846,15 @@ namespace Privivan.Diagram
 			IDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
 			using (Matrix objOldTransform = objGraphics.Transform)
 			{
+				// The product is set as a whole: Mono's graphics carries the clip wrongly through a
+				// second MultiplyTransform (the page's, prepended next), which clipped the page away.
 				Matrix2D mxCanvas = this.GetTransform(objDpiProvider);
-				objGraphics.MultiplyTransform(ref mxCanvas, MatrixOrder.Prepend);
+				using (Matrix objCanvasMatrix = mxCanvas.CreateMatrix())
+				using (Matrix objTransform = objOldTransform.Clone())
+				{
+					objTransform.Multiply(objCanvasMatrix, MatrixOrder.Prepend);
+					objGraphics.Transform = objTransform;
+				}
 
 				CanvasElementPaintEventArgs objPaintArgs = new CanvasElementPaintEventArgs(e, objPageView, ECanvasElementPaintOptions.ShowConnectors);
 				m_objPageLayout.OnPaint(objPaintArgs);

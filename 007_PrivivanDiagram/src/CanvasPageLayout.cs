@@ -83,8 +83,15 @@ namespace Privivan.Diagram
 			Graphics objGraphics = e.Graphics;
 			using (Matrix objOldTransform = objGraphics.Transform)
 			{
+				// Set as a whole rather than through MultiplyTransform, which Mono's graphics gets
+				// wrong for the clip after the canvas transform (see CanvasControl.OnPaintControl).
 				Matrix2D mxPage = e.PageView.Page.GetTransform(new GraphicsDpiProvider(objGraphics));
-				objGraphics.MultiplyTransform(ref mxPage, MatrixOrder.Prepend);
+				using (Matrix objPageMatrix = mxPage.CreateMatrix())
+				using (Matrix objTransform = objOldTransform.Clone())
+				{
+					objTransform.Multiply(objPageMatrix, MatrixOrder.Prepend);
+					objGraphics.Transform = objTransform;
+				}
 
 				if (bIsPostPaint)
 					this.OnPostPaintPage(e);

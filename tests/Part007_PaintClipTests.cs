@@ -12,9 +12,10 @@ namespace ImagePrint.Tests
 	/// A paint message always comes with a clip. Under Mono (libgdiplus) the clip is carried
 	/// wrongly through Graphics.MultiplyTransform when a second transform is prepended (the
 	/// translation of the clip is not scaled), so the canvas transform followed by the page's
-	/// left the page and its shapes clipped away: the program showed an empty canvas. Pending until
-	/// GraphicsExtension.MultiplyTransform (008) sets the product as a whole (Graphics.Transform).
+	/// left the page clipped away: the program showed an empty canvas. The canvas and the page layout
+	/// therefore set the product as a whole (Graphics.Transform).
 	/// </summary>
+	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
 	public class Part007_PaintClipTests
 	{
 		private sealed class TestItemsLayer : ItemsShapePageLayer
