@@ -126,28 +126,6 @@ namespace Privivan.Ui.Forms
 			return txtNumber;
 		}
 
-		private static Label CreateLabel(string strName, string strText)
-		{
-			Label lblText = new Label();
-			lblText.AutoSize = true;
-			lblText.Margin = new Padding(0, 3, 4, 0);
-			lblText.Name = strName;
-			lblText.Text = strText;
-			return lblText;
-		}
-
-		private static FlowLayoutPanel CreateRow(string strName, params Control[] arrControls)
-		{
-			FlowLayoutPanel pnlRow = new FlowLayoutPanel();
-			pnlRow.AutoSize = true;
-			pnlRow.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			pnlRow.Margin = new Padding(0, 0, 0, 6);
-			pnlRow.Name = strName;
-			pnlRow.WrapContents = false;
-			pnlRow.Controls.AddRange(arrControls);
-			return pnlRow;
-		}
-
 		private void InitializeComponent()
 		{
 			optDayOfMonth = new RadioButtonEx();

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using System.Windows.Forms;
 using Privivan.Calendar.Recurrence;
 
 namespace Privivan.Ui.Forms
@@ -148,6 +149,34 @@ namespace Privivan.Ui.Forms
                 }
             }
             base.Dispose(bIsDisposing);
+        }
+
+        /// <summary>
+        /// A label that sizes itself to its text, for the rows of the pattern controls.
+        /// </summary>
+        protected static Label CreateLabel(string strName, string strText)
+        {
+            Label lblText = new Label();
+            lblText.AutoSize = true;
+            lblText.Margin = new Padding(0, 3, 4, 0);
+            lblText.Name = strName;
+            lblText.Text = strText;
+            return lblText;
+        }
+
+        /// <summary>
+        /// One row of controls that grows with its content and does not wrap.
+        /// </summary>
+        protected static FlowLayoutPanel CreateRow(string strName, params Control[] arrControls)
+        {
+            FlowLayoutPanel pnlRow = new FlowLayoutPanel();
+            pnlRow.AutoSize = true;
+            pnlRow.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            pnlRow.Margin = new Padding(0, 0, 0, 6);
+            pnlRow.Name = strName;
+            pnlRow.WrapContents = false;
+            pnlRow.Controls.AddRange(arrControls);
+            return pnlRow;
         }
 
         #region Component Designer generated code
