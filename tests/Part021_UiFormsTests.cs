@@ -10,12 +10,15 @@ using Privivan.Ui.Forms;
 using Privivan.Windows.Win32;
 using Xunit;
 
+// Mono's Windows Forms and GDI+ are not safe to drive from several test threads at once (the
+// canvas, store and start tests build forms too): the collections run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ImagePrint.Tests
 {
     /// <summary>
-    /// Mono's Windows Forms keeps one X11 event queue for the process: controls built and messages
-    /// pumped on several test threads at once disturb each other. The forms tests of parts
-    /// 004/021/022 therefore run in this collection, one at a time, after the parallel ones.
+    /// The forms tests of parts 004/021/022 share one collection (Mono's Windows Forms keeps one
+    /// X11 event queue for the process).
     /// </summary>
     [CollectionDefinition(WindowsFormsCollection.Name, DisableParallelization = true)]
     public sealed class WindowsFormsCollection
