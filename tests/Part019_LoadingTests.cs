@@ -13,7 +13,7 @@ namespace ImagePrint.Tests
 {
 	/// <summary>
 	/// The invoke manager, the async load manager, the program's end and the calendar time grid
-	/// of parts 019/020; the UI service tests wait in Part019_UiServiceTests.cs.pending.
+	/// of parts 019/020; the UI service tests are in Part019_UiServiceTests.cs.
 	/// Run on their own: they pump this thread's messages and replace its synchronization
 	/// context while a load runs.
 	/// </summary>

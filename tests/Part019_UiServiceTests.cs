@@ -10,8 +10,7 @@ using Xunit;
 namespace ImagePrint.Tests
 {
 	/// <summary>
-	/// Pending until UIManager and UIObject (016) and the tool strip managers (021) build, so that
-	/// UiService comes into the build; then rename to .cs.
+	/// The root UI service: the consumers it creates and the services it creates on request.
 	/// </summary>
 	public class Part019_UiServiceTests
 	{
