@@ -41,7 +41,7 @@ namespace Windows.Services.Store
 		/// </summary>
 		public Task<StoreRateAndReviewResult> RequestRateAndReviewAppAsync()
 		{
-			return Task.FromResult(new StoreRateAndReviewResult(StoreRateAndReviewStatus.CanceledByUser));
+			return Task.FromResult(new StoreRateAndReviewResult());
 		}
 	}
 
@@ -61,21 +61,10 @@ namespace Windows.Services.Store
 		public bool IsTrial { get; }
 	}
 
-	public enum StoreRateAndReviewStatus
-	{
-		Succeeded,
-		CanceledByUser,
-		NetworkError,
-		Error,
-	}
-
 	public sealed class StoreRateAndReviewResult
 	{
-		internal StoreRateAndReviewResult(StoreRateAndReviewStatus enumStatus)
+		internal StoreRateAndReviewResult()
 		{
-			this.Status = enumStatus;
 		}
-
-		public StoreRateAndReviewStatus Status { get; }
 	}
 }
