@@ -104,9 +104,8 @@ namespace Belribex.ImagePrint.Client.Application
 					objDialog.AppSettings = UiService.AppSettings;
 					objDialog.ToolStripRenderer = UiService.ToolStripTransparentRenderer;
 
-					// The options dialog runs inside a UI transaction. Apply is passed the dialog
-					// result so the transaction can decide from it whether to keep the option
-					// changes.
+					// The options dialog runs inside a UI transaction. Apply is told whether the
+					// dialog ended with OK, so the transaction keeps the option changes only then.
 					using (var objTransaction = UiService.UIManager.CreateTransaction("Edit options"))
 					{
 						DialogResult eDialogResult = objDialog.ShowDialog(this);
