@@ -62,23 +62,6 @@ namespace Privivan.Ui.EntityModel
 			get { return m_objParentEntity; }
 		}
 
-		/// <summary>
-		/// Gets whether the parent entity was added by the user and is not stored yet; such an
-		/// entity has nothing to load.
-		/// </summary>
-		public bool IsUserAddedItem
-		{
-			get { return m_bIsUserAddedItem; }
-		}
-
-		/// <summary>
-		/// Gets what has been loaded so far.
-		/// </summary>
-		public LoadableObjectPropertyState LoadedState
-		{
-			get { return m_intLoadedState; }
-		}
-
 		#endregion
 
 		#region Loading

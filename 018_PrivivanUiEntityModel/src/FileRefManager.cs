@@ -20,14 +20,6 @@ namespace Privivan.Ui.EntityModel
         #endregion
 
         /// <summary>
-        /// True once the manager has been loaded.
-        /// </summary>
-        public bool IsLoaded
-            {
-            get { return m_bIsLoaded; }
-            }
-
-        /// <summary>
         /// Loads the manager the first time it is called; later calls do nothing.
         /// </summary>
         public void EnsureLoaded()
