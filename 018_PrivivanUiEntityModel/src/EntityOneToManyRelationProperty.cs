@@ -107,7 +107,7 @@ namespace Privivan.Ui.EntityModel
             }
 
         /// <summary>
-        /// Uses the manager without loading it and returns a mirror view over the whole child
+        /// Uses the manager without loading it and returns a default view over the whole child
         /// table.
         /// </summary>
         public UIObject.IChildCollectionView GetTableView(Entity objEntity)
