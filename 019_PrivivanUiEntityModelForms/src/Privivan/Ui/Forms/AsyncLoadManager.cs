@@ -23,14 +23,6 @@ namespace Privivan.Ui.Forms
 		}
 
 		/// <summary>
-		/// The control whose data this manager loads.
-		/// </summary>
-		public Control Control
-		{
-			get { return m_objControl; }
-		}
-
-		/// <summary>
 		/// The current version; contexts of another version are outdated.
 		/// </summary>
 		public int Version
@@ -74,7 +66,7 @@ namespace Privivan.Ui.Forms
 
 			BeginTask(delegate(IAsyncInvokeProvider objInvokes)
 			{
-				objControl.OnLoadData(new AsyncLoadContextEventArgs(objContext, objInvokes));
+				objControl.OnLoadData(new AsyncLoadContextEventArgs(objInvokes));
 			},
 			delegate()
 			{
