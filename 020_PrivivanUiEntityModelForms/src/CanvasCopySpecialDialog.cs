@@ -51,7 +51,6 @@ namespace Privivan.Ui.EntityModel.Forms
 		public EImageFormat ImageFormat
 		{
 			get { return s_arrFormats[Math.Max(0, m_cmbFormat.SelectedIndex)]; }
-			set { m_cmbFormat.SelectedIndex = Math.Max(0, Array.IndexOf(s_arrFormats, value)); }
 		}
 
 		/// <summary>
@@ -61,7 +60,6 @@ namespace Privivan.Ui.EntityModel.Forms
 		public int ScalePercent
 		{
 			get { return (int)m_numScale.Value; }
-			set { m_numScale.Value = Math.Min(m_numScale.Maximum, Math.Max(m_numScale.Minimum, value)); }
 		}
 
 		/// <summary>
@@ -71,7 +69,6 @@ namespace Privivan.Ui.EntityModel.Forms
 		public bool TransparentBackground
 		{
 			get { return m_chkTransparent.Checked; }
-			set { m_chkTransparent.Checked = value; }
 		}
 
 		/// <summary>
@@ -81,7 +78,6 @@ namespace Privivan.Ui.EntityModel.Forms
 		public bool IncludeConnectors
 		{
 			get { return m_chkConnectors.Checked; }
-			set { m_chkConnectors.Checked = value; }
 		}
 
 		#endregion
