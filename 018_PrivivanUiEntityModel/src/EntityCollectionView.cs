@@ -82,8 +82,9 @@ namespace Privivan.Ui.EntityModel
 						// A duplicate means the view and the source have drifted apart, so it
 						// fails loudly instead of adding the item a second time.
 						if (Items.Contains(objNewItem)) { throw new ApplicationException("The item already exists in the view!"); }
-						// AllowInsert is always true here, so the filter is never applied. Every
-						// item added to the source shows up in a loaded view.
+						// AllowInsert is true in this view, so every item added to the source shows
+						// up in it; the filter applies only in a derived view that allows neither
+						// (an EntityTableView of a table without insert permission).
 						if (!AllowNew && !AllowInsert && !EvaluateFilter(objNewItem)) { break; }
 
 						// Appended at the end, so the index reported is the view position and not
@@ -227,8 +228,7 @@ namespace Privivan.Ui.EntityModel
 		protected override void InsertCore(int intIndex, Entity objItem, EUndoRedoMode intUndoState)
 		{
 			// The item is appended at the end of the source. Adding to the source raises Insert,
-			// and that handler appends it to a loaded view, so it is not put into Items here
-			// (the handler would find it there and throw) and intIndex is not kept.
+			// and that handler appends it to a loaded view, so intIndex is not kept.
 			EntityCollection.Add(objItem);
 		}
 

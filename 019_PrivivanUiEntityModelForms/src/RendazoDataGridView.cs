@@ -256,7 +256,7 @@ namespace Privivan.Ui.EntityModel.Forms
             // Take the selected entities only in case of some changes are made while clipboard is still copying
             Entity[] entities = DataGridViewUtility.GetDataBoundItems<Entity>(this.SelectedRows, EDataBoundItemOptions.Entity).ToArray<Entity>();
 
-            // The snapshot view wraps a Record-mode clone of the view and is disposed once the
+            // The snapshot view wraps a clone of the view and is disposed once the
             // data is copied into the object.
             using (EntitySelectionCollectionView objEntitySelectionCollectionView = new EntitySelectionCollectionView(((IEntityCollectionView) ((IChildCollectionView) objEntityCollectionView).Clone(EChildCollectionViewMode.Default)), EChildCollectionViewMode.Default, entities)) {
               EntityClipboardUtility.CopyTo(objDataObject, objService.ApplicationName, objEntitySelectionCollectionView);
