@@ -68,10 +68,7 @@ namespace Privivan.Collections
         /// </summary>
         public static void AddRange<T>(IList<T> objList, IEnumerable<T> objItems)
         {
-            foreach (T objItem in objItems)
-            {
-                objList.Add(objItem);
-            }
+            CollectionUtility.AddRange(objList, objItems);
         }
 
         /// <summary>
