@@ -54,11 +54,6 @@ namespace Privivan.Text.Expression
         #endregion Constructor
         #region Properties
 
-        public CultureInfo Culture
-        {
-            get { return m_objCulture; }
-        }
-
         /// <summary>
         /// The list whose items are evaluated.
         /// </summary>
@@ -70,11 +65,6 @@ namespace Privivan.Text.Expression
         public string Expression
         {
             get { return m_strExpression; }
-        }
-
-        public Type ResultType
-        {
-            get { return m_objResultType; }
         }
 
         public List<ExpressionParameter> Parameters
