@@ -166,7 +166,6 @@ namespace ImagePrint.Tests
                 Assert.Throws<InvalidOperationException>(() => objInner.Commit());
 
                 objOuter.Commit();
-                Assert.Equal(EUITransactionState.Committed, objOuter.State);
                 Assert.False(objUIManager.InTransaction);
             }
         }

@@ -64,11 +64,6 @@ namespace Privivan.Ui
             get { return m_intOptions; }
         }
 
-        public EUITransactionState State
-        {
-            get { return m_intState; }
-        }
-
         #endregion Properties
         #region Methods
 

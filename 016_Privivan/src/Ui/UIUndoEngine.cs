@@ -32,11 +32,6 @@ namespace Privivan.Ui
         #endregion Constructor
         #region Properties
 
-        public UIManager UIManager
-        {
-            get { return m_objUIManager; }
-        }
-
         private ICultureManager CultureManager
         {
             get { return m_objUIManager.CultureManager; }
