@@ -16,11 +16,6 @@ namespace Privivan
         {
         }
 
-        public CircularReferenceException(string strMessage)
-            : base(strMessage)
-        {
-        }
-
         protected CircularReferenceException(SerializationInfo objInfo, StreamingContext objContext)
             : base(objInfo, objContext)
         {

@@ -32,16 +32,6 @@ namespace Privivan.Ui
         #endregion Constructor
         #region Properties
 
-        public IUIObjectChildCollection List
-        {
-            get { return m_objList; }
-        }
-
-        public IUIObject Owner
-        {
-            get { return m_objList.Owner; }
-        }
-
         /// <summary>
         /// The change service of the list's manager; null when the list is not sited in one, and
         /// then edits are made without notices.
