@@ -23,7 +23,7 @@ namespace Privivan.Ui.Serialization
 		public static readonly UISerializablePropertyAttribute Default = new UISerializablePropertyAttribute();
 
 		private readonly EUISerializationVisibility m_intVisibility;
-		private EUISerializationAssignment m_intAssignment = EUISerializationAssignment.ByReference;
+		private readonly EUISerializationAssignment m_intAssignment = EUISerializationAssignment.ByReference;
 
 		#endregion
 
@@ -57,13 +57,12 @@ namespace Privivan.Ui.Serialization
 		}
 
 		/// <summary>
-		/// Gets or sets how an object stored in the property is read back: by reference (an object
+		/// Gets how an object stored in the property is read back: by reference (an object
 		/// of the same repository in the same process is taken again) or by value (always a new one).
 		/// </summary>
 		public EUISerializationAssignment Assignment
 		{
 			get { return m_intAssignment; }
-			set { m_intAssignment = value; }
 		}
 
 		#endregion
