@@ -204,7 +204,7 @@ namespace Privivan.Ui.Serialization
 			IUIObjectWithId<Int32> objUIObjectWithId = objValue as IUIObjectWithId<Int32>;
 			if (objUIObjectWithId != null)
 			{
-				IUniqueIdProvider objUniqueIdProvider = objContext.GetRequiredService<IUniqueIdProvider> ();
+				IUniqueIdProvider objUniqueIdProvider = objContext.GetUniqueIdProvider ();
 				Privivan.Ui.IUIObjectWithId<Int32> objUIObjectWithIdForProperties = (Privivan.Ui.IUIObjectWithId<Int32>) objUIObjectWithId;
 				objUIObjectWithIdForProperties.Id = objUniqueIdProvider.CreateUniqueId ();
 			}
