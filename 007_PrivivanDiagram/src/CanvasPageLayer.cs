@@ -115,16 +115,6 @@ namespace Privivan.Diagram
 		}
 
 		/// <summary>
-		/// Gets a value indicating whether the page layout changed notice is suspended.
-		/// </summary>
-		[Browsable(false)]
-		[UISerializableProperty(EUISerializationVisibility.Hidden)]
-		public bool IsPageLayoutChangedEventSuspended
-		{
-			get { return m_objPageLayoutChangedSuspended.IsSuspended; }
-		}
-
-		/// <summary>
 		/// Tells the document that the layout of the layer's page changed.
 		/// </summary>
 		public void PerformPageLayoutChanged()

@@ -326,14 +326,6 @@ namespace Privivan.Diagram
 		}
 
 		/// <summary>
-		/// Gets the element that has the mouse capture, or null.
-		/// </summary>
-		public IVisualElement MouseCaptureItem
-		{
-			get { return m_objMouseCaptureItem; }
-		}
-
-		/// <summary>
 		/// Gets a value indicating whether the element has the mouse capture.
 		/// </summary>
 		public bool HasMouseCapture(IVisualElement objElement)

@@ -37,22 +37,6 @@ namespace Privivan.Calculation
 		{
 			get { return m_objOwner; }
 		}
-
-		/// <summary>
-		/// Gets a value indicating whether the calculation is suspended.
-		/// </summary>
-		public bool IsCalculationSuspended
-		{
-			get { lock (m_objSyncLock) return m_intSuspendCount > 0; }
-		}
-
-		/// <summary>
-		/// Gets a value indicating whether an update was requested while suspended.
-		/// </summary>
-		public bool IsCalculationPending
-		{
-			get { lock (m_objSyncLock) return m_bIsCalculationPending; }
-		}
 		#endregion
 
 		#region Suspend and resume
