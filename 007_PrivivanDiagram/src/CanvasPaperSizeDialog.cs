@@ -391,8 +391,7 @@ public class CanvasPaperSizeDialog : RendazoForm
 	/// </summary>
 	public PaperSizeAndOrientationF GetSelectedPaperSize()
 	{
-		DataGridViewSelectedRowCollection objSelectedRows = m_gridPaperSizes.SelectedRows;
-		return objSelectedRows.Count > 0 ? DataGridViewUtility.GetDataBoundItem<PaperSizeWrapper>(objSelectedRows[0], EDataBoundItemOptions.IgnoreDataSourceTypeMismatch) : null;
+		return m_gridPaperSizes.SelectedRows.GetDataBoundItem<PaperSizeWrapper>(EDataBoundItemOptions.IgnoreDataSourceTypeMismatch);
 	}
 
 	private void m_gridPaperSizes_SelectionChanged(object sender, EventArgs e)

@@ -446,10 +446,8 @@ namespace Privivan.Diagram
                                 if (FloatUtility.Equals(rcPageBoundsInPixels.Width, rcNextPageBoundsInPixels.Width) &&
                                     FloatUtility.Equals(rcPageBoundsInPixels.Height, rcNextPageBoundsInPixels.Height))
                                 {
-                                    RectangleF rcPageAreaIntersection = RectangleUtility.IntersectF(rcCanvas2, ref rcPageBoundsInPixels);
-                                    float fltPageArea = rcPageAreaIntersection.Width * rcPageAreaIntersection.Height;
-                                    RectangleF rcCurrentPageAreaIntersection = RectangleUtility.IntersectF(rcCanvas2, ref rcNextPageBoundsInPixels);
-                                    float fltCurrentPageArea = rcCurrentPageAreaIntersection.Width * rcCurrentPageAreaIntersection.Height;
+                                    float fltPageArea = RectangleUtility.IntersectF(rcCanvas2, ref rcPageBoundsInPixels).Area();
+                                    float fltCurrentPageArea = RectangleUtility.IntersectF(rcCanvas2, ref rcNextPageBoundsInPixels).Area();
 
                                     if (fltCurrentPageArea >= fltPageArea)
                                     {
