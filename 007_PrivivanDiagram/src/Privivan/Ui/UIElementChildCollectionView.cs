@@ -1,5 +1,3 @@
-using System.ComponentModel;
-
 namespace Privivan.Ui
 {
 	/// <summary>
@@ -17,22 +15,6 @@ namespace Privivan.Ui
 		{
 		}
 
-		public UIElementChildCollectionView(UIElementChildCollection objOwner, UIObject.EChildCollectionViewMode intMode, PropertyDescriptorCollection objProperties)
-			: base(objOwner, intMode, objProperties)
-		{
-		}
-
 		#endregion Constructors
-		#region Properties
-
-		/// <summary>
-		/// Gets the children collection this view shows.
-		/// </summary>
-		public new UIElementChildCollection Owner
-		{
-			get { return (UIElementChildCollection)base.Owner; }
-		}
-
-		#endregion Properties
 	}
 }
