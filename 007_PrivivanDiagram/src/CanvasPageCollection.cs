@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using Privivan.Ui;
 
 namespace Privivan.Diagram
@@ -15,15 +14,6 @@ namespace Privivan.Diagram
 		public CanvasPageCollection(CanvasDocument objDocument)
 			: base(objDocument)
 		{
-		}
-
-		/// <summary>
-		/// Gets the document that owns the pages.
-		/// </summary>
-		[Browsable(false)]
-		public new CanvasDocument Owner
-		{
-			get { return (CanvasDocument)base.Owner; }
 		}
 	}
 }

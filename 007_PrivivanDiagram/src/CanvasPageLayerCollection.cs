@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using Privivan.Ui;
 
 namespace Privivan.Diagram
@@ -16,15 +15,6 @@ namespace Privivan.Diagram
 		public CanvasPageLayerCollection(CanvasPage objPage)
 			: base(objPage)
 		{
-		}
-
-		/// <summary>
-		/// Gets the page that owns the layers.
-		/// </summary>
-		[Browsable(false)]
-		public new CanvasPage Owner
-		{
-			get { return (CanvasPage)base.Owner; }
 		}
 
 		/// <summary>
