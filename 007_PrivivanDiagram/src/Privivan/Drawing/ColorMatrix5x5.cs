@@ -10,7 +10,7 @@ namespace Privivan.Drawing
 	/// negative, sepia, grayscale, transparency).
 	/// </summary>
 	[Serializable]
-	public struct ColorMatrix5x5 : IEquatable<ColorMatrix5x5>
+	public struct ColorMatrix5x5
 	{
 		private const int Order = 5;
 
@@ -251,23 +251,6 @@ namespace Privivan.Drawing
 		}
 
 		/// <summary>
-		/// Applies the matrix to a colour given as r, g, b, a (0..1).
-		/// </summary>
-		public float[] Transform(float fltRed, float fltGreen, float fltBlue, float fltAlpha)
-		{
-			float[] arrInput = { fltRed, fltGreen, fltBlue, fltAlpha, 1f };
-			float[] arrOutput = new float[4];
-			for (int j = 0; j < 4; j++)
-			{
-				float fltSum = 0f;
-				for (int k = 0; k < Order; k++)
-					fltSum += arrInput[k] * this[k, j];
-				arrOutput[j] = fltSum;
-			}
-			return arrOutput;
-		}
-
-		/// <summary>
 		/// Gets the GDI+ colour matrix.
 		/// </summary>
 		public ColorMatrix ToColorMatrix()
@@ -280,28 +263,6 @@ namespace Privivan.Drawing
 					arrRows[i][j] = this[i, j];
 			}
 			return new ColorMatrix(arrRows);
-		}
-
-		public bool Equals(ColorMatrix5x5 objOther)
-		{
-			for (int i = 0; i < Order; i++)
-				for (int j = 0; j < Order; j++)
-					if (this[i, j] != objOther[i, j])
-						return false;
-			return true;
-		}
-
-		public override bool Equals(object objOther)
-		{
-			return objOther is ColorMatrix5x5 && this.Equals((ColorMatrix5x5)objOther);
-		}
-
-		public override int GetHashCode()
-		{
-			int intHash = 17;
-			for (int i = 0; i < Order * Order; i++)
-				intHash = intHash * 31 + this[i / Order, i % Order].GetHashCode();
-			return intHash;
 		}
 	}
 }
