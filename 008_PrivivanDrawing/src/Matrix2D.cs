@@ -269,11 +269,6 @@ namespace Privivan.Drawing
 			Scale(szScale.Width, szScale.Height, MatrixOrder.Append);
 		}
 
-		public void ScalePrepend(in SizeF szScale)
-		{
-			Scale(szScale.Width, szScale.Height, MatrixOrder.Prepend);
-		}
-
 		#endregion
 
 		#region Rotate()
@@ -367,14 +362,6 @@ namespace Privivan.Drawing
 		public float GetScaleX()
 		{
 			return (float)Math.Sqrt((double)M11 * M11 + (double)M12 * M12);
-		}
-
-		/// <summary>
-		/// The length a vertical unit vector gets.
-		/// </summary>
-		public float GetScaleY()
-		{
-			return (float)Math.Sqrt((double)M21 * M21 + (double)M22 * M22);
 		}
 
 		/// <summary>
