@@ -9,6 +9,5 @@ namespace Privivan.Drawing.RichText
     [Flags]
     public enum ENM : uint
     {
-        ENM_NONE = 0x00000000
     }
 }
