@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace Privivan.Collections
 {
@@ -18,11 +17,6 @@ namespace Privivan.Collections
 
 		public CollectionBase(int intCapacity)
 			: base(intCapacity)
-		{
-		}
-
-		public CollectionBase(IEnumerable<T> objItems)
-			: base(objItems)
 		{
 		}
 
