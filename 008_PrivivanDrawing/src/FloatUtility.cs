@@ -15,11 +15,6 @@ namespace Privivan
 		/// </summary>
 		public const float Tolerance = 0.00001F;
 
-		/// <summary>
-		/// Largest difference at which two double values still count as equal.
-		/// </summary>
-		public const double DoubleTolerance = 0.000000001D;
-
 		#endregion
 
 		#region IsZero()
@@ -29,10 +24,6 @@ namespace Privivan
 			return Math.Abs(fltValue) <= Tolerance;
 		}
 
-		public static bool IsZero(this double dblValue)
-		{
-			return Math.Abs(dblValue) <= DoubleTolerance;
-		}
 
 		#endregion
 
@@ -50,13 +41,6 @@ namespace Privivan
 			return Math.Abs(fltValue1 - fltValue2) <= Tolerance;
 		}
 
-		public static bool Equals(double dblValue1, double dblValue2)
-		{
-			if (dblValue1 == dblValue2)
-				return true;
-
-			return Math.Abs(dblValue1 - dblValue2) <= DoubleTolerance;
-		}
 
 		#endregion
 	}

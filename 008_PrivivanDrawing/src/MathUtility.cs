@@ -73,16 +73,6 @@ namespace Privivan
 		#region Ceiling()
 
 		/// <summary>
-		/// Rounds up at the given number of decimals, e.g. 1.231 with 2 decimals gives 1.24.
-		/// </summary>
-		public static double Ceiling(double dblValue, int intDecimals)
-		{
-			double dblFactor = Math.Pow(10D, intDecimals);
-
-			return Math.Ceiling(dblValue * dblFactor) / dblFactor;
-		}
-
-		/// <summary>
 		/// Rounds up at the given number of decimals as the single value reads, so 1.23F stays
 		/// 1.23 with 2 decimals though its binary value lies just above 1.23.
 		/// </summary>
