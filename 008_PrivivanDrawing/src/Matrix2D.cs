@@ -237,11 +237,6 @@ namespace Privivan.Drawing
 			Translate(fltOffsetX, fltOffsetY, MatrixOrder.Prepend);
 		}
 
-		public void TranslatePrepend(in PointF pntOffset)
-		{
-			Translate(pntOffset.X, pntOffset.Y, MatrixOrder.Prepend);
-		}
-
 		#endregion
 
 		#region Scale()
@@ -308,16 +303,6 @@ namespace Privivan.Drawing
 		public void RotateAtAppend(float fltAngleInDegrees, in PointF pntCenter)
 		{
 			RotateAt(fltAngleInDegrees, pntCenter, MatrixOrder.Append);
-		}
-
-		public void RotateAtAppend(float fltAngleInDegrees, float fltCenterX, float fltCenterY)
-		{
-			Multiply(CreateRotation(fltAngleInDegrees, fltCenterX, fltCenterY), MatrixOrder.Append);
-		}
-
-		public void RotateAtPrepend(float fltAngleInDegrees, in PointF pntCenter)
-		{
-			RotateAt(fltAngleInDegrees, pntCenter, MatrixOrder.Prepend);
 		}
 
 		public void RotateAtPrepend(float fltAngleInDegrees, float fltCenterX, float fltCenterY)
@@ -419,12 +404,6 @@ namespace Privivan.Drawing
 				objInOutVector.X = fltX * m_fltM11 + fltY * m_fltM21;
 				objInOutVector.Y = fltX * m_fltM12 + fltY * m_fltM22;
 			}
-		}
-
-		public Vector2D TransformVector(Vector2D objVector)
-		{
-			TransformVector(ref objVector);
-			return objVector;
 		}
 
 		/// <summary>
