@@ -14,11 +14,6 @@ namespace Privivan.Drawing.Printing
 		{
 		}
 
-		public PrinterCollection(int intCapacity)
-			: base(intCapacity)
-		{
-		}
-
 		#endregion
 
 		#region Methods
