@@ -114,14 +114,6 @@ namespace Privivan.Drawing
 			set { m_objCustomEndCap = value; }
 		}
 
-		/// <summary>
-		/// True while the calling thread has entered the pen.
-		/// </summary>
-		public bool IsEntered
-		{
-			get { return System.Threading.Monitor.IsEntered(this); }
-		}
-
 		#endregion
 
 		#region Enter() / Leave()

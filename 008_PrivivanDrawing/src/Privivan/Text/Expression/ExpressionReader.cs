@@ -31,11 +31,6 @@ namespace Privivan.Text.Expression
 
 		#region Properties
 
-		/// <summary>
-		/// The position of the next character to read.
-		/// </summary>
-		public int Position => m_intPosition;
-
 		public bool IsEof => m_intPosition >= m_strText.Length;
 
 		/// <summary>
