@@ -67,8 +67,6 @@ namespace Privivan.Collections
 
 		public T[] ToArray() => m_objItems.ToArray();
 
-		public List<T>.Enumerator GetEnumerator() => m_objItems.GetEnumerator();
-
 		#endregion
 
 		#region IList<T>, IReadOnlyList<T>
