@@ -665,14 +665,6 @@ namespace Privivan.Drawing
         }
 
         /// <summary>
-        /// The area the rectangle covers (width times height).
-        /// </summary>
-        public static float Area(this in RectangleF rcValue)
-        {
-            return rcValue.Width * rcValue.Height;
-        }
-
-        /// <summary>
         /// Normalizes a rectangle.
         /// </summary>
         /// <param name="rcRectangle">The rectangle to normalize.</param>
