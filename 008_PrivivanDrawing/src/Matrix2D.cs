@@ -237,11 +237,6 @@ namespace Privivan.Drawing
 			Translate(fltOffsetX, fltOffsetY, MatrixOrder.Prepend);
 		}
 
-		public void TranslatePrepend(in PointF pntOffset)
-		{
-			Translate(pntOffset.X, pntOffset.Y, MatrixOrder.Prepend);
-		}
-
 		#endregion
 
 		#region Scale()
@@ -267,11 +262,6 @@ namespace Privivan.Drawing
 		public void ScaleAppend(in SizeF szScale)
 		{
 			Scale(szScale.Width, szScale.Height, MatrixOrder.Append);
-		}
-
-		public void ScalePrepend(in SizeF szScale)
-		{
-			Scale(szScale.Width, szScale.Height, MatrixOrder.Prepend);
 		}
 
 		#endregion
@@ -313,16 +303,6 @@ namespace Privivan.Drawing
 		public void RotateAtAppend(float fltAngleInDegrees, in PointF pntCenter)
 		{
 			RotateAt(fltAngleInDegrees, pntCenter, MatrixOrder.Append);
-		}
-
-		public void RotateAtAppend(float fltAngleInDegrees, float fltCenterX, float fltCenterY)
-		{
-			Multiply(CreateRotation(fltAngleInDegrees, fltCenterX, fltCenterY), MatrixOrder.Append);
-		}
-
-		public void RotateAtPrepend(float fltAngleInDegrees, in PointF pntCenter)
-		{
-			RotateAt(fltAngleInDegrees, pntCenter, MatrixOrder.Prepend);
 		}
 
 		public void RotateAtPrepend(float fltAngleInDegrees, float fltCenterX, float fltCenterY)
@@ -367,14 +347,6 @@ namespace Privivan.Drawing
 		public float GetScaleX()
 		{
 			return (float)Math.Sqrt((double)M11 * M11 + (double)M12 * M12);
-		}
-
-		/// <summary>
-		/// The length a vertical unit vector gets.
-		/// </summary>
-		public float GetScaleY()
-		{
-			return (float)Math.Sqrt((double)M21 * M21 + (double)M22 * M22);
 		}
 
 		/// <summary>
@@ -432,12 +404,6 @@ namespace Privivan.Drawing
 				objInOutVector.X = fltX * m_fltM11 + fltY * m_fltM21;
 				objInOutVector.Y = fltX * m_fltM12 + fltY * m_fltM22;
 			}
-		}
-
-		public Vector2D TransformVector(Vector2D objVector)
-		{
-			TransformVector(ref objVector);
-			return objVector;
 		}
 
 		/// <summary>
