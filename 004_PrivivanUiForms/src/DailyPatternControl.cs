@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Drawing;
 using System.Windows.Forms;
 using Privivan.Calendar.Recurrence;
 
@@ -12,9 +11,7 @@ namespace Privivan.Ui.Forms
 	public class DailyPatternControl : RecurrencePatternControl
 	{
 		private FlowLayoutPanel pnlInterval;
-		private Label lblEvery;
 		private CalendarNumericUpDown txtInterval;
-		private Label lblDays;
 
 		public DailyPatternControl()
 		{
@@ -40,19 +37,13 @@ namespace Privivan.Ui.Forms
 			{
 				intInterval = objPattern.Interval;
 			}
-			txtInterval.Value = Math.Max(decimal.One, Math.Min(txtInterval.Maximum, intInterval));
+			SetNumber(txtInterval, intInterval);
 		}
 
 		public override RecurrenceInfo CreateRecurrenceInfo(DateTime dtStartDateTime, DateTime? dtEndDateTime, bool bHasMaxOccurences, int intNumberOfOccurences)
 		{
 			IIntervalRecurrencePattern objPattern = (IIntervalRecurrencePattern)RecurrencePatternFactory.CreateRecurrencePattern(ERecurrencePatternType.Daily);
-			objPattern.Interval = Interval;
-			objPattern.HasMaxOccurences = bHasMaxOccurences;
-			if (bHasMaxOccurences)
-			{
-				objPattern.NumberOfOccurrences = intNumberOfOccurences;
-			}
-			return new RecurrenceInfo(objPattern, dtStartDateTime, dtEndDateTime);
+			return CreateRecurrenceInfo(objPattern, Interval, dtStartDateTime, dtEndDateTime, bHasMaxOccurences, intNumberOfOccurences);
 		}
 
 		/// <summary>
@@ -66,55 +57,12 @@ namespace Privivan.Ui.Forms
 
 		private void InitializeComponent()
 		{
-			pnlInterval = new FlowLayoutPanel();
-			lblEvery = new Label();
-			txtInterval = new CalendarNumericUpDown();
-			lblDays = new Label();
-			((ISupportInitialize)txtInterval).BeginInit();
-			pnlInterval.SuspendLayout();
-			SuspendLayout();
-			//
-			// lblEvery
-			//
-			lblEvery.AutoSize = true;
-			lblEvery.Margin = new Padding(0, 3, 4, 0);
-			lblEvery.Name = "lblEvery";
-			lblEvery.Text = "Every";
-			//
-			// txtInterval
-			//
-			txtInterval.Margin = new Padding(0, 0, 4, 0);
-			txtInterval.Maximum = 999;
-			txtInterval.Name = "txtInterval";
-			txtInterval.Size = new Size(50, 20);
-			txtInterval.TabIndex = 0;
-			txtInterval.Value = 1;
-			//
-			// lblDays
-			//
-			lblDays.AutoSize = true;
-			lblDays.Margin = new Padding(0, 3, 0, 0);
-			lblDays.Name = "lblDays";
-			lblDays.Text = "day(s)";
-			//
-			// pnlInterval
-			//
-			pnlInterval.AutoSize = true;
-			pnlInterval.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			pnlInterval.Controls.Add(lblEvery);
-			pnlInterval.Controls.Add(txtInterval);
-			pnlInterval.Controls.Add(lblDays);
+			txtInterval = CreateNumber("txtInterval", 999);
+			pnlInterval = CreateRow("pnlInterval", CreateLabel("lblEvery", "Every"), txtInterval, CreateLabel("lblDays", "day(s)"));
 			pnlInterval.Dock = DockStyle.Top;
-			pnlInterval.Name = "pnlInterval";
-			pnlInterval.WrapContents = false;
-			//
-			// DailyPatternControl
-			//
+			SuspendLayout();
 			Controls.Add(pnlInterval);
 			Name = "DailyPatternControl";
-			((ISupportInitialize)txtInterval).EndInit();
-			pnlInterval.ResumeLayout(false);
-			pnlInterval.PerformLayout();
 			ResumeLayout(false);
 			PerformLayout();
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Drawing;
 using System.Windows.Forms;
 using Privivan.Calendar;
 using Privivan.Calendar.Recurrence;
@@ -17,16 +16,12 @@ namespace Privivan.Ui.Forms
 		private RadioButtonEx optDayOfMonth;
 		private FlowLayoutPanel pnlDayOfMonth;
 		private CalendarNumericUpDown txtDayOfMonth;
-		private Label lblDayOfMonthEvery;
 		private CalendarNumericUpDown txtDayOfMonthInterval;
-		private Label lblDayOfMonthMonths;
 		private RadioButtonEx optDayOfWeek;
 		private FlowLayoutPanel pnlDayOfWeek;
 		private WeekIndexComboBox cboWeekIndex;
 		private WeekdayComboBox cboWeekday;
-		private Label lblDayOfWeekEvery;
 		private CalendarNumericUpDown txtDayOfWeekInterval;
-		private Label lblDayOfWeekMonths;
 
 		public MonthlyPatternControl()
 		{
@@ -50,7 +45,7 @@ namespace Privivan.Ui.Forms
 			DateTime dtStart = StartDateTime;
 			FillWeekdays(cboWeekday, dtStart);
 			FillWeekIndices(cboWeekIndex, dtStart);
-			txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(decimal.One, dtStart.Day));
+			SetNumber(txtDayOfMonth, dtStart.Day);
 			txtDayOfMonthInterval.Value = 1;
 			txtDayOfWeekInterval.Value = 1;
 			optDayOfMonth.Checked = true;
@@ -60,8 +55,8 @@ namespace Privivan.Ui.Forms
 			IMonthlyMovableDayOfWeekRecurrencePattern objDayOfWeek = objPattern as IMonthlyMovableDayOfWeekRecurrencePattern;
 			if (objDayOfMonth != null)
 			{
-				txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(decimal.One, objDayOfMonth.DayOfMonth));
-				txtDayOfMonthInterval.Value = Math.Min(txtDayOfMonthInterval.Maximum, Math.Max(decimal.One, objDayOfMonth.Interval));
+				SetNumber(txtDayOfMonth, objDayOfMonth.DayOfMonth);
+				SetNumber(txtDayOfMonthInterval, objDayOfMonth.Interval);
 			}
 			else if (objDayOfWeek != null)
 			{
@@ -71,7 +66,7 @@ namespace Privivan.Ui.Forms
 				IIntervalRecurrencePattern objInterval = objPattern as IIntervalRecurrencePattern;
 				if (objInterval != null)
 				{
-					txtDayOfWeekInterval.Value = Math.Min(txtDayOfWeekInterval.Maximum, Math.Max(decimal.One, objInterval.Interval));
+					SetNumber(txtDayOfWeekInterval, objInterval.Interval);
 				}
 			}
 		}
@@ -91,13 +86,7 @@ namespace Privivan.Ui.Forms
 				objPattern = (IIntervalRecurrencePattern)RecurrencePatternFactory.CreateRecurrencePattern(ERecurrencePatternType.Monthly);
 				((IMonthlyRecurrencePattern)objPattern).DayOfMonth = (int)txtDayOfMonth.Value;
 			}
-			objPattern.Interval = Interval;
-			objPattern.HasMaxOccurences = bHasMaxOccurences;
-			if (bHasMaxOccurences)
-			{
-				objPattern.NumberOfOccurrences = intNumberOfOccurences;
-			}
-			return new RecurrenceInfo(objPattern, dtStartDateTime, dtEndDateTime);
+			return CreateRecurrenceInfo(objPattern, Interval, dtStartDateTime, dtEndDateTime, bHasMaxOccurences, intNumberOfOccurences);
 		}
 
 		/// <summary>
@@ -108,81 +97,23 @@ namespace Privivan.Ui.Forms
 			return dtStartDate.AddMonths(intInterval * Interval);
 		}
 
-		private void Option_CheckedChanged(object sender, EventArgs e)
-		{
-			// Only the row of the checked option can be edited.
-			pnlDayOfMonth.Enabled = optDayOfMonth.Checked;
-			pnlDayOfWeek.Enabled = optDayOfWeek.Checked;
-		}
-
-		private static CalendarNumericUpDown CreateNumber(string strName, int intMaximum)
-		{
-			CalendarNumericUpDown txtNumber = new CalendarNumericUpDown();
-			txtNumber.Margin = new Padding(0, 0, 4, 0);
-			txtNumber.Maximum = intMaximum;
-			txtNumber.Name = strName;
-			txtNumber.Size = new Size(45, 20);
-			txtNumber.Value = 1;
-			return txtNumber;
-		}
-
 		private void InitializeComponent()
 		{
-			optDayOfMonth = new RadioButtonEx();
-			optDayOfMonth.AutoSize = true;
-			// A group of its own, so the options do not clear the range options of the editor around.
-			optDayOfMonth.GroupName = "MonthlyPattern";
-			optDayOfMonth.Name = "optDayOfMonth";
-			optDayOfMonth.Text = "Day";
-			optDayOfMonth.CheckedChanged += Option_CheckedChanged;
+			optDayOfMonth = CreateOption("MonthlyPattern", "optDayOfMonth", "Day");
 			txtDayOfMonth = CreateNumber("txtDayOfMonth", 31);
-			lblDayOfMonthEvery = CreateLabel("lblDayOfMonthEvery", "of every");
 			txtDayOfMonthInterval = CreateNumber("txtDayOfMonthInterval", 99);
-			lblDayOfMonthMonths = CreateLabel("lblDayOfMonthMonths", "month(s)");
-			pnlDayOfMonth = CreateRow("pnlDayOfMonth", txtDayOfMonth, lblDayOfMonthEvery, txtDayOfMonthInterval, lblDayOfMonthMonths);
+			pnlDayOfMonth = CreateRow("pnlDayOfMonth", txtDayOfMonth, CreateLabel("lblDayOfMonthEvery", "of every"), txtDayOfMonthInterval, CreateLabel("lblDayOfMonthMonths", "month(s)"));
 
-			optDayOfWeek = new RadioButtonEx();
-			optDayOfWeek.AutoSize = true;
-			optDayOfWeek.GroupName = "MonthlyPattern";
-			optDayOfWeek.Name = "optDayOfWeek";
-			optDayOfWeek.Text = "The";
-			optDayOfWeek.CheckedChanged += Option_CheckedChanged;
-			cboWeekIndex = new WeekIndexComboBox();
-			cboWeekIndex.Margin = new Padding(0, 0, 4, 0);
-			cboWeekIndex.Name = "cboWeekIndex";
-			cboWeekIndex.Size = new Size(80, 21);
-			cboWeekday = new WeekdayComboBox();
-			cboWeekday.Margin = new Padding(0, 0, 4, 0);
-			cboWeekday.Name = "cboWeekday";
-			cboWeekday.Size = new Size(100, 21);
-			lblDayOfWeekEvery = CreateLabel("lblDayOfWeekEvery", "of every");
+			optDayOfWeek = CreateOption("MonthlyPattern", "optDayOfWeek", "The");
+			cboWeekIndex = Sized(new WeekIndexComboBox(), "cboWeekIndex", 80);
+			cboWeekday = Sized(new WeekdayComboBox(), "cboWeekday", 100);
 			txtDayOfWeekInterval = CreateNumber("txtDayOfWeekInterval", 99);
-			lblDayOfWeekMonths = CreateLabel("lblDayOfWeekMonths", "month(s)");
-			pnlDayOfWeek = CreateRow("pnlDayOfWeek", cboWeekIndex, cboWeekday, lblDayOfWeekEvery, txtDayOfWeekInterval, lblDayOfWeekMonths);
+			pnlDayOfWeek = CreateRow("pnlDayOfWeek", cboWeekIndex, cboWeekday, CreateLabel("lblDayOfWeekEvery", "of every"), txtDayOfWeekInterval, CreateLabel("lblDayOfWeekMonths", "month(s)"));
 
-			tblPattern = new TableLayoutPanel();
-			tblPattern.SuspendLayout();
 			SuspendLayout();
-			tblPattern.AutoSize = true;
-			tblPattern.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			tblPattern.ColumnCount = 2;
-			tblPattern.ColumnStyles.Add(new ColumnStyle());
-			tblPattern.ColumnStyles.Add(new ColumnStyle());
-			tblPattern.Controls.Add(optDayOfMonth, 0, 0);
-			tblPattern.Controls.Add(pnlDayOfMonth, 1, 0);
-			tblPattern.Controls.Add(optDayOfWeek, 0, 1);
-			tblPattern.Controls.Add(pnlDayOfWeek, 1, 1);
-			tblPattern.Dock = DockStyle.Top;
-			tblPattern.Name = "tblPattern";
-			tblPattern.RowCount = 2;
-			tblPattern.RowStyles.Add(new RowStyle());
-			tblPattern.RowStyles.Add(new RowStyle());
-
+			tblPattern = CreateOptionTable(optDayOfMonth, pnlDayOfMonth, optDayOfWeek, pnlDayOfWeek);
 			Controls.Add(tblPattern);
 			Name = "MonthlyPatternControl";
-			optDayOfMonth.Checked = true;
-			tblPattern.ResumeLayout(false);
-			tblPattern.PerformLayout();
 			ResumeLayout(false);
 			PerformLayout();
 		}

@@ -179,6 +179,100 @@ namespace Privivan.Ui.Forms
             return pnlRow;
         }
 
+        /// <summary>
+        /// Sets the interval and the occurrence cap of a new pattern and wraps it with the range.
+        /// </summary>
+        protected static RecurrenceInfo CreateRecurrenceInfo(IIntervalRecurrencePattern objPattern, int intInterval,
+            DateTime dtStartDateTime, DateTime? dtEndDateTime, bool bHasMaxOccurences, int intNumberOfOccurences)
+        {
+            objPattern.Interval = intInterval;
+            objPattern.HasMaxOccurences = bHasMaxOccurences;
+            if (bHasMaxOccurences)
+            {
+                objPattern.NumberOfOccurrences = intNumberOfOccurences;
+            }
+            return new RecurrenceInfo(objPattern, dtStartDateTime, dtEndDateTime);
+        }
+
+        /// <summary>
+        /// Sets a number box to the value, kept between one and its maximum.
+        /// </summary>
+        protected static void SetNumber(CalendarNumericUpDown txtNumber, int intValue)
+        {
+            txtNumber.Value = Math.Min(txtNumber.Maximum, Math.Max(decimal.One, intValue));
+        }
+
+        /// <summary>
+        /// A control of the given width in a row of the pattern controls.
+        /// </summary>
+        protected static T Sized<T>(T objControl, string strName, int intWidth) where T : Control
+        {
+            objControl.Margin = new Padding(0, 0, 4, 0);
+            objControl.Name = strName;
+            objControl.Width = intWidth;
+            return objControl;
+        }
+
+        /// <summary>
+        /// A number box from one to <paramref name="intMaximum"/> that starts at one.
+        /// </summary>
+        protected static CalendarNumericUpDown CreateNumber(string strName, int intMaximum)
+        {
+            CalendarNumericUpDown txtNumber = Sized(new CalendarNumericUpDown(), strName, 45);
+            txtNumber.Maximum = intMaximum;
+            txtNumber.Value = 1;
+            return txtNumber;
+        }
+
+        /// <summary>
+        /// An option of a group of its own, so the options do not clear the range options of the
+        /// editor around.
+        /// </summary>
+        protected static RadioButtonEx CreateOption(string strGroupName, string strName, string strText)
+        {
+            RadioButtonEx optOption = new RadioButtonEx();
+            optOption.AutoSize = true;
+            optOption.GroupName = strGroupName;
+            optOption.Name = strName;
+            optOption.Text = strText;
+            return optOption;
+        }
+
+        /// <summary>
+        /// Two options, each before its row, docked at the top; the first option is checked, and
+        /// only the row of the checked option can be edited.
+        /// </summary>
+        protected static TableLayoutPanel CreateOptionTable(RadioButtonEx optFirst, Control pnlFirst, RadioButtonEx optSecond, Control pnlSecond)
+        {
+            EventHandler objEnableRows = delegate
+            {
+                pnlFirst.Enabled = optFirst.Checked;
+                pnlSecond.Enabled = optSecond.Checked;
+            };
+            optFirst.CheckedChanged += objEnableRows;
+            optSecond.CheckedChanged += objEnableRows;
+
+            TableLayoutPanel tblPattern = new TableLayoutPanel();
+            tblPattern.SuspendLayout();
+            tblPattern.AutoSize = true;
+            tblPattern.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            tblPattern.ColumnCount = 2;
+            tblPattern.ColumnStyles.Add(new ColumnStyle());
+            tblPattern.ColumnStyles.Add(new ColumnStyle());
+            tblPattern.Controls.Add(optFirst, 0, 0);
+            tblPattern.Controls.Add(pnlFirst, 1, 0);
+            tblPattern.Controls.Add(optSecond, 0, 1);
+            tblPattern.Controls.Add(pnlSecond, 1, 1);
+            tblPattern.Dock = DockStyle.Top;
+            tblPattern.Name = "tblPattern";
+            tblPattern.RowCount = 2;
+            tblPattern.RowStyles.Add(new RowStyle());
+            tblPattern.RowStyles.Add(new RowStyle());
+            optFirst.Checked = true;
+            tblPattern.ResumeLayout(false);
+            return tblPattern;
+        }
+
         #region Component Designer generated code
 
         [SuppressMessage("Microsoft.Maintainability", "CA1502")]

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Drawing;
 using System.Windows.Forms;
 using Privivan.Calendar;
 using Privivan.Calendar.Recurrence;
@@ -14,9 +13,7 @@ namespace Privivan.Ui.Forms
 	public class WeeklyPatternControl : RecurrencePatternControl
 	{
 		private FlowLayoutPanel pnlInterval;
-		private Label lblEvery;
 		private CalendarNumericUpDown txtInterval;
-		private Label lblWeeks;
 		private FlowLayoutPanel pnlWeekdays;
 
 		public WeeklyPatternControl()
@@ -73,7 +70,7 @@ namespace Privivan.Ui.Forms
 				intInterval = objPattern.Interval;
 				intDays = objPattern.DaysOfTheWeek;
 			}
-			txtInterval.Value = Math.Max(decimal.One, Math.Min(txtInterval.Maximum, intInterval));
+			SetNumber(txtInterval, intInterval);
 
 			pnlWeekdays.SuspendLayout();
 			try
@@ -112,14 +109,8 @@ namespace Privivan.Ui.Forms
 			{
 				intDays = ToFlag(dtStartDateTime.DayOfWeek);
 			}
-			objPattern.Interval = Interval;
 			objPattern.DaysOfTheWeek = intDays;
-			objPattern.HasMaxOccurences = bHasMaxOccurences;
-			if (bHasMaxOccurences)
-			{
-				objPattern.NumberOfOccurrences = intNumberOfOccurences;
-			}
-			return new RecurrenceInfo(objPattern, dtStartDateTime, dtEndDateTime);
+			return CreateRecurrenceInfo(objPattern, Interval, dtStartDateTime, dtEndDateTime, bHasMaxOccurences, intNumberOfOccurences);
 		}
 
 		/// <summary>
@@ -132,66 +123,20 @@ namespace Privivan.Ui.Forms
 
 		private void InitializeComponent()
 		{
-			pnlInterval = new FlowLayoutPanel();
-			lblEvery = new Label();
-			txtInterval = new CalendarNumericUpDown();
-			lblWeeks = new Label();
-			pnlWeekdays = new FlowLayoutPanel();
-			((ISupportInitialize)txtInterval).BeginInit();
-			pnlInterval.SuspendLayout();
-			SuspendLayout();
-			//
-			// lblEvery
-			//
-			lblEvery.AutoSize = true;
-			lblEvery.Margin = new Padding(0, 3, 4, 0);
-			lblEvery.Name = "lblEvery";
-			lblEvery.Text = "Recur every";
-			//
-			// txtInterval
-			//
-			txtInterval.Margin = new Padding(0, 0, 4, 0);
-			txtInterval.Maximum = 99;
-			txtInterval.Name = "txtInterval";
-			txtInterval.Size = new Size(50, 20);
-			txtInterval.TabIndex = 0;
-			txtInterval.Value = 1;
-			//
-			// lblWeeks
-			//
-			lblWeeks.AutoSize = true;
-			lblWeeks.Margin = new Padding(0, 3, 0, 0);
-			lblWeeks.Name = "lblWeeks";
-			lblWeeks.Text = "week(s) on:";
-			//
-			// pnlInterval
-			//
-			pnlInterval.AutoSize = true;
-			pnlInterval.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			pnlInterval.Controls.Add(lblEvery);
-			pnlInterval.Controls.Add(txtInterval);
-			pnlInterval.Controls.Add(lblWeeks);
+			txtInterval = CreateNumber("txtInterval", 99);
+			pnlInterval = CreateRow("pnlInterval", CreateLabel("lblEvery", "Recur every"), txtInterval, CreateLabel("lblWeeks", "week(s) on:"));
 			pnlInterval.Dock = DockStyle.Top;
-			pnlInterval.Name = "pnlInterval";
-			pnlInterval.WrapContents = false;
-			//
-			// pnlWeekdays
-			//
+			pnlWeekdays = new FlowLayoutPanel();
 			pnlWeekdays.AutoSize = true;
 			pnlWeekdays.AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			pnlWeekdays.Dock = DockStyle.Top;
 			pnlWeekdays.Name = "pnlWeekdays";
 			pnlWeekdays.Padding = new Padding(0, 8, 0, 0);
 			pnlWeekdays.TabIndex = 1;
-			//
-			// WeeklyPatternControl
-			//
+			SuspendLayout();
 			Controls.Add(pnlWeekdays);
 			Controls.Add(pnlInterval);
 			Name = "WeeklyPatternControl";
-			((ISupportInitialize)txtInterval).EndInit();
-			pnlInterval.ResumeLayout(false);
-			pnlInterval.PerformLayout();
 			ResumeLayout(false);
 			PerformLayout();
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Drawing;
 using System.Windows.Forms;
 using Privivan.Calendar;
 using Privivan.Calendar.Recurrence;
@@ -50,7 +49,7 @@ namespace Privivan.Ui.Forms
 			FillMonths(cboDayOfWeekMonth, dtStart);
 			FillWeekdays(cboWeekday, dtStart);
 			FillWeekIndices(cboWeekIndex, dtStart);
-			txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(decimal.One, dtStart.Day));
+			SetNumber(txtDayOfMonth, dtStart.Day);
 			txtInterval.Value = 1;
 			optDayOfMonth.Checked = true;
 
@@ -66,7 +65,7 @@ namespace Privivan.Ui.Forms
 				{
 					IYearlyMovableDayOfMonthRecurrencePattern objDayOfMonth = (IYearlyMovableDayOfMonthRecurrencePattern)objPattern;
 					cboDayOfMonthMonth.SelectedInfoValue = objDayOfMonth.Month;
-					txtDayOfMonth.Value = Math.Min(txtDayOfMonth.Maximum, Math.Max(decimal.One, objDayOfMonth.DayOfMonth));
+					SetNumber(txtDayOfMonth, objDayOfMonth.DayOfMonth);
 					break;
 				}
 				case ERecurrencePatternType.YearlyMovableMonthlyDayOfWeek:
@@ -83,7 +82,7 @@ namespace Privivan.Ui.Forms
 			}
 			if (objInterval != null)
 			{
-				txtInterval.Value = Math.Min(txtInterval.Maximum, Math.Max(decimal.One, objInterval.Interval));
+				SetNumber(txtInterval, objInterval.Interval);
 			}
 		}
 
@@ -105,13 +104,7 @@ namespace Privivan.Ui.Forms
 				objDayOfMonth.Month = cboDayOfMonthMonth.SelectedInfoValue;
 				objDayOfMonth.DayOfMonth = (int)txtDayOfMonth.Value;
 			}
-			objPattern.Interval = Interval;
-			objPattern.HasMaxOccurences = bHasMaxOccurences;
-			if (bHasMaxOccurences)
-			{
-				objPattern.NumberOfOccurrences = intNumberOfOccurences;
-			}
-			return new RecurrenceInfo(objPattern, dtStartDateTime, dtEndDateTime);
+			return CreateRecurrenceInfo(objPattern, Interval, dtStartDateTime, dtEndDateTime, bHasMaxOccurences, intNumberOfOccurences);
 		}
 
 		/// <summary>
@@ -122,77 +115,29 @@ namespace Privivan.Ui.Forms
 			return dtStartDate.AddYears(intInterval * Interval);
 		}
 
-		private void Option_CheckedChanged(object sender, EventArgs e)
-		{
-			pnlDayOfMonth.Enabled = optDayOfMonth.Checked;
-			pnlDayOfWeek.Enabled = optDayOfWeek.Checked;
-		}
-
-		private static T Sized<T>(T objControl, string strName, int intWidth) where T : Control
-		{
-			objControl.Margin = new Padding(0, 0, 4, 0);
-			objControl.Name = strName;
-			objControl.Width = intWidth;
-			return objControl;
-		}
-
 		private void InitializeComponent()
 		{
-			txtInterval = Sized(new CalendarNumericUpDown(), "txtInterval", 45);
-			txtInterval.Maximum = 99;
-			txtInterval.Value = 1;
+			txtInterval = CreateNumber("txtInterval", 99);
 			pnlInterval = CreateRow("pnlInterval", CreateLabel("lblEvery", "Recur every"), txtInterval, CreateLabel("lblYears", "year(s)"));
 			pnlInterval.Dock = DockStyle.Top;
 
-			optDayOfMonth = new RadioButtonEx();
-			optDayOfMonth.AutoSize = true;
-			// A group of its own, so the options do not clear the range options of the editor around.
-			optDayOfMonth.GroupName = "YearlyPattern";
-			optDayOfMonth.Name = "optDayOfMonth";
-			optDayOfMonth.Text = "On";
-			optDayOfMonth.CheckedChanged += Option_CheckedChanged;
+			optDayOfMonth = CreateOption("YearlyPattern", "optDayOfMonth", "On");
 			cboDayOfMonthMonth = Sized(new MonthComboBox(), "cboDayOfMonthMonth", 100);
-			txtDayOfMonth = Sized(new CalendarNumericUpDown(), "txtDayOfMonth", 45);
-			txtDayOfMonth.Maximum = 31;
-			txtDayOfMonth.Value = 1;
+			txtDayOfMonth = CreateNumber("txtDayOfMonth", 31);
 			pnlDayOfMonth = CreateRow("pnlDayOfMonth", cboDayOfMonthMonth, txtDayOfMonth);
 
-			optDayOfWeek = new RadioButtonEx();
-			optDayOfWeek.AutoSize = true;
-			optDayOfWeek.GroupName = "YearlyPattern";
-			optDayOfWeek.Name = "optDayOfWeek";
-			optDayOfWeek.Text = "On the";
-			optDayOfWeek.CheckedChanged += Option_CheckedChanged;
+			optDayOfWeek = CreateOption("YearlyPattern", "optDayOfWeek", "On the");
 			cboWeekIndex = Sized(new WeekIndexComboBox(), "cboWeekIndex", 80);
 			cboWeekday = Sized(new WeekdayComboBox(), "cboWeekday", 100);
 			cboDayOfWeekMonth = Sized(new MonthComboBox(), "cboDayOfWeekMonth", 100);
 			pnlDayOfWeek = CreateRow("pnlDayOfWeek", cboWeekIndex, cboWeekday, CreateLabel("lblOf", "of"), cboDayOfWeekMonth);
 
-			tblPattern = new TableLayoutPanel();
-			tblPattern.SuspendLayout();
 			SuspendLayout();
-			tblPattern.AutoSize = true;
-			tblPattern.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-			tblPattern.ColumnCount = 2;
-			tblPattern.ColumnStyles.Add(new ColumnStyle());
-			tblPattern.ColumnStyles.Add(new ColumnStyle());
-			tblPattern.Controls.Add(optDayOfMonth, 0, 0);
-			tblPattern.Controls.Add(pnlDayOfMonth, 1, 0);
-			tblPattern.Controls.Add(optDayOfWeek, 0, 1);
-			tblPattern.Controls.Add(pnlDayOfWeek, 1, 1);
-			tblPattern.Dock = DockStyle.Top;
-			tblPattern.Name = "tblPattern";
+			tblPattern = CreateOptionTable(optDayOfMonth, pnlDayOfMonth, optDayOfWeek, pnlDayOfWeek);
 			tblPattern.Padding = new Padding(0, 8, 0, 0);
-			tblPattern.RowCount = 2;
-			tblPattern.RowStyles.Add(new RowStyle());
-			tblPattern.RowStyles.Add(new RowStyle());
-
 			Controls.Add(tblPattern);
 			Controls.Add(pnlInterval);
 			Name = "YearlyPatternControl";
-			optDayOfMonth.Checked = true;
-			tblPattern.ResumeLayout(false);
-			tblPattern.PerformLayout();
 			ResumeLayout(false);
 			PerformLayout();
 		}
