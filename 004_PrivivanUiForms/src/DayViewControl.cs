@@ -37,7 +37,7 @@ namespace Privivan.Ui.Forms
 		private DateTime m_dtStartDate = DateTime.Today;
 		private int m_intDaysToShow = 1;
 		private int m_intMinuteTimescale = 30;
-		private int m_intSlotHeight = 20;
+		private readonly int m_intSlotHeight = 20;
 		private DateTime m_dtSelectionStart;
 		private DateTime m_dtSelectionEnd;
 
@@ -196,29 +196,6 @@ namespace Privivan.Ui.Forms
 				if (value != m_intMinuteTimescale)
 				{
 					m_intMinuteTimescale = value;
-					PerformLayout();
-					Invalidate();
-				}
-			}
-		}
-
-		/// <summary>Gets or sets the height of one slot in pixels.</summary>
-		[DefaultValue(20)]
-		public int SlotHeight
-		{
-			get
-			{
-				return m_intSlotHeight;
-			}
-			set
-			{
-				if (value < 1)
-				{
-					throw new ArgumentOutOfRangeException("value", value, "The slot height must be positive.");
-				}
-				if (value != m_intSlotHeight)
-				{
-					m_intSlotHeight = value;
 					PerformLayout();
 					Invalidate();
 				}
