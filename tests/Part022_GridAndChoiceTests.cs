@@ -131,7 +131,6 @@ namespace ImagePrint.Tests
                 objGrid.Rows[0].Selected = true;
 
                 Assert.Equal(new[] { "a", "ccc" }, objGrid.SelectedRows.GetDataBoundItems<string>(EDataBoundItemOptions.Rows));
-                Assert.Equal("a", objGrid.SelectedRows.GetDataBoundItem<string>(EDataBoundItemOptions.None));
                 Assert.Empty(objGrid.SelectedRows.GetDataBoundItems<Control>(EDataBoundItemOptions.None));
                 Assert.Throws<InvalidCastException>(() => objGrid.SelectedRows.GetDataBoundItems<Control>(EDataBoundItemOptions.ValidateType));
             }

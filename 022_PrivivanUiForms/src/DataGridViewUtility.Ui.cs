@@ -127,14 +127,6 @@ namespace Privivan.Ui.Forms
         }
 
         /// <summary>
-        /// The item of the top-most selected row that has one, or the default.
-        /// </summary>
-        public static T GetDataBoundItem<T>(this DataGridViewSelectedRowCollection objRows, EDataBoundItemOptions intOptions = EDataBoundItemOptions.Default)
-        {
-            return DataGridViewUtility.GetDataBoundItems<T>(objRows, intOptions | EDataBoundItemOptions.Rows).FirstOrDefault();
-        }
-
-        /// <summary>
         /// The items bound to the selected rows (see <see cref="EDataBoundItemOptions"/>): in the
         /// order the rows were selected, or with Rows in the order the rows stand in the grid.
         /// </summary>
