@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Privivan;
 using Privivan.Ui.Forms;
-using Privivan.Ui.Forms.PropertyListInternal;
 using Xunit;
 
 namespace ImagePrint.Tests
@@ -32,26 +31,6 @@ namespace ImagePrint.Tests
                 Assert.True(txtBox.Width > intShort);
                 txtBox.Text = "a";
                 Assert.Equal(intShort, txtBox.Width);
-            }
-        }
-
-        private sealed class TestComboBoxButton : ComboBoxButton
-        {
-            public void Down(MouseButtons intButton) => OnMouseDown(new MouseEventArgs(intButton, 1, 1, 1, 0));
-            public void Up() => OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
-        }
-
-        [Fact]
-        public void ComboBoxButtonIsPressedOnlyWhileTheLeftButtonIsDown()
-        {
-            using (var cmdButton = new TestComboBoxButton())
-            {
-                cmdButton.Down(MouseButtons.Right);
-                Assert.False(cmdButton.IsPressed);
-                cmdButton.Down(MouseButtons.Left);
-                Assert.True(cmdButton.IsPressed);
-                cmdButton.Up();
-                Assert.False(cmdButton.IsPressed);
             }
         }
 

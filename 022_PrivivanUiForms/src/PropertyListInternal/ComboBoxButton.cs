@@ -20,15 +20,6 @@ namespace Privivan.Ui.Forms.PropertyListInternal
 			SetStyle(ControlStyles.Selectable, false);
 		}
 
-		/// <summary>Gets whether the button is drawn pressed.</summary>
-		public bool IsPressed
-		{
-			get
-			{
-				return m_bIsPressed;
-			}
-		}
-
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Left)
