@@ -80,13 +80,6 @@ namespace Privivan.Ui.Forms
             }
         }
 
-        /// <summary>The rows shown: object, user and property, a row a use.</summary>
-        [Browsable(false)]
-        public ListView.ListViewItemCollection Items
-        {
-            get { return m_lvwObjects.Items; }
-        }
-
         private void FillList()
         {
             m_lvwObjects.BeginUpdate();
