@@ -112,16 +112,6 @@ namespace Privivan.Ui.Forms
 			}
 		}
 
-		/// <summary>Gets the property edited; null before <see cref="Initialize(object, string)"/>.</summary>
-		[Browsable(false)]
-		public PropertyEntry PropertyEntry
-		{
-			get
-			{
-				return m_objPropertyEntry;
-			}
-		}
-
 		/// <summary>Gets whether the control is bound to a property.</summary>
 		[Browsable(false)]
 		public bool IsInitialized
