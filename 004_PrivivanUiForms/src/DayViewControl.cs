@@ -244,16 +244,6 @@ namespace Privivan.Ui.Forms
 			}
 		}
 
-		/// <summary>Gets the appointments of the shown days, as the last resolve gave them.</summary>
-		[Browsable(false)]
-		public IList<Appointment> Appointments
-		{
-			get
-			{
-				return m_lstAppointments.AsReadOnly();
-			}
-		}
-
 		/// <summary>Gets where each shown appointment is drawn, in unscrolled coordinates.</summary>
 		[Browsable(false)]
 		public Dictionary<Appointment, Appointment.View> AppointmentViews
