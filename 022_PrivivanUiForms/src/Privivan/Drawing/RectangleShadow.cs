@@ -6,10 +6,10 @@ using System.Drawing.Imaging;
 namespace Privivan.Drawing
 {
 	/// <summary>
-	/// Paints a soft shadow inside the edges of a rectangle: a band of <see cref="Size"/> pixels
-	/// fading from the outer edge (alpha <see cref="FromOpacity"/>) to the inner edge (alpha
-	/// <see cref="ToOpacity"/>), with round corners. The options pick the sides, corners and the
-	/// inner fill. The corner images are made once and kept until disposed.
+	/// Paints a soft shadow inside the edges of a rectangle: a band of the given size in pixels
+	/// fading from the outer edge (the from opacity) to the inner edge (the to opacity), with
+	/// round corners. The options pick the sides, corners and the inner fill. The corner images
+	/// are made once and kept until disposed.
 	/// </summary>
 	public class RectangleShadow : DisposableObject
 	{
@@ -37,33 +37,6 @@ namespace Privivan.Drawing
 		private static int ClampAlpha(int intAlpha)
 		{
 			return Math.Max(0, Math.Min(255, intAlpha));
-		}
-
-		/// <summary>Gets the width of the shadow band.</summary>
-		public int Size
-		{
-			get
-			{
-				return m_intSize;
-			}
-		}
-
-		/// <summary>Gets the alpha at the outer edge.</summary>
-		public int FromOpacity
-		{
-			get
-			{
-				return m_crFrom.A;
-			}
-		}
-
-		/// <summary>Gets the alpha at the inner edge and of the fill.</summary>
-		public int ToOpacity
-		{
-			get
-			{
-				return m_crTo.A;
-			}
 		}
 
 		/// <summary>
