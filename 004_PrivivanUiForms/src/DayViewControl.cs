@@ -37,7 +37,7 @@ namespace Privivan.Ui.Forms
 		private DateTime m_dtStartDate = DateTime.Today;
 		private int m_intDaysToShow = 1;
 		private int m_intMinuteTimescale = 30;
-		private int m_intSlotHeight = 20;
+		private readonly int m_intSlotHeight = 20;
 		private DateTime m_dtSelectionStart;
 		private DateTime m_dtSelectionEnd;
 
@@ -202,29 +202,6 @@ namespace Privivan.Ui.Forms
 			}
 		}
 
-		/// <summary>Gets or sets the height of one slot in pixels.</summary>
-		[DefaultValue(20)]
-		public int SlotHeight
-		{
-			get
-			{
-				return m_intSlotHeight;
-			}
-			set
-			{
-				if (value < 1)
-				{
-					throw new ArgumentOutOfRangeException("value", value, "The slot height must be positive.");
-				}
-				if (value != m_intSlotHeight)
-				{
-					m_intSlotHeight = value;
-					PerformLayout();
-					Invalidate();
-				}
-			}
-		}
-
 		/// <summary>Gets or sets the start of the selected time span.</summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -264,16 +241,6 @@ namespace Privivan.Ui.Forms
 			get
 			{
 				return m_lstSelectedItems;
-			}
-		}
-
-		/// <summary>Gets the appointments of the shown days, as the last resolve gave them.</summary>
-		[Browsable(false)]
-		public IList<Appointment> Appointments
-		{
-			get
-			{
-				return m_lstAppointments.AsReadOnly();
 			}
 		}
 
