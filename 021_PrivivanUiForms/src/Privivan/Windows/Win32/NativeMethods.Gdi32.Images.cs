@@ -46,7 +46,6 @@ namespace Privivan.Windows.Win32
 		public enum DIB_COLORS : uint
 		{
 			DIB_RGB_COLORS = 0,
-			DIB_PAL_COLORS = 1
 		}
 
 		[DllImport("gdi32.dll")]

@@ -143,11 +143,6 @@ namespace Privivan.Windows.Win32
 		public enum STOCKOBJECT
 		{
 			WHITE_BRUSH = 0,
-			LTGRAY_BRUSH = 1,
-			GRAY_BRUSH = 2,
-			DKGRAY_BRUSH = 3,
-			BLACK_BRUSH = 4,
-			NULL_BRUSH = 5
 		}
 
 		[DllImport("gdi32.dll")]
@@ -163,20 +158,7 @@ namespace Privivan.Windows.Win32
 		/// <summary>GetObjectType results.</summary>
 		public enum OBJ : uint
 		{
-			PEN = 1,
-			BRUSH = 2,
-			DC = 3,
 			METADC = 4,
-			PAL = 5,
-			FONT = 6,
-			BITMAP = 7,
-			REGION = 8,
-			METAFILE = 9,
-			MEMDC = 10,
-			EXTPEN = 11,
-			ENHMETADC = 12,
-			ENHMETAFILE = 13,
-			COLORSPACE = 14
 		}
 
 		[DllImport("gdi32.dll")]
@@ -189,11 +171,7 @@ namespace Privivan.Windows.Win32
 		/// <summary>PatBlt raster operations.</summary>
 		public enum PATBLT_ROP : uint
 		{
-			PATCOPY = 0x00F00021,
 			PATINVERT = 0x005A0049,
-			DSTINVERT = 0x00550009,
-			BLACKNESS = 0x00000042,
-			WHITENESS = 0x00FF0062
 		}
 
 		[DllImport("gdi32.dll", EntryPoint = "PatBlt")]
@@ -222,7 +200,6 @@ namespace Privivan.Windows.Win32
 			RAISEDOUTER = 0x0001,
 			SUNKENOUTER = 0x0002,
 			RAISEDINNER = 0x0004,
-			SUNKENINNER = 0x0008
 		}
 
 		/// <summary>DrawEdge border flags.</summary>
@@ -245,10 +222,7 @@ namespace Privivan.Windows.Win32
 			/// <summary>BF_DIAGONAL, written for an edge that ends at the bottom.</summary>
 			EXTBOTTOM = DIAGONAL,
 			MIDDLE = 0x0800,
-			SOFT = 0x1000,
-			ADJUST = 0x2000,
 			FLAT = 0x4000,
-			MONO = 0x8000
 		}
 
 		[DllImport("user32.dll", EntryPoint = "DrawEdge")]
@@ -286,16 +260,7 @@ namespace Privivan.Windows.Win32
 		public enum MM
 		{
 			TEXT = 1,
-			LOMETRIC = 2,
-			HIMETRIC = 3,
-			LOENGLISH = 4,
-			HIENGLISH = 5,
-			TWIPS = 6,
-			ISOTROPIC = 7,
 			ANISOTROPIC = 8,
-			MM_TEXT = TEXT,
-			MM_HIMETRIC = HIMETRIC,
-			MM_ISOTROPIC = ISOTROPIC,
 			MM_ANISOTROPIC = ANISOTROPIC
 		}
 
@@ -343,7 +308,6 @@ namespace Privivan.Windows.Win32
 		/// <summary>Graphics modes.</summary>
 		public enum GM
 		{
-			COMPATIBLE = 1,
 			ADVANCED = 2
 		}
 
@@ -406,17 +370,12 @@ namespace Privivan.Windows.Win32
 		{
 			AND = 1,
 			OR = 2,
-			XOR = 3,
-			DIFF = 4,
 			COPY = 5
 		}
 
 		/// <summary>Region function results.</summary>
 		public enum REGION_RESULT
 		{
-			ERROR = 0,
-			NULLREGION = 1,
-			SIMPLEREGION = 2,
 			COMPLEXREGION = 3
 		}
 

@@ -33,11 +33,8 @@ namespace Privivan.Windows.Win32
 		[Flags]
 		public enum DROPEFFECT : uint
 		{
-			NONE = 0,
 			COPY = 1,
-			MOVE = 2,
 			LINK = 4,
-			SCROLL = 0x80000000
 		}
 
 		/// <summary>IDropTarget as OLE calls it (the Ole prefix keeps it apart from System.Windows.Forms.IDropTarget).</summary>
@@ -134,16 +131,11 @@ namespace Privivan.Windows.Win32
 		[Flags]
 		public enum FD : uint
 		{
-			FD_CLSID = 0x00000001,
-			FD_SIZEPOINT = 0x00000002,
 			FD_ATTRIBUTES = 0x00000004,
 			FD_CREATETIME = 0x00000008,
 			FD_ACCESSTIME = 0x00000010,
 			FD_WRITESTIME = 0x00000020,
 			FD_FILESIZE = 0x00000040,
-			FD_PROGRESSUI = 0x00004000,
-			FD_LINKUI = 0x00008000,
-			FD_UNICODE = 0x80000000
 		}
 
 		/// <summary>FILEDESCRIPTORA, one file of CFSTR_FILEDESCRIPTORA.</summary>
@@ -524,12 +516,10 @@ namespace Privivan.Windows.Win32
 		public enum PSF : uint
 		{
 			SHOWHELP = 0x00000001,
-			SELECTPASTE = 0x00000002,
 			/// <summary>PSF_SELECTPASTELINK: the Paste Link button is checked.</summary>
 			CHECKDISPLAYASLINK = 0x00000004,
 			CHECKDISPLAYASICON = 0x00000008,
 			DISABLEDISPLAYASICON = 0x00000010,
-			HIDECHANGEICON = 0x00000020,
 			STAYONCLIPBOARDCHANGE = 0x00000040,
 			NOREFRESHDATAOBJECT = 0x00000080
 		}
@@ -539,10 +529,6 @@ namespace Privivan.Windows.Win32
 		public enum OLEUIPASTEFLAG : uint
 		{
 			OLEUIPASTE_PASTEONLY = 0,
-			OLEUIPASTE_LINKTYPE1 = 1,
-			OLEUIPASTE_PASTE = 512,
-			OLEUIPASTE_LINKANYTYPE = 1024,
-			OLEUIPASTE_ENABLEICON = 2048
 		}
 
 		/// <summary>Results of the OLE UI dialogs.</summary>

@@ -16,13 +16,8 @@ namespace Privivan.Windows.Win32
 			STGM_READ = 0x00000000,
 			STGM_WRITE = 0x00000001,
 			STGM_READWRITE = 0x00000002,
-			STGM_SHARE_DENY_NONE = 0x00000040,
-			STGM_SHARE_DENY_READ = 0x00000030,
-			STGM_SHARE_DENY_WRITE = 0x00000020,
 			STGM_SHARE_EXCLUSIVE = 0x00000010,
 			STGM_CREATE = 0x00001000,
-			STGM_TRANSACTED = 0x00010000,
-			STGM_DELETEONRELEASE = 0x04000000
 		}
 
 		/// <summary>STGC commit conditions.</summary>
@@ -30,10 +25,6 @@ namespace Privivan.Windows.Win32
 		public enum STGC : uint
 		{
 			DEFAULT = 0,
-			OVERWRITE = 1,
-			ONLYIFCURRENT = 2,
-			DANGEROUSLYCOMMITMERELYTODISKCACHE = 4,
-			CONSOLIDATE = 8
 		}
 
 		/// <summary>IStream, with failures raised as exceptions.</summary>

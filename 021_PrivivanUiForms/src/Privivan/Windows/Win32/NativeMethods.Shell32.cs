@@ -10,10 +10,7 @@ namespace Privivan.Windows.Win32
 		/// <summary>CSIDL folder identifiers.</summary>
 		public enum CSIDL
 		{
-			CSIDL_DESKTOP = 0x0000,
-			CSIDL_CONTROLS = 0x0003,
 			CSIDL_PRINTERS = 0x0004,
-			CSIDL_PERSONAL = 0x0005
 		}
 
 		/// <summary>IID_IShellFolder, passed by reference to IShellFolder.BindToObject.</summary>
@@ -66,14 +63,10 @@ namespace Privivan.Windows.Win32
 		{
 			LARGEICON = 0x000000000,
 			SMALLICON = 0x000000001,
-			OPENICON = 0x000000002,
 			PIDL = 0x000000008,
 			USEFILEATTRIBUTES = 0x000000010,
 			ADDOVERLAYS = 0x000000020,
 			ICON = 0x000000100,
-			DISPLAYNAME = 0x000000200,
-			TYPENAME = 0x000000400,
-			SYSICONINDEX = 0x000004000
 		}
 
 		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
@@ -94,15 +87,8 @@ namespace Privivan.Windows.Win32
 		/// <summary>SHSTOCKICONID, the stock icons of the shell.</summary>
 		public enum SHSTOCKICONID
 		{
-			SIID_DOCNOASSOC = 0,
-			SIID_DOCASSOC = 1,
-			SIID_APPLICATION = 2,
-			SIID_FOLDER = 3,
 			SIID_PRINTER = 16,
-			SIID_PRINTERNET = 50,
 			SIID_PRINTERFAX = 52,
-			SIID_PRINTERFAXNET = 53,
-			SIID_PRINTERFILE = 54
 		}
 
 		#endregion
