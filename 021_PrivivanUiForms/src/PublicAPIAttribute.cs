@@ -12,13 +12,5 @@ namespace Privivan.Ui.Forms
         public PublicAPIAttribute()
         {
         }
-
-        /// <summary>A note on the intended use.</summary>
-        public PublicAPIAttribute(string strComment)
-        {
-            Comment = strComment;
-        }
-
-        public string Comment { get; private set; }
     }
 }

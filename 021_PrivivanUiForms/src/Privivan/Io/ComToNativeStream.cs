@@ -23,8 +23,6 @@ namespace Privivan.Io
         /// <summary>The COM stream.</summary>
         public Win32.IStream ComStream => m_objComStream ?? throw new ObjectDisposedException(GetType().Name);
 
-        public EComStreamOptions Options => m_intOptions;
-
         private bool HasOption(EComStreamOptions intOption) => (m_intOptions & intOption) == intOption;
 
         public override bool CanRead => m_objComStream != null && (HasOption(EComStreamOptions.AllowRead) || !HasOption(EComStreamOptions.AllowWrite));

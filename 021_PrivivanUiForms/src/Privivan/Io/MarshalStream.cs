@@ -19,8 +19,6 @@ namespace Privivan.Io
             m_intOptions = intOptions;
         }
 
-        public EMarshalStreamOptions Options => m_intOptions;
-
         protected override void Dispose(bool bDisposing)
         {
             base.Dispose(bDisposing);
