@@ -73,9 +73,6 @@ namespace Privivan.Ui.Forms
             }
         }
 
-        /// <summary>The values changed since the last update.</summary>
-        public EProgressStateChangedOptions Changed => m_intChanged;
-
         private void SetValue(ref int intField, int intValue, EProgressStateChangedOptions intOption)
         {
             if (intField != intValue)
