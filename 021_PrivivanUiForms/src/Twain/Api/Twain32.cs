@@ -75,16 +75,11 @@ namespace Privivan.Ui.Forms.Twain.Api
             Identity = 0x0003,
             Parent = 0x0004,
             PendingXfers = 0x0005,
-            SetupMemXfer = 0x0006,
-            SetupFileXfer = 0x0007,
             Status = 0x0008,
             UserInterface = 0x0009,
-            XferGroup = 0x000A,
             ImageInfo = 0x0101,
             ImageLayout = 0x0102,
-            ImageMemXfer = 0x0103,
             ImageNativeXfer = 0x0104,
-            ImageFileXfer = 0x0105
         }
 
         /// <summary>MSG_* messages.</summary>
@@ -98,7 +93,6 @@ namespace Privivan.Ui.Forms.Twain.Api
             GetNext = 0x0005,
             Set = 0x0006,
             Reset = 0x0007,
-            QuerySupport = 0x0008,
             XferReady = 0x0101,
             CloseDSRequest = 0x0102,
             CloseDSOK = 0x0103,
@@ -110,7 +104,6 @@ namespace Privivan.Ui.Forms.Twain.Api
             UserSelect = 0x0403,
             DisableDS = 0x0501,
             EnableDS = 0x0502,
-            EnableDSUIOnly = 0x0503,
             ProcessEvent = 0x0601,
             EndXfer = 0x0701
         }
