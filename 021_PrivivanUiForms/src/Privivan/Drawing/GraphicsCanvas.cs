@@ -52,9 +52,6 @@ namespace Privivan.Drawing
         /// <summary>The graphics to draw on the canvas.</summary>
         public Graphics Graphics => m_objGraphics;
 
-        /// <summary>The bitmap of the canvas.</summary>
-        public Bitmap Bitmap => m_objBitmap;
-
         /// <summary>
         /// A memory device context with a GDI copy of the canvas (alpha kept, as layered windows
         /// take it) selected; it follows the canvas content as of the last ended drawing session.
