@@ -137,10 +137,12 @@ namespace ImagePrint.Tests
 		[Fact]
 		public void SynchronizeInvokeObjectWithoutContextRunsOnTheCaller()
 		{
+			// Made on a thread without a synchronization context (xunit puts its own back after the test).
+			System.Threading.SynchronizationContext.SetSynchronizationContext(null);
 			SynchronizeInvokeObject objInvoke = new SynchronizeInvokeObject();
 			Func<int, int> objDouble = i => i * 2;
 
-			// A test thread has no synchronization context, so nothing needs marshalling.
+			// Nothing needs marshalling.
 			Assert.False(objInvoke.InvokeRequired);
 			Assert.Equal(8, objInvoke.Invoke(objDouble, new object[] { 4 }));
 			IAsyncResult objResult = objInvoke.BeginInvoke(objDouble, new object[] { 5 });
