@@ -25,12 +25,28 @@ namespace ImagePrint.Tests
 		public void ServiceCreatesLoadsAndClosesTheMainForm()
 		{
 			UseTheProgramAsEntryAssembly();
+			// The test host's arguments are the program's command line here: the first is reported
+			// as an unknown verb in a message box, which is closed, and a new document is opened.
+			var lstDialogs = new System.Collections.Generic.List<string>();
+			using (var objCloser = new Timer { Interval = 100 })
 			using (var objService = new BritetecUiService())
 			using (MainForm objForm = objService.CreateInstance<MainForm>())
 			{
+				objCloser.Tick += (s, e) =>
+				{
+					foreach (Form objOpen in new System.Collections.ArrayList(Application.OpenForms))
+						if (objOpen.Modal)
+						{
+							lstDialogs.Add(objOpen.Text);
+							objOpen.Close();
+						}
+				};
+				objCloser.Start();
 				objForm.Show();
 				Application.DoEvents();
 
+				Assert.Equal(new[] { Privivan.ApplicationUtility.Title + " - Open" }, lstDialogs);
+				Assert.True(objService.HasDocument);
 				objForm.Close();
 				Assert.True(objForm.IsDisposed);
 			}

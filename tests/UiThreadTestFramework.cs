@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
@@ -38,10 +39,20 @@ namespace ImagePrint.Tests
 			{
 				Thread objThread = new Thread(() =>
 				{
-					var objContext = new WindowsFormsSynchronizationContext();
-					SynchronizationContext.SetSynchronizationContext(objContext);
 					using (var objRunner = new XunitTestAssemblyRunner(this.TestAssembly, colTestCases, this.DiagnosticMessageSink, objExecutionSink, objOptions))
 					{
+						WindowsFormsSynchronizationContext objContext;
+						try
+						{
+							objContext = new WindowsFormsSynchronizationContext();
+						}
+						catch (TypeInitializationException)
+						{
+							// No display: the tests run without a loop, and those that need one fail.
+							objRunner.RunAsync().Wait();
+							return;
+						}
+						SynchronizationContext.SetSynchronizationContext(objContext);
 						Task objRun = objRunner.RunAsync();
 						objRun.ContinueWith(objTask => objContext.Post(objState => Application.ExitThread(), null));
 						// A test that calls Application.Exit ends the loop early: it is started again.
