@@ -25,8 +25,12 @@ namespace ImagePrint.Tests
 		public void ServiceCreatesLoadsAndClosesTheMainForm()
 		{
 			UseTheProgramAsEntryAssembly();
+			// The user was asked for a store rating before, so closing asks for a coffee instead.
+			Privivan.Ui.Forms.WindowsApplicationUtility.SetUserRegistryValue<bool>(Privivan.Api.Microsoft.Store.MicrosoftStoreService.RateAndReviewPromptedFieldName, true);
+			BuyMeACoffeeUtility.ShouldShowDialog = true;
 			// The test host's arguments are the program's command line here: the first is reported
 			// as an unknown verb in a message box, which is closed, and a new document is opened.
+			// Each modal dialog is closed as it shows.
 			var lstDialogs = new System.Collections.Generic.List<string>();
 			using (var objCloser = new Timer { Interval = 100 })
 			using (var objService = new BritetecUiService())
@@ -47,7 +51,9 @@ namespace ImagePrint.Tests
 
 				Assert.Equal(new[] { Privivan.ApplicationUtility.Title + " - Open" }, lstDialogs);
 				Assert.True(objService.HasDocument);
+
 				objForm.Close();
+				Assert.Equal("Buy me a Coffee", lstDialogs[1]);
 				Assert.True(objForm.IsDisposed);
 			}
 		}
