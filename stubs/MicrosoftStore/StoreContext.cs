@@ -1,6 +1,6 @@
 // Stand-in for the Microsoft Store (Windows.Services.Store), a billing host that cannot be had here.
-// It answers as an unpaid trial: the licence is an active trial and a rating request is never
-// completed. Only a test's own call to SetLicense may change what it answers.
+// It answers as an unpaid trial: the licence is an active trial, and a rating request ends as if the
+// user closed the store window. Only a test's own call to SetLicense may change what it answers.
 using System.Threading.Tasks;
 
 namespace Windows.Services.Store
