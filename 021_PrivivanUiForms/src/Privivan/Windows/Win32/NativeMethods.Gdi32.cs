@@ -30,9 +30,6 @@ namespace Privivan.Windows.Win32
 			SCALINGFACTORX = 114
 		}
 
-		[DllImport("gdi32.dll")]
-		public static extern int GetDeviceCaps(IntPtr hdc, DeviceCap nIndex);
-
 		/// <summary>The horizontal resolution of the device context in dots per inch.</summary>
 		public static int GetDpiX(IntPtr hdc)
 		{
@@ -114,19 +111,6 @@ namespace Privivan.Windows.Win32
 		{
 			return GetHdcEx(objGraphics, intOptions, out _);
 		}
-
-		[DllImport("gdi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-		public static extern IntPtr CreateDC(string lpszDriver, string lpszDevice, string lpszOutput, IntPtr lpInitData);
-
-		[DllImport("gdi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-		public static extern IntPtr CreateIC(string lpszDriver, string lpszDevice, string lpszOutput, IntPtr lpInitData);
-
-		[DllImport("gdi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-		public static extern IntPtr ResetDC(IntPtr hdc, IntPtr lpInitData);
-
-		[DllImport("gdi32.dll")]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		public static extern bool DeleteDC(IntPtr hdc);
 
 		[DllImport("gdi32.dll")]
 		public static extern int SaveDC(IntPtr hdc);

@@ -19,21 +19,8 @@ namespace Privivan.Windows.Win32
 			DEFAULT = MOVEABLE | ZEROINIT
 		}
 
-		[DllImport("kernel32.dll", SetLastError = true)]
-		public static extern IntPtr GlobalAlloc(GMEM uFlags, UIntPtr dwBytes);
-
-		[DllImport("kernel32.dll", SetLastError = true)]
-		public static extern IntPtr GlobalLock(IntPtr hMem);
-
-		[DllImport("kernel32.dll", SetLastError = true)]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		public static extern bool GlobalUnlock(IntPtr hMem);
-
 		[DllImport("kernel32.dll", EntryPoint = "GlobalSize", SetLastError = true)]
 		private static extern UIntPtr GlobalSizeNative(IntPtr hMem);
-
-		[DllImport("kernel32.dll", SetLastError = true)]
-		public static extern IntPtr GlobalFree(IntPtr hMem);
 
 		/// <summary>The size in bytes of the global memory block.</summary>
 		public static long GlobalSize(IntPtr hMem)

@@ -224,14 +224,6 @@ namespace Privivan.Windows.Win32
 			public PRINTER_ACCESS DesiredAccess;
 		}
 
-		[DllImport("winspool.drv", EntryPoint = "OpenPrinterW", CharSet = CharSet.Unicode, SetLastError = true)]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		private static extern bool OpenPrinterNative(string pPrinterName, out IntPtr phPrinter, ref PRINTER_DEFAULTS pDefault);
-
-		[DllImport("winspool.drv", SetLastError = true)]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		public static extern bool ClosePrinter(IntPtr hPrinter);
-
 		/// <summary>Opens the printer with the access; the caller closes it with ClosePrinter. A failure throws Win32Exception.</summary>
 		public static IntPtr OpenPrinter(string strPrinterName, PRINTER_ACCESS intAccess)
 		{
@@ -242,10 +234,6 @@ namespace Privivan.Windows.Win32
 			}
 			return hPrinter;
 		}
-
-		[DllImport("winspool.drv", EntryPoint = "GetPrinterW", CharSet = CharSet.Unicode, SetLastError = true)]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		private static extern bool GetPrinterNative(IntPtr hPrinter, int dwLevel, IntPtr pPrinter, int cbBuf, out int pcbNeeded);
 
 		/// <summary>The PRINTER_INFO_n structure of the level for the printer.</summary>
 		public static T GetPrinterInfo<T>(string strPrinterName, int intLevel) where T : struct
@@ -317,9 +305,6 @@ namespace Privivan.Windows.Win32
 		private const int DM_IN_PROMPT = 4;
 		private const int DM_IN_BUFFER = 8;
 		private const int IDOK = 1;
-
-		[DllImport("winspool.drv", EntryPoint = "DocumentPropertiesW", CharSet = CharSet.Unicode, SetLastError = true)]
-		private static extern int DocumentProperties(IntPtr hWnd, IntPtr hPrinter, string pDeviceName, IntPtr pDevModeOutput, IntPtr pDevModeInput, int fMode);
 
 		/// <summary>The printer's default device mode in new global memory; the caller frees it with FreeDevMode.</summary>
 		public static IntPtr GetPrinterHDevMode(string strPrinterName)
@@ -413,9 +398,6 @@ namespace Privivan.Windows.Win32
 
 		public const short DC_MAXEXTENT = 5;
 
-		[DllImport("winspool.drv", EntryPoint = "DeviceCapabilitiesW", CharSet = CharSet.Unicode, SetLastError = true)]
-		public static extern int DeviceCapabilities(string pDevice, string pPort, short fwCapability, IntPtr pOutput, IntPtr pDevMode);
-
 		/// <summary>Whether the printer takes paper of a custom size: its driver reports a maximum paper extent.</summary>
 		public static bool SupportsCustomPaperSizes(string strPrinterName, string strPortName)
 		{
@@ -497,21 +479,6 @@ namespace Privivan.Windows.Win32
 			public string lpszDatatype;
 			public int fwType;
 		}
-
-		[DllImport("gdi32.dll", EntryPoint = "StartDocW", CharSet = CharSet.Unicode, SetLastError = true)]
-		public static extern int StartDoc(IntPtr hdc, ref DOCINFOW lpdi);
-
-		[DllImport("gdi32.dll", SetLastError = true)]
-		public static extern int EndDoc(IntPtr hdc);
-
-		[DllImport("gdi32.dll", SetLastError = true)]
-		public static extern int AbortDoc(IntPtr hdc);
-
-		[DllImport("gdi32.dll", SetLastError = true)]
-		public static extern int StartPage(IntPtr hdc);
-
-		[DllImport("gdi32.dll", SetLastError = true)]
-		public static extern int EndPage(IntPtr hdc);
 
 		#endregion
 	}
