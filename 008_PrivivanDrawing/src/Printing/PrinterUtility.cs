@@ -161,10 +161,31 @@ namespace Privivan.Drawing.Printing
 			{
 				PaperSize objPaperSize = objPaperSizes[intI];
 				objResult.AddReadOnly(new PrinterPaperSizeF(objPaperSize.PaperName, objPaperSize.Width, objPaperSize.Height,
-					EScaleUnit.HundredthsPerInch, (PaperKind)objPaperSize.RawKind));
+					EScaleUnit.HundredthsPerInch, GetPaperKind(objPaperSize)));
 			}
 
 			return objResult;
+		}
+
+		/// <summary>
+		/// The kind of the printer's paper. Mono's CUPS printing cuts the points a printer states
+		/// down to whole hundredths of an inch and lists standard papers such as A4 (826 x 1169) as
+		/// Custom; such a paper takes the kind of the standard printer paper it is within a
+		/// hundredth of an inch of.
+		/// </summary>
+		internal static PaperKind GetPaperKind(PaperSize objPaperSize)
+		{
+			if (objPaperSize.Kind == PaperKind.Custom)
+			{
+				foreach (StandardPaperSizeF objStandardPaperSize in StandardPaperSizeF.StandardPrinterPaperSizes)
+				{
+					SizeF szSize = objStandardPaperSize.ConvertTo(EScaleUnit.HundredthsPerInch, null);
+					if (Math.Abs(szSize.Width - objPaperSize.Width) <= 1 && Math.Abs(szSize.Height - objPaperSize.Height) <= 1)
+						return objStandardPaperSize.RawKind;
+				}
+			}
+
+			return (PaperKind)objPaperSize.RawKind;
 		}
 
 		public static PrinterPaperSourceCollection GetPaperSources(string strPrinterName, string strPortName)
