@@ -100,6 +100,16 @@ namespace Privivan.Diagram.Forms
 			}
 		}
 
+		/// <summary>
+		/// Builds the preview of the document once the dialog is on the screen (its progress
+		/// dialog needs an owner that is shown).
+		/// </summary>
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			objPreviewControl.UpdatePreview();
+		}
+
 		private void cmdPrint_Click(object sender, EventArgs e)
 		{
 			cmdPrint.Enabled = false;
