@@ -116,7 +116,13 @@ public sealed class ShadowForm : Form
     /// <inheritdoc />
     protected override void OnParentChanged(EventArgs e)
     {
-        throw new NotSupportedException();
+        // Only a move into a control is rejected: Mono's Form takes an owned form out of its owner
+        // through Controls.Remove, which leaves the shadow without a parent, as it always is.
+        if (base.Parent != null)
+        {
+            throw new NotSupportedException();
+        }
+        base.OnParentChanged(e);
     }
 
     /// <inheritdoc />
