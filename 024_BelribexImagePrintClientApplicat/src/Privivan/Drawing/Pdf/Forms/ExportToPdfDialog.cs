@@ -46,7 +46,7 @@ namespace Privivan.Drawing.Pdf.Forms
 				strFileName = objSaveFileDialog.FileName;
 			}
 
-			using (PdfRenderDocumentController objController = new PdfRenderDocumentController())
+			using (PdfRenderDocumentController objController = new PdfRenderDocumentController { ImageFormat = EImageFormat.EmfPlus })
 			{
 				using (RenderDocumentControllerProgressDialog objProgressDialog = new RenderDocumentControllerProgressDialog(objController, objDocument,
 					"Exporting page {page_index}\r\nof the document '{file_name}' to PDF..."))
