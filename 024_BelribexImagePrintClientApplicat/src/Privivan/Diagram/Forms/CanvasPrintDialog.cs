@@ -56,6 +56,7 @@ namespace Privivan.Diagram.Forms
 			//
 			// objPreviewControl
 			//
+			this.objPreviewControl.AutoZoomType = EAutoZoomType.Page;
 			this.objPreviewControl.Dock = DockStyle.Fill;
 			this.objPreviewControl.Name = "objPreviewControl";
 			//
@@ -87,13 +88,14 @@ namespace Privivan.Diagram.Forms
 
 		/// <summary>
 		/// Shows the dialog for the document, with the tool strip drawn by the UI service's
-		/// renderer. Returns OK when the document was printed.
+		/// renderer and the preview on its UI manager. Returns OK when the document was printed.
 		/// </summary>
 		public static DialogResult Open(IWin32Window objOwner, UiService objUiService, IPrintDocument objDocument)
 		{
 			using (CanvasPrintDialog objDialog = new CanvasPrintDialog())
 			{
 				objDialog.tsTop.Renderer = objUiService.ToolStripTransparentRenderer;
+				objDialog.objPreviewControl.UIManager = objUiService.UIManager;
 				objDialog.PrintDocument = objDocument;
 
 				return objDialog.ShowDialog(objOwner);
