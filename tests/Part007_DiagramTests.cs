@@ -355,5 +355,51 @@ namespace ImagePrint.Tests
 				Assert.Equal(20f, objShape.Location.Y, 2);
 			}
 		}
+
+		[Fact]
+		public void TheImageToolPlacesEachPictureSeenAtItsSizeAndTheDragSizesTheFirst()
+		{
+			using (Fixture objFixture = new Fixture())
+			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			{
+				// The program's page and its item layer take drops.
+				objFixture.Page.PaperSize = PaperSizeF.A4;
+				objFixture.Page.AllowDrop = objFixture.Layer.AllowDrop = true;
+				objFixture.Page.GridSize = new SizeF(2f, 2f);
+				objControl.CreateControl();
+				objControl.Document = objFixture.Document;
+				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
+				objControl.PerformLayout();
+				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+
+				Belribex.ImagePrint.Client.Data.BritetecImageToolboxItem objTool = new Belribex.ImagePrint.Client.Data.BritetecImageToolboxItem();
+				objTool.SelectedImages.Add(new Bitmap(400, 300));
+				objTool.SelectedImages.Add(new Bitmap(300, 400));
+				objControl.SelectedTool = objTool;
+
+				Point pntDown, pntUp;
+				using (Graphics objGraphics = objControl.CreateGraphics())
+				{
+					GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
+					pntDown = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(20f, 20f)));
+					pntUp = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(60f, 50f)));
+				}
+				objControl.Mouse("down", MouseButtons.Left, pntDown);
+				objControl.Mouse("move", MouseButtons.Left, pntUp);
+				objControl.Mouse("up", MouseButtons.Left, pntUp);
+
+				// Both pictures are painted (none stays hidden), the second one a tool's offset away.
+				IShape[] arrShapes = objFixture.Layer.Shapes.Cast<IShape>().ToArray();
+				Assert.Equal(2, arrShapes.Length);
+				Assert.False(objPageView.HasSystemHiddenShapes);
+				Assert.NotEqual(arrShapes[0].Location, arrShapes[1].Location);
+				// The drag sets the first picture's bounds, in the picture's own aspect ratio.
+				Assert.Equal(4f / 3f, arrShapes[0].Size.Width / arrShapes[0].Size.Height, 2);
+				Assert.True(arrShapes[0].Size.Width > 30f);
+				// The second one takes its size from its picture, not the one pixel it was made with.
+				Assert.Equal(3f / 4f, arrShapes[1].Size.Width / arrShapes[1].Size.Height, 2);
+				Assert.True(arrShapes[1].Size.Height > 30f);
+			}
+		}
 	}
 }

@@ -24,12 +24,12 @@ namespace Belribex.ImagePrint.Client.Data
 		}
 
 		/// <summary>
-		/// Toolbox loading keeps the bounds already set, while AddImages passes true to fit the
-		/// size to the image.
+		/// Toolbox loading fits the almost empty new shape to the image, as AddImages does; the
+		/// location already set is kept, and a drag then sets the first shape's bounds.
 		/// </summary>
 		protected override void LoadImageShapeInstance(ShapePageView objPageView, IImageShape objShape, Image objImage)
 		{
-			LoadShape(objPageView, objShape, objImage, false);
+			LoadShape(objPageView, objShape, objImage, true);
 		}
 
 		public static void LoadShape(ShapePageView objPageView, IShape objShape, Image objImage, bool bAdjustSize)

@@ -98,8 +98,9 @@ namespace Privivan.Diagram.Shapes.Tools
 
                     LoadShapeStateCollection objResult = new LoadShapeStateCollection();
 
-                    // Shapes are created at the origin. Each one is moved to the snapped click
-                    // point later, once its drop target is known.
+                    // Shapes are created about the origin. Each one is moved by the snapped click
+                    // point later, once its drop target is known, so a tool's offsets between
+                    // several new shapes stay.
                     if (TryCreateShapeInstances(objPageView, objUIManager, PointF.Empty, objResult))
                     {
                         // Selection-changed notifications are held back while the loop clears and
@@ -134,7 +135,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
                                         objPage.SnapToGrid(ref pntLocation);
 
-                                        objShape.Location = pntLocation;
+                                        objShape.Location = PointUtility.OffsetF(pntLocation, objShape.Location.X, objShape.Location.Y);
 
                                         using (var objCurrentView = objCurrentDropTarget.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Add))
                                             objCurrentView.Add(objShape);
@@ -144,6 +145,8 @@ namespace Privivan.Diagram.Shapes.Tools
                                         LoadShapeInstance(objPageView, objUIManager, objLoadState);
                                         objPageView.SelectedShapes.Select(objUIManager, objShape, true);
                                     }
+
+                                    objPageView.SystemHiddenShapes.Remove(objShape);
                                 }
                             }
 

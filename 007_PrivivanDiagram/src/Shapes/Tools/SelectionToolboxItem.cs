@@ -45,6 +45,7 @@ namespace Privivan.Diagram.Shapes.Tools
 		private ShapeDragHandleDescriptor m_objDragHandle;
 		private RectangleF m_rcDragHandleStartBounds;
 		private float m_fltDragHandleStartRotation;
+		private SizeF m_szDragHandleAspectRatio;
 		private UITransaction m_objTransaction;
 		private RectangleF? m_rcSelectionRectangle;
 		private Dictionary<IShape, PointF> m_objMoveStartLocations;
@@ -177,6 +178,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			m_objDragHandle = objDragHandle;
 			m_rcDragHandleStartBounds = objDragHandle.Shape.Bounds;
 			m_fltDragHandleStartRotation = objDragHandle.Shape.Rotation;
+			m_szDragHandleAspectRatio = objDragHandle.Shape.Designer.GetAspectRatioSize(objDragHandle.Options);
 			objPageView.DragHandleInternal = objDragHandle;
 			this.SetMouseCapture(objPageView, true);
 		}
@@ -331,7 +333,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
 			IShapeDesigner objDesigner = objShape.Designer;
 			if (objDesigner.ShouldLockAspectRatio(m_objDragHandle.Options) || objShape.LockAspectRatio || objPageView.ShouldLockAspectRatio)
-				rcNew = KeepAspectRatioInternal(objHandle, rcStart, rcNew);
+				rcNew = KeepAspectRatioInternal(objHandle, rcStart, m_szDragHandleAspectRatio, rcNew);
 
 			if (objDesigner.AllowNegativeSize == false)
 			{
@@ -382,22 +384,23 @@ namespace Privivan.Diagram.Shapes.Tools
 		}
 
 		/// <summary>
-		/// Keeps the start's aspect ratio: the larger relative change wins, and the side opposite
-		/// the handle stays where it was.
+		/// Keeps the aspect ratio the designer gives (the start's size for most shapes, the picture's
+		/// for a new image): the larger relative change wins, and the side opposite the handle stays
+		/// where it was.
 		/// </summary>
-		internal static RectangleF KeepAspectRatioInternal(object objHandle, RectangleF rcStart, RectangleF rcNew)
+		internal static RectangleF KeepAspectRatioInternal(object objHandle, RectangleF rcStart, SizeF szAspectRatio, RectangleF rcNew)
 		{
-			if (rcStart.Width == 0f || rcStart.Height == 0f)
+			if (szAspectRatio.Width == 0f || szAspectRatio.Height == 0f)
 				return rcNew;
 
 			bool bMovesX = objHandle != ShapeDesigner.TopCenterHandle && objHandle != ShapeDesigner.BottomCenterHandle;
 			bool bMovesY = objHandle != ShapeDesigner.MiddleLeftHandle && objHandle != ShapeDesigner.MiddleRightHandle;
-			float fltScaleX = rcNew.Width / rcStart.Width;
-			float fltScaleY = rcNew.Height / rcStart.Height;
+			float fltScaleX = rcNew.Width / szAspectRatio.Width;
+			float fltScaleY = rcNew.Height / szAspectRatio.Height;
 			float fltScale = !bMovesY ? fltScaleX : (!bMovesX ? fltScaleY : (Math.Abs(fltScaleX) > Math.Abs(fltScaleY) ? fltScaleX : fltScaleY));
 
-			float fltWidth = rcStart.Width * fltScale;
-			float fltHeight = rcStart.Height * fltScale;
+			float fltWidth = szAspectRatio.Width * fltScale;
+			float fltHeight = szAspectRatio.Height * fltScale;
 			bool bAnchorRight = objHandle == ShapeDesigner.TopLeftHandle || objHandle == ShapeDesigner.MiddleLeftHandle || objHandle == ShapeDesigner.BottomLeftHandle;
 			bool bAnchorBottom = objHandle == ShapeDesigner.TopLeftHandle || objHandle == ShapeDesigner.TopCenterHandle || objHandle == ShapeDesigner.TopRightHandle;
 			float fltX = bAnchorRight ? rcStart.Right - fltWidth : rcStart.Left;
