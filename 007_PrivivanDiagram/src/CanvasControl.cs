@@ -490,10 +490,14 @@ namespace Privivan.Diagram
 		}
 
 		/// <summary>
-		/// Zooms in (positive) or out (negative) by percentage points.
+		/// Zooms in (positive) or out (negative) by percentage points, once for each repeat and
+		/// once when the button is released; the press itself (Begin) does not zoom.
 		/// </summary>
 		public void ZoomIncrement(int intIncrement, ToolStripAutoRepeatButtonRepeatClickEventArgs e)
 		{
+			if (e.Reason != EScrollValueReason.Scroll && e.Reason != EScrollValueReason.End)
+				return;
+
 			float fltPercent = (float)Math.Round(m_fltZoomFactor * 100f) + intIncrement;
 			this.Zoom(EAutoZoomType.Manual, fltPercent / 100f, EZoomOptions.None);
 		}

@@ -1163,7 +1163,7 @@ namespace Privivan.Diagram
 
 		/// <summary>Paints background of page.</summary>
 		/// <param name="e">Event arguments.</param>
-		/// <remarks>Paints white rectangle and black border round page.</remarks>
+		/// <remarks>Paints white rectangle and black border round page, and the page margins when the document shows them.</remarks>
 		protected virtual void OnPaintBackground(CanvasElementPaintEventArgs e, in RectangleF rcPageBoundsInScaleUnits)
 		{
 			Graphics objGraphics = e.Graphics;
@@ -1187,6 +1187,14 @@ namespace Privivan.Diagram
 			RectangleF rcBorder = rcPageBoundsInScaleUnits;
 			using(Pen objPen = new Pen(Color.Black, fltPenWidth))
 				GraphicsExtension.DrawRectangle(objGraphics, objPen, ref rcBorder);
+
+			// The page margins are drawn as a dashed guide line when the document shows them.
+			if(this.Document != null && this.Document.ShowPageMargins)
+			{
+				RectangleF rcMargins = RectangleUtility.DeflateF(rcPageBoundsInScaleUnits, this.GetPaperMargins(this.Orientation));
+				using(Pen objPen = new Pen(Color.Gray, fltPenWidth) { DashStyle = DashStyle.Dash })
+					GraphicsExtension.DrawRectangle(objGraphics, objPen, ref rcMargins);
+			}
 			objGraphics.SmoothingMode = intSmoothingMode;
 		}
 

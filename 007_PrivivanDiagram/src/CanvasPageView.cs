@@ -19,6 +19,7 @@ namespace Privivan.Diagram
 		private ICanvasControl m_objCanvasControl;
 		private CanvasPage m_objPage;
 		private IVisualElement m_objMouseCaptureItem;
+		private CanvasPageGrid m_objGrid;
 		#endregion
 
 		#region Init
@@ -98,6 +99,14 @@ namespace Privivan.Diagram
 				CanvasDocument objDocument = m_objPage.Document;
 				return objDocument != null && objDocument.ShowGrid;
 			}
+		}
+
+		/// <summary>
+		/// Gets the grid painted over the page background, created on first use.
+		/// </summary>
+		public CanvasPageGrid Grid
+		{
+			get { return m_objGrid ?? (m_objGrid = new ScaleUnitCanvasPageGrid(this)); }
 		}
 		#endregion
 
@@ -469,8 +478,8 @@ namespace Privivan.Diagram
 		#region Paint
 		/// <summary>
 		/// Paints the page into rcPageBoundsInScaleUnits of a graphics that is already in page
-		/// units: the background, the page and its visible layers from the lowest to the topmost,
-		/// then what is drawn over them, as intViewOptions says.
+		/// units: the background and the grid, the page and its visible layers from the lowest to
+		/// the topmost, then what is drawn over them, as intViewOptions says.
 		/// </summary>
 		public void Draw(ControlDrawingContext objDrawing, RectangleF rcPageBoundsInScaleUnits, ECanvasPageViewPaintOptions intViewOptions, ECanvasElementPaintOptions intPaintOptions)
 		{
@@ -481,7 +490,10 @@ namespace Privivan.Diagram
 			objPage.EnsureLayoutUpdated(e);
 
 			if ((intViewOptions & ECanvasPageViewPaintOptions.Background) == ECanvasPageViewPaintOptions.Background)
+			{
 				objPage.FireOnPaintBackground(e, rcPageBoundsInScaleUnits);
+				this.Grid.OnPaint(objDrawing, in rcPageBoundsInScaleUnits);
+			}
 
 			if ((intViewOptions & ECanvasPageViewPaintOptions.Paint) == ECanvasPageViewPaintOptions.Paint)
 			{
@@ -591,6 +603,8 @@ namespace Privivan.Diagram
 			if (this.IsDisposed == false && bIsDisposing)
 			{
 				m_objMouseCaptureItem = null;
+				m_objGrid?.Dispose();
+				m_objGrid = null;
 				m_objCanvasControl = null;
 				m_objPage = null;
 			}

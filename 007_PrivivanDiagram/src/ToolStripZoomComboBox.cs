@@ -332,6 +332,20 @@ namespace Privivan.Diagram
             base.OnSelectedIndexChanged(e);
         }
 
+        /// <summary>
+        /// Mono's tool strip hands Enter to ProcessDialogKey only in its menu keyboard mode; there
+        /// the key comes down to the combo box, which hands it on. Windows takes Enter before it.
+        /// </summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+            {
+                e.Handled = this.ProcessDialogKey(e.KeyData);
+            }
+
+            base.OnKeyDown(e);
+        }
+
         protected override bool ProcessDialogKey(Keys intKeyData)
         {
             if ((intKeyData & Keys.KeyCode) == Keys.Enter)
