@@ -124,13 +124,9 @@ namespace Belribex.ImagePrint.Client.Application
 
                     if (!string.IsNullOrWhiteSpace(strVerb))
                     {
-                        // The argument is lowercased only to compare it with "/p". The path is
-                        // passed to File.Exists in lowercase, which matters only on a file system
-                        // that is case-sensitive.
-                        strVerb = strVerb.ToLowerInvariant();
-
-                        // The print verb is not handled.
-                        if (strVerb != "/p")
+                        // The print verb is not handled. The argument is lowercased only to
+                        // compare it with "/p"; the path keeps its case.
+                        if (strVerb.ToLowerInvariant() != "/p")
                         {
                             // Consider as file name.
                             string strFileName = strVerb;

@@ -175,10 +175,10 @@ namespace Privivan.Diagram.Shapes
 					SizeF val = page.MeasureStringInScaleUnits(graphics, value, font, stringFormat);
 					graphics.TextRenderingHint = textRenderingHint;
 					Matrix2D matrix2D = default(Matrix2D);
-					// Rotating by -15 degrees about the text's top-right corner; the transformed
-					// size is the extent the tilted text needs.
+					// Rotating by -15 degrees about the text's top-right corner; the bounds of the
+					// turned text rectangle are the extent the tilted text needs.
 					matrix2D.RotateAtPrepend(angle, val.Width, 0f);
-					SizeF sizeF = matrix2D.TransformSizeF(val);
+					SizeF sizeF = matrix2D.TransformRectangleF(new RectangleF(PointF.Empty, val)).Size;
 					GraphicsDpiProvider graphicsDpiProvider = new GraphicsDpiProvider(graphics);
 					sizeF.Width += ScaleUnitUtility.Convert(0.25f, EScaleUnit.Inch, page.Unit, graphicsDpiProvider);
 					sizeF.Height += ScaleUnitUtility.Convert(0.25f, EScaleUnit.Inch, page.Unit, graphicsDpiProvider);
