@@ -602,12 +602,22 @@ namespace Privivan.Diagram
 			UIManager objUIManager = UIManagerUtility.GetRequiredUIManager(m_objPageView);
 			using (UITransaction objTransaction = objUIManager.CreateTransaction("Delete"))
 			{
-				this.Select(objUIManager, this.Where(objShape => objShapes.Contains(objShape) == false).ToList(), false);
-				foreach (IShape objShape in objShapes)
+				// The selection change is told once the shapes are gone, so that its listeners
+				// count the page without them.
+				m_objPageView.SuspendSelectedShapesChangedEvent();
+				try
 				{
-					ICanvasElement objParent = objShape.Parent;
-					if (objParent != null)
-						objParent.Children.Remove(objShape);
+					this.Select(objUIManager, this.Where(objShape => objShapes.Contains(objShape) == false).ToList(), false);
+					foreach (IShape objShape in objShapes)
+					{
+						ICanvasElement objParent = objShape.Parent;
+						if (objParent != null)
+							objParent.Children.Remove(objShape);
+					}
+				}
+				finally
+				{
+					m_objPageView.ResumeSelectedShapesChangedEvent(true);
 				}
 				objTransaction.Commit();
 			}

@@ -863,6 +863,7 @@ namespace Belribex.ImagePrint.Client.Application
                     if (bResult)
                     {
                         UpdateDiagramMenus();
+                        UpdateSelectedItemsTextInternal(objCanvasControl.SelectedShapes);
                         UpdateMenusInternal(false);
                         UpdateWindowTextInternal();
                     }
@@ -939,6 +940,7 @@ namespace Belribex.ImagePrint.Client.Application
                     if (bResult)
                     {
                         UpdateDiagramMenus();
+                        UpdateSelectedItemsTextInternal(objCanvasControl.SelectedShapes);
                         UpdateMenusInternal(false);
                         UpdateWindowTextInternal();
                     }
