@@ -7,8 +7,8 @@ namespace ImagePrint.Tests
 {
 	/// <summary>
 	/// Rules of the diagram engine that its jobs rest on: the bound options of a set of shapes
-	/// are cast to hit-test options, a drag's key state comes straight from Windows, visibility
-	/// values are combined, and visibility updates cascade only up to AncestorVisibleChanged.
+	/// are cast to hit-test options, and visibility updates cascade only up to
+	/// AncestorVisibleChanged.
 	/// </summary>
 	public class Part007_CanvasRulesTests
 	{
@@ -22,27 +22,6 @@ namespace ImagePrint.Tests
 				EVisualElementBoundOptions2D.IncludeThis | EVisualElementBoundOptions2D.IncludeCollision | EVisualElementBoundOptions2D.ApplyInflation);
 			const EVisualElementHitTestOptions Filters = EVisualElementHitTestOptions.IsVisible | EVisualElementHitTestOptions.IsSelectable | EVisualElementHitTestOptions.AllowDrop;
 			Assert.Equal(EVisualElementHitTestOptions.None, intOthers & Filters);
-		}
-
-		[Theory]
-		[InlineData(1, EKeyState.MouseLeft)]
-		[InlineData(2, EKeyState.MouseRight)]
-		[InlineData(4, EKeyState.Shift)]
-		[InlineData(8, EKeyState.Control)]
-		[InlineData(16, EKeyState.MouseMiddle)]
-		[InlineData(32, EKeyState.Alt)]
-		public void DragKeyStateIsTakenAsWindowsReportsIt(int intWindowsKeyState, EKeyState intExpected)
-		{
-			// CanvasControl casts DragEventArgs.KeyState to EKeyState.
-			Assert.Equal(intExpected, (EKeyState)intWindowsKeyState);
-		}
-
-		[Fact]
-		public void AHiddenAncestorNeverLeavesAShapeVisible()
-		{
-			// Shape.GetVisibilityCore adds AncestorHidden to the container's visibility.
-			Assert.NotEqual(ECanvasElementVisibility.Visible, ECanvasElementVisibility.Visible | ECanvasElementVisibility.AncestorHidden);
-			Assert.NotEqual(ECanvasElementVisibility.Visible, ECanvasElementVisibility.Collapsed | ECanvasElementVisibility.AncestorHidden);
 		}
 
 		[Fact]

@@ -12,7 +12,7 @@ namespace ImagePrint.Tests
 		/// The program reads its company, product and version from its entry assembly, which a test
 		/// host does not have: they are filled in from the program's assembly, as its start does.
 		/// </summary>
-		private static void UseTheProgramAsEntryAssembly()
+		internal static void UseTheProgramAsEntryAssembly()
 		{
 			System.Reflection.Assembly objProgram = typeof(MainForm).Assembly;
 			System.Reflection.BindingFlags intFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;

@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Belribex.ImagePrint.Client.Application;
+using Belribex.ImagePrint.Client.Data;
+using Privivan.Diagram;
+using Privivan.Diagram.Shapes;
+using Privivan.Drawing;
+using Privivan.Ui;
+using Privivan.Ui.Forms;
+using Xunit;
+
+namespace ImagePrint.Tests
+{
+	/// <summary>
+	/// A trial page shows its "Trial" mark, and the selection count the main window shows after a
+	/// Delete is taken from the page without the deleted shapes.
+	/// </summary>
+	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
+	public class Issue24_TrialMarkAndSelectionCountTests
+	{
+		private sealed class TestItemsLayer : ItemsShapePageLayer
+		{
+		}
+
+		private sealed class TestCanvasControl : ShapeCanvasControl
+		{
+			public void PaintTo(Graphics objGraphics)
+			{
+				objGraphics.PageUnit = GraphicsUnit.Pixel;
+				objGraphics.SetClip(this.ClientRectangle);
+				using (ControlDrawingContext objContext = this.CreateControlDrawingContext(objGraphics))
+					this.OnPaintControl(objContext);
+			}
+		}
+
+		private static TestItemsLayer AddPage(UIManager objUIManager, ShapeDocument objDocument)
+		{
+			objUIManager.InitializeObject(objDocument);
+			ShapePage objPage = new ShapePage { PaperSize = PaperSizeF.A4 };
+			objUIManager.InitializeObject(objPage);
+			objDocument.Pages.Add(objPage);
+			TestItemsLayer objLayer = new TestItemsLayer();
+			objUIManager.InitializeObject(objLayer);
+			objPage.Layers.Add(objLayer);
+			return objLayer;
+		}
+
+		[Fact]
+		public void TheTrialMarkIsPaintedOnThePaper()
+		{
+			using (UIManager objUIManager = new UIManager())
+			using (ShapeDocument objDocument = new ShapeDocument())
+			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			using (Bitmap objBitmap = new Bitmap(600, 500))
+			using (Graphics objGraphics = Graphics.FromImage(objBitmap))
+			{
+				AddPage(objUIManager, objDocument);
+				WatermarkShapePageLayer objWatermark = new WatermarkShapePageLayer();
+				objUIManager.InitializeObject(objWatermark);
+				objDocument.Pages[0].Layers.Add(objWatermark);
+				objControl.CreateControl();
+				objControl.Document = objDocument;
+				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
+				objControl.PerformLayout();
+
+				objControl.PaintTo(objGraphics);
+				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+				Rectangle rcPaper = Rectangle.Round(objPageView.PageToClient(new GraphicsDpiProvider(objGraphics), new RectangleF(PointF.Empty, objPageView.Page.Size)));
+				int intMarked = 0;
+				for (int y = rcPaper.Top + 2; y < rcPaper.Bottom - 2; y += 2)
+					for (int x = rcPaper.Left + 2; x < rcPaper.Right - 2; x += 2)
+						if (objBitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
+							intMarked++;
+				Assert.True(intMarked > 100, intMarked + " marked pixels on the paper");
+			}
+		}
+
+		[Fact]
+		public void DeletingOneOfTwoShapesTellsTheSelectionWithTheOtherLeft()
+		{
+			using (UIManager objUIManager = new UIManager())
+			using (ShapeDocument objDocument = new ShapeDocument())
+			using (ShapeCanvasControl objControl = new ShapeCanvasControl())
+			{
+				TestItemsLayer objLayer = AddPage(objUIManager, objDocument);
+				RectangleShape objFirst = new RectangleShape();
+				RectangleShape objSecond = new RectangleShape();
+				objUIManager.InitializeObject(objFirst);
+				objUIManager.InitializeObject(objSecond);
+				objLayer.Shapes.Add(objFirst);
+				objLayer.Shapes.Add(objSecond);
+				objControl.UIManager = objUIManager;
+				objControl.Document = objDocument;
+				objControl.SelectedShapes.Select(objUIManager, objSecond, false);
+
+				// As the main window's status text: "selected of selectable".
+				List<string> lstTold = new List<string>();
+				objControl.SelectedShapesChanged += (s, e) => lstTold.Add(e.SelectedShapes.Count + " of " + objControl.SelectedPage.GetSelectableItemCount());
+				objControl.SelectedShapes.Delete();
+
+				Assert.Equal(new[] { "0 of 1" }, lstTold);
+			}
+		}
+	}
+
+	[Collection("Store")]
+	public class Issue24_NewPageCountTests
+	{
+		[Fact]
+		public void FileNewTellsTheCountOfTheNewPage()
+		{
+			Part024_StartTests.UseTheProgramAsEntryAssembly();
+			BuyMeACoffeeUtility.ShouldShowDialog = false;
+			// Each modal dialog is answered No as it shows: the unknown verb of the test host's
+			// command line, and the prompt to save the changes before the new page.
+			using (var objCloser = new Timer { Interval = 100 })
+			using (var objService = new BritetecUiService())
+			using (MainForm objForm = objService.CreateInstance<MainForm>())
+			{
+				objCloser.Tick += (s, e) =>
+				{
+					foreach (Form objOpen in new System.Collections.ArrayList(Application.OpenForms))
+						if (objOpen.Modal)
+							objOpen.DialogResult = DialogResult.No;
+				};
+				objCloser.Start();
+				objForm.Show();
+				Application.DoEvents();
+				System.Reflection.BindingFlags intFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+				ToolStripItem objStatus = (ToolStripItem)typeof(MainForm).GetField("lblSelectedItems", intFlags).GetValue(objForm);
+
+				((ToolStripItem)typeof(MainForm).GetField("mnuMain_Insert_Tiles", intFlags).GetValue(objForm)).PerformClick();
+				Assert.Equal("1 of 1 items selected", objStatus.Text);
+				((ToolStripItem)typeof(MainForm).GetField("mnuMain_File_New", intFlags).GetValue(objForm)).PerformClick();
+				Assert.Equal("0 of 0 items selected", objStatus.Text);
+
+				objForm.Close();
+			}
+		}
+	}
+}
