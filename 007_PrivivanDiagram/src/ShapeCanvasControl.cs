@@ -814,7 +814,9 @@ namespace Privivan.Diagram
 		protected override void OnCanvasMouseDown(CanvasElementMouseEventArgs e)
 		{
 			this.SelectedTool.OnMouseDown(e);
-			base.OnCanvasMouseDown(e);
+			// A press that a shape handled (its menu opened) is not the canvas's own press.
+			if (e.Handled == false)
+				base.OnCanvasMouseDown(e);
 		}
 
 		protected override void OnCanvasMouseUp(CanvasElementMouseEventArgs e)

@@ -112,16 +112,49 @@ namespace Privivan.Diagram.Shapes.Tools
 		#endregion
 
 		#region Mouse
+		/// <summary>
+		/// The mouse event of a shape: the location in the shape's coordinates, the page location
+		/// beside it.
+		/// </summary>
+		private static ShapePageMouseEventArgs CreateShapeMouseEventArgsInternal(ShapePageView objPageView, IShape objShape, CanvasElementMouseEventArgs e)
+		{
+			PointF pntShapeLocation = objPageView.Page.PageToElement(objShape, ETransformOptions.None, e.Location);
+			return new ShapePageMouseEventArgs(objShape, objPageView, e.Graphics, e.Button, e.Clicks, e.ControlLocation, e.Location, pntShapeLocation, e.Delta, e.Cursor, EShapeHitTest.Shape, e.Handled);
+		}
+
+		/// <summary>
+		/// A press on a shape goes to the shape, then to the control's ShapeMouseDown.
+		/// </summary>
+		private static void OnShapeMouseDownInternal(ShapePageView objPageView, IShape objShape, CanvasElementMouseEventArgs e)
+		{
+			ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+			((IVisualElement)objShape).OnMouseDown(objShapeArgs);
+			((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseDown(objShapeArgs);
+			e.Handled = objShapeArgs.Handled;
+		}
+
 		public override void OnMouseDown(CanvasElementMouseEventArgs e)
 		{
 			base.OnMouseDown(e);
 
-			if (e.Button != MouseButtons.Left)
-				return;
-
 			ShapePageView objPageView = (ShapePageView)e.PageView;
 			Graphics objGraphics = e.Graphics;
 			UIManager objUIManager = UIManagerUtility.GetRequiredUIManager(objPageView);
+
+			if (e.Button != MouseButtons.Left)
+			{
+				// Another button selects the shape under the mouse unless it is selected already
+				// and tells the shape and the control (a right click opens the shape's menu).
+				IShape objHitShape = HitTestShapeInternal(objPageView, objGraphics, e.Location);
+				if (objHitShape != null)
+				{
+					if (objPageView.SelectedShapes.Contains(objHitShape) == false)
+						objPageView.SelectedShapes.Select(objUIManager, objHitShape, false);
+					OnShapeMouseDownInternal(objPageView, objHitShape, e);
+				}
+				return;
+			}
+
 			m_bHasDragStarted = false;
 
 			ShapeDragHandleDescriptor objHandle;
@@ -152,7 +185,7 @@ namespace Privivan.Diagram.Shapes.Tools
 					objPageView.SelectedShapes.Select(objUIManager, objShape, false);
 				}
 
-				((IVisualElement)objShape).OnMouseDown(e);
+				OnShapeMouseDownInternal(objPageView, objShape, e);
 				m_intDragMode = objShape.Locked ? EDragMode.None : EDragMode.Move;
 			}
 			else
@@ -485,7 +518,12 @@ namespace Privivan.Diagram.Shapes.Tools
 			ShapePageView objPageView = (ShapePageView)e.PageView;
 			IShape objShape = HitTestShapeInternal(objPageView, e.Graphics, e.Location);
 			if (objShape != null)
-				((IVisualElement)objShape).OnMouseClick(e);
+			{
+				ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+				((IVisualElement)objShape).OnMouseClick(objShapeArgs);
+				((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseClick(objShapeArgs);
+				e.Handled = objShapeArgs.Handled;
+			}
 			base.OnMouseClick(e);
 		}
 
@@ -499,7 +537,10 @@ namespace Privivan.Diagram.Shapes.Tools
 			IShape objShape = HitTestShapeInternal(objPageView, e.Graphics, e.Location);
 			if (objShape != null)
 			{
-				((IVisualElement)objShape).OnMouseDoubleClick(e);
+				ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+				((IVisualElement)objShape).OnMouseDoubleClick(objShapeArgs);
+				((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseDoubleClick(objShapeArgs);
+				e.Handled = objShapeArgs.Handled;
 			}
 			else
 			{
