@@ -9,9 +9,10 @@
 //   PrinterSettings gives; a printer handle names an installed printer; a DEVMODE holds the
 //   printer's default page settings, merged with the fields a caller hands in. What
 //   PrinterSettings does not tell (port, driver, comment, location, status) stays empty.
-// - a printer context is a page bitmap at the printer's resolution, the size of the printable
-//   area; its handle is the bitmap graphics' GetHdc(), so Graphics.FromHdc draws into the
-//   bitmap. An information context has a one pixel bitmap and only answers GetDeviceCaps.
+// - a printer context is a page bitmap the size of the printable area, at 96 dpi, the resolution
+//   libgdiplus lays text out at (see HOST_PAGE_DPI); its handle is the bitmap graphics'
+//   GetHdc(), so Graphics.FromHdc draws into the bitmap. An information context has a one pixel
+//   bitmap and only answers GetDeviceCaps.
 // - StartPage clears the page; a page already started stays as it is (GDI keeps a started flag,
 //   so a second StartPage adds no page). EndPage keeps a copy of the page, and EndDoc sends the
 //   pages through a PrintDocument to the printer (a file when the job names one); AbortDoc and
@@ -36,6 +37,14 @@ namespace Privivan.Windows.Win32
 		#region Printers
 
 		private const int SP_ERROR = -1;
+		/// <summary>
+		/// The resolution of a page bitmap. libgdiplus lays text out in pixels as at 96 dpi on any
+		/// bitmap (a 32 point line is as wide at 300 dpi as at 96), and its text layout fails under
+		/// a world scale of more than about 45 pixels a unit (a centimetre at 115 dpi), leaving the
+		/// font broken for the whole process; so a page is drawn at 96 dpi, and the printer's
+		/// resolution goes to CUPS with the job.
+		/// </summary>
+		private const int HOST_PAGE_DPI = 96;
 		private const short DMPAPER_USER = 256;
 
 		private static readonly object s_objPrinterHostLock = new object();
@@ -399,8 +408,8 @@ namespace Privivan.Windows.Win32
 			public bool Apply(DEVMODE objDevMode)
 			{
 				PageSettings objPageSettings = CreateHostPageSettings(Settings, objDevMode);
-				int intDpiX = objDevMode.dmPrintQuality > 0 ? objDevMode.dmPrintQuality : Settings.DefaultPageSettings.PrinterResolution.X;
-				int intDpiY = objDevMode.dmYResolution > 0 ? objDevMode.dmYResolution : intDpiX;
+				int intDpiX = HOST_PAGE_DPI;
+				int intDpiY = HOST_PAGE_DPI;
 				Size szPaper = new Size(objPageSettings.PaperSize.Width * intDpiX / 100, objPageSettings.PaperSize.Height * intDpiY / 100);
 				if (objPageSettings.Landscape)
 				{
@@ -645,6 +654,8 @@ namespace Privivan.Windows.Win32
 					objSettings.PrintToFile = true;
 					objSettings.PrintFileName = objContext.OutputFilename;
 				}
+				// Mono makes the job's surface from the document's page settings.
+				objDocument.DefaultPageSettings = objContext.Pages[0].Value;
 				int intPageIndex = 0;
 				objDocument.QueryPageSettings += (objSender, e) =>
 				{
