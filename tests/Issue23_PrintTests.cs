@@ -1,0 +1,59 @@
+using System.IO;
+using System.Windows.Forms;
+using Belribex.ImagePrint.Client.Application;
+using Belribex.ImagePrint.Client.Data;
+using Privivan.Diagram;
+using Privivan.Drawing.Printing;
+using Xunit;
+
+namespace ImagePrint.Tests
+{
+	/// <summary>
+	/// File > Print: the page goes through the program's print controller to the default printer
+	/// that CUPS serves (the README's cups-pdf queue), here into a file the printer writes.
+	/// </summary>
+	[Collection("Store")]
+	public class Issue23_PrintTests
+	{
+		[Fact]
+		public void PrintingTheNewPageSendsOnePageOfItsPaperToThePrinter()
+		{
+			Part024_StartTests.UseTheProgramAsEntryAssembly();
+			BuyMeACoffeeUtility.ShouldShowDialog = false;
+			string strFilename = Path.Combine(Path.GetTempPath(), "Issue23_PrintTests.ps");
+			File.Delete(strFilename);
+			// The unknown verb of the test host's command line is answered as it shows.
+			using (var objCloser = new Timer { Interval = 100 })
+			using (var objService = new BritetecUiService())
+			using (MainForm objForm = objService.CreateInstance<MainForm>())
+			{
+				objCloser.Tick += (s, e) =>
+				{
+					foreach (Form objOpen in new System.Collections.ArrayList(Application.OpenForms))
+						if (objOpen.Modal)
+							objOpen.DialogResult = DialogResult.No;
+				};
+				objCloser.Start();
+				objForm.Show();
+				Application.DoEvents();
+				System.Reflection.BindingFlags intFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+				((ToolStripItem)typeof(MainForm).GetField("mnuMain_Insert_Tiles", intFlags).GetValue(objForm)).PerformClick();
+				CanvasControl objCanvasControl = (CanvasControl)typeof(MainForm).GetField("objCanvasControl", intFlags).GetValue(objForm);
+
+				// As the print dialog's Print does, to the file the document names.
+				CanvasPagePrintDocument objDocument = objCanvasControl.SelectedPage.PrintDocument;
+				objDocument.OutputSettings.ShouldPrintToFile = true;
+				objDocument.OutputSettings.PrintToFilename = strFilename;
+				using (StandardPrintDocumentController objController = new StandardPrintDocumentController())
+					objController.Print(objDocument);
+				objForm.Close();
+			}
+
+			// One page (a page is started twice, as the controller does it), of the new page's
+			// paper: A4 landscape.
+			string strPostScript = File.ReadAllText(strFilename);
+			Assert.Contains("%%Pages: 1\n", strPostScript);
+			Assert.Contains("%%DocumentMedia: 297x210mm ", strPostScript);
+		}
+	}
+}
