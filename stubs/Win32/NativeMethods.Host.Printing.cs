@@ -1,6 +1,6 @@
 // Stand-in for the Windows print spooler and its printer device contexts, the functions that
-// File > Print reaches: winspool OpenPrinter, ClosePrinter, GetPrinter (levels 2 and 6),
-// DocumentProperties and DeviceCapabilities, and gdi32 CreateDC, CreateIC, ResetDC, DeleteDC,
+// File > Print reaches: winspool OpenPrinter, ClosePrinter, GetPrinter (level 2), DocumentProperties
+// and DeviceCapabilities (DC_FIELDS, DC_SIZE, DC_EXTRA), and gdi32 CreateDC, CreateIC, ResetDC, DeleteDC,
 // GetDeviceCaps, StartDoc, StartPage, EndPage, EndDoc and AbortDoc. Mono has no winspool.drv and
 // its gdi32 (libgdiplus) has none of them, so these members of the project's Win32 class are
 // written here in managed code that hands on to Mono's own printing (System.Drawing.Printing,
@@ -8,7 +8,8 @@
 // - the printers, the default one, their papers, resolutions and settings are those that
 //   PrinterSettings gives; a printer handle names an installed printer; a DEVMODE holds the
 //   printer's default page settings, merged with the fields a caller hands in. What
-//   PrinterSettings does not tell (port, driver, comment, location, status) stays empty.
+//   PrinterSettings does not tell (port, driver, comment, location) stays empty, and there is no
+//   driver dialog to prompt with (nothing in the program asks DocumentProperties for one).
 // - a printer context is a page bitmap the size of the printable area, at 96 dpi, the resolution
 //   libgdiplus lays text out at (see HOST_PAGE_DPI); its handle is the bitmap graphics'
 //   GetHdc(), so Graphics.FromHdc draws into the bitmap. An information context has a one pixel
@@ -27,7 +28,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 using PrinterUtility = Privivan.Drawing.Printing.PrinterUtility;
 
 namespace Privivan.Windows.Win32
@@ -94,8 +94,6 @@ namespace Privivan.Windows.Win32
 						intAttributes |= PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_DEFAULT;
 					}
 					return WriteHostStructure(new PRINTER_INFO_2W { pPrinterName = strPrinterName, Attributes = intAttributes }, pPrinter, cbBuf, out pcbNeeded);
-				case 6:
-					return WriteHostStructure(new PRINTER_INFO_6W(), pPrinter, cbBuf, out pcbNeeded);
 				default:
 					return false;
 			}
@@ -114,20 +112,6 @@ namespace Privivan.Windows.Win32
 			}
 			PrinterSettings objSettings = CreateHostPrinterSettings(strPrinterName);
 			DEVMODE objDevMode = CreateHostDevMode(objSettings, (fMode & DM_IN_BUFFER) == DM_IN_BUFFER ? pDevModeInput : IntPtr.Zero);
-			if ((fMode & DM_IN_PROMPT) == DM_IN_PROMPT)
-			{
-				// The printer's own dialog is Windows Forms' page setup on the settings.
-				PageSettings objPageSettings = CreateHostPageSettings(objSettings, objDevMode);
-				using (PageSetupDialog objDialog = new PageSetupDialog { PageSettings = objPageSettings, AllowMargins = false })
-				{
-					if (objDialog.ShowDialog(Control.FromHandle(hWnd)) != DialogResult.OK)
-					{
-						return 2;
-					}
-				}
-				SetHostPaper(ref objDevMode, objPageSettings.PaperSize);
-				objDevMode.dmOrientation = objPageSettings.Landscape ? DMORIENT.DMORIENT_LANDSCAPE : DMORIENT.DMORIENT_PORTRAIT;
-			}
 			if ((fMode & DM_OUT_BUFFER) == DM_OUT_BUFFER && pDevModeOutput != IntPtr.Zero)
 			{
 				Marshal.StructureToPtr(objDevMode, pDevModeOutput, false);
@@ -150,9 +134,6 @@ namespace Privivan.Windows.Win32
 					return Marshal.SizeOf<DEVMODE>();
 				case DC_EXTRA:
 					return 0;
-				case DC_COLLATE:
-					// CUPS collates the copies of any job.
-					return 1;
 				default:
 					return -1;
 			}
