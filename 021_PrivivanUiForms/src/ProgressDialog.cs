@@ -253,7 +253,15 @@ namespace Privivan.Ui.Forms
 					{
 						using (IProgressState objProgress = this.BeginProgress())
 						{
-							objCallback(objProgress, m_objCancellationTokenSource);
+							// A failure of the work is kept for Execute to show.
+							try
+							{
+								objCallback(objProgress, m_objCancellationTokenSource);
+							}
+							catch (Exception ex)
+							{
+								Exception = ex;
+							}
 						}
 
 						// Setting DialogResult on the UI thread closes the modal dialog, or it
@@ -471,9 +479,9 @@ namespace Privivan.Ui.Forms
 						MessageBox.Show(objOwner, objDialog.Exception.Message, "Execute Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					}
 
-					// True only when neither the cancel button nor Cancel requested cancellation.
-					// Errors caught by the catch below also yield false.
-					return (objDialog.IsCancelledInternal == false);
+					// True only when neither the cancel button nor Cancel requested cancellation
+					// and the work did not fail. Errors caught by the catch below also yield false.
+					return (objDialog.IsCancelledInternal == false && objDialog.Exception == null);
 				}
 			}
 			catch (Exception ex)
