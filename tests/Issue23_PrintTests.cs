@@ -55,5 +55,36 @@ namespace ImagePrint.Tests
 			Assert.Contains("%%Pages: 1\n", strPostScript);
 			Assert.Contains("%%DocumentMedia: 297x210mm ", strPostScript);
 		}
+
+		/// <summary>
+		/// Work that fails in a progress dialog (as a print with no printer does) is told to the
+		/// user, and the dialog does not answer that it was done.
+		/// </summary>
+		[Fact]
+		public void AFailureOfTheWorkIsShownAndNotTakenAsDone()
+		{
+			var lstShown = new System.Collections.Generic.List<string>();
+			using (var objCloser = new Timer { Interval = 100 })
+			using (Form objOwner = new Form())
+			{
+				objCloser.Tick += (s, e) =>
+				{
+					foreach (Form objOpen in new System.Collections.ArrayList(Application.OpenForms))
+						if (objOpen.Modal && objOpen != objOwner)
+						{
+							lstShown.Add(objOpen.Text);
+							objOpen.Close();
+						}
+				};
+				objCloser.Start();
+				objOwner.Show();
+
+				bool bDone = Privivan.Ui.Forms.ProgressDialog.Execute(objOwner, (objProgress, objCancellation) => { throw new System.ArgumentException("Printer is missing!"); },
+					Privivan.Ui.Forms.EProgressDialogOptions.None);
+
+				Assert.False(bDone);
+				Assert.Equal(new[] { "Execute Error" }, lstShown);
+			}
+		}
 	}
 }
