@@ -84,19 +84,17 @@ namespace Privivan.Windows.Win32
 			{
 				return false;
 			}
-			PrinterSettings objSettings = CreateHostPrinterSettings(strPrinterName);
-			switch (dwLevel)
+			if (dwLevel != 2)
 			{
-				case 2:
-					PRINTER_ATTRIBUTE_FLAGS intAttributes = PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_QUEUED | PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_LOCAL;
-					if (objSettings.IsDefaultPrinter)
-					{
-						intAttributes |= PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_DEFAULT;
-					}
-					return WriteHostStructure(new PRINTER_INFO_2W { pPrinterName = strPrinterName, Attributes = intAttributes }, pPrinter, cbBuf, out pcbNeeded);
-				default:
-					return false;
+				return false;
 			}
+			// CUPS queues every job, on a queue of this machine.
+			PRINTER_ATTRIBUTE_FLAGS intAttributes = PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_QUEUED | PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_LOCAL;
+			if (CreateHostPrinterSettings(strPrinterName).IsDefaultPrinter)
+			{
+				intAttributes |= PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_DEFAULT;
+			}
+			return WriteHostStructure(new PRINTER_INFO_2W { pPrinterName = strPrinterName, Attributes = intAttributes }, pPrinter, cbBuf, out pcbNeeded);
 		}
 
 		private static int DocumentProperties(IntPtr hWnd, IntPtr hPrinter, string pDeviceName, IntPtr pDevModeOutput, IntPtr pDevModeInput, int fMode)
@@ -368,8 +366,6 @@ namespace Privivan.Windows.Win32
 			public Bitmap Page;
 			public Graphics PageGraphics;
 			public IntPtr Hdc;
-			public int DpiX;
-			public int DpiY;
 			/// <summary>The paper in pixels, as the orientation turns it.</summary>
 			public Size PaperSize;
 			/// <summary>The hard margins (the offset of the printable area) in pixels.</summary>
@@ -389,12 +385,10 @@ namespace Privivan.Windows.Win32
 			public bool Apply(DEVMODE objDevMode)
 			{
 				PageSettings objPageSettings = CreateHostPageSettings(Settings, objDevMode);
-				int intDpiX = HOST_PAGE_DPI;
-				int intDpiY = HOST_PAGE_DPI;
-				Size szPaper = new Size(objPageSettings.PaperSize.Width * intDpiX / 100, objPageSettings.PaperSize.Height * intDpiY / 100);
+				Size szPaper = new Size(objPageSettings.PaperSize.Width * HOST_PAGE_DPI / 100, objPageSettings.PaperSize.Height * HOST_PAGE_DPI / 100);
 				if (objPageSettings.Landscape)
 				{
-					szPaper = new Size(objPageSettings.PaperSize.Height * intDpiX / 100, objPageSettings.PaperSize.Width * intDpiY / 100);
+					szPaper = new Size(szPaper.Height, szPaper.Width);
 				}
 				if (Page != null && (IsInformation == false) && (szPaper.Width > Page.Width || szPaper.Height > Page.Height))
 				{
@@ -402,10 +396,8 @@ namespace Privivan.Windows.Win32
 				}
 				DevMode = objDevMode;
 				PageSettings = objPageSettings;
-				DpiX = intDpiX;
-				DpiY = intDpiY;
 				PaperSize = szPaper;
-				Offset = new Size((int)(objPageSettings.HardMarginX * intDpiX / 100), (int)(objPageSettings.HardMarginY * intDpiY / 100));
+				Offset = new Size((int)(objPageSettings.HardMarginX * HOST_PAGE_DPI / 100), (int)(objPageSettings.HardMarginY * HOST_PAGE_DPI / 100));
 				return true;
 			}
 		}
@@ -437,7 +429,7 @@ namespace Privivan.Windows.Win32
 			// keeps the handle.
 			int intSide = bIsInformation ? 1 : Math.Max(objContext.PaperSize.Width, objContext.PaperSize.Height);
 			objContext.Page = new Bitmap(intSide, intSide);
-			objContext.Page.SetResolution(objContext.DpiX, objContext.DpiY);
+			objContext.Page.SetResolution(HOST_PAGE_DPI, HOST_PAGE_DPI);
 			objContext.PageGraphics = Graphics.FromImage(objContext.Page);
 			objContext.Hdc = objContext.PageGraphics.GetHdc();
 			lock (s_objPrinterHostLock)
@@ -462,7 +454,6 @@ namespace Privivan.Windows.Win32
 			{
 				return IntPtr.Zero;
 			}
-			objContext.Page.SetResolution(objContext.DpiX, objContext.DpiY);
 			return hdc;
 		}
 
@@ -494,9 +485,8 @@ namespace Privivan.Windows.Win32
 			switch (nIndex)
 			{
 				case DeviceCap.LOGPIXELSX:
-					return objContext.DpiX;
 				case DeviceCap.LOGPIXELSY:
-					return objContext.DpiY;
+					return HOST_PAGE_DPI;
 				case DeviceCap.HorizontalResolution:
 					return objContext.PrintableSize.Width;
 				case DeviceCap.VerticalResolution:
@@ -561,7 +551,7 @@ namespace Privivan.Windows.Win32
 				return SP_ERROR;
 			}
 			Bitmap objPage = objContext.Page.Clone(new Rectangle(Point.Empty, objContext.PrintableSize), objContext.Page.PixelFormat);
-			objPage.SetResolution(objContext.DpiX, objContext.DpiY);
+			objPage.SetResolution(HOST_PAGE_DPI, HOST_PAGE_DPI);
 			objContext.Pages.Add(new KeyValuePair<Bitmap, PageSettings>(objPage, objContext.PageSettings));
 			objContext.IsPageStarted = false;
 			return 1;
