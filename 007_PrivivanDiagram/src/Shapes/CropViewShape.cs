@@ -662,8 +662,8 @@ namespace Privivan.Diagram.Shapes
 					fltBorderWidthInPixels = HANDLE_BORDER_LONG_IN_PIXELS;
 					// Despite the name, this is the long side of the handle bar, 24 pixels
 					// converted to zoomed units; the 6-pixel value gives the bar thickness.
-					fltScaleInMillimeters = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Millimeter, fltBorderWidthInPixels, objDpiProvider);
-					fltLargeHandleDistance = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Millimeter, HANDLE_BORDER_SHORT_IN_PIXELS, objDpiProvider);
+					fltScaleInMillimeters = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, fltBorderWidthInPixels, objDpiProvider);
+					fltLargeHandleDistance = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, HANDLE_BORDER_SHORT_IN_PIXELS, objDpiProvider);
 					// The hit-test passes the distances with the opposite signs to drawing, so the
 					// hit polygon is built with small and large offsets swapped relative to the
 					// drawn bars.
@@ -732,8 +732,8 @@ namespace Privivan.Diagram.Shapes
 
 					objDpiProvider = new GraphicsDpiProvider(objGraphics);
 					fltPenWidth = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Millimeter, 1, objDpiProvider);
-					fltFillHandleWidthInMillimeters = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Millimeter, fltHandleBorderLongInPixels, objDpiProvider);
-					fltFillHandleHeightInMillimeters = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Millimeter, fltHandleBorderShortInPixels, objDpiProvider);
+					fltFillHandleWidthInMillimeters = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, fltHandleBorderLongInPixels, objDpiProvider);
+					fltFillHandleHeightInMillimeters = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, fltHandleBorderShortInPixels, objDpiProvider);
 					fltLargeHandleDistance = -fltFillHandleHeightInMillimeters;
 					fltSmallHandleDistance = fltFillHandleHeightInMillimeters;
 
