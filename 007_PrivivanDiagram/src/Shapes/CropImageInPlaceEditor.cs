@@ -145,9 +145,9 @@ namespace Privivan.Diagram.Shapes
 				UISiteManagerUtility.InitializeObject(objUIManager, m_objCropLayer);
 			}
 
-			// The index is read before the add because the add may shift layer indices. Taking the
-			// shape layer's index places the crop layer in front of or at the shape layer's
-			// position, and a missing shape layer (-1) leaves the default position.
+			// The index is read before the add because the add may shift layer indices. The crop
+			// layer goes just in front of the shape layer (later layers paint over and are hit
+			// before earlier ones), and a missing shape layer leaves the default position.
 			int iIndex = objPage.Layers.IndexOf(ECanvasPageLayerType.Items);
 			using (IChildCollectionView objLayersView = objPage.Layers.CreateDefaultView(EChildCollectionViewMode.Add))
 			{
@@ -156,7 +156,7 @@ namespace Privivan.Diagram.Shapes
 
 			if (iIndex >= 0)
 			{
-				PropertyDescriptorUtility.SetPropertyValue(m_objCropLayer, "Index", iIndex);
+				PropertyDescriptorUtility.SetPropertyValue(m_objCropLayer, "Index", iIndex + 1);
 			}
 
 			if (m_objCropImageShape == null)
