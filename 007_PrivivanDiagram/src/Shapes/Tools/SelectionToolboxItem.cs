@@ -62,14 +62,15 @@ namespace Privivan.Diagram.Shapes.Tools
 		}
 
 		/// <summary>
-		/// Gets the drag handle of a selected shape under the mouse.
+		/// Gets the drag handle of a selected shape under the mouse; the first selected shape answers
+		/// first (the crop frame before the crop image it lies on).
 		/// </summary>
 		private static bool TryHitTestDragHandleInternal(ShapePageView objPageView, Graphics objGraphics, PointF pntPageLocation, out ShapeDragHandleDescriptor objOutHandle)
 		{
 			if (objPageView.HasSelectedShapes)
 			{
 				IShape[] arrSelected = objPageView.SelectedShapes.ToArray();
-				for (int i = arrSelected.Length - 1; i >= 0; i--)
+				for (int i = 0; i < arrSelected.Length; i++)
 				{
 					IShape objShape = arrSelected[i];
 					if (objShape.SupportsDesigner == false || objShape.Locked)
@@ -157,6 +158,11 @@ namespace Privivan.Diagram.Shapes.Tools
 			}
 			else
 			{
+				// A press on no shape goes to the page's layers (the crop layer ends cropping on it).
+				((IVisualElement)objPageView.Page).OnMouseDown(e);
+				if (e.Handled)
+					return;
+
 				if (objPageView.AllowMultiselect == false && objPageView.AllowMultiselectRectangle == false)
 					objPageView.SelectedShapes.ClearSelection(objUIManager);
 
