@@ -1,0 +1,67 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Threading;
+using System.Windows.Forms;
+using Privivan;
+using Privivan.Drawing;
+using Privivan.Drawing.Pdf;
+using Privivan.Drawing.Printing;
+using Privivan.Ui.Forms;
+using Xunit;
+
+namespace ImagePrint.Tests
+{
+    [Collection(WindowsFormsCollection.Name)]
+    public class Issue22_PdfExportTests
+    {
+        private sealed class SlowPageDocument : RenderDocument
+        {
+            public override EScaleUnit Unit => EScaleUnit.Millimeter;
+            public override ScaleUnitRectangleF GetContentBoundsInScaleUnits() => new ScaleUnitRectangleF(0, 0, 100, 100, Unit);
+            public override int GetPageCount(IDpiProvider objDpiProvider) => 1;
+            public override void OnPaintPage(RenderDocumentPaintPageEventArgs e)
+            {
+                // Longer than the half second the progress dialog waits before it shows.
+                Thread.Sleep(800);
+                e.Graphics.FillRectangle(Brushes.Red, 10, 10, 50, 30);
+                base.OnPaintPage(e);
+            }
+        }
+
+        // File > Export > PDF renders the page as EMF+ through the progress dialog (its wait loop,
+        // shown dialog and shadow), before the PDF is written from the metafile. An error box that
+        // shows instead is closed and named.
+        [Fact]
+        public void TheExportRendersThePageAsAMetafileThroughTheProgressDialog()
+        {
+            var objDocument = new SlowPageDocument { PaperSize = PaperSizeF.A4, PaperOrientation = EPaperOrientation.Landscape };
+            var lstErrorBoxes = new List<string>();
+
+            using (var objCloser = new System.Windows.Forms.Timer { Interval = 100 })
+            using (var objOwner = new Form())
+            using (var objController = new PdfRenderDocumentController { ImageFormat = EImageFormat.EmfPlus })
+            using (var objProgressDialog = new RenderDocumentControllerProgressDialog(objController, objDocument, "Exporting page {page_index}"))
+            {
+                objCloser.Tick += (s, e) =>
+                {
+                    foreach (Form objOpen in new ArrayList(Application.OpenForms))
+                        if (objOpen.Modal && objOpen is ProgressDialog == false)
+                        {
+                            lstErrorBoxes.Add(objOpen.Text);
+                            objOpen.Close();
+                        }
+                };
+                objCloser.Start();
+                objOwner.Show();
+
+                bool bRendered = objProgressDialog.Render(objOwner, EProgressDialogOptions.None);
+
+                Assert.Empty(lstErrorBoxes);
+                Assert.True(bRendered);
+                Assert.IsType<Metafile>(Assert.Single(objController.Pages).Image);
+            }
+        }
+    }
+}
