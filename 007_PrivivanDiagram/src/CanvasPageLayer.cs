@@ -64,6 +64,11 @@ namespace Privivan.Diagram
 		}
 
 		/// <summary>
+		/// The layer's client area is its page's: new shapes are placed and kept inside it.
+		/// </summary>
+		public override System.Drawing.RectangleF ClientRectangle => this.Page != null ? this.Page.ClientRectangle : base.ClientRectangle;
+
+		/// <summary>
 		/// The layer measures in the unit of its page.
 		/// </summary>
 		EScaleUnit IScaleUnitProvider.GetUnit()
