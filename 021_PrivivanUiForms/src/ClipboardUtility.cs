@@ -38,6 +38,20 @@ namespace Privivan.Ui.Forms
 
 		#region <<  Members  >>
 
+		/// <summary>
+		/// Initializes OLE on the calling thread and tells whether it is an STA thread. Where
+		/// Windows Forms cannot tell the apartment (OleRequired answers Unknown, as Mono's does),
+		/// the thread's own apartment state answers.
+		/// </summary>
+		private static bool IsSTA()
+		{
+			ApartmentState intState = Application.OleRequired();
+			if (intState == ApartmentState.Unknown)
+				intState = Thread.CurrentThread.GetApartmentState();
+
+			return intState == ApartmentState.STA;
+		}
+
 		public static void Clear()
 		{
 			lock(ClipboardUtility.s_objLock)
@@ -65,7 +79,7 @@ namespace Privivan.Ui.Forms
 		{
 			// OLE clipboard calls need an STA thread. A thread with a message loop that is not STA
 			// is a usage error. A thread without one just gets false.
-			if (Application.OleRequired() != System.Threading.ApartmentState.STA)
+			if (ClipboardUtility.IsSTA() == false)
 			{
 				if (Application.MessageLoop)
 					throw new ThreadStateException("Must be STA!");
@@ -124,7 +138,7 @@ namespace Privivan.Ui.Forms
 		/// </summary>
 		public static void SetDataObject(CustomDataObject objDataObject, bool bShouldCopy=DefaultShouldCopy, int intRetryTimes=kDefaultOleRetryCount, int intRetryDelayInMilliseconds=kDefaultOleRetryDelayInMilliseconds)
 		{
-			if (Application.OleRequired() != System.Threading.ApartmentState.STA)
+			if (ClipboardUtility.IsSTA() == false)
 				throw new ThreadStateException("Must be STA!");
 
 			SerializableDataObject objSerializable = null;
@@ -174,7 +188,7 @@ namespace Privivan.Ui.Forms
 
 		private static Task SetDataObjectAsyncInternal(IDataObject objComDataObject, bool bShouldCopy, System.Windows.Forms.MethodInvoker objCallback)
 		{
-			if(Application.OleRequired() != System.Threading.ApartmentState.STA)
+			if(ClipboardUtility.IsSTA() == false)
 				throw new ThreadStateException("Thread must be STA!");
 
 			// The clipboard calls are marshalled back to the calling thread through this context.
@@ -275,7 +289,7 @@ namespace Privivan.Ui.Forms
 		/// </summary>
 		public static void Flush(int intRetryTimes=kDefaultOleRetryCount, int intRetryDelayInMilliseconds=kDefaultOleRetryDelayInMilliseconds)
 		{
-			if (Application.OleRequired() != System.Threading.ApartmentState.STA)
+			if (ClipboardUtility.IsSTA() == false)
 				throw new ThreadStateException("Must be STA!");
 
 			lock(ClipboardUtility.s_objLock)
@@ -303,7 +317,7 @@ namespace Privivan.Ui.Forms
 		/// <returns></returns>
 		public static bool IsCurrent(ICustomDataObject objDataObject)
 		{
-			if (Application.OleRequired() != System.Threading.ApartmentState.STA)
+			if (ClipboardUtility.IsSTA() == false)
 				throw new ThreadStateException("Thread must be STA!");
 
 			IDataObject objComDataObject = objDataObject as IDataObject;

@@ -11,22 +11,6 @@ namespace Privivan.Windows.Win32
 {
 	public static partial class NativeMethods
 	{
-		#region Clipboard
-
-		[DllImport("ole32.dll")]
-		public static extern int OleGetClipboard([MarshalAs(UnmanagedType.Interface)] out IComDataObject ppDataObj);
-
-		[DllImport("ole32.dll")]
-		public static extern int OleSetClipboard([MarshalAs(UnmanagedType.Interface)] IComDataObject pDataObj);
-
-		[DllImport("ole32.dll")]
-		public static extern int OleFlushClipboard();
-
-		[DllImport("ole32.dll")]
-		public static extern int OleIsCurrentClipboard([MarshalAs(UnmanagedType.Interface)] IComDataObject pDataObj);
-
-		#endregion
-
 		#region Drag and drop
 
 		/// <summary>DROPEFFECT values, the same bits as System.Windows.Forms.DragDropEffects.</summary>
