@@ -919,7 +919,19 @@ namespace Privivan.Ui.Forms
 		object IDataObject.GetData( string strFormat )
 		{
             DataObjectFormatSerializer objSerializer = DataObjectFormatSerializerUtility.GetStandardSerializer( strFormat );
-            return CustomDataObjectUtility.GetData( this, strFormat, objSerializer );
+            // The framework reads every format it lists and sees present (Local and Remote), so
+            // the read covers both scopes, not only the Local one of TryGetData.
+            lock ( m_objLock )
+            {
+                EnsureLoadedInternal( ECustomDataObjectScope.Local | ECustomDataObjectScope.Remote );
+
+                if ( m_objStore != null && m_objStore.TryGetData( this, strFormat, DefaultGetDataIndex, objSerializer, ECustomDataObjectScope.Local | ECustomDataObjectScope.Remote, out object objData ) )
+                {
+                    return objData;
+                }
+            }
+
+            throw new ArgumentOutOfRangeException( "strFormat" );
         }
 
         /// <summary>

@@ -1,12 +1,13 @@
 // Stand-in for the ole32 clipboard functions (OleSetClipboard, OleGetClipboard, OleFlushClipboard,
 // OleIsCurrentClipboard) that ClipboardUtility calls. Mono has no ole32.dll, so these members of
 // the project's Win32 class are written here in managed code and hand on to Windows Forms' own
-// clipboard, which Mono keeps on the X clipboard (the CLIPBOARD selection). As OLE does, the data
-// object that the program places stays the clipboard's data until it is flushed or another program
-// takes the clipboard, and OleGetClipboard hands it back while it is. Data of another program comes
-// through Windows Forms' clipboard into a data object of the program's own; Mono's reads only text
-// from it, so a bitmap (an image/png target, as image programs offer it) is read from the X
-// selection here. The X selection is asked through libX11 on a connection of its own.
+// clipboard, which Mono keeps on the X clipboard (the CLIPBOARD selection). The data object that
+// the program places is rendered into Windows Forms data (each format's data) and stays the
+// clipboard's until another program takes the clipboard; OleGetClipboard hands the clipboard's data
+// to the program in a data object of its own, as OLE hands a reader the rendered data. Data of
+// another program comes through Windows Forms' clipboard; Mono's reads only text from it, so a
+// bitmap (an image/png target, as image programs offer it) is read from the X selection here. The
+// X selection is asked through libX11 on a connection of its own.
 using System;
 using System.Drawing;
 using System.IO;
@@ -28,6 +29,7 @@ namespace Privivan.Windows.Win32
 
 		private static readonly object s_objClipboardLock = new object();
 		private static IComDataObject s_objClipboardDataObject;
+		private static System.Windows.Forms.IDataObject s_objClipboardData;
 		private static IntPtr s_hClipboardOwner;
 		private static IntPtr s_hXDisplay;
 		private static IntPtr s_hXWindow;
@@ -36,6 +38,7 @@ namespace Privivan.Windows.Win32
 		{
 			lock (s_objClipboardLock)
 			{
+				System.Windows.Forms.IDataObject objData = pDataObj == null ? null : GetRenderedData(pDataObj);
 				try
 				{
 					if (pDataObj == null)
@@ -44,7 +47,7 @@ namespace Privivan.Windows.Win32
 					}
 					else
 					{
-						Clipboard.SetDataObject(pDataObj, false);
+						Clipboard.SetDataObject((object)objData ?? pDataObj, false);
 					}
 				}
 				catch (ExternalException)
@@ -52,36 +55,35 @@ namespace Privivan.Windows.Win32
 					return CLIPBRD_E_CANT_OPEN;
 				}
 				s_objClipboardDataObject = pDataObj;
+				s_objClipboardData = objData;
+				// A round trip on Windows Forms' own X connection (the pointer query) sends its
+				// request for the selection, so that the owner read here is the new one.
+				Point pntMouse = Control.MousePosition;
 				s_hClipboardOwner = GetXClipboardOwner();
 				return S_OK;
 			}
 		}
 
 		/// <summary>
-		/// The data object this program placed, while it still owns the clipboard; else what the
-		/// clipboard holds, as a data object over Windows Forms' clipboard data.
+		/// A new data object of the program's own with what the clipboard holds: while this program
+		/// owns the clipboard, the data its data object rendered (as OLE hands a reader the remote
+		/// form of the data); else what Windows Forms' clipboard and the X clipboard give.
 		/// </summary>
 		public static int OleGetClipboard(out IComDataObject ppDataObj)
 		{
 			lock (s_objClipboardLock)
 			{
 				IntPtr hOwner = GetXClipboardOwner();
-				if (s_objClipboardDataObject != null && hOwner == s_hClipboardOwner)
-				{
-					ppDataObj = s_objClipboardDataObject;
-					return S_OK;
-				}
-
-				// Windows Forms' clipboard reads the X clipboard as text, so it is asked only when the
-				// owner offers text (or is this program), and a bitmap is read here.
 				CustomDataObject objDataObject = new CustomDataObject(new LocalDataStore(ECustomDataObjectSource.OleClipboard));
 				System.Windows.Forms.IDataObject objData = null;
 				if (hOwner == s_hClipboardOwner)
 				{
-					objData = hOwner == IntPtr.Zero ? null : Clipboard.GetDataObject();
+					objData = s_objClipboardData ?? (hOwner == IntPtr.Zero ? null : Clipboard.GetDataObject());
 				}
 				else
 				{
+					// Windows Forms' clipboard reads the X clipboard as text, so it is asked only
+					// when the owner offers text, and a bitmap is read here.
 					IntPtr[] arrTargets = GetXClipboardTargets();
 					if (Array.IndexOf(arrTargets, XInternAtom(s_hXDisplay, "UTF8_STRING", false)) >= 0 || Array.IndexOf(arrTargets, X_ATOM_STRING) >= 0)
 					{
@@ -107,8 +109,39 @@ namespace Privivan.Windows.Win32
 		}
 
 		/// <summary>
-		/// Windows Forms' clipboard took the data of each format when the object was placed, so
-		/// flushing only lets go of the object.
+		/// OLE renders a format only when a reader asks for it, Windows Forms' clipboard takes the
+		/// data of every format at once, so it is rendered here: a format that cannot be rendered
+		/// here (a metafile, of which libgdiplus records little) is left out rather than failing the
+		/// whole copy. A data object that is not a Windows Forms one gives none.
+		/// </summary>
+		private static System.Windows.Forms.IDataObject GetRenderedData(IComDataObject pDataObj)
+		{
+			System.Windows.Forms.IDataObject objData = pDataObj as System.Windows.Forms.IDataObject;
+			if (objData == null)
+			{
+				return null;
+			}
+			DataObject objRendered = new DataObject();
+			foreach (string strFormat in objData.GetFormats())
+			{
+				try
+				{
+					object objFormatData = objData.GetData(strFormat);
+					if (objFormatData != null)
+					{
+						objRendered.SetData(strFormat, objFormatData);
+					}
+				}
+				catch (ArgumentException)
+				{
+				}
+			}
+			return objRendered;
+		}
+
+		/// <summary>
+		/// The data was rendered when the object was placed, so flushing only lets go of the
+		/// object; the rendered data stays the clipboard's.
 		/// </summary>
 		public static int OleFlushClipboard()
 		{

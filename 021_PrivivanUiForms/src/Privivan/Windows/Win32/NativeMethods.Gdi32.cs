@@ -30,9 +30,6 @@ namespace Privivan.Windows.Win32
 			SCALINGFACTORX = 114
 		}
 
-		[DllImport("gdi32.dll")]
-		public static extern int GetDeviceCaps(IntPtr hdc, DeviceCap nIndex);
-
 		/// <summary>The horizontal resolution of the device context in dots per inch.</summary>
 		public static int GetDpiX(IntPtr hdc)
 		{

@@ -1,0 +1,70 @@
+// Stand-in for the Windows device-context functions that reading the screen resolution reaches
+// (user32 GetDC and ReleaseDC, gdi32 GetDeviceCaps), as copying shapes to the clipboard renders
+// them for the screen. Mono has no user32.dll or gdi32.dll, so these members of the project's Win32
+// class are written here in managed code over System.Drawing: a device context is a Graphics of
+// the window (of the screen for the zero window), kept under a handle until it is released, and
+// its capabilities are those the Graphics tells, the resolution; other capabilities (of printers)
+// are not known here.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+
+namespace Privivan.Windows.Win32
+{
+	public static partial class NativeMethods
+	{
+		private static readonly Dictionary<IntPtr, Graphics> s_objDeviceContexts = new Dictionary<IntPtr, Graphics>();
+
+		public static IntPtr GetDC(IntPtr hWnd)
+		{
+			// The Graphics' own HDC would keep it busy, so the handle is one of this table.
+			Graphics objGraphics = Graphics.FromHwnd(hWnd);
+			GCHandle hGraphics = GCHandle.Alloc(objGraphics);
+			IntPtr hDC = GCHandle.ToIntPtr(hGraphics);
+			lock (s_objDeviceContexts)
+			{
+				s_objDeviceContexts[hDC] = objGraphics;
+			}
+			return hDC;
+		}
+
+		public static int ReleaseDC(IntPtr hWnd, IntPtr hDC)
+		{
+			Graphics objGraphics;
+			lock (s_objDeviceContexts)
+			{
+				if (s_objDeviceContexts.TryGetValue(hDC, out objGraphics) == false)
+				{
+					return 0;
+				}
+				s_objDeviceContexts.Remove(hDC);
+			}
+			GCHandle.FromIntPtr(hDC).Free();
+			objGraphics.Dispose();
+			return 1;
+		}
+
+		public static int GetDeviceCaps(IntPtr hdc, DeviceCap nIndex)
+		{
+			Graphics objGraphics;
+			lock (s_objDeviceContexts)
+			{
+				s_objDeviceContexts.TryGetValue(hdc, out objGraphics);
+			}
+			using (Graphics objOtherGraphics = objGraphics == null ? Graphics.FromHdc(hdc) : null)
+			{
+				Graphics objDeviceGraphics = objGraphics ?? objOtherGraphics;
+				switch (nIndex)
+				{
+					case DeviceCap.LOGPIXELSX:
+						return (int)Math.Round(objDeviceGraphics.DpiX);
+					case DeviceCap.LOGPIXELSY:
+						return (int)Math.Round(objDeviceGraphics.DpiY);
+					default:
+						throw new NotSupportedException("The device capability " + nIndex + " is not known here.");
+				}
+			}
+		}
+	}
+}
