@@ -586,7 +586,7 @@ namespace Privivan.Diagram
                 {
                     if (objPage.Layers[x].AllowDrop)
                     {
-                        InvalidateCanvas(objPage);
+                        InvalidateCanvas();
                         break;
                     }
                 }

@@ -74,8 +74,8 @@ namespace Privivan.Windows.Win32
 			lock (s_objClipboardLock)
 			{
 				IntPtr hOwner = GetXClipboardOwner();
-				CustomDataObject objDataObject = new CustomDataObject(new LocalDataStore(ECustomDataObjectSource.OleClipboard));
 				System.Windows.Forms.IDataObject objData = null;
+				byte[] arrImage = null;
 				if (hOwner == s_hClipboardOwner)
 				{
 					objData = s_objClipboardData ?? (hOwner == IntPtr.Zero ? null : Clipboard.GetDataObject());
@@ -89,23 +89,38 @@ namespace Privivan.Windows.Win32
 					{
 						objData = Clipboard.GetDataObject();
 					}
-					byte[] arrImage = Array.IndexOf(arrTargets, XInternAtom(s_hXDisplay, "image/png", false)) >= 0 ? GetXClipboardData("image/png") : null;
-					if (arrImage != null)
-					{
-						objDataObject.SetImage(new Bitmap(new MemoryStream(arrImage)));
-					}
+					arrImage = Array.IndexOf(arrTargets, XInternAtom(s_hXDisplay, "image/png", false)) >= 0 ? GetXClipboardData("image/png") : null;
 				}
-				foreach (string strFormat in objData == null ? new string[0] : objData.GetFormats())
+				CustomDataObject objDataObject = GetProgramDataObject(objData, ECustomDataObjectSource.OleClipboard);
+				if (arrImage != null)
 				{
-					object objFormatData = objData.GetData(strFormat);
-					if (objFormatData != null)
-					{
-						((System.Windows.Forms.IDataObject)objDataObject).SetData(strFormat, objFormatData);
-					}
+					objDataObject.SetImage(new Bitmap(new MemoryStream(arrImage)));
 				}
 				ppDataObj = objDataObject;
 				return S_OK;
 			}
+		}
+
+		/// <summary>
+		/// A data object of the program's own with the data of a Windows Forms data object: a list of
+		/// files as the program's file drop, the other formats as they are.
+		/// </summary>
+		private static CustomDataObject GetProgramDataObject(System.Windows.Forms.IDataObject objData, ECustomDataObjectSource intSource)
+		{
+			CustomDataObject objDataObject = new CustomDataObject(new LocalDataStore(intSource));
+			foreach (string strFormat in objData == null ? new string[0] : objData.GetFormats())
+			{
+				object objFormatData = objData.GetData(strFormat);
+				if (strFormat == DataFormats.FileDrop && objFormatData is string[])
+				{
+					objDataObject.SetFileDrop((string[])objFormatData);
+				}
+				else if (objFormatData != null)
+				{
+					((System.Windows.Forms.IDataObject)objDataObject).SetData(strFormat, objFormatData);
+				}
+			}
+			return objDataObject;
 		}
 
 		/// <summary>

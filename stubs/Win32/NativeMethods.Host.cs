@@ -2,8 +2,8 @@
 // RedrawWindow) that the program calls while it starts and while the mouse moves over its
 // controls. Mono has no ole32.dll or user32.dll, so these members of the project's Win32 class
 // are written here in managed code: the drop targets are kept in a registration table as OLE keeps
-// them (no OLE drag ever reaches them here), and a redraw invalidates and updates the control that
-// owns the window through Windows Forms.
+// them, and Windows Forms' drags reach them through NativeMethods.Host.DragDrop.cs; a redraw
+// invalidates and updates the control that owns the window through Windows Forms.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -32,6 +32,7 @@ namespace Privivan.Windows.Win32
 				}
 				s_objDropTargets.Add(hwnd, pDropTarget);
 			}
+			JoinWindowsFormsDrop(hwnd);
 			return S_OK;
 		}
 
