@@ -23,6 +23,7 @@ namespace Privivan.Windows.Win32
 	{
 		private const int CLIPBRD_E_CANT_OPEN = unchecked((int)0x800401D0);
 		private const int X_SELECTION_NOTIFY = 31;
+		// The property of an XSelectionEvent, where a 64-bit process finds it.
 		private const int X_SELECTION_EVENT_PROPERTY_OFFSET = 56;
 		private const int X_SELECTION_TIMEOUT_MILLISECONDS = 2000;
 		private static readonly IntPtr X_ATOM_STRING = new IntPtr(31);
