@@ -1,10 +1,10 @@
 // Stand-in for the Windows print spooler and its printer device contexts, the functions that
-// File > Print reaches: winspool OpenPrinter, ClosePrinter, GetPrinter (level 2), DocumentProperties
-// and DeviceCapabilities (DC_FIELDS, DC_SIZE, DC_EXTRA), and gdi32 CreateDC, CreateIC, ResetDC, DeleteDC,
-// GetDeviceCaps, StartDoc, StartPage, EndPage, EndDoc and AbortDoc. Mono has no winspool.drv and
-// its gdi32 (libgdiplus) has none of them, so these members of the project's Win32 class are
-// written here in managed code that hands on to Mono's own printing (System.Drawing.Printing,
-// which talks to CUPS):
+// File > Print reaches: winspool OpenPrinter, ClosePrinter, GetPrinter (level 2),
+// DocumentProperties and DeviceCapabilities (DC_FIELDS, DC_SIZE, DC_EXTRA), and gdi32 CreateDC,
+// CreateIC, ResetDC, DeleteDC, GetDeviceCaps of a printer context, StartDoc, StartPage, EndPage,
+// EndDoc and AbortDoc. Mono has no winspool.drv and its gdi32 (libgdiplus) has none of them, so
+// these members of the project's Win32 class are written here in managed code that hands on to
+// Mono's own printing (System.Drawing.Printing, which talks to CUPS):
 // - the printers, the default one, their papers, resolutions and settings are those that
 //   PrinterSettings gives; a printer handle names an installed printer; a DEVMODE holds the
 //   printer's default page settings, merged with the fields a caller hands in. What
@@ -21,8 +21,7 @@
 // - ResetDC cannot give the context a new handle, so the page bitmap is made for either
 //   orientation of the paper; a paper larger than that is refused as Windows refuses a reset
 //   within a page.
-// GetDeviceCaps answers for these printer contexts only; any other handle gets 0, as Windows
-// answers a handle it does not know.
+// GetDeviceCaps (NativeMethods.Host.DeviceContext.cs) hands the printer contexts on to this file.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -475,34 +474,45 @@ namespace Privivan.Windows.Win32
 			return true;
 		}
 
-		public static int GetDeviceCaps(IntPtr hdc, DeviceCap nIndex)
+		/// <summary>
+		/// GetDeviceCaps of a printer context (the device context stand-in hands them on here): false
+		/// for any other handle.
+		/// </summary>
+		private static bool TryGetHostPrinterDeviceCaps(IntPtr hdc, DeviceCap nIndex, out int intValue)
 		{
 			HostPrinterContext objContext = GetHostPrinterContext(hdc);
+			intValue = 0;
 			if (objContext == null)
 			{
-				return 0;
+				return false;
 			}
 			switch (nIndex)
 			{
 				case DeviceCap.LOGPIXELSX:
 				case DeviceCap.LOGPIXELSY:
-					return HOST_PAGE_DPI;
+					intValue = HOST_PAGE_DPI;
+					break;
 				case DeviceCap.HorizontalResolution:
-					return objContext.PrintableSize.Width;
+					intValue = objContext.PrintableSize.Width;
+					break;
 				case DeviceCap.VerticalResolution:
-					return objContext.PrintableSize.Height;
+					intValue = objContext.PrintableSize.Height;
+					break;
 				case DeviceCap.PhysicalWidth:
-					return objContext.PaperSize.Width;
+					intValue = objContext.PaperSize.Width;
+					break;
 				case DeviceCap.PhysicalHeight:
-					return objContext.PaperSize.Height;
+					intValue = objContext.PaperSize.Height;
+					break;
 				case DeviceCap.PhysicalOffsetX:
-					return objContext.Offset.Width;
+					intValue = objContext.Offset.Width;
+					break;
 				case DeviceCap.PhysicalOffsetY:
-					return objContext.Offset.Height;
-				default:
-					// SCALINGFACTORX: the printer does not scale.
-					return 0;
+					intValue = objContext.Offset.Height;
+					break;
 			}
+			// SCALINGFACTORX stays 0: the printer does not scale.
+			return true;
 		}
 
 		#endregion
