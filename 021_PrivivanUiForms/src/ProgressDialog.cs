@@ -251,9 +251,17 @@ namespace Privivan.Ui.Forms
 			{
 				m_objTask = Task.Factory.StartNew(() =>
 					{
-						using (IProgressState objProgress = this.BeginProgress())
+						try
 						{
-							objCallback(objProgress, m_objCancellationTokenSource);
+							using (IProgressState objProgress = this.BeginProgress())
+							{
+								objCallback(objProgress, m_objCancellationTokenSource);
+							}
+						}
+						catch (Exception ex)
+						{
+							// Kept for Execute, which shows it once the dialog has closed.
+							this.Exception = ex;
 						}
 
 						// Setting DialogResult on the UI thread closes the modal dialog, or it
