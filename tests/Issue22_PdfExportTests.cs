@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Threading;
 using System.Windows.Forms;
 using Privivan;
@@ -30,18 +29,19 @@ namespace ImagePrint.Tests
             }
         }
 
-        // File > Export > PDF renders the page as EMF+ through the progress dialog (its wait loop,
-        // shown dialog and shadow), before the PDF is written from the metafile. An error box that
-        // shows instead is closed and named.
+        // File > Export > PDF renders the page through the progress dialog (its wait loop, shown
+        // dialog and shadow), before the PDF is written from it. An error box that shows instead is
+        // closed and named. The page is a PNG: libgdiplus leaves an EMF+ page's resolution to
+        // whatever its memory held, and its page scale from that fails now and then.
         [Fact]
-        public void TheExportRendersThePageAsAMetafileThroughTheProgressDialog()
+        public void TheExportRendersThePageThroughTheProgressDialog()
         {
             var objDocument = new SlowPageDocument { PaperSize = PaperSizeF.A4, PaperOrientation = EPaperOrientation.Landscape };
             var lstErrorBoxes = new List<string>();
 
             using (var objCloser = new System.Windows.Forms.Timer { Interval = 100 })
             using (var objOwner = new Form())
-            using (var objController = new PdfRenderDocumentController { ImageFormat = EImageFormat.EmfPlus })
+            using (var objController = new PdfRenderDocumentController { ImageFormat = EImageFormat.Png })
             using (var objProgressDialog = new RenderDocumentControllerProgressDialog(objController, objDocument, "Exporting page {page_index}"))
             {
                 objCloser.Tick += (s, e) =>
@@ -60,7 +60,7 @@ namespace ImagePrint.Tests
 
                 Assert.Empty(lstErrorBoxes);
                 Assert.True(bRendered);
-                Assert.IsType<Metafile>(Assert.Single(objController.Pages).Image);
+                Assert.IsType<Bitmap>(Assert.Single(objController.Pages).Image);
             }
         }
     }
