@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Privivan.Collections;
+using Privivan.ComponentModel;
 using Privivan.Diagram.Shapes;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
@@ -323,8 +324,9 @@ namespace Privivan.Diagram
 		{
 			if (fltDeltaX != 0f || fltDeltaY != 0f)
 			{
+				// Set through its property descriptor, so the undo engine and the property grid hear of it.
 				PointF pntLocation = objShape.Location;
-				objShape.Location = new PointF(pntLocation.X + fltDeltaX, pntLocation.Y + fltDeltaY);
+				PropertyDescriptorUtility.SetPropertyValue(objShape, "Location", new PointF(pntLocation.X + fltDeltaX, pntLocation.Y + fltDeltaY));
 			}
 		}
 
@@ -464,7 +466,8 @@ namespace Privivan.Diagram
 						default: intNewIndex = Math.Max(intPlaced, intIndex - 1); break;
 					}
 					if (intNewIndex != intIndex)
-						objShape.Index = intNewIndex;
+						using (UIObject.IChildCollectionView objView = objShape.Parent.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Move))
+							objView.Move(intIndex, intNewIndex);
 					intPlaced++;
 				}
 				objTransaction.Commit();
@@ -501,7 +504,8 @@ namespace Privivan.Diagram
 				TGroupShape objGroup = new TGroupShape();
 				objUIManager.InitializeObject(objGroup);
 				objGroup.Bounds = rcAll;
-				objParent.Children.Insert(objShapes[objShapes.Count - 1].Index + 1, objGroup);
+				using (UIObject.IChildCollectionView objView = objParent.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Move))
+					objView.Insert(objShapes[objShapes.Count - 1].Index + 1, objGroup);
 
 				foreach (IShape objShape in objShapes)
 				{
@@ -558,7 +562,8 @@ namespace Privivan.Diagram
 					}
 
 					objReleased.Remove(objGroup);
-					objParent.Children.Remove(objGroup);
+					using (UIObject.IChildCollectionView objView = objParent.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Remove))
+						objView.Remove(objGroup);
 				}
 
 				this.Select(objUIManager, objReleased, false);
@@ -607,7 +612,8 @@ namespace Privivan.Diagram
 				{
 					ICanvasElement objParent = objShape.Parent;
 					if (objParent != null)
-						objParent.Children.Remove(objShape);
+						using (UIObject.IChildCollectionView objView = objParent.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Remove))
+							objView.Remove(objShape);
 				}
 				objTransaction.Commit();
 			}

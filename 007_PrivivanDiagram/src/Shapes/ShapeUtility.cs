@@ -378,7 +378,9 @@ namespace Privivan.Diagram.Shapes
 					EnsureVisibleInDropTarget(ref rcBounds, ref objDropTarget);
 
 				IShape objShape = objCreateCallback(objPageView, in rcBounds);
-				objDropTarget.Children.Add(objShape);
+				// Added through a view of the children, so the undo engine records the addition.
+				using (UIObject.IChildCollectionView objView = objDropTarget.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Add))
+					objView.Add(objShape);
 
 				if (objLoadCallback != null)
 					objLoadCallback(objPageView, objShape);

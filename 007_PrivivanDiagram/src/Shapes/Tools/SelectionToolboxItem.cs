@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
+using Privivan.ComponentModel;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
 using Privivan.Ui;
@@ -273,7 +274,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
 			this.BeginTransactionInternal(objPageView, "Move");
 			foreach (KeyValuePair<IShape, PointF> objStart in m_objMoveStartLocations)
-				objStart.Key.Location = new PointF(objStart.Value.X + fltDeltaX, objStart.Value.Y + fltDeltaY);
+				PropertyDescriptorUtility.SetPropertyValue(objStart.Key, "Location", new PointF(objStart.Value.X + fltDeltaX, objStart.Value.Y + fltDeltaY));
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
 
@@ -292,7 +293,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			foreach (IShape objShape in objShapes)
 			{
 				PointF pntLocation = objShape.Location;
-				objShape.Location = new PointF(pntLocation.X + fltDeltaX, pntLocation.Y + fltDeltaY);
+				PropertyDescriptorUtility.SetPropertyValue(objShape, "Location", new PointF(pntLocation.X + fltDeltaX, pntLocation.Y + fltDeltaY));
 			}
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
@@ -323,7 +324,7 @@ namespace Privivan.Diagram.Shapes.Tools
 				if (objPageView.ShouldSnapToGridOrObjects)
 					fltAngle = (float)Math.Round(fltAngle / ShapeDesigner.ROTATION_SNAP_TO_DEGREES) * ShapeDesigner.ROTATION_SNAP_TO_DEGREES;
 				fltAngle = ((fltAngle % 360f) + 360f) % 360f;
-				objShape.SetBounds(PointF.Empty, SizeF.Empty, fltAngle, ECanvasElementBoundsChangedType.Rotation, false);
+				PropertyDescriptorUtility.SetPropertyValue(objShape, "Rotation", fltAngle);
 				return;
 			}
 
@@ -347,7 +348,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			if (m_fltDragHandleStartRotation != 0f)
 				rcNew.Offset(ShapeUtility.GetRotationOffset(m_fltDragHandleStartRotation, rcStart, rcNew));
 
-			objShape.SetBounds(rcNew.Location, rcNew.Size, 0f, ECanvasElementBoundsChangedType.Bounds, false);
+			PropertyDescriptorUtility.SetPropertyValue(objShape, "Bounds", rcNew);
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
 
