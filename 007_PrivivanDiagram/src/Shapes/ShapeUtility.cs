@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using Privivan.ComponentModel;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
 using Privivan.Ui;
@@ -242,10 +243,11 @@ namespace Privivan.Diagram.Shapes
 						if (objOldParent != null)
 							new ShapeNewParentCommand(objUIManager, objShape, objContainer).Execute();
 						else
-							objContainer.Children.Add(objShape);
+							using (UIObject.IChildCollectionView objView = objContainer.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Add))
+								objView.Add(objShape);
 					}
 
-					objShape.Location = objPage.PageToElement(objContainer, ETransformOptions.ElementClient, pntPage);
+					PropertyDescriptorUtility.SetPropertyValue(objShape, "Location", objPage.PageToElement(objContainer, ETransformOptions.ElementClient, pntPage));
 					objMoved.Add(objShape);
 				}
 
