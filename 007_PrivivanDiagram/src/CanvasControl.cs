@@ -1480,12 +1480,23 @@ namespace Privivan.Diagram
 			throw new NotSupportedException();
 		}
 
+		/// <summary>
+		/// Gets a value indicating whether what is selected can be both copied and deleted.
+		/// </summary>
 		[Browsable(false)]
-		public virtual bool CanCut => false;
+		public virtual bool CanCut => this.CanCopy && this.CanDelete;
 
+		/// <summary>
+		/// Copies what is selected to the clipboard, then deletes it.
+		/// </summary>
 		public virtual void Cut()
 		{
-			throw new NotSupportedException();
+			if (this.CanCut == false)
+				throw new NotSupportedException();
+
+			// Copy comes first so the selection is on the clipboard before it is removed.
+			this.Copy(false);
+			this.Delete();
 		}
 
 		/// <summary>
@@ -1536,12 +1547,34 @@ namespace Privivan.Diagram
 			this.PasteFormats.Paste(objSettings);
 		}
 
+		/// <summary>
+		/// Gets a value indicating whether a page is shown and a paste handler takes what the
+		/// clipboard holds.
+		/// </summary>
 		[Browsable(false)]
-		public virtual bool CanPasteSpecial => false;
+		public virtual bool CanPasteSpecial => this.HasPages && this.PasteFormats.CanPaste();
 
+		/// <summary>
+		/// Shows the paste special dialog over the formats of the paste handlers and pastes the
+		/// format the user chose; a cancelled dialog pastes nothing.
+		/// </summary>
 		public virtual void PasteSpecial()
 		{
-			throw new NotSupportedException();
+			if (this.CanPasteSpecial == false)
+				throw new NotSupportedException();
+
+			if (ClipboardUtility.TryGetDataObject(out ICustomDataObject objDataObject))
+			{
+				using (objDataObject)
+				{
+					using (PasteSpecialDialog objDialog = new PasteSpecialDialog(objDataObject))
+					{
+						objDialog.SupportedFormats.AddRange(this.PasteFormats.GetPasteEntries());
+						if (objDialog.ShowDialog(this) == DialogResult.OK)
+							objDialog.Paste(this, DataObjectFormatPasteSettings.Default);
+					}
+				}
+			}
 		}
 
 		[Browsable(false)]
