@@ -569,9 +569,6 @@ namespace Privivan.Windows.Win32
 			public SIZE sizel;
 		}
 
-		[DllImport("oledlg.dll", CharSet = CharSet.Ansi)]
-		public static extern OLEUI OleUIPasteSpecialA(ref OLEUIPASTESPECIALA lpOleUIPasteSpecial);
-
 		#endregion
 	}
 }
