@@ -46,6 +46,7 @@ namespace Privivan.Diagram.Shapes.Tools
 		private ShapeDragHandleDescriptor m_objDragHandle;
 		private RectangleF m_rcDragHandleStartBounds;
 		private float m_fltDragHandleStartRotation;
+		private SizeF m_szDragHandleAspectRatio;
 		private UITransaction m_objTransaction;
 		private RectangleF? m_rcSelectionRectangle;
 		private Dictionary<IShape, PointF> m_objMoveStartLocations;
@@ -113,16 +114,49 @@ namespace Privivan.Diagram.Shapes.Tools
 		#endregion
 
 		#region Mouse
+		/// <summary>
+		/// The mouse event of a shape: the location in the shape's coordinates, the page location
+		/// beside it.
+		/// </summary>
+		private static ShapePageMouseEventArgs CreateShapeMouseEventArgsInternal(ShapePageView objPageView, IShape objShape, CanvasElementMouseEventArgs e)
+		{
+			PointF pntShapeLocation = objPageView.Page.PageToElement(objShape, ETransformOptions.None, e.Location);
+			return new ShapePageMouseEventArgs(objShape, objPageView, e.Graphics, e.Button, e.Clicks, e.ControlLocation, e.Location, pntShapeLocation, e.Delta, e.Cursor, EShapeHitTest.Shape, e.Handled);
+		}
+
+		/// <summary>
+		/// A press on a shape goes to the shape, then to the control's ShapeMouseDown.
+		/// </summary>
+		private static void OnShapeMouseDownInternal(ShapePageView objPageView, IShape objShape, CanvasElementMouseEventArgs e)
+		{
+			ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+			((IVisualElement)objShape).OnMouseDown(objShapeArgs);
+			((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseDown(objShapeArgs);
+			e.Handled = objShapeArgs.Handled;
+		}
+
 		public override void OnMouseDown(CanvasElementMouseEventArgs e)
 		{
 			base.OnMouseDown(e);
 
-			if (e.Button != MouseButtons.Left)
-				return;
-
 			ShapePageView objPageView = (ShapePageView)e.PageView;
 			Graphics objGraphics = e.Graphics;
 			UIManager objUIManager = UIManagerUtility.GetRequiredUIManager(objPageView);
+
+			if (e.Button != MouseButtons.Left)
+			{
+				// Another button selects the shape under the mouse unless it is selected already
+				// and tells the shape and the control (a right click opens the shape's menu).
+				IShape objHitShape = HitTestShapeInternal(objPageView, objGraphics, e.Location);
+				if (objHitShape != null)
+				{
+					if (objPageView.SelectedShapes.Contains(objHitShape) == false)
+						objPageView.SelectedShapes.Select(objUIManager, objHitShape, false);
+					OnShapeMouseDownInternal(objPageView, objHitShape, e);
+				}
+				return;
+			}
+
 			m_bHasDragStarted = false;
 
 			ShapeDragHandleDescriptor objHandle;
@@ -153,7 +187,7 @@ namespace Privivan.Diagram.Shapes.Tools
 					objPageView.SelectedShapes.Select(objUIManager, objShape, false);
 				}
 
-				((IVisualElement)objShape).OnMouseDown(e);
+				OnShapeMouseDownInternal(objPageView, objShape, e);
 				m_intDragMode = objShape.Locked ? EDragMode.None : EDragMode.Move;
 			}
 			else
@@ -178,6 +212,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			m_objDragHandle = objDragHandle;
 			m_rcDragHandleStartBounds = objDragHandle.Shape.Bounds;
 			m_fltDragHandleStartRotation = objDragHandle.Shape.Rotation;
+			m_szDragHandleAspectRatio = objDragHandle.Shape.Designer.GetAspectRatioSize(objDragHandle.Options);
 			objPageView.DragHandleInternal = objDragHandle;
 			this.SetMouseCapture(objPageView, true);
 		}
@@ -332,7 +367,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
 			IShapeDesigner objDesigner = objShape.Designer;
 			if (objDesigner.ShouldLockAspectRatio(m_objDragHandle.Options) || objShape.LockAspectRatio || objPageView.ShouldLockAspectRatio)
-				rcNew = KeepAspectRatioInternal(objHandle, rcStart, rcNew);
+				rcNew = KeepAspectRatioInternal(objHandle, rcStart, m_szDragHandleAspectRatio, rcNew);
 
 			if (objDesigner.AllowNegativeSize == false)
 			{
@@ -383,22 +418,23 @@ namespace Privivan.Diagram.Shapes.Tools
 		}
 
 		/// <summary>
-		/// Keeps the start's aspect ratio: the larger relative change wins, and the side opposite
-		/// the handle stays where it was.
+		/// Keeps the aspect ratio the designer gives (the start's size for most shapes, the picture's
+		/// for a new image): the larger relative change wins, and the side opposite the handle stays
+		/// where it was.
 		/// </summary>
-		internal static RectangleF KeepAspectRatioInternal(object objHandle, RectangleF rcStart, RectangleF rcNew)
+		internal static RectangleF KeepAspectRatioInternal(object objHandle, RectangleF rcStart, SizeF szAspectRatio, RectangleF rcNew)
 		{
-			if (rcStart.Width == 0f || rcStart.Height == 0f)
+			if (szAspectRatio.Width == 0f || szAspectRatio.Height == 0f)
 				return rcNew;
 
 			bool bMovesX = objHandle != ShapeDesigner.TopCenterHandle && objHandle != ShapeDesigner.BottomCenterHandle;
 			bool bMovesY = objHandle != ShapeDesigner.MiddleLeftHandle && objHandle != ShapeDesigner.MiddleRightHandle;
-			float fltScaleX = rcNew.Width / rcStart.Width;
-			float fltScaleY = rcNew.Height / rcStart.Height;
+			float fltScaleX = rcNew.Width / szAspectRatio.Width;
+			float fltScaleY = rcNew.Height / szAspectRatio.Height;
 			float fltScale = !bMovesY ? fltScaleX : (!bMovesX ? fltScaleY : (Math.Abs(fltScaleX) > Math.Abs(fltScaleY) ? fltScaleX : fltScaleY));
 
-			float fltWidth = rcStart.Width * fltScale;
-			float fltHeight = rcStart.Height * fltScale;
+			float fltWidth = szAspectRatio.Width * fltScale;
+			float fltHeight = szAspectRatio.Height * fltScale;
 			bool bAnchorRight = objHandle == ShapeDesigner.TopLeftHandle || objHandle == ShapeDesigner.MiddleLeftHandle || objHandle == ShapeDesigner.BottomLeftHandle;
 			bool bAnchorBottom = objHandle == ShapeDesigner.TopLeftHandle || objHandle == ShapeDesigner.TopCenterHandle || objHandle == ShapeDesigner.TopRightHandle;
 			float fltX = bAnchorRight ? rcStart.Right - fltWidth : rcStart.Left;
@@ -486,7 +522,12 @@ namespace Privivan.Diagram.Shapes.Tools
 			ShapePageView objPageView = (ShapePageView)e.PageView;
 			IShape objShape = HitTestShapeInternal(objPageView, e.Graphics, e.Location);
 			if (objShape != null)
-				((IVisualElement)objShape).OnMouseClick(e);
+			{
+				ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+				((IVisualElement)objShape).OnMouseClick(objShapeArgs);
+				((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseClick(objShapeArgs);
+				e.Handled = objShapeArgs.Handled;
+			}
 			base.OnMouseClick(e);
 		}
 
@@ -500,7 +541,10 @@ namespace Privivan.Diagram.Shapes.Tools
 			IShape objShape = HitTestShapeInternal(objPageView, e.Graphics, e.Location);
 			if (objShape != null)
 			{
-				((IVisualElement)objShape).OnMouseDoubleClick(e);
+				ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+				((IVisualElement)objShape).OnMouseDoubleClick(objShapeArgs);
+				((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseDoubleClick(objShapeArgs);
+				e.Handled = objShapeArgs.Handled;
 			}
 			else
 			{
