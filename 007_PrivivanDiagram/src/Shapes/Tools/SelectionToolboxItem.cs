@@ -43,6 +43,7 @@ namespace Privivan.Diagram.Shapes.Tools
 		#region Vars
 		private EDragMode m_intDragMode = EDragMode.None;
 		private bool m_bHasDragStarted;
+		private bool m_bIsPlacingShapes;
 		private ShapeDragHandleDescriptor m_objDragHandle;
 		private RectangleF m_rcDragHandleStartBounds;
 		private float m_fltDragHandleStartRotation;
@@ -242,21 +243,35 @@ namespace Privivan.Diagram.Shapes.Tools
 				objPageView.StartAutoScroll();
 			}
 
-			switch (m_intDragMode)
+			// Placing shapes lays the control out, and the control then repeats the last mouse move:
+			// that repeat comes while the shapes are still being placed (their change is not yet
+			// told) and is left out.
+			if (m_bIsPlacingShapes)
+				return;
+
+			m_bIsPlacingShapes = true;
+			try
 			{
-				case EDragMode.Move:
-					this.MoveDraggedShapesInternal(objPageView, e.Location.X - this.MouseDownArgs.X, e.Location.Y - this.MouseDownArgs.Y);
-					break;
-				case EDragMode.Resize:
-					this.MoveDragHandleInternal(objPageView, e.Location);
-					break;
-				case EDragMode.Rectangle:
-					RectangleF rcOld = m_rcSelectionRectangle ?? RectangleF.Empty;
-					m_rcSelectionRectangle = RectangleF.FromLTRB(
-						Math.Min(this.MouseDownArgs.X, e.Location.X), Math.Min(this.MouseDownArgs.Y, e.Location.Y),
-						Math.Max(this.MouseDownArgs.X, e.Location.X), Math.Max(this.MouseDownArgs.Y, e.Location.Y));
-					objPageView.InvalidateCanvas(RectangleF.Union(rcOld, m_rcSelectionRectangle.Value));
-					break;
+				switch (m_intDragMode)
+				{
+					case EDragMode.Move:
+						this.MoveDraggedShapesInternal(objPageView, e.Location.X - this.MouseDownArgs.X, e.Location.Y - this.MouseDownArgs.Y);
+						break;
+					case EDragMode.Resize:
+						this.MoveDragHandleInternal(objPageView, e.Location);
+						break;
+					case EDragMode.Rectangle:
+						RectangleF rcOld = m_rcSelectionRectangle ?? RectangleF.Empty;
+						m_rcSelectionRectangle = RectangleF.FromLTRB(
+							Math.Min(this.MouseDownArgs.X, e.Location.X), Math.Min(this.MouseDownArgs.Y, e.Location.Y),
+							Math.Max(this.MouseDownArgs.X, e.Location.X), Math.Max(this.MouseDownArgs.Y, e.Location.Y));
+						objPageView.InvalidateCanvas(RectangleF.Union(rcOld, m_rcSelectionRectangle.Value));
+						break;
+				}
+			}
+			finally
+			{
+				m_bIsPlacingShapes = false;
 			}
 
 			base.OnMouseMove(e);
