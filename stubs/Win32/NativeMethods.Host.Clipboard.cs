@@ -23,6 +23,7 @@ namespace Privivan.Windows.Win32
 	{
 		private const int CLIPBRD_E_CANT_OPEN = unchecked((int)0x800401D0);
 		private const int X_SELECTION_NOTIFY = 31;
+		// The property of an XSelectionEvent, where a 64-bit process finds it.
 		private const int X_SELECTION_EVENT_PROPERTY_OFFSET = 56;
 		private const int X_SELECTION_TIMEOUT_MILLISECONDS = 2000;
 		private static readonly IntPtr X_ATOM_STRING = new IntPtr(31);
@@ -74,8 +75,8 @@ namespace Privivan.Windows.Win32
 			lock (s_objClipboardLock)
 			{
 				IntPtr hOwner = GetXClipboardOwner();
-				CustomDataObject objDataObject = new CustomDataObject(new LocalDataStore(ECustomDataObjectSource.OleClipboard));
 				System.Windows.Forms.IDataObject objData = null;
+				byte[] arrImage = null;
 				if (hOwner == s_hClipboardOwner)
 				{
 					objData = s_objClipboardData ?? (hOwner == IntPtr.Zero ? null : Clipboard.GetDataObject());
@@ -89,23 +90,38 @@ namespace Privivan.Windows.Win32
 					{
 						objData = Clipboard.GetDataObject();
 					}
-					byte[] arrImage = Array.IndexOf(arrTargets, XInternAtom(s_hXDisplay, "image/png", false)) >= 0 ? GetXClipboardData("image/png") : null;
-					if (arrImage != null)
-					{
-						objDataObject.SetImage(new Bitmap(new MemoryStream(arrImage)));
-					}
+					arrImage = Array.IndexOf(arrTargets, XInternAtom(s_hXDisplay, "image/png", false)) >= 0 ? GetXClipboardData("image/png") : null;
 				}
-				foreach (string strFormat in objData == null ? new string[0] : objData.GetFormats())
+				CustomDataObject objDataObject = GetProgramDataObject(objData, ECustomDataObjectSource.OleClipboard);
+				if (arrImage != null)
 				{
-					object objFormatData = objData.GetData(strFormat);
-					if (objFormatData != null)
-					{
-						((System.Windows.Forms.IDataObject)objDataObject).SetData(strFormat, objFormatData);
-					}
+					objDataObject.SetImage(new Bitmap(new MemoryStream(arrImage)));
 				}
 				ppDataObj = objDataObject;
 				return S_OK;
 			}
+		}
+
+		/// <summary>
+		/// A data object of the program's own with the data of a Windows Forms data object: a list of
+		/// files as the program's file drop, the other formats as they are.
+		/// </summary>
+		private static CustomDataObject GetProgramDataObject(System.Windows.Forms.IDataObject objData, ECustomDataObjectSource intSource)
+		{
+			CustomDataObject objDataObject = new CustomDataObject(new LocalDataStore(intSource));
+			foreach (string strFormat in objData == null ? new string[0] : objData.GetFormats())
+			{
+				object objFormatData = objData.GetData(strFormat);
+				if (strFormat == DataFormats.FileDrop && objFormatData is string[])
+				{
+					objDataObject.SetFileDrop((string[])objFormatData);
+				}
+				else if (objFormatData != null)
+				{
+					((System.Windows.Forms.IDataObject)objDataObject).SetData(strFormat, objFormatData);
+				}
+			}
+			return objDataObject;
 		}
 
 		/// <summary>
