@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
+using Privivan.ComponentModel;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
 using Privivan.Ui;
@@ -42,6 +43,7 @@ namespace Privivan.Diagram.Shapes.Tools
 		#region Vars
 		private EDragMode m_intDragMode = EDragMode.None;
 		private bool m_bHasDragStarted;
+		private bool m_bIsPlacingShapes;
 		private ShapeDragHandleDescriptor m_objDragHandle;
 		private RectangleF m_rcDragHandleStartBounds;
 		private float m_fltDragHandleStartRotation;
@@ -247,21 +249,35 @@ namespace Privivan.Diagram.Shapes.Tools
 				objPageView.StartAutoScroll();
 			}
 
-			switch (m_intDragMode)
+			// Placing shapes lays the control out, and the control then repeats the last mouse move:
+			// that repeat comes while the shapes are still being placed (their change is not yet
+			// told) and is left out.
+			if (m_bIsPlacingShapes)
+				return;
+
+			m_bIsPlacingShapes = true;
+			try
 			{
-				case EDragMode.Move:
-					this.MoveDraggedShapesInternal(objPageView, e.Location.X - this.MouseDownArgs.X, e.Location.Y - this.MouseDownArgs.Y);
-					break;
-				case EDragMode.Resize:
-					this.MoveDragHandleInternal(objPageView, e.Location);
-					break;
-				case EDragMode.Rectangle:
-					RectangleF rcOld = m_rcSelectionRectangle ?? RectangleF.Empty;
-					m_rcSelectionRectangle = RectangleF.FromLTRB(
-						Math.Min(this.MouseDownArgs.X, e.Location.X), Math.Min(this.MouseDownArgs.Y, e.Location.Y),
-						Math.Max(this.MouseDownArgs.X, e.Location.X), Math.Max(this.MouseDownArgs.Y, e.Location.Y));
-					objPageView.InvalidateCanvas(RectangleF.Union(rcOld, m_rcSelectionRectangle.Value));
-					break;
+				switch (m_intDragMode)
+				{
+					case EDragMode.Move:
+						this.MoveDraggedShapesInternal(objPageView, e.Location.X - this.MouseDownArgs.X, e.Location.Y - this.MouseDownArgs.Y);
+						break;
+					case EDragMode.Resize:
+						this.MoveDragHandleInternal(objPageView, e.Location);
+						break;
+					case EDragMode.Rectangle:
+						RectangleF rcOld = m_rcSelectionRectangle ?? RectangleF.Empty;
+						m_rcSelectionRectangle = RectangleF.FromLTRB(
+							Math.Min(this.MouseDownArgs.X, e.Location.X), Math.Min(this.MouseDownArgs.Y, e.Location.Y),
+							Math.Max(this.MouseDownArgs.X, e.Location.X), Math.Max(this.MouseDownArgs.Y, e.Location.Y));
+						objPageView.InvalidateCanvas(RectangleF.Union(rcOld, m_rcSelectionRectangle.Value));
+						break;
+				}
+			}
+			finally
+			{
+				m_bIsPlacingShapes = false;
 			}
 
 			base.OnMouseMove(e);
@@ -314,7 +330,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
 			this.BeginTransactionInternal(objPageView, "Move");
 			foreach (KeyValuePair<IShape, PointF> objStart in m_objMoveStartLocations)
-				objStart.Key.Location = new PointF(objStart.Value.X + fltDeltaX, objStart.Value.Y + fltDeltaY);
+				PropertyDescriptorUtility.SetPropertyValue(objStart.Key, "Location", new PointF(objStart.Value.X + fltDeltaX, objStart.Value.Y + fltDeltaY));
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
 
@@ -333,7 +349,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			foreach (IShape objShape in objShapes)
 			{
 				PointF pntLocation = objShape.Location;
-				objShape.Location = new PointF(pntLocation.X + fltDeltaX, pntLocation.Y + fltDeltaY);
+				PropertyDescriptorUtility.SetPropertyValue(objShape, "Location", new PointF(pntLocation.X + fltDeltaX, pntLocation.Y + fltDeltaY));
 			}
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
@@ -364,7 +380,7 @@ namespace Privivan.Diagram.Shapes.Tools
 				if (objPageView.ShouldSnapToGridOrObjects)
 					fltAngle = (float)Math.Round(fltAngle / ShapeDesigner.ROTATION_SNAP_TO_DEGREES) * ShapeDesigner.ROTATION_SNAP_TO_DEGREES;
 				fltAngle = ((fltAngle % 360f) + 360f) % 360f;
-				objShape.SetBounds(PointF.Empty, SizeF.Empty, fltAngle, ECanvasElementBoundsChangedType.Rotation, false);
+				PropertyDescriptorUtility.SetPropertyValue(objShape, "Rotation", fltAngle);
 				return;
 			}
 
@@ -388,7 +404,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			if (m_fltDragHandleStartRotation != 0f)
 				rcNew.Offset(ShapeUtility.GetRotationOffset(m_fltDragHandleStartRotation, rcStart, rcNew));
 
-			objShape.SetBounds(rcNew.Location, rcNew.Size, 0f, ECanvasElementBoundsChangedType.Bounds, false);
+			PropertyDescriptorUtility.SetPropertyValue(objShape, "Bounds", rcNew);
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
 
