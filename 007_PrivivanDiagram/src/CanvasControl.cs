@@ -160,7 +160,7 @@ namespace Privivan.Diagram
 
 		private void Document_DescendantChildChanged(object sender, CanvasElementChildChangeEventArgs e)
 		{
-			// Only pages, the direct children of the document, concern the control.
+			// Pages, the direct children of the document, are added and dropped here.
 			CanvasPage objPage = e.Child as CanvasPage;
 			if (objPage != null && ReferenceEquals(e.Item, m_objDocument))
 			{
@@ -169,6 +169,10 @@ namespace Privivan.Diagram
 				else if (e.ChangeType == ECanvasElementParentChildChangeType.Added && m_intSelectedPageIndex < 0)
 					this.SelectedPageIndex = 0;
 			}
+			// An element taken off a page (deleted, cut, undone) tells no change of its own: the
+			// area it covered is painted again.
+			else if (e.ChangeType == ECanvasElementParentChildChangeType.Removed)
+				this.InvalidateCanvas();
 		}
 
 		/// <summary>
