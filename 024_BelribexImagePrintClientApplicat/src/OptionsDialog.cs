@@ -37,7 +37,6 @@ namespace Belribex.ImagePrint.Client.Application
 			this.objPropertyGrid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.objPropertyGrid.Location = new Point(12, 12);
 			this.objPropertyGrid.Name = "objPropertyGrid";
-			this.objPropertyGrid.PropertySort = PropertySort.Categorized;
 			this.objPropertyGrid.Size = new Size(400, 280);
 			this.objPropertyGrid.TabIndex = 0;
 			this.objPropertyGrid.ToolbarVisible = false;
