@@ -372,10 +372,17 @@ namespace Privivan.Ui.Forms
                     if (objSelectedGridItem != null && objSelectedGridItem.GridItemType == GridItemType.Property)
                     {
                         // The focused child is expected to contain the grid's edit TextBox, and it
-                        // throws if none is found.
+                        // throws if none is found. Mono's grid view holds it one level deeper, inside
+                        // its own text box control.
                         if (objFocusedControl.Controls.Count > 0)
                         {
-                            if (!ListUtility.TryGetItemByType<TextBox>(objFocusedControl.Controls, out var objTextBox))
+                            var objEditControls = objFocusedControl.Controls;
+                            if (ListUtility.TryGetItemByType<UserControl>(objEditControls, out var objEditControl))
+                            {
+                                objEditControls = objEditControl.Controls;
+                            }
+
+                            if (!ListUtility.TryGetItemByType<TextBox>(objEditControls, out var objTextBox))
                             {
                                 throw new System.ApplicationException("Unable to find the textbox!");
                             }
