@@ -179,6 +179,51 @@ namespace Privivan.Ui.Forms
         }
 
         /// <summary>
+        /// Mono's grid builds its items anew on a refresh and selects its default property. The
+        /// labels from the root down to the selected item find that item again among the new
+        /// ones, so the selection stays where it was, as Windows' grid keeps it.
+        /// </summary>
+        public override void Refresh()
+        {
+            var lstLabels = new List<string>();
+            var objGridItem = this.SelectedGridItem;
+            while (objGridItem != null && objGridItem.GridItemType != GridItemType.Root)
+            {
+                lstLabels.Insert(0, objGridItem.Label);
+                TryGetParentGridItem(objGridItem, out objGridItem);
+            }
+
+            base.Refresh();
+
+            if (lstLabels.Count > 0 && TryGetRootGridItem(out objGridItem))
+            {
+                foreach (var strLabel in lstLabels)
+                {
+                    var objParent = objGridItem;
+                    objGridItem = null;
+                    foreach (GridItem objChild in objParent.GridItems)
+                    {
+                        if (objChild.Label == strLabel)
+                        {
+                            objGridItem = objChild;
+                            break;
+                        }
+                    }
+
+                    if (objGridItem == null)
+                    {
+                        return;
+                    }
+                }
+
+                if (objGridItem != this.SelectedGridItem)
+                {
+                    this.SelectedGridItem = objGridItem;
+                }
+            }
+        }
+
+        /// <summary>
         /// Does nothing when no objects are selected or nothing is selected in the grid, because
         /// the root is found through the selected item.
         /// </summary>
