@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
+using Privivan.ComponentModel;
 using Privivan.Diagram.Shapes.Design;
 using Privivan.Drawing;
 using Privivan.Ui;
@@ -42,9 +43,11 @@ namespace Privivan.Diagram.Shapes.Tools
 		#region Vars
 		private EDragMode m_intDragMode = EDragMode.None;
 		private bool m_bHasDragStarted;
+		private bool m_bIsPlacingShapes;
 		private ShapeDragHandleDescriptor m_objDragHandle;
 		private RectangleF m_rcDragHandleStartBounds;
 		private float m_fltDragHandleStartRotation;
+		private SizeF m_szDragHandleAspectRatio;
 		private UITransaction m_objTransaction;
 		private RectangleF? m_rcSelectionRectangle;
 		private Dictionary<IShape, PointF> m_objMoveStartLocations;
@@ -62,14 +65,15 @@ namespace Privivan.Diagram.Shapes.Tools
 		}
 
 		/// <summary>
-		/// Gets the drag handle of a selected shape under the mouse.
+		/// Gets the drag handle of a selected shape under the mouse; the first selected shape answers
+		/// first (the crop frame before the crop image it lies on).
 		/// </summary>
 		private static bool TryHitTestDragHandleInternal(ShapePageView objPageView, Graphics objGraphics, PointF pntPageLocation, out ShapeDragHandleDescriptor objOutHandle)
 		{
 			if (objPageView.HasSelectedShapes)
 			{
 				IShape[] arrSelected = objPageView.SelectedShapes.ToArray();
-				for (int i = arrSelected.Length - 1; i >= 0; i--)
+				for (int i = 0; i < arrSelected.Length; i++)
 				{
 					IShape objShape = arrSelected[i];
 					if (objShape.SupportsDesigner == false || objShape.Locked)
@@ -112,16 +116,49 @@ namespace Privivan.Diagram.Shapes.Tools
 		#endregion
 
 		#region Mouse
+		/// <summary>
+		/// The mouse event of a shape: the location in the shape's coordinates, the page location
+		/// beside it.
+		/// </summary>
+		private static ShapePageMouseEventArgs CreateShapeMouseEventArgsInternal(ShapePageView objPageView, IShape objShape, CanvasElementMouseEventArgs e)
+		{
+			PointF pntShapeLocation = objPageView.Page.PageToElement(objShape, ETransformOptions.None, e.Location);
+			return new ShapePageMouseEventArgs(objShape, objPageView, e.Graphics, e.Button, e.Clicks, e.ControlLocation, e.Location, pntShapeLocation, e.Delta, e.Cursor, EShapeHitTest.Shape, e.Handled);
+		}
+
+		/// <summary>
+		/// A press on a shape goes to the shape, then to the control's ShapeMouseDown.
+		/// </summary>
+		private static void OnShapeMouseDownInternal(ShapePageView objPageView, IShape objShape, CanvasElementMouseEventArgs e)
+		{
+			ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+			((IVisualElement)objShape).OnMouseDown(objShapeArgs);
+			((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseDown(objShapeArgs);
+			e.Handled = objShapeArgs.Handled;
+		}
+
 		public override void OnMouseDown(CanvasElementMouseEventArgs e)
 		{
 			base.OnMouseDown(e);
 
-			if (e.Button != MouseButtons.Left)
-				return;
-
 			ShapePageView objPageView = (ShapePageView)e.PageView;
 			Graphics objGraphics = e.Graphics;
 			UIManager objUIManager = UIManagerUtility.GetRequiredUIManager(objPageView);
+
+			if (e.Button != MouseButtons.Left)
+			{
+				// Another button selects the shape under the mouse unless it is selected already
+				// and tells the shape and the control (a right click opens the shape's menu).
+				IShape objHitShape = HitTestShapeInternal(objPageView, objGraphics, e.Location);
+				if (objHitShape != null)
+				{
+					if (objPageView.SelectedShapes.Contains(objHitShape) == false)
+						objPageView.SelectedShapes.Select(objUIManager, objHitShape, false);
+					OnShapeMouseDownInternal(objPageView, objHitShape, e);
+				}
+				return;
+			}
+
 			m_bHasDragStarted = false;
 
 			ShapeDragHandleDescriptor objHandle;
@@ -152,11 +189,16 @@ namespace Privivan.Diagram.Shapes.Tools
 					objPageView.SelectedShapes.Select(objUIManager, objShape, false);
 				}
 
-				((IVisualElement)objShape).OnMouseDown(e);
+				OnShapeMouseDownInternal(objPageView, objShape, e);
 				m_intDragMode = objShape.Locked ? EDragMode.None : EDragMode.Move;
 			}
 			else
 			{
+				// A press on no shape goes to the page's layers (the crop layer ends cropping on it).
+				((IVisualElement)objPageView.Page).OnMouseDown(e);
+				if (e.Handled)
+					return;
+
 				if (objPageView.AllowMultiselect == false && objPageView.AllowMultiselectRectangle == false)
 					objPageView.SelectedShapes.ClearSelection(objUIManager);
 
@@ -177,6 +219,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			m_objDragHandle = objDragHandle;
 			m_rcDragHandleStartBounds = objDragHandle.Shape.Bounds;
 			m_fltDragHandleStartRotation = objDragHandle.Shape.Rotation;
+			m_szDragHandleAspectRatio = objDragHandle.Shape.Designer.GetAspectRatioSize(objDragHandle.Options);
 			objPageView.DragHandleInternal = objDragHandle;
 			this.SetMouseCapture(objPageView, true);
 		}
@@ -206,21 +249,35 @@ namespace Privivan.Diagram.Shapes.Tools
 				objPageView.StartAutoScroll();
 			}
 
-			switch (m_intDragMode)
+			// Placing shapes lays the control out, and the control then repeats the last mouse move:
+			// that repeat comes while the shapes are still being placed (their change is not yet
+			// told) and is left out.
+			if (m_bIsPlacingShapes)
+				return;
+
+			m_bIsPlacingShapes = true;
+			try
 			{
-				case EDragMode.Move:
-					this.MoveDraggedShapesInternal(objPageView, e.Location.X - this.MouseDownArgs.X, e.Location.Y - this.MouseDownArgs.Y);
-					break;
-				case EDragMode.Resize:
-					this.MoveDragHandleInternal(objPageView, e.Location);
-					break;
-				case EDragMode.Rectangle:
-					RectangleF rcOld = m_rcSelectionRectangle ?? RectangleF.Empty;
-					m_rcSelectionRectangle = RectangleF.FromLTRB(
-						Math.Min(this.MouseDownArgs.X, e.Location.X), Math.Min(this.MouseDownArgs.Y, e.Location.Y),
-						Math.Max(this.MouseDownArgs.X, e.Location.X), Math.Max(this.MouseDownArgs.Y, e.Location.Y));
-					objPageView.InvalidateCanvas(RectangleF.Union(rcOld, m_rcSelectionRectangle.Value));
-					break;
+				switch (m_intDragMode)
+				{
+					case EDragMode.Move:
+						this.MoveDraggedShapesInternal(objPageView, e.Location.X - this.MouseDownArgs.X, e.Location.Y - this.MouseDownArgs.Y);
+						break;
+					case EDragMode.Resize:
+						this.MoveDragHandleInternal(objPageView, e.Location);
+						break;
+					case EDragMode.Rectangle:
+						RectangleF rcOld = m_rcSelectionRectangle ?? RectangleF.Empty;
+						m_rcSelectionRectangle = RectangleF.FromLTRB(
+							Math.Min(this.MouseDownArgs.X, e.Location.X), Math.Min(this.MouseDownArgs.Y, e.Location.Y),
+							Math.Max(this.MouseDownArgs.X, e.Location.X), Math.Max(this.MouseDownArgs.Y, e.Location.Y));
+						objPageView.InvalidateCanvas(RectangleF.Union(rcOld, m_rcSelectionRectangle.Value));
+						break;
+				}
+			}
+			finally
+			{
+				m_bIsPlacingShapes = false;
 			}
 
 			base.OnMouseMove(e);
@@ -273,7 +330,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
 			this.BeginTransactionInternal(objPageView, "Move");
 			foreach (KeyValuePair<IShape, PointF> objStart in m_objMoveStartLocations)
-				objStart.Key.Location = new PointF(objStart.Value.X + fltDeltaX, objStart.Value.Y + fltDeltaY);
+				PropertyDescriptorUtility.SetPropertyValue(objStart.Key, "Location", new PointF(objStart.Value.X + fltDeltaX, objStart.Value.Y + fltDeltaY));
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
 
@@ -292,7 +349,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			foreach (IShape objShape in objShapes)
 			{
 				PointF pntLocation = objShape.Location;
-				objShape.Location = new PointF(pntLocation.X + fltDeltaX, pntLocation.Y + fltDeltaY);
+				PropertyDescriptorUtility.SetPropertyValue(objShape, "Location", new PointF(pntLocation.X + fltDeltaX, pntLocation.Y + fltDeltaY));
 			}
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
@@ -323,7 +380,7 @@ namespace Privivan.Diagram.Shapes.Tools
 				if (objPageView.ShouldSnapToGridOrObjects)
 					fltAngle = (float)Math.Round(fltAngle / ShapeDesigner.ROTATION_SNAP_TO_DEGREES) * ShapeDesigner.ROTATION_SNAP_TO_DEGREES;
 				fltAngle = ((fltAngle % 360f) + 360f) % 360f;
-				objShape.SetBounds(PointF.Empty, SizeF.Empty, fltAngle, ECanvasElementBoundsChangedType.Rotation, false);
+				PropertyDescriptorUtility.SetPropertyValue(objShape, "Rotation", fltAngle);
 				return;
 			}
 
@@ -331,7 +388,7 @@ namespace Privivan.Diagram.Shapes.Tools
 
 			IShapeDesigner objDesigner = objShape.Designer;
 			if (objDesigner.ShouldLockAspectRatio(m_objDragHandle.Options) || objShape.LockAspectRatio || objPageView.ShouldLockAspectRatio)
-				rcNew = KeepAspectRatioInternal(objHandle, rcStart, rcNew);
+				rcNew = KeepAspectRatioInternal(objHandle, rcStart, m_szDragHandleAspectRatio, rcNew);
 
 			if (objDesigner.AllowNegativeSize == false)
 			{
@@ -347,7 +404,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			if (m_fltDragHandleStartRotation != 0f)
 				rcNew.Offset(ShapeUtility.GetRotationOffset(m_fltDragHandleStartRotation, rcStart, rcNew));
 
-			objShape.SetBounds(rcNew.Location, rcNew.Size, 0f, ECanvasElementBoundsChangedType.Bounds, false);
+			PropertyDescriptorUtility.SetPropertyValue(objShape, "Bounds", rcNew);
 			objPageView.SelectedShapes.ClearCachedDragHandlesBounds();
 		}
 
@@ -382,22 +439,23 @@ namespace Privivan.Diagram.Shapes.Tools
 		}
 
 		/// <summary>
-		/// Keeps the start's aspect ratio: the larger relative change wins, and the side opposite
-		/// the handle stays where it was.
+		/// Keeps the aspect ratio the designer gives (the start's size for most shapes, the picture's
+		/// for a new image): the larger relative change wins, and the side opposite the handle stays
+		/// where it was.
 		/// </summary>
-		internal static RectangleF KeepAspectRatioInternal(object objHandle, RectangleF rcStart, RectangleF rcNew)
+		internal static RectangleF KeepAspectRatioInternal(object objHandle, RectangleF rcStart, SizeF szAspectRatio, RectangleF rcNew)
 		{
-			if (rcStart.Width == 0f || rcStart.Height == 0f)
+			if (szAspectRatio.Width == 0f || szAspectRatio.Height == 0f)
 				return rcNew;
 
 			bool bMovesX = objHandle != ShapeDesigner.TopCenterHandle && objHandle != ShapeDesigner.BottomCenterHandle;
 			bool bMovesY = objHandle != ShapeDesigner.MiddleLeftHandle && objHandle != ShapeDesigner.MiddleRightHandle;
-			float fltScaleX = rcNew.Width / rcStart.Width;
-			float fltScaleY = rcNew.Height / rcStart.Height;
+			float fltScaleX = rcNew.Width / szAspectRatio.Width;
+			float fltScaleY = rcNew.Height / szAspectRatio.Height;
 			float fltScale = !bMovesY ? fltScaleX : (!bMovesX ? fltScaleY : (Math.Abs(fltScaleX) > Math.Abs(fltScaleY) ? fltScaleX : fltScaleY));
 
-			float fltWidth = rcStart.Width * fltScale;
-			float fltHeight = rcStart.Height * fltScale;
+			float fltWidth = szAspectRatio.Width * fltScale;
+			float fltHeight = szAspectRatio.Height * fltScale;
 			bool bAnchorRight = objHandle == ShapeDesigner.TopLeftHandle || objHandle == ShapeDesigner.MiddleLeftHandle || objHandle == ShapeDesigner.BottomLeftHandle;
 			bool bAnchorBottom = objHandle == ShapeDesigner.TopLeftHandle || objHandle == ShapeDesigner.TopCenterHandle || objHandle == ShapeDesigner.TopRightHandle;
 			float fltX = bAnchorRight ? rcStart.Right - fltWidth : rcStart.Left;
@@ -485,7 +543,12 @@ namespace Privivan.Diagram.Shapes.Tools
 			ShapePageView objPageView = (ShapePageView)e.PageView;
 			IShape objShape = HitTestShapeInternal(objPageView, e.Graphics, e.Location);
 			if (objShape != null)
-				((IVisualElement)objShape).OnMouseClick(e);
+			{
+				ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+				((IVisualElement)objShape).OnMouseClick(objShapeArgs);
+				((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseClick(objShapeArgs);
+				e.Handled = objShapeArgs.Handled;
+			}
 			base.OnMouseClick(e);
 		}
 
@@ -499,7 +562,10 @@ namespace Privivan.Diagram.Shapes.Tools
 			IShape objShape = HitTestShapeInternal(objPageView, e.Graphics, e.Location);
 			if (objShape != null)
 			{
-				((IVisualElement)objShape).OnMouseDoubleClick(e);
+				ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
+				((IVisualElement)objShape).OnMouseDoubleClick(objShapeArgs);
+				((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseDoubleClick(objShapeArgs);
+				e.Handled = objShapeArgs.Handled;
 			}
 			else
 			{
