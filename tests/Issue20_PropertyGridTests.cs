@@ -26,7 +26,7 @@ namespace ImagePrint.Tests
 		/// </summary>
 		private static void RunMainForm(System.Action<BritetecUiService, MainForm> objTest, System.Action<OptionsDialog> objOptions = null)
 		{
-			typeof(Part024_StartTests).GetMethod("UseTheProgramAsEntryAssembly", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			Part024_StartTests.UseTheProgramAsEntryAssembly();
 			WindowsApplicationUtility.SetUserRegistryValue<bool>(Privivan.Api.Microsoft.Store.MicrosoftStoreService.RateAndReviewPromptedFieldName, true);
 			using (var objCloser = new Timer { Interval = 100 })
 			using (var objService = new BritetecUiService())
