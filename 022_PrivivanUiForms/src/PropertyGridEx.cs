@@ -179,6 +179,51 @@ namespace Privivan.Ui.Forms
         }
 
         /// <summary>
+        /// Mono's grid builds its items anew on a refresh and selects its default property. The
+        /// labels from the root down to the selected item find that item again among the new
+        /// ones, so the selection stays where it was, as Windows' grid keeps it.
+        /// </summary>
+        public override void Refresh()
+        {
+            var lstLabels = new List<string>();
+            var objGridItem = this.SelectedGridItem;
+            while (objGridItem != null && objGridItem.GridItemType != GridItemType.Root)
+            {
+                lstLabels.Insert(0, objGridItem.Label);
+                TryGetParentGridItem(objGridItem, out objGridItem);
+            }
+
+            base.Refresh();
+
+            if (lstLabels.Count > 0 && TryGetRootGridItem(out objGridItem))
+            {
+                foreach (var strLabel in lstLabels)
+                {
+                    var objParent = objGridItem;
+                    objGridItem = null;
+                    foreach (GridItem objChild in objParent.GridItems)
+                    {
+                        if (objChild.Label == strLabel)
+                        {
+                            objGridItem = objChild;
+                            break;
+                        }
+                    }
+
+                    if (objGridItem == null)
+                    {
+                        return;
+                    }
+                }
+
+                if (objGridItem != this.SelectedGridItem)
+                {
+                    this.SelectedGridItem = objGridItem;
+                }
+            }
+        }
+
+        /// <summary>
         /// Does nothing when no objects are selected or nothing is selected in the grid, because
         /// the root is found through the selected item.
         /// </summary>
@@ -372,10 +417,17 @@ namespace Privivan.Ui.Forms
                     if (objSelectedGridItem != null && objSelectedGridItem.GridItemType == GridItemType.Property)
                     {
                         // The focused child is expected to contain the grid's edit TextBox, and it
-                        // throws if none is found.
+                        // throws if none is found. Mono's grid view holds it one level deeper, inside
+                        // its own text box control.
                         if (objFocusedControl.Controls.Count > 0)
                         {
-                            if (!ListUtility.TryGetItemByType<TextBox>(objFocusedControl.Controls, out var objTextBox))
+                            var objEditControls = objFocusedControl.Controls;
+                            if (ListUtility.TryGetItemByType<UserControl>(objEditControls, out var objEditControl))
+                            {
+                                objEditControls = objEditControl.Controls;
+                            }
+
+                            if (!ListUtility.TryGetItemByType<TextBox>(objEditControls, out var objTextBox))
                             {
                                 throw new System.ApplicationException("Unable to find the textbox!");
                             }
