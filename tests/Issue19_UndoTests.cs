@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Windows.Forms;
 using Belribex.ImagePrint.Client.Application;
 using Belribex.ImagePrint.Client.Data;
 using Privivan.Diagram;
@@ -38,22 +37,9 @@ namespace ImagePrint.Tests
 		[Fact]
 		public void ArrangingImagesIsUndoneToTheEmptyPageAndRedone()
 		{
-			using (var objCloser = new Timer { Interval = 100 })
-			using (var objService = new BritetecUiService())
-			using (MainForm objForm = objService.CreateInstance<MainForm>())
+			MainFormHarness.Run((objService, objForm) =>
 			{
-				// The start reports the test host's arguments in a message box, which is closed.
-				objCloser.Tick += (s, e) =>
-				{
-					foreach (Form objOpen in new System.Collections.ArrayList(Application.OpenForms))
-						if (objOpen.Modal)
-							objOpen.Close();
-				};
-				objCloser.Start();
-				objForm.Show();
-				Application.DoEvents();
-
-				var objCanvas = (ShapeCanvasControl)typeof(MainForm).GetField("objCanvasControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(objForm);
+				var objCanvas = MainFormHarness.GetField<ShapeCanvasControl>(objForm, "objCanvasControl");
 				UndoController objUndo = objCanvas.UIManager.UndoController;
 				ShapePageView objPageView = (ShapePageView)objCanvas.SelectedPageView;
 				Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
@@ -97,7 +83,7 @@ namespace ImagePrint.Tests
 					AddState(lstRedone, DescribePage(objLayer));
 				}
 				Assert.Equal(lstStates, lstRedone);
-			}
+			});
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Windows.Forms;
-using Belribex.ImagePrint.Client.Application;
 using Belribex.ImagePrint.Client.Data;
 using Privivan.Diagram;
 using Privivan.Drawing.Printing;
@@ -18,27 +17,12 @@ namespace ImagePrint.Tests
 		[Fact]
 		public void PrintingTheNewPageSendsOnePageOfItsPaperToThePrinter()
 		{
-			Part024_StartTests.UseTheProgramAsEntryAssembly();
-			BuyMeACoffeeUtility.ShouldShowDialog = false;
 			string strFilename = Path.Combine(Path.GetTempPath(), "Issue23_PrintTests.ps");
 			File.Delete(strFilename);
-			// The unknown verb of the test host's command line is answered as it shows.
-			using (var objCloser = new Timer { Interval = 100 })
-			using (var objService = new BritetecUiService())
-			using (MainForm objForm = objService.CreateInstance<MainForm>())
+			MainFormHarness.Run((objService, objForm) =>
 			{
-				objCloser.Tick += (s, e) =>
-				{
-					foreach (Form objOpen in new System.Collections.ArrayList(Application.OpenForms))
-						if (objOpen.Modal)
-							objOpen.DialogResult = DialogResult.No;
-				};
-				objCloser.Start();
-				objForm.Show();
-				Application.DoEvents();
-				System.Reflection.BindingFlags intFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-				((ToolStripItem)typeof(MainForm).GetField("mnuMain_Insert_Tiles", intFlags).GetValue(objForm)).PerformClick();
-				CanvasControl objCanvasControl = (CanvasControl)typeof(MainForm).GetField("objCanvasControl", intFlags).GetValue(objForm);
+				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_Insert_Tiles").PerformClick();
+				CanvasControl objCanvasControl = MainFormHarness.GetField<CanvasControl>(objForm, "objCanvasControl");
 
 				// As the print dialog's Print does, to the file the document names.
 				CanvasPagePrintDocument objDocument = objCanvasControl.SelectedPage.PrintDocument;
@@ -46,8 +30,7 @@ namespace ImagePrint.Tests
 				objDocument.OutputSettings.PrintToFilename = strFilename;
 				using (StandardPrintDocumentController objController = new StandardPrintDocumentController())
 					objController.Print(objDocument);
-				objForm.Close();
-			}
+			});
 
 			// One page (a page is started twice, as the controller does it), of the new page's
 			// paper: A4 landscape.
@@ -64,19 +47,16 @@ namespace ImagePrint.Tests
 		public void AFailureOfTheWorkIsShownAndNotTakenAsDone()
 		{
 			var lstShown = new System.Collections.Generic.List<string>();
-			using (var objCloser = new Timer { Interval = 100 })
 			using (Form objOwner = new Form())
+			using (Timer objCloser = MainFormHarness.AnswerModalForms(objOpen =>
 			{
-				objCloser.Tick += (s, e) =>
+				if (objOpen != objOwner)
 				{
-					foreach (Form objOpen in new System.Collections.ArrayList(Application.OpenForms))
-						if (objOpen.Modal && objOpen != objOwner)
-						{
-							lstShown.Add(objOpen.Text);
-							objOpen.Close();
-						}
-				};
-				objCloser.Start();
+					lstShown.Add(objOpen.Text);
+					objOpen.Close();
+				}
+			}))
+			{
 				objOwner.Show();
 
 				bool bDone = Privivan.Ui.Forms.ProgressDialog.Execute(objOwner, (objProgress, objCancellation) => { throw new System.ArgumentException("Printer is missing!"); },

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Belribex.ImagePrint.Client.Application;
 using Belribex.ImagePrint.Client.Data;
 using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
@@ -110,33 +109,16 @@ namespace ImagePrint.Tests
 		[Fact]
 		public void FileNewTellsTheCountOfTheNewPage()
 		{
-			Part024_StartTests.UseTheProgramAsEntryAssembly();
-			BuyMeACoffeeUtility.ShouldShowDialog = false;
-			// Each modal dialog is answered No as it shows: the unknown verb of the test host's
-			// command line, and the prompt to save the changes before the new page.
-			using (var objCloser = new Timer { Interval = 100 })
-			using (var objService = new BritetecUiService())
-			using (MainForm objForm = objService.CreateInstance<MainForm>())
+			// The prompt to save the changes before the new page is answered No.
+			MainFormHarness.Run((objService, objForm) =>
 			{
-				objCloser.Tick += (s, e) =>
-				{
-					foreach (Form objOpen in new System.Collections.ArrayList(Application.OpenForms))
-						if (objOpen.Modal)
-							objOpen.DialogResult = DialogResult.No;
-				};
-				objCloser.Start();
-				objForm.Show();
-				Application.DoEvents();
-				System.Reflection.BindingFlags intFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-				ToolStripItem objStatus = (ToolStripItem)typeof(MainForm).GetField("lblSelectedItems", intFlags).GetValue(objForm);
+				ToolStripItem objStatus = MainFormHarness.GetField<ToolStripItem>(objForm, "lblSelectedItems");
 
-				((ToolStripItem)typeof(MainForm).GetField("mnuMain_Insert_Tiles", intFlags).GetValue(objForm)).PerformClick();
+				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_Insert_Tiles").PerformClick();
 				Assert.Equal("1 of 1 items selected", objStatus.Text);
-				((ToolStripItem)typeof(MainForm).GetField("mnuMain_File_New", intFlags).GetValue(objForm)).PerformClick();
+				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_File_New").PerformClick();
 				Assert.Equal("0 of 0 items selected", objStatus.Text);
-
-				objForm.Close();
-			}
+			});
 		}
 	}
 }
