@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
-using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
-using Privivan.Drawing;
 using Privivan.Ui;
 using Privivan.Ui.Forms;
 using Xunit;
@@ -18,10 +16,6 @@ namespace ImagePrint.Tests
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
 	public class Issue17_ShapeMouseTests
 	{
-		private sealed class TestItemsLayer : ItemsShapePageLayer
-		{
-		}
-
 		private sealed class TestShape : RectangleShape
 		{
 			public ShapeMouseEventArgs DoubleClickArgs;
@@ -33,54 +27,17 @@ namespace ImagePrint.Tests
 			}
 		}
 
-		private sealed class TestCanvasControl : ShapeCanvasControl
-		{
-			public void Mouse(string strEvent, MouseButtons intButton, Point pntClient)
-			{
-				Cursor.Position = this.PointToScreen(pntClient);
-				MouseEventArgs e = new MouseEventArgs(intButton, strEvent == "double" ? 2 : 1, pntClient.X, pntClient.Y, 0);
-				switch (strEvent)
-				{
-					case "down": this.OnMouseDown(e); break;
-					case "move": this.OnMouseMove(e); break;
-					case "double": this.OnMouseDoubleClick(e); break;
-					default: this.OnMouseUp(e); break;
-				}
-			}
-		}
-
 		/// <summary>
 		/// A shown A4 page with one draggable 100 x 80 shape at (20, 20), as the program's image
-		/// shapes are draggable; the callback gets the client point
-		/// of a page point.
+		/// shapes are draggable; the callback gets the client point of a page point.
 		/// </summary>
-		private static void WithShape(System.Action<TestCanvasControl, TestShape, System.Func<PointF, Point>> objTest)
+		private static void WithShape(System.Action<CanvasHarness.TestCanvasControl, TestShape, System.Func<PointF, Point>> objTest)
 		{
-			using (UIManager objUIManager = new UIManager())
-			using (ShapeDocument objDocument = new ShapeDocument())
-			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			using (CanvasHarness objCanvas = new CanvasHarness())
 			{
-				objUIManager.InitializeObject(objDocument);
-				ShapePage objPage = new ShapePage { PaperSize = PaperSizeF.A4 };
-				objUIManager.InitializeObject(objPage);
-				objDocument.Pages.Add(objPage);
-				TestItemsLayer objLayer = new TestItemsLayer();
-				objUIManager.InitializeObject(objLayer);
-				objPage.Layers.Add(objLayer);
-				TestShape objShape = new TestShape { AllowDrag = true };
-				objUIManager.InitializeObject(objShape);
-				objLayer.Shapes.Add(objShape);
-				objShape.SetBounds(new PointF(20f, 20f), new SizeF(100f, 80f), 0f, ECanvasElementBoundsChangedType.Bounds, false);
-				objControl.CreateControl();
-				objControl.Document = objDocument;
-				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
-				objControl.PerformLayout();
-
-				using (Graphics objGraphics = objControl.CreateGraphics())
-				{
-					GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
-					objTest(objControl, objShape, pntPage => Point.Round(objControl.SelectedPageView.PageToClient(objDpiProvider, pntPage)));
-				}
+				TestShape objShape = objCanvas.AddShape(new TestShape { AllowDrag = true }, 20f, 20f, 100f, 80f);
+				objCanvas.Show();
+				objTest(objCanvas.Control, objShape, objCanvas.ToClient);
 			}
 		}
 

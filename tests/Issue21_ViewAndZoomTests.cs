@@ -3,9 +3,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Privivan.Diagram;
-using Privivan.Diagram.Shapes;
 using Privivan.Drawing;
-using Privivan.Ui;
 using Privivan.Ui.Forms;
 using Xunit;
 
@@ -18,21 +16,6 @@ namespace ImagePrint.Tests
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
 	public class Issue21_ViewAndZoomTests
 	{
-		private sealed class TestItemsLayer : ItemsShapePageLayer
-		{
-		}
-
-		private sealed class TestCanvasControl : ShapeCanvasControl
-		{
-			public void PaintTo(Graphics objGraphics)
-			{
-				objGraphics.PageUnit = GraphicsUnit.Pixel;
-				objGraphics.SetClip(this.ClientRectangle);
-				using (ControlDrawingContext objContext = this.CreateControlDrawingContext(objGraphics))
-					this.OnPaintControl(objContext);
-			}
-		}
-
 		/// <summary>
 		/// Paints an empty A4 page with 5 mm grid and 20 mm margins, as the document sets, and
 		/// counts the pixels that are not white in a client rectangle given from the page's
@@ -40,30 +23,19 @@ namespace ImagePrint.Tests
 		/// </summary>
 		private static int CountInkedPixels(Action<ShapeDocument> actSetDocument, Func<RectangleF, Rectangle> fnArea)
 		{
-			using (UIManager objUIManager = new UIManager())
-			using (ShapeDocument objDocument = new ShapeDocument())
-			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			using (CanvasHarness objCanvas = new CanvasHarness())
 			using (Bitmap objBitmap = new Bitmap(600, 500))
 			using (Graphics objGraphics = Graphics.FromImage(objBitmap))
 			{
-				objUIManager.InitializeObject(objDocument);
-				ShapePage objPage = new ShapePage { PaperSize = PaperSizeF.A4 };
-				objUIManager.InitializeObject(objPage);
-				objDocument.Pages.Add(objPage);
-				TestItemsLayer objLayer = new TestItemsLayer();
-				objUIManager.InitializeObject(objLayer);
-				objPage.Layers.Add(objLayer);
+				ShapePage objPage = objCanvas.Page;
 				objPage.GridSize = ScaleUnitUtility.Convert(new SizeF(5f, 5f), EScaleUnit.Millimeter, objPage.Unit);
 				objPage.PaperMargins = ScaleUnitUtility.Convert(new PaddingF(20f), EScaleUnit.Millimeter, objPage.Unit);
-				actSetDocument(objDocument);
-				objControl.CreateControl();
-				objControl.Document = objDocument;
-				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
-				objControl.PerformLayout();
+				actSetDocument(objCanvas.Document);
+				objCanvas.Show();
 
-				objControl.PaintTo(objGraphics);
+				objCanvas.Control.PaintTo(objGraphics);
 				RectangleF rcPrintable = RectangleUtility.DeflateF(new RectangleF(PointF.Empty, objPage.Size), objPage.GetPaperMargins(objPage.Orientation));
-				Rectangle rcArea = fnArea(objControl.SelectedPageView.PageToClient(new GraphicsDpiProvider(objGraphics), rcPrintable));
+				Rectangle rcArea = fnArea(objCanvas.PageView.PageToClient(new GraphicsDpiProvider(objGraphics), rcPrintable));
 				int intCount = 0;
 				for (int y = rcArea.Top; y < rcArea.Bottom; y++)
 					for (int x = rcArea.Left; x < rcArea.Right; x++)
@@ -98,7 +70,7 @@ namespace ImagePrint.Tests
 		[Fact]
 		public void OneClickOnZoomInStepsOnce()
 		{
-			using (TestCanvasControl objControl = new TestCanvasControl())
+			using (ShapeCanvasControl objControl = new ShapeCanvasControl())
 			{
 				objControl.Zoom(1f);
 
@@ -115,7 +87,7 @@ namespace ImagePrint.Tests
 		[Fact]
 		public void EnterInTheZoomBoxZoomsToTheTypedFactor()
 		{
-			using (TestCanvasControl objControl = new TestCanvasControl())
+			using (ShapeCanvasControl objControl = new ShapeCanvasControl())
 			using (ToolStripZoomComboBox objZoomBox = new ToolStripZoomComboBox())
 			{
 				objZoomBox.AddZoomFactors(ToolStripZoomComboBox.DefaultZoomFactors);

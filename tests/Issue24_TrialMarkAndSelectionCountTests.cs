@@ -6,7 +6,6 @@ using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
 using Privivan.Drawing;
 using Privivan.Ui;
-using Privivan.Ui.Forms;
 using Xunit;
 
 namespace ImagePrint.Tests
@@ -18,53 +17,20 @@ namespace ImagePrint.Tests
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
 	public class Issue24_TrialMarkAndSelectionCountTests
 	{
-		private sealed class TestItemsLayer : ItemsShapePageLayer
-		{
-		}
-
-		private sealed class TestCanvasControl : ShapeCanvasControl
-		{
-			public void PaintTo(Graphics objGraphics)
-			{
-				objGraphics.PageUnit = GraphicsUnit.Pixel;
-				objGraphics.SetClip(this.ClientRectangle);
-				using (ControlDrawingContext objContext = this.CreateControlDrawingContext(objGraphics))
-					this.OnPaintControl(objContext);
-			}
-		}
-
-		private static TestItemsLayer AddPage(UIManager objUIManager, ShapeDocument objDocument)
-		{
-			objUIManager.InitializeObject(objDocument);
-			ShapePage objPage = new ShapePage { PaperSize = PaperSizeF.A4 };
-			objUIManager.InitializeObject(objPage);
-			objDocument.Pages.Add(objPage);
-			TestItemsLayer objLayer = new TestItemsLayer();
-			objUIManager.InitializeObject(objLayer);
-			objPage.Layers.Add(objLayer);
-			return objLayer;
-		}
-
 		[Fact]
 		public void TheTrialMarkIsPaintedOnThePaper()
 		{
-			using (UIManager objUIManager = new UIManager())
-			using (ShapeDocument objDocument = new ShapeDocument())
-			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			using (CanvasHarness objCanvas = new CanvasHarness())
 			using (Bitmap objBitmap = new Bitmap(600, 500))
 			using (Graphics objGraphics = Graphics.FromImage(objBitmap))
 			{
-				AddPage(objUIManager, objDocument);
 				WatermarkShapePageLayer objWatermark = new WatermarkShapePageLayer();
-				objUIManager.InitializeObject(objWatermark);
-				objDocument.Pages[0].Layers.Add(objWatermark);
-				objControl.CreateControl();
-				objControl.Document = objDocument;
-				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
-				objControl.PerformLayout();
+				objCanvas.UIManager.InitializeObject(objWatermark);
+				objCanvas.Page.Layers.Add(objWatermark);
+				objCanvas.Show();
 
-				objControl.PaintTo(objGraphics);
-				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+				objCanvas.Control.PaintTo(objGraphics);
+				ShapePageView objPageView = objCanvas.PageView;
 				Rectangle rcPaper = Rectangle.Round(objPageView.PageToClient(new GraphicsDpiProvider(objGraphics), new RectangleF(PointF.Empty, objPageView.Page.Size)));
 				int intMarked = 0;
 				for (int y = rcPaper.Top + 2; y < rcPaper.Bottom - 2; y += 2)
@@ -82,7 +48,7 @@ namespace ImagePrint.Tests
 			using (ShapeDocument objDocument = new ShapeDocument())
 			using (ShapeCanvasControl objControl = new ShapeCanvasControl())
 			{
-				TestItemsLayer objLayer = AddPage(objUIManager, objDocument);
+				CanvasHarness.TestItemsLayer objLayer = CanvasHarness.AddPage(objUIManager, objDocument);
 				RectangleShape objFirst = new RectangleShape();
 				RectangleShape objSecond = new RectangleShape();
 				objUIManager.InitializeObject(objFirst);

@@ -1,8 +1,6 @@
 using System;
-using System.Drawing;
 using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
-using Privivan.Drawing;
 using Privivan.Ui;
 using Privivan.Ui.EntityModel.Forms;
 using Xunit;
@@ -16,10 +14,6 @@ namespace ImagePrint.Tests
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
 	public class Part020_ShapeCanvasTests
 	{
-		private sealed class TestItemsLayer : ItemsShapePageLayer
-		{
-		}
-
 		[Fact]
 		public void CopySpecialNeedsShapesOnTheItemLayerOfTheShownPage()
 		{
@@ -27,13 +21,7 @@ namespace ImagePrint.Tests
 			using (ShapeDocument objDocument = new ShapeDocument())
 			using (UIShapeCanvasControl objControl = new UIShapeCanvasControl())
 			{
-				objUIManager.InitializeObject(objDocument);
-				ShapePage objPage = new ShapePage { PaperSize = PaperSizeF.A4 };
-				objUIManager.InitializeObject(objPage);
-				objDocument.Pages.Add(objPage);
-				TestItemsLayer objLayer = new TestItemsLayer();
-				objUIManager.InitializeObject(objLayer);
-				objPage.Layers.Add(objLayer);
+				CanvasHarness.TestItemsLayer objLayer = CanvasHarness.AddPage(objUIManager, objDocument);
 				objControl.Document = objDocument;
 
 				// An empty item layer gives nothing to copy.
