@@ -254,6 +254,8 @@ namespace Belribex.ImagePrint.Client.Application
 				if (UiService.UIManager.UndoController.CurrentUndoEvents > 10) UiService.UIManager.UndoController.Undo(this);
 				else UiService.UIManager.UndoController.Undo(null);
 			}
+			// An undone step may bring shapes back or take them off without a selection change.
+			UpdateSelectedItemsTextInternal(objCanvasControl.SelectedShapes);
 		}
 
 		void mnuMain_Edit_Redo_Click(object sender, EventArgs e)
@@ -268,6 +270,7 @@ namespace Belribex.ImagePrint.Client.Application
 				if (UiService.UIManager.UndoController.CurrentRedoEvents > 10) UiService.UIManager.UndoController.Redo(this);
 				else UiService.UIManager.UndoController.Redo(null);
 			}
+			UpdateSelectedItemsTextInternal(objCanvasControl.SelectedShapes);
 		}
 
 		void mnuMain_Edit_DropDownOpening(object sender, EventArgs e)
