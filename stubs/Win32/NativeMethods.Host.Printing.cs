@@ -9,15 +9,17 @@
 //   PrinterSettings gives; a printer handle names an installed printer; a DEVMODE holds the
 //   printer's default page settings, merged with the fields a caller hands in. What
 //   PrinterSettings does not tell (port, driver, comment, location) stays empty, and there is no
-//   driver dialog to prompt with (nothing in the program asks DocumentProperties for one).
-// - a printer context is a page bitmap the size of the printable area, at 96 dpi, the resolution
-//   libgdiplus lays text out at (see HOST_PAGE_DPI); its handle is the bitmap graphics'
-//   GetHdc(), so Graphics.FromHdc draws into the bitmap. An information context has a one pixel
-//   bitmap and only answers GetDeviceCaps.
+//   driver dialog to prompt with (Printer.ShowProperties, which asks DocumentProperties for one,
+//   has no caller).
+// - a printer context is a page bitmap at 96 dpi, the resolution libgdiplus lays text out at
+//   (see HOST_PAGE_DPI); its handle is the bitmap graphics' GetHdc(), so Graphics.FromHdc draws
+//   into the bitmap. An information context has a one pixel bitmap and only answers
+//   GetDeviceCaps.
 // - StartPage clears the page; a page already started stays as it is (GDI keeps a started flag,
-//   so a second StartPage adds no page). EndPage keeps a copy of the page, and EndDoc sends the
-//   pages through a PrintDocument to the printer (a file when the job names one); AbortDoc and
-//   DeleteDC drop them. A failure to print comes out of EndDoc as Mono's exception.
+//   so a second StartPage adds no page). EndPage keeps a copy of the page's printable area, and
+//   EndDoc sends the pages through a PrintDocument to the printer (a file when the job names
+//   one); AbortDoc and DeleteDC drop them. A failure to print comes out of EndDoc as Mono's
+//   exception.
 // - ResetDC cannot give the context a new handle, so the page bitmap is made for either
 //   orientation of the paper; a paper larger than that is refused as Windows refuses a reset
 //   within a page.
@@ -55,7 +57,7 @@ namespace Privivan.Windows.Win32
 		private static bool OpenPrinterNative(string pPrinterName, out IntPtr phPrinter, ref PRINTER_DEFAULTS pDefault)
 		{
 			phPrinter = IntPtr.Zero;
-			if (string.IsNullOrEmpty(pPrinterName) || CreateHostPrinterSettings(pPrinterName).IsValid == false)
+			if (string.IsNullOrEmpty(pPrinterName) || PrinterUtility.IsValid(pPrinterName, null) == false)
 			{
 				return false;
 			}
@@ -89,7 +91,7 @@ namespace Privivan.Windows.Win32
 			}
 			// CUPS queues every job, on a queue of this machine.
 			PRINTER_ATTRIBUTE_FLAGS intAttributes = PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_QUEUED | PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_LOCAL;
-			if (CreateHostPrinterSettings(strPrinterName).IsDefaultPrinter)
+			if (PrinterUtility.IsDefaultPrinter(strPrinterName))
 			{
 				intAttributes |= PRINTER_ATTRIBUTE_FLAGS.PRINTER_ATTRIBUTE_DEFAULT;
 			}
@@ -98,7 +100,7 @@ namespace Privivan.Windows.Win32
 
 		private static int DocumentProperties(IntPtr hWnd, IntPtr hPrinter, string pDeviceName, IntPtr pDevModeOutput, IntPtr pDevModeInput, int fMode)
 		{
-			string strPrinterName = GetOpenPrinterName(hPrinter) ?? pDeviceName;
+			string strPrinterName = GetOpenPrinterName(hPrinter);
 			if (strPrinterName == null)
 			{
 				return SP_ERROR;
@@ -107,7 +109,7 @@ namespace Privivan.Windows.Win32
 			{
 				return Marshal.SizeOf<DEVMODE>();
 			}
-			PrinterSettings objSettings = CreateHostPrinterSettings(strPrinterName);
+			PrinterSettings objSettings = PrinterUtility.CreatePrinterSettings(strPrinterName);
 			DEVMODE objDevMode = CreateHostDevMode(objSettings, (fMode & DM_IN_BUFFER) == DM_IN_BUFFER ? pDevModeInput : IntPtr.Zero);
 			if ((fMode & DM_OUT_BUFFER) == DM_OUT_BUFFER && pDevModeOutput != IntPtr.Zero)
 			{
@@ -118,7 +120,7 @@ namespace Privivan.Windows.Win32
 
 		public static int DeviceCapabilities(string pDevice, string pPort, short fwCapability, IntPtr pOutput, IntPtr pDevMode)
 		{
-			PrinterSettings objSettings = CreateHostPrinterSettings(pDevice);
+			PrinterSettings objSettings = PrinterUtility.CreatePrinterSettings(pDevice);
 			if (objSettings.IsValid == false)
 			{
 				return -1;
@@ -142,11 +144,6 @@ namespace Privivan.Windows.Win32
 			{
 				return s_objOpenPrinters.TryGetValue(hPrinter, out string strPrinterName) ? strPrinterName : null;
 			}
-		}
-
-		private static PrinterSettings CreateHostPrinterSettings(string strPrinterName)
-		{
-			return new PrinterSettings { PrinterName = strPrinterName };
 		}
 
 		/// <summary>
@@ -216,12 +213,9 @@ namespace Privivan.Windows.Win32
 			PageSettings objPageSettings = objSettings.DefaultPageSettings;
 			DEVMODE objDevMode = new DEVMODE
 			{
-				dmDeviceName = objSettings.PrinterName.Length > 31 ? objSettings.PrinterName.Substring(0, 31) : objSettings.PrinterName,
-				dmSpecVersion = 0x0401,
 				dmSize = (ushort)Marshal.SizeOf<DEVMODE>(),
 				dmFields = GetHostDevModeFields(objSettings),
 				dmOrientation = objPageSettings.Landscape ? DMORIENT.DMORIENT_LANDSCAPE : DMORIENT.DMORIENT_PORTRAIT,
-				dmScale = 100,
 				dmCopies = objSettings.Copies,
 				dmPrintQuality = (short)objPageSettings.PrinterResolution.X,
 				dmYResolution = (short)objPageSettings.PrinterResolution.Y,
@@ -364,7 +358,6 @@ namespace Privivan.Windows.Win32
 			public bool IsInformation;
 			public Bitmap Page;
 			public Graphics PageGraphics;
-			public IntPtr Hdc;
 			/// <summary>The paper in pixels, as the orientation turns it.</summary>
 			public Size PaperSize;
 			/// <summary>The hard margins (the offset of the printable area) in pixels.</summary>
@@ -417,7 +410,7 @@ namespace Privivan.Windows.Win32
 			{
 				return IntPtr.Zero;
 			}
-			PrinterSettings objSettings = CreateHostPrinterSettings(strPrinterName);
+			PrinterSettings objSettings = PrinterUtility.CreatePrinterSettings(strPrinterName);
 			if (objSettings.IsValid == false)
 			{
 				return IntPtr.Zero;
@@ -430,12 +423,12 @@ namespace Privivan.Windows.Win32
 			objContext.Page = new Bitmap(intSide, intSide);
 			objContext.Page.SetResolution(HOST_PAGE_DPI, HOST_PAGE_DPI);
 			objContext.PageGraphics = Graphics.FromImage(objContext.Page);
-			objContext.Hdc = objContext.PageGraphics.GetHdc();
+			IntPtr hDC = objContext.PageGraphics.GetHdc();
 			lock (s_objPrinterHostLock)
 			{
-				s_objPrinterContexts.Add(objContext.Hdc, objContext);
+				s_objPrinterContexts.Add(hDC, objContext);
 			}
-			return objContext.Hdc;
+			return hDC;
 		}
 
 		private static HostPrinterContext GetHostPrinterContext(IntPtr hdc)
@@ -486,32 +479,18 @@ namespace Privivan.Windows.Win32
 			{
 				return false;
 			}
-			switch (nIndex)
+			intValue = nIndex switch
 			{
-				case DeviceCap.LOGPIXELSX:
-				case DeviceCap.LOGPIXELSY:
-					intValue = HOST_PAGE_DPI;
-					break;
-				case DeviceCap.HorizontalResolution:
-					intValue = objContext.PrintableSize.Width;
-					break;
-				case DeviceCap.VerticalResolution:
-					intValue = objContext.PrintableSize.Height;
-					break;
-				case DeviceCap.PhysicalWidth:
-					intValue = objContext.PaperSize.Width;
-					break;
-				case DeviceCap.PhysicalHeight:
-					intValue = objContext.PaperSize.Height;
-					break;
-				case DeviceCap.PhysicalOffsetX:
-					intValue = objContext.Offset.Width;
-					break;
-				case DeviceCap.PhysicalOffsetY:
-					intValue = objContext.Offset.Height;
-					break;
-			}
-			// SCALINGFACTORX stays 0: the printer does not scale.
+				DeviceCap.LOGPIXELSX or DeviceCap.LOGPIXELSY => HOST_PAGE_DPI,
+				DeviceCap.HorizontalResolution => objContext.PrintableSize.Width,
+				DeviceCap.VerticalResolution => objContext.PrintableSize.Height,
+				DeviceCap.PhysicalWidth => objContext.PaperSize.Width,
+				DeviceCap.PhysicalHeight => objContext.PaperSize.Height,
+				DeviceCap.PhysicalOffsetX => objContext.Offset.Width,
+				DeviceCap.PhysicalOffsetY => objContext.Offset.Height,
+				// SCALINGFACTORX: the printer does not scale.
+				_ => 0
+			};
 			return true;
 		}
 

@@ -42,7 +42,7 @@ namespace Privivan.Drawing.Printing
 			return CreatePrinterSettings(strPrinterName).IsValid;
 		}
 
-		private static PrinterSettings CreatePrinterSettings(string strPrinterName)
+		internal static PrinterSettings CreatePrinterSettings(string strPrinterName)
 		{
 			return new PrinterSettings() { PrinterName = strPrinterName };
 		}
