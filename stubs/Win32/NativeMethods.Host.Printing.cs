@@ -42,8 +42,8 @@ namespace Privivan.Windows.Win32
 		/// The resolution of a page bitmap. libgdiplus lays text out in pixels as at 96 dpi on any
 		/// bitmap (a 32 point line is as wide at 300 dpi as at 96), and its text layout fails under
 		/// a world scale of more than about 45 pixels a unit (a centimetre at 115 dpi), leaving the
-		/// font broken for the whole process; so a page is drawn at 96 dpi, and the printer's
-		/// resolution goes to CUPS with the job.
+		/// font broken for the whole process; so a page is drawn at 96 dpi, whatever the printer's
+		/// resolution.
 		/// </summary>
 		private const int HOST_PAGE_DPI = 96;
 		private const short DMPAPER_USER = 256;
