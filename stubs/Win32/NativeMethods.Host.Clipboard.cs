@@ -21,7 +21,6 @@ namespace Privivan.Windows.Win32
 {
 	public static partial class NativeMethods
 	{
-		private const int CLIPBRD_E_CANT_OPEN = unchecked((int)0x800401D0);
 		private const int X_SELECTION_NOTIFY = 31;
 		// The property of an XSelectionEvent, where a 64-bit process finds it.
 		private const int X_SELECTION_EVENT_PROPERTY_OFFSET = 56;
@@ -39,22 +38,8 @@ namespace Privivan.Windows.Win32
 		{
 			lock (s_objClipboardLock)
 			{
-				System.Windows.Forms.IDataObject objData = pDataObj == null ? null : GetRenderedData(pDataObj);
-				try
-				{
-					if (pDataObj == null)
-					{
-						Clipboard.Clear();
-					}
-					else
-					{
-						Clipboard.SetDataObject((object)objData ?? pDataObj, false);
-					}
-				}
-				catch (ExternalException)
-				{
-					return CLIPBRD_E_CANT_OPEN;
-				}
+				System.Windows.Forms.IDataObject objData = GetRenderedData(pDataObj);
+				Clipboard.SetDataObject((object)objData ?? pDataObj, false);
 				s_objClipboardDataObject = pDataObj;
 				s_objClipboardData = objData;
 				// A round trip on Windows Forms' own X connection (the pointer query) sends its

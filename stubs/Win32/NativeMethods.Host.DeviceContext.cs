@@ -34,10 +34,7 @@ namespace Privivan.Windows.Win32
 			Graphics objGraphics;
 			lock (s_objDeviceContexts)
 			{
-				if (s_objDeviceContexts.TryGetValue(hDC, out objGraphics) == false)
-				{
-					return 0;
-				}
+				objGraphics = s_objDeviceContexts[hDC];
 				s_objDeviceContexts.Remove(hDC);
 			}
 			GCHandle.FromIntPtr(hDC).Free();
@@ -54,20 +51,16 @@ namespace Privivan.Windows.Win32
 			Graphics objGraphics;
 			lock (s_objDeviceContexts)
 			{
-				s_objDeviceContexts.TryGetValue(hdc, out objGraphics);
+				objGraphics = s_objDeviceContexts[hdc];
 			}
-			using (Graphics objOtherGraphics = objGraphics == null ? Graphics.FromHdc(hdc) : null)
+			switch (nIndex)
 			{
-				Graphics objDeviceGraphics = objGraphics ?? objOtherGraphics;
-				switch (nIndex)
-				{
-					case DeviceCap.LOGPIXELSX:
-						return (int)Math.Round(objDeviceGraphics.DpiX);
-					case DeviceCap.LOGPIXELSY:
-						return (int)Math.Round(objDeviceGraphics.DpiY);
-					default:
-						throw new NotSupportedException("The device capability " + nIndex + " is not known here.");
-				}
+				case DeviceCap.LOGPIXELSX:
+					return (int)Math.Round(objGraphics.DpiX);
+				case DeviceCap.LOGPIXELSY:
+					return (int)Math.Round(objGraphics.DpiY);
+				default:
+					throw new NotSupportedException("The device capability " + nIndex + " is not known here.");
 			}
 		}
 	}

@@ -94,7 +94,7 @@ namespace Privivan.Windows.Win32
 			if (hWindow != IntPtr.Zero)
 			{
 				s_hDragTargetWindow = IntPtr.Zero;
-				GetDropTarget(hWindow)?.OleDragLeave();
+				GetDropTarget(hWindow).OleDragLeave();
 				s_objDragDataObject.Dispose();
 				s_objDragDataObject = null;
 			}
@@ -107,7 +107,7 @@ namespace Privivan.Windows.Win32
 			{
 				DROPEFFECT intEffect = (DROPEFFECT)e.AllowedEffect;
 				s_hDragTargetWindow = IntPtr.Zero;
-				GetDropTarget(hWindow)?.OleDrop(s_objDragDataObject, e.KeyState, new POINT(e.X, e.Y), ref intEffect);
+				GetDropTarget(hWindow).OleDrop(s_objDragDataObject, e.KeyState, new POINT(e.X, e.Y), ref intEffect);
 				e.Effect = (DragDropEffects)intEffect;
 				s_objDragDataObject.Dispose();
 				s_objDragDataObject = null;

@@ -68,15 +68,12 @@ namespace Privivan.Windows.Win32
 				objForm.AcceptButton = btnOK;
 				objForm.CancelButton = btnCancel;
 
-				if (lstEntries.Count > 0)
-					lstFormats.SelectedIndex = Math.Max(0, lstIndexes.IndexOf(lpOleUIPasteSpecial.nSelectedIndex));
+				lstFormats.SelectedIndex = Math.Max(0, lstIndexes.IndexOf(lpOleUIPasteSpecial.nSelectedIndex));
 
-				if (objForm.ShowDialog(Control.FromHandle(lpOleUIPasteSpecial.hWndOwner)) != DialogResult.OK || lstFormats.SelectedIndex < 0)
+				if (objForm.ShowDialog(Control.FromHandle(lpOleUIPasteSpecial.hWndOwner)) != DialogResult.OK)
 					return OLEUI.CANCEL;
 
 				lpOleUIPasteSpecial.nSelectedIndex = lstIndexes[lstFormats.SelectedIndex];
-				lpOleUIPasteSpecial.fLink = false;
-				lpOleUIPasteSpecial.hMetaPict = IntPtr.Zero;
 				return OLEUI.OK;
 			}
 		}
