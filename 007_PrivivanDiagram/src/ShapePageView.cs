@@ -511,7 +511,8 @@ namespace Privivan.Diagram
 
         /// <summary>
         /// Removed shapes are dropped from the selection so it never holds shapes that have left
-        /// the page; preview shapes are skipped.
+        /// the page; preview shapes are skipped. The hover item is dropped when it or an element
+        /// holding it (a layer) leaves, so no later mouse move repaints an element off the page.
         /// </summary>
         private void Page_DescendantChildChanged(object sender, CanvasElementChildChangeEventArgs e)
         {
@@ -520,6 +521,8 @@ namespace Privivan.Diagram
                 if (SelectedShapes.Contains(objShape))
                 { SelectedShapes.Remove(objShape); }
             }
+            if (e.ChangeType == ECanvasElementParentChildChangeType.Removed && m_objHoverItem != null && (m_objHoverItem == e.Child || m_objHoverItem.IsChildOf(e.Child)))
+            { m_objHoverItem = null; }
         }
 
         internal ShapePageView.Connector ConnectorSource
