@@ -602,7 +602,8 @@ namespace Privivan.Diagram.Shapes.Tools
 
 		/// <summary>
 		/// Arrow keys move the selected shapes by a grid step (a pixel with Ctrl), Delete deletes
-		/// them and Escape ends a drag.
+		/// them and Escape ends a drag. A key none of these takes goes to the page's layers, as a
+		/// press on no shape does (the crop layer ends cropping on Enter).
 		/// </summary>
 		public override void OnKeyDown(CanvasElementKeyEventArgs e)
 		{
@@ -645,6 +646,8 @@ namespace Privivan.Diagram.Shapes.Tools
 					}
 					break;
 			}
+			if (e.Handled == false)
+				((IVisualElement)objPageView.Page).OnKeyDown(e);
 
 			base.OnKeyDown(e);
 		}
