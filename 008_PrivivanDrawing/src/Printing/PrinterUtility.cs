@@ -170,8 +170,9 @@ namespace Privivan.Drawing.Printing
 		/// <summary>
 		/// The kind of the printer's paper. Mono's CUPS printing cuts the points a printer states
 		/// down to whole hundredths of an inch and lists standard papers such as A4 (826 x 1169) as
-		/// Custom; such a paper takes the kind of the standard printer paper it is within a
-		/// hundredth of an inch of.
+		/// Custom, and printers state them in whole points (cups-pdf's A5 is 421 x 595, Mono's
+		/// 584 x 826); such a paper takes the kind of the standard printer paper it is within two
+		/// hundredths of an inch (half a millimetre) of.
 		/// </summary>
 		internal static PaperKind GetPaperKind(PaperSize objPaperSize)
 		{
@@ -180,7 +181,7 @@ namespace Privivan.Drawing.Printing
 				foreach (StandardPaperSizeF objStandardPaperSize in StandardPaperSizeF.StandardPrinterPaperSizes)
 				{
 					SizeF szSize = objStandardPaperSize.ConvertTo(EScaleUnit.HundredthsPerInch, null);
-					if (Math.Abs(szSize.Width - objPaperSize.Width) <= 1 && Math.Abs(szSize.Height - objPaperSize.Height) <= 1)
+					if (Math.Abs(szSize.Width - objPaperSize.Width) <= 2 && Math.Abs(szSize.Height - objPaperSize.Height) <= 2)
 						return objStandardPaperSize.RawKind;
 				}
 			}
