@@ -341,27 +341,25 @@ namespace Privivan.Drawing.Printing
 
                     if (PaperSize != null)
                     {
-                        // A size with a raw kind is sent as a DMPAPER code. A size with raw kind 0
-                        // is always sent as width and length in tenths of a millimetre, even when
-                        // only DM_PAPERSIZE was requested. Example: 8.5 by 11 inches becomes 2159
-                        // by 2794. The cast to short limits each side to 32767, about 3.27 m.
-                        if ((PaperSize.RawKind != 0) && ((intRequestedFields & NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERSIZE) == NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERSIZE))
+                        // The paper is sent as its DMPAPER code (0 for a size of no kind) and as width
+                        // and length in tenths of a millimetre, which Windows takes over the code. A size
+                        // with raw kind 0 is always sent as width and length, even when only DM_PAPERSIZE
+                        // was requested. Example: 8.5 by 11 inches becomes 2159 by 2794. The cast to short
+                        // limits each side to 32767, about 3.27 m.
+                        if ((intRequestedFields & NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERSIZE) == NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERSIZE)
                         {
                             objInOutDevMode.dmFields |= NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERSIZE;
                             objInOutDevMode.dmPaperSize = (short)PaperSize.RawKind;
                         }
-                        else
+                        if ((PaperSize.RawKind == default) || ((intRequestedFields & NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH) == NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH))
                         {
-                            if ((PaperSize.RawKind == default) || ((intRequestedFields & NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH) == NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH))
-                            {
-                                objInOutDevMode.dmFields |= NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH;
-                                objInOutDevMode.dmPaperWidth = (short)ScaleUnitUtility.Convert(PaperSize.Width, PaperSize.Unit, EScaleUnit.TenthsOfAMillimeter);
-                            }
-                            if ((PaperSize.RawKind == default) || ((intRequestedFields & NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH) == NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH))
-                            {
-                                objInOutDevMode.dmFields |= NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH;
-                                objInOutDevMode.dmPaperLength = (short)ScaleUnitUtility.Convert(PaperSize.Height, PaperSize.Unit, EScaleUnit.TenthsOfAMillimeter);
-                            }
+                            objInOutDevMode.dmFields |= NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH;
+                            objInOutDevMode.dmPaperWidth = (short)ScaleUnitUtility.Convert(PaperSize.Width, PaperSize.Unit, EScaleUnit.TenthsOfAMillimeter);
+                        }
+                        if ((PaperSize.RawKind == default) || ((intRequestedFields & NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH) == NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH))
+                        {
+                            objInOutDevMode.dmFields |= NativeMethods.DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH;
+                            objInOutDevMode.dmPaperLength = (short)ScaleUnitUtility.Convert(PaperSize.Height, PaperSize.Unit, EScaleUnit.TenthsOfAMillimeter);
                         }
                     }
 
