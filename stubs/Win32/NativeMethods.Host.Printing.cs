@@ -18,8 +18,8 @@
 // - StartPage clears the page; a page already started stays as it is (GDI keeps a started flag,
 //   so a second StartPage adds no page). EndPage keeps a copy of the page's printable area, and
 //   EndDoc sends the pages through a PrintDocument to the printer (a file when the job names
-//   one); AbortDoc and DeleteDC drop them. A failure to print comes out of EndDoc as Mono's
-//   exception.
+//   one), a landscape page as an upright page of the turned paper; AbortDoc and DeleteDC drop
+//   them. A failure to print comes out of EndDoc as Mono's exception.
 // - ResetDC cannot give the context a new handle, so the page bitmap is made for either
 //   orientation of the paper; a paper larger than that is refused as Windows refuses a reset
 //   within a page.
@@ -284,14 +284,15 @@ namespace Privivan.Windows.Win32
 					break;
 				}
 			}
-			// The paper: a kind the printer lists, else a listed paper of the width and length
-			// (in tenths of a millimetre), else that width and length as a paper of its own.
+			// The paper: a width and length given (in tenths of a millimetre) override the kind, as
+			// Windows takes them: a listed paper of that size, else that size as a paper of its own;
+			// without them, a kind the printer lists.
 			PaperSize objPaperSize = null;
 			bool bHasSize = (intFields & (DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH | DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH)) == (DEVMODE_FIELD_FLAGS.DM_PAPERWIDTH | DEVMODE_FIELD_FLAGS.DM_PAPERLENGTH)
 				&& objInput.dmPaperWidth > 0 && objInput.dmPaperLength > 0;
 			foreach (PaperSize objListed in objSettings.PaperSizes)
 			{
-				if ((intFields & DEVMODE_FIELD_FLAGS.DM_PAPERSIZE) != 0 && objInput.dmPaperSize != 0 && objInput.dmPaperSize != DMPAPER_USER
+				if (bHasSize == false && (intFields & DEVMODE_FIELD_FLAGS.DM_PAPERSIZE) != 0 && objInput.dmPaperSize != 0 && objInput.dmPaperSize != DMPAPER_USER
 					&& (short)PrinterUtility.GetPaperKind(objListed) == objInput.dmPaperSize)
 				{
 					objPaperSize = objListed;
@@ -615,11 +616,11 @@ namespace Privivan.Windows.Win32
 					objSettings.PrintFileName = objContext.OutputFilename;
 				}
 				// Mono makes the job's surface from the document's page settings.
-				objDocument.DefaultPageSettings = objContext.Pages[0].Value;
+				objDocument.DefaultPageSettings = GetHostUprightPageSettings(objContext.Pages[0].Value);
 				int intPageIndex = 0;
 				objDocument.QueryPageSettings += (objSender, e) =>
 				{
-					e.PageSettings = objContext.Pages[intPageIndex].Value;
+					e.PageSettings = GetHostUprightPageSettings(objContext.Pages[intPageIndex].Value);
 				};
 				objDocument.PrintPage += (objSender, e) =>
 				{
@@ -631,6 +632,23 @@ namespace Privivan.Windows.Win32
 				};
 				objDocument.Print();
 			}
+		}
+
+		/// <summary>
+		/// A landscape page as an upright page of the turned paper: Mono hands CUPS a landscape job
+		/// as its upright paper with "landscape", and every page after the first came out turned and
+		/// cut to a square.
+		/// </summary>
+		private static PageSettings GetHostUprightPageSettings(PageSettings objPageSettings)
+		{
+			if (objPageSettings.Landscape == false)
+			{
+				return objPageSettings;
+			}
+			PageSettings objUpright = (PageSettings)objPageSettings.Clone();
+			objUpright.Landscape = false;
+			objUpright.PaperSize = new PaperSize(objPageSettings.PaperSize.PaperName, objPageSettings.PaperSize.Height, objPageSettings.PaperSize.Width);
+			return objUpright;
 		}
 
 		#endregion
