@@ -359,12 +359,13 @@ namespace Privivan.Diagram
             {
                 SelectedShapesChanged?.Invoke(this, e);
 
-                // The control-level event and the layout refresh only run for the page currently
-                // selected in the control, so background pages stay quiet.
+                // The control-level event, the layout refresh and the repaint (selection handles)
+                // only run for the page currently selected in the control, so background pages stay quiet.
                 if (CanvasControl is ShapeCanvasControl objShapeCanvasCtl && Page is ShapePage objSelectedLayer && objSelectedLayer == objShapeCanvasCtl.SelectedPage)
                 {
                     if (objSelectedLayer.Layers.Count > 0) 
                     { objSelectedLayer.Layers[0].PerformPageLayoutChanged(); }
+                    objShapeCanvasCtl.InvalidateCanvas();
                     objShapeCanvasCtl.FireOnSelectedShapesChanged(new SelectedShapesChangedEventArgs(SelectedShapes));
                 }
             }
