@@ -548,10 +548,13 @@ namespace Privivan.Diagram
 					GroupShape objGroup = objQueue.Dequeue();
 					ICanvasElement objParent = objGroup.Parent;
 					PointF pntOffset = objGroup.Location;
+					int intIndex = objGroup.Index;
 
 					foreach (IShape objShape in objGroup.Children.ToArray())
 					{
 						new ShapeNewParentCommand(objUIManager, objShape, objParent).Execute();
+						using (UIObject.IChildCollectionView objView = objParent.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Move))
+							objView.Move(objShape.Index, ++intIndex);
 						MoveByInternal(objShape, pntOffset.X, pntOffset.Y);
 
 						GroupShape objNested = objShape as GroupShape;
