@@ -1058,7 +1058,7 @@ namespace Privivan.Diagram.Shapes
 									szDefaultSizeF: szDefaultSize,
 									objDropTarget: objDropTarget,
 									strTransactionName: "Add Image",
-									intOptions: intOptions,
+									intOptions: intOptions & ~EAddShapeOptions.DeselectCurrentShapes,
 									objCreateCallback: (ShapePageView objPageView2, in RectangleF rcBounds2) => objCreateCallback(objPageView2, in rcBounds2),
 									objLoadCallback: (objPageView2, objShape2) =>
 									{
