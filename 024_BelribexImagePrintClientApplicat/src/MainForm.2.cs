@@ -847,9 +847,8 @@ namespace Belribex.ImagePrint.Client.Application
                 objCanvasControl.EndInPlaceEdit();
 
                 // Undo recording is suspended while the document is replaced, so loading the new
-                // content is not recorded as undoable steps. It is resumed right after
-                // Document.New returns. If New throws, ResumeEnabled is skipped and only the
-                // listeners are restored in the finally block.
+                // content is not recorded as undoable steps. It is resumed in finally right after
+                // Document.New, so a throwing New cannot leave undo suspended.
                 objUIManager.UndoController.SuspendEnabled();
                 // Listeners are detached from the current diagram before it is replaced and
                 // attached again in the finally block, so they end up on whatever Diagram is
@@ -857,8 +856,15 @@ namespace Belribex.ImagePrint.Client.Application
                 RemoveDiagramListenersInternal();
                 try
                 {
-                    bool bResult = Document.New(objUIManager, objCanvasControl);
-                    objUIManager.UndoController.ResumeEnabled();
+                    bool bResult;
+                    try
+                    {
+                        bResult = Document.New(objUIManager, objCanvasControl);
+                    }
+                    finally
+                    {
+                        objUIManager.UndoController.ResumeEnabled();
+                    }
 
                     if (bResult)
                     {
@@ -934,8 +940,15 @@ namespace Belribex.ImagePrint.Client.Application
                 try
                 {
                     // Open.
-                    bool bResult = Document.Open(objUIManager, objCanvasControl, strFileName);
-                    objUIManager.UndoController.ResumeEnabled();
+                    bool bResult;
+                    try
+                    {
+                        bResult = Document.Open(objUIManager, objCanvasControl, strFileName);
+                    }
+                    finally
+                    {
+                        objUIManager.UndoController.ResumeEnabled();
+                    }
 
                     if (bResult)
                     {
