@@ -81,14 +81,13 @@ namespace Belribex.ImagePrint.Client.Application
                         if (objPromptTask != null)
                         {
                             // When the rating prompt finishes, the application exits instead of
-                            // the form closing. Exit is wrapped in a catch-all because the
-                            // continuation may run off the UI thread after the form has started
-                            // tearing down.
+                            // the form closing. The continuation runs on the UI thread (this
+                            // thread's synchronization context), as Windows Forms needs.
                             Task objQuitApplicationTask = objPromptTask.ContinueWith(delegate (Task _)
                             {
                                 try { System.Windows.Forms.Application.Exit(); }
                                 catch { }
-                            });
+                            }, TaskScheduler.FromCurrentSynchronizationContext());
                             // don't close the main form yet until we finished the prompt
                             if (objQuitApplicationTask != null && ! objQuitApplicationTask.IsCompleted) 
                             {
