@@ -1,12 +1,11 @@
 using System;
 using System.ComponentModel;
-using Privivan.Drawing;
 
 namespace Privivan.Diagram.Design
 {
     /// <summary>
     /// Wraps one member property of a size or point so the property grid shows and parses it
-    /// through ScaleUnitConverter, keeping the service provider the converter needs for the unit
+    /// through ScaleUnitFloatConverter, keeping the service provider the converter needs for the unit
     /// lookup.
     /// </summary>
     public class ScaleUnitFloatPropertyDescriptor : PropertyDescriptor, IServiceProvider
@@ -19,7 +18,7 @@ namespace Privivan.Diagram.Design
         {
             // A default of null, which no float equals, so every value shows as set.
             new DefaultValueAttribute((object)null),
-            new System.ComponentModel.TypeConverterAttribute(typeof(ScaleUnitConverter)),
+            new System.ComponentModel.TypeConverterAttribute(typeof(ScaleUnitFloatConverter)),
         };
 
         public ScaleUnitFloatPropertyDescriptor(PropertyDescriptor objTargetProperty, IServiceProvider objServiceProvider)
