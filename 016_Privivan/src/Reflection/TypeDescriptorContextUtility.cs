@@ -6,7 +6,8 @@ namespace Privivan.Reflection
 {
     /// <summary>
     /// Reaches the UI services from a type descriptor context. The UI service provider of a context
-    /// is the object the context describes (a UI object reaches its manager through its site); for
+    /// is the object the context describes (a UI object reaches its manager through its site), else
+    /// the described property where it provides them (a member row of a size or point); for
     /// several objects described at once, the first of them that provides services. The context
     /// itself is not asked.
     /// </summary>
@@ -21,7 +22,7 @@ namespace Privivan.Reflection
 
             object objInstance = objContext.Instance;
 
-            objOutServiceProvider = objInstance as IServiceProvider;
+            objOutServiceProvider = objInstance as IServiceProvider ?? objContext.PropertyDescriptor as IServiceProvider;
 
             if (objOutServiceProvider == null && objInstance is IEnumerable && !(objInstance is string))
             {
