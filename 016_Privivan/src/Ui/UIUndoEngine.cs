@@ -90,7 +90,15 @@ namespace Privivan.Ui
         private void UIManager_TransactionClosed(object sender, UITransactionCloseEventArgs e)
         {
             if (e.Transaction.Options != EUITransactionOptions.Suppress)
+            {
+                // An add, remove, move, change or command that threw between its "-ing" and "-ed"
+                // notices left its event open; a cancel ends it (each "-ed" follows its "-ing"), so
+                // the rollback of what was recorded can run.
+                if (e.Committed == false && CurrentEvent != EObjectChangeEvent.None)
+                    ValidateAndSetEvent(CurrentEvent + 1);
+
                 OnTransactionClosed(e.Transaction, e.Committed);
+            }
         }
 
         private void ChangeService_ObjectAdding(object sender, UIObjectAddingEventArgs e)
