@@ -196,6 +196,10 @@ namespace Privivan.Diagram.Shapes.Tools
                 ShapeCanvasControl objCanvasControl = (ShapeCanvasControl)objPageView.CanvasControl;
 
                 SelectionToolboxItem objSelectionTool = objCanvasControl.SelectionTool;
+                // A release at the same point as the press counts as a click with no drag. It is
+                // told first: the selection tool's release of the mouse capture cancels this tool,
+                // which clears LastMouseArgs.
+                bool bIsClick = (e.Location == LastMouseArgs);
                 // The selection tool finishes the resize first, so the shape's final bounds are
                 // settled before the commit or cancel decision.
                 objSelectionTool.OnMouseUp(e);
@@ -204,9 +208,8 @@ namespace Privivan.Diagram.Shapes.Tools
 
                 if (objNewShape != null)
                 {
-                    // A release at the same point as the last recorded position counts as a click
-                    // with no drag. The new shape is then discarded by cancelling the transaction.
-                    if (e.Location == LastMouseArgs)
+                    // After a click the new shape is discarded by cancelling the transaction.
+                    if (bIsClick)
                     {
                         objPageView.SelectedShapes.Remove(objNewShape);
 
