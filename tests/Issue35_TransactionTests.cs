@@ -1,0 +1,63 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Belribex.ImagePrint.Client.Data;
+using Privivan.Diagram;
+using Privivan.Diagram.Shapes;
+using Privivan.Ui;
+using Xunit;
+
+namespace ImagePrint.Tests
+{
+	/// <summary>
+	/// A click of the Tiles tool without a drag leaves no shape and no undo step, and a transaction
+	/// in which an add fails rolls back what was added in it when it is cancelled.
+	/// </summary>
+	[Collection("Store")]
+	public class Issue35_TransactionTests
+	{
+		private static void Mouse(Control objControl, string strMethod, Point pntClient)
+		{
+			Cursor.Position = objControl.PointToScreen(pntClient);
+			typeof(Control).GetMethod(strMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objControl, new object[] { new MouseEventArgs(MouseButtons.Left, 1, pntClient.X, pntClient.Y, 0) });
+		}
+
+		[Fact]
+		public void ACancelledPlacementOrAddLeavesNoShapeAndNoUndoStep()
+		{
+			MainFormHarness.Run((objService, objForm) =>
+			{
+				var objCanvas = MainFormHarness.GetField<ShapeCanvasControl>(objForm, "objCanvasControl");
+				UIManager objUIManager = objCanvas.UIManager;
+				ShapePageView objPageView = objCanvas.SelectedPageView;
+				Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
+				ICanvasElement objLayer = (ICanvasElement)objTarget;
+
+				objCanvas.SelectedTool = MainFormHarness.GetField<BritetecTilesToolboxItem>(objForm, "m_objTilesToolboxItem");
+				Mouse(objCanvas, "OnMouseDown", new Point(200, 200));
+				Mouse(objCanvas, "OnMouseUp", new Point(200, 200));
+
+				Assert.Empty(objLayer.Children);
+				Assert.False(objUIManager.UndoController.CanUndo);
+
+				using (UITransaction objTransaction = objUIManager.CreateTransaction("Add"))
+				{
+					BritetecGroupShape objGroup = new BritetecGroupShape();
+					using (var objView = objLayer.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Add))
+						objView.Add(objGroup);
+					// A group cannot hold itself: the add throws after it was announced.
+					Assert.ThrowsAny<Exception>(() =>
+					{
+						using (var objView = objGroup.Children.CreateDefaultView(UIObject.EChildCollectionViewMode.Add))
+							objView.Add(objGroup);
+					});
+					objTransaction.Cancel();
+				}
+
+				Assert.Empty(objLayer.Children);
+				Assert.False(objUIManager.UndoController.CanUndo);
+			});
+		}
+	}
+}
