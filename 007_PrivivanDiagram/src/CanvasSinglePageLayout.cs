@@ -68,14 +68,16 @@ namespace Privivan.Diagram
 
 			Rectangle rcCanvas = objCanvasControl.GetCanvasRectangleInPixels(objDpiProvider);
 			PointF pntOffset = LayoutUtility.GetAlignmentOffset(new SizeF(szLayout.Width, szLayout.Height), new SizeF(rcCanvas.Width, rcCanvas.Height), intAlignment);
-			Point pntLayout = new Point(rcCanvas.X + Math.Max(0, (int)Math.Round(pntOffset.X)), rcCanvas.Y + Math.Max(0, (int)Math.Round(pntOffset.Y)));
+			// The layout starts at the canvas and the alignment moves the page's border in it (a layout
+			// moved by it left the Navigation pane no page to fit at small zooms).
+			Point pntBorder = new Point(Math.Max(0, (int)Math.Round(pntOffset.X)) + objPadding.Left, Math.Max(0, (int)Math.Round(pntOffset.Y)) + objPadding.Top);
 
-			this.LayoutLocationInPixels = pntLayout;
+			this.LayoutLocationInPixels = rcCanvas.Location;
 			this.LayoutSizeInPixels = szLayout;
 			this.PageSizeInPixels = szPage;
-			this.BorderOffsetInPixels = new Point(objPadding.Left, objPadding.Top);
-			// The page's origin lies inside the padding, moved by content left of or above the paper.
-			this.PageLocationInPixels = new Point(objPadding.Left - (int)Math.Round(rcZoomed.X), objPadding.Top - (int)Math.Round(rcZoomed.Y));
+			this.BorderOffsetInPixels = pntBorder;
+			// The page's origin lies inside the border, moved by content left of or above the paper.
+			this.PageLocationInPixels = new Point(pntBorder.X - (int)Math.Round(rcZoomed.X), pntBorder.Y - (int)Math.Round(rcZoomed.Y));
 		}
 	}
 }
