@@ -453,7 +453,8 @@ namespace Privivan.Diagram
 			bool bIsFit = intAutoZoomType != EAutoZoomType.None && intAutoZoomType != EAutoZoomType.Manual;
 			float fltNewZoomFactor = bIsFit ? m_fltZoomFactor : ClampZoomFactor(fltZoomFactor);
 
-			if (intAutoZoomType == m_intAutoZoomType && fltNewZoomFactor == m_fltZoomFactor)
+			// A factor clamped to the zoom already held goes on, so its control gets that zoom back.
+			if (intAutoZoomType == m_intAutoZoomType && fltNewZoomFactor == m_fltZoomFactor && (bIsFit || fltNewZoomFactor == fltZoomFactor))
 				return;
 
 			this.OnZoomChanging(EventArgs.Empty);
