@@ -82,7 +82,7 @@ namespace ImagePrint.Tests
 		}
 
 		/// <summary>
-		/// Mono's tool strip leaves Enter to the hosted combo box's key down.
+		/// Mono's tool strip leaves Enter to the hosted combo box's key press.
 		/// </summary>
 		[Fact]
 		public void EnterInTheZoomBoxZoomsToTheTypedFactor()
@@ -94,8 +94,8 @@ namespace ImagePrint.Tests
 				objZoomBox.ZoomChanged += (sender, e) => objZoomBox.ApplyTo(objControl);
 				objZoomBox.Text = "150";
 
-				MethodInfo objOnKeyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
-				objOnKeyDown.Invoke(objZoomBox.ComboBox, new object[] { new KeyEventArgs(Keys.Enter) });
+				MethodInfo objOnKeyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic);
+				objOnKeyPress.Invoke(objZoomBox.ComboBox, new object[] { new KeyPressEventArgs('\r') });
 
 				Assert.Equal(1.5f, objControl.ZoomFactor, 3);
 			}

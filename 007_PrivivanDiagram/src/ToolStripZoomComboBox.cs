@@ -333,17 +333,18 @@ namespace Privivan.Diagram
         }
 
         /// <summary>
-        /// Mono's tool strip hands Enter to ProcessDialogKey only in its menu keyboard mode; there
-        /// the key comes down to the combo box, which hands it on. Windows takes Enter before it.
+        /// Mono's tool strip hands Enter to ProcessDialogKey only in its menu keyboard mode; otherwise
+        /// its character comes down to the combo box, which hands it on (the key down goes to the
+        /// suggestion list while that is shown). Windows takes Enter before it.
         /// </summary>
-        protected override void OnKeyDown(KeyEventArgs e)
+        protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            if (e.KeyCode == Keys.Enter)
+            if (e.KeyChar == '\r')
             {
-                e.Handled = this.ProcessDialogKey(e.KeyData);
+                e.Handled = this.ProcessDialogKey(Keys.Enter);
             }
 
-            base.OnKeyDown(e);
+            base.OnKeyPress(e);
         }
 
         protected override bool ProcessDialogKey(Keys intKeyData)
