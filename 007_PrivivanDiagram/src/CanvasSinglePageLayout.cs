@@ -68,8 +68,7 @@ namespace Privivan.Diagram
 
 			Rectangle rcCanvas = objCanvasControl.GetCanvasRectangleInPixels(objDpiProvider);
 			PointF pntOffset = LayoutUtility.GetAlignmentOffset(new SizeF(szLayout.Width, szLayout.Height), new SizeF(rcCanvas.Width, rcCanvas.Height), intAlignment);
-			// The layout starts at the canvas and the alignment moves the page's border in it (a layout
-			// moved by it left the Navigation pane no page to fit at small zooms).
+			// The layout starts at the canvas and the alignment moves the page's border in it.
 			Point pntBorder = new Point(Math.Max(0, (int)Math.Round(pntOffset.X)) + objPadding.Left, Math.Max(0, (int)Math.Round(pntOffset.Y)) + objPadding.Top);
 
 			this.LayoutLocationInPixels = rcCanvas.Location;

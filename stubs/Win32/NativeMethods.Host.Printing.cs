@@ -636,8 +636,8 @@ namespace Privivan.Windows.Win32
 
 		/// <summary>
 		/// A landscape page as an upright page of the turned paper: Mono hands CUPS a landscape job
-		/// as its upright paper with "landscape", and every page after the first came out turned and
-		/// cut to a square.
+		/// as its upright paper with "landscape", which turns every page after the first and cuts it
+		/// to a square.
 		/// </summary>
 		private static PageSettings GetHostUprightPageSettings(PageSettings objPageSettings)
 		{
