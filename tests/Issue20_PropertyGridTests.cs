@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -83,6 +84,61 @@ namespace ImagePrint.Tests
 
 				MainFormHarness.GetField<ToolStripMenuItem>(objForm, "mnuMain_Edit_Undo").PerformClick();
 				Assert.Equal(pntOld, objShape.Bounds.Location);
+			});
+		}
+
+		[Fact]
+		public void LocationAndSizeSubRowsShowTheirUnitTakeTypedValuesAndUndoTakesThemBack()
+		{
+			MainFormHarness.Run((objService, objForm) =>
+			{
+				var objCanvas = MainFormHarness.GetField<ShapeCanvasControl>(objForm, "objCanvasControl");
+				var objGrid = MainFormHarness.GetField<UIPropertyGrid>(objForm, "objPropertyGrid");
+				EScaleUnit intOld = objService.AppSettings.DisplayUnit;
+				try
+				{
+					objService.AppSettings.ScaleUnitManager.DisplayUnit = EScaleUnit.Centimeter;
+					BritetecImageShape.AddImages(objCanvas.SelectedPageView, new PointF(1f, 1f), null, new List<Image> { new Bitmap(40, 30) });
+					Application.DoEvents();
+					var objShape = (BritetecImageShape)objCanvas.SelectedShapes[0];
+					RectangleF rcOld = objShape.Bounds;
+
+					// The user expands the row and clicks its member row; the grid shows it with its unit.
+					System.Func<string, string, GridItem> objSubRow = (strRow, strMember) =>
+					{
+						GridItem objRoot = objGrid.SelectedGridItem;
+						while (objRoot.Parent != null)
+							objRoot = objRoot.Parent;
+						GridItem objRow = objRoot.GridItems.Cast<GridItem>().SelectMany(x => x.GridItems.Cast<GridItem>()).First(x => x.Label == strRow);
+						objRow.Expanded = true;
+						GridItem objMember = objRow.GridItems[strMember];
+						objGrid.SelectedGridItem = objMember;
+						return objMember;
+					};
+					// The text the user enters is set as the grid sets it on Enter.
+					System.Action<GridItem, string> objEnter = (objItem, strText) =>
+					{
+						object[] arrArgs = { strText, null };
+						Assert.True((bool)objItem.GetType().GetMethod("SetValue", new[] { typeof(object), typeof(string).MakeByRefType() }).Invoke(objItem, arrArgs), (string)arrArgs[1]);
+					};
+
+					GridItem objX = objSubRow("Location", "X");
+					Assert.Equal("1 cm", objX.PropertyDescriptor.Converter.ConvertToString((ITypeDescriptorContext)objX, objX.Value));
+					objEnter(objX, "3 cm");
+					Assert.Equal(3f, objShape.Bounds.X);
+
+					GridItem objWidth = objSubRow("Size", "Width");
+					objEnter(objWidth, "1 in");
+					Assert.Equal(2.54f, objShape.Bounds.Width, 3);
+
+					MainFormHarness.GetField<ToolStripMenuItem>(objForm, "mnuMain_Edit_Undo").PerformClick();
+					MainFormHarness.GetField<ToolStripMenuItem>(objForm, "mnuMain_Edit_Undo").PerformClick();
+					Assert.Equal(rcOld, objShape.Bounds);
+				}
+				finally
+				{
+					objService.AppSettings.ScaleUnitManager.DisplayUnit = intOld;
+				}
 			});
 		}
 	}

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 using Belribex.ImagePrint.Client.Data;
@@ -14,29 +15,62 @@ namespace ImagePrint.Tests
 	[Collection("Store")]
 	public class Issue23_PrintTests
 	{
-		[Fact]
-		public void PrintingTheNewPageSendsOnePageOfItsPaperToThePrinter()
+		/// <summary>
+		/// Clicks the menu item, then prints the page as the print dialog's Print does, to a file
+		/// the document names; answers each modal form with objAnswer. The PostScript printed.
+		/// </summary>
+		private static string PrintAfter(string strMenuItem, Action<Form> objAnswer = null)
 		{
 			string strFilename = Path.Combine(Path.GetTempPath(), "Issue23_PrintTests.ps");
 			File.Delete(strFilename);
 			MainFormHarness.Run((objService, objForm) =>
 			{
-				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_Insert_Tiles").PerformClick();
+				MainFormHarness.GetField<ToolStripItem>(objForm, strMenuItem).PerformClick();
 				CanvasControl objCanvasControl = MainFormHarness.GetField<CanvasControl>(objForm, "objCanvasControl");
 
-				// As the print dialog's Print does, to the file the document names.
 				CanvasPagePrintDocument objDocument = objCanvasControl.SelectedPage.PrintDocument;
 				objDocument.OutputSettings.ShouldPrintToFile = true;
 				objDocument.OutputSettings.PrintToFilename = strFilename;
 				using (StandardPrintDocumentController objController = new StandardPrintDocumentController())
 					objController.Print(objDocument);
-			});
+			}, objAnswer);
+			return File.ReadAllText(strFilename);
+		}
+
+		[Fact]
+		public void PrintingTheNewPageSendsOnePageOfItsPaperToThePrinter()
+		{
+			string strPostScript = PrintAfter("mnuMain_Insert_Tiles");
 
 			// One page (a page is started twice, as the controller does it), of the new page's
 			// paper: A4 landscape.
-			string strPostScript = File.ReadAllText(strFilename);
 			Assert.Contains("%%Pages: 1\n", strPostScript);
 			Assert.Contains("%%DocumentMedia: 297x210mm ", strPostScript);
+		}
+
+		/// <summary>
+		/// File > Page Setup, then File > Print: the page goes to the printer on a sheet of the paper
+		/// chosen (cups-pdf lists A5 a little off the standard size, 584 x 826 hundredths of an inch).
+		/// </summary>
+		[Fact]
+		public void AnA5PageChosenInPageSetupIsPrintedOnAnA5Sheet()
+		{
+			string strPostScript = PrintAfter("mnuMain_File_PageSetup", objOpen =>
+			{
+				if (objOpen is CanvasPageSetupDialog)
+				{
+					objOpen.Controls.Find("cmbOrientation", true)[0].Text = "Portrait";
+					objOpen.Controls.Find("cmbPaperSize", true)[0].Text = "A5 (14.8 x 21 cm)";
+					((Button)objOpen.Controls.Find("cmdOK", true)[0]).PerformClick();
+				}
+				else
+				{
+					objOpen.DialogResult = DialogResult.No;
+				}
+			});
+
+			Assert.Contains("%%Pages: 1\n", strPostScript);
+			Assert.Contains("%%DocumentMedia: A5 ", strPostScript);
 		}
 
 		/// <summary>
