@@ -11,7 +11,7 @@ using Xunit;
 namespace ImagePrint.Tests
 {
 	/// <summary>
-	/// A click of the Tiles tool without a drag leaves no shape and no undo step, and a transaction
+	/// A click of the Tiles tool without a drag leaves no shape, no count of it and no undo step, and a transaction
 	/// in which an add fails rolls back what was added in it when it is cancelled.
 	/// </summary>
 	[Collection("Store")]
@@ -40,6 +40,7 @@ namespace ImagePrint.Tests
 
 				Assert.Empty(objLayer.Children);
 				Assert.False(objUIManager.UndoController.CanUndo);
+				Assert.Equal("0 of 0 items selected", MainFormHarness.GetField<ToolStripStatusLabel>(objForm, "lblSelectedItems").Text);
 
 				using (UITransaction objTransaction = objUIManager.CreateTransaction("Add"))
 				{

@@ -208,12 +208,16 @@ namespace Privivan.Diagram.Shapes.Tools
 
                 if (objNewShape != null)
                 {
-                    // After a click the new shape is discarded by cancelling the transaction.
+                    // After a click the new shape is discarded by cancelling the transaction. The
+                    // selection change is told once the shape is gone, so its listeners count the
+                    // page without it.
                     if (bIsClick)
                     {
+                        objPageView.SuspendSelectedShapesChangedEvent();
                         objPageView.SelectedShapes.Remove(objNewShape);
 
                         m_objTransaction.Cancel();
+                        objPageView.ResumeSelectedShapesChangedEvent(true);
 
                         objCanvasControl.SelectedTool = null;
                     }
