@@ -78,8 +78,11 @@ namespace Privivan.Undo
 		/// <param name="objContext">Provides context for the operation.</param>
 		public override void Undo(UndoUnitContext objContext)
 		{
-            // Only UIObjectListDescriptor lists can move items; any other list throws, before the
-            // indexes are swapped.
+            // The recorded move is already done: swapping the indexes first moves the item back,
+            // and the next call (redo) moves it again. For example, 2 to 5 becomes 5 to 2.
+            MathUtility.Swap(ref m_intOldIndex, ref m_intNewIndex);
+
+            // Only UIObjectListDescriptor lists can move items; any other list throws.
             UIObjectListDescriptor objMenuItemList = (object)m_objList as UIObjectListDescriptor;
 			if (objMenuItemList != null)
 			{
@@ -91,9 +94,6 @@ namespace Privivan.Undo
                     new NotSupportedException();
 			}
 
-            // Swapping the indexes makes the next call move the item back. For example, 2 to 5
-            // becomes 5 to 2.
-            MathUtility.Swap(ref m_intOldIndex, ref m_intNewIndex);
             m_bIsChanged = !m_bIsChanged;
 			base.Undo(objContext);
 		}
