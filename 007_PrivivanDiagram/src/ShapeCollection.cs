@@ -223,5 +223,16 @@ namespace Privivan.Diagram
 			base.RemoveCore(intIndex, objItem, bIsDisposing);
 			if (!bIsDisposing) objCanvasElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.Child, ECanvasElementChangeType.ItemRemoved));
 		}
+		/// <summary>
+		/// A move (a change of the paint order) is told like an insert, so the area of the moved
+		/// shape is painted again.
+		/// </summary>
+		protected override void MoveCore(int intOldIndex, int intNewIndex, IUIElement objItem)
+		{
+			var objCanvasElement = (CanvasElement)objItem;
+			objCanvasElement.ElementChanging(new CanvasElementChangingEventArgs(ECanvasElementChangeOptions.Child, ECanvasElementChangeType.Changed));
+			base.MoveCore(intOldIndex, intNewIndex, objItem);
+			objCanvasElement.ElementChanged(new CanvasElementChangedEventArgs(ECanvasElementChangeOptions.Child, ECanvasElementChangeType.Changed));
+		}
 	}
 }
