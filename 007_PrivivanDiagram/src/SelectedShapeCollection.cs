@@ -143,25 +143,31 @@ namespace Privivan.Diagram
 		/// </summary>
 		public void Select(UIManager objUIManager, IList<IShape> objShapes, bool bAppend)
 		{
-			using (UIUndoSelectedShapes.Begin(objUIManager, m_objPageView))
+			// The two halves of the selection block (suspend and resume of the selection changed
+			// event) are one undo step.
+			using (UITransaction objTransaction = objUIManager.CreateTransaction("Selection changed"))
 			{
-				m_objPageView.SuspendSelectedShapesChangedEvent();
-				try
+				using (UIUndoSelectedShapes.Begin(objUIManager, m_objPageView))
 				{
-					if (bAppend == false)
-						this.Clear();
-
-					for (int i = 0; i < objShapes.Count; i++)
+					m_objPageView.SuspendSelectedShapesChangedEvent();
+					try
 					{
-						IShape objShape = objShapes[i];
-						if (objShape != null && objShape.IsSelectable && this.Contains(objShape) == false)
-							this.Add(objShape);
+						if (bAppend == false)
+							this.Clear();
+
+						for (int i = 0; i < objShapes.Count; i++)
+						{
+							IShape objShape = objShapes[i];
+							if (objShape != null && objShape.IsSelectable && this.Contains(objShape) == false)
+								this.Add(objShape);
+						}
+					}
+					finally
+					{
+						m_objPageView.ResumeSelectedShapesChangedEvent(true);
 					}
 				}
-				finally
-				{
-					m_objPageView.ResumeSelectedShapesChangedEvent(true);
-				}
+				objTransaction.Commit();
 			}
 		}
 
