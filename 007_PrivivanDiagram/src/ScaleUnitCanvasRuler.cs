@@ -124,7 +124,8 @@ namespace Privivan.Diagram
                         float fltZoomFactor = objCanvasControl.ZoomFactor;
                         GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
                         EScaleUnit enmDisplayUnit = GetDisplayUnitInternal();
-                        RectangleF rcPageBoundsInPageUnits = objLayout.GetPageBoundsInScaleUnits(objPageView, EShapeLayerBoundsOptions.None);
+                        // The rulers count from the paper's corner, not from shapes left of or above it.
+                        RectangleF rcPageBoundsInPageUnits = new RectangleF(PointF.Empty, objPage.Size);
                         RectangleF rcPageBoundsInPixels = objPageToClientTransform.TransformRectangleF(rcPageBoundsInPageUnits);
                         float fltPageSizeInPageUnits = GetPageSizeInScaleUnits(rcPageBoundsInPageUnits.Size);
                         float fltPageSizeInPixels = objPageView.GetPixelsFromZoomedScaleUnits(objGraphics, fltPageSizeInPageUnits);
