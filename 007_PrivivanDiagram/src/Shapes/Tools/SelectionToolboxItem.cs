@@ -492,6 +492,9 @@ namespace Privivan.Diagram.Shapes.Tools
 					objPageView.InvalidateCanvas(rcSelection);
 				}
 
+				if (m_intDragMode == EDragMode.Move && m_bHasDragStarted)
+					this.DropDraggedShapesInternal(objPageView, e);
+
 				if (m_intDragMode == EDragMode.Move || m_intDragMode == EDragMode.Resize)
 					this.EndTransactionInternal(true);
 
@@ -661,6 +664,41 @@ namespace Privivan.Diagram.Shapes.Tools
 			if (objPageView.TryGetDropTarget(e.Graphics, e.PageLocation, out objDropTarget) == false)
 				objDropTarget = null;
 			objPageView.UpdateDropTargetInternal(e, objDropTarget);
+		}
+
+		/// <summary>
+		/// Hands the shapes moved by a drag to the drop target under the mouse when that is not
+		/// their parent (the tiles for an image dragged onto them, the page's layer for one dragged
+		/// out of the tiles), inside the move's transaction. The shapes are hidden from the hit test
+		/// meanwhile, so the target is what lies under them; they lie where the drag put them, so
+		/// the drop moves them by nothing.
+		/// </summary>
+		private void DropDraggedShapesInternal(ShapePageView objPageView, CanvasElementMouseEventArgs e)
+		{
+			if (m_objMoveStartLocations == null || m_objMoveStartLocations.Count == 0)
+				return;
+
+			IShape[] arrShapes = m_objMoveStartLocations.Keys.ToArray();
+			ShapeCanvasControl objControl = (ShapeCanvasControl)objPageView.CanvasControl;
+			DropTargetElementDragEventArgs objDragArgs = new DropTargetElementDragEventArgs(objPageView, e.Graphics, objControl.GetDragDataObject(objPageView, arrShapes, e.Location),
+				EKeyState.MouseLeft, Control.MousePosition, e.Location, DragDropEffects.Move, DragDropEffects.Move);
+			m_bIsPlacingShapes = true;
+			try
+			{
+				foreach (IShape objShape in arrShapes)
+					objPageView.SystemHiddenShapes.Add(objShape);
+				this.OnDragOver(objDragArgs);
+				if (objDragArgs.Effect != DragDropEffects.None && arrShapes.Any(objShape => objShape.Parent != objPageView.DropTarget))
+					this.OnDragDrop(objDragArgs);
+				else
+					this.OnDragLeave(objDragArgs);
+			}
+			finally
+			{
+				foreach (IShape objShape in arrShapes)
+					objPageView.SystemHiddenShapes.Remove(objShape);
+				m_bIsPlacingShapes = false;
+			}
 		}
 
 		public override void OnDragEnter(DropTargetElementDragEventArgs e)
