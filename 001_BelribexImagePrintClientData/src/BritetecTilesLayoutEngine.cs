@@ -2,11 +2,13 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
+using Privivan;
 using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
 using Privivan.Drawing;
 using Privivan.Drawing.Geometry;
 using Privivan.Ui;
+using Privivan.Ui.Forms;
 
 namespace Belribex.ImagePrint.Client.Data
 {
@@ -58,6 +60,15 @@ namespace Belribex.ImagePrint.Client.Data
             PerformLayoutInternal(objContainer, objContainer.ClientRectangle, false);
 
             CanvasElementUtility.Invalidate(objContainer);
+
+            // The children are placed past the change service, which the property grid follows,
+            // so the grid is told to read the values it shows again (a pasted or dropped image's
+            // location is its slot's).
+            if (((IServiceProvider)objContainer).TryGetService(out IUIPropertyGridService objPropertyGrid))
+            {
+                objPropertyGrid.SuspendValueRefresh();
+                objPropertyGrid.ResumeValueRefresh(true);
+            }
 
             return false;
         }
