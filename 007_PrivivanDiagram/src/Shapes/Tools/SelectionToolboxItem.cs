@@ -680,24 +680,27 @@ namespace Privivan.Diagram.Shapes.Tools
 
 			IShape[] arrShapes = m_objMoveStartLocations.Keys.ToArray();
 			ShapeCanvasControl objControl = (ShapeCanvasControl)objPageView.CanvasControl;
-			DropTargetElementDragEventArgs objDragArgs = new DropTargetElementDragEventArgs(objPageView, e.Graphics, objControl.GetDragDataObject(objPageView, arrShapes, e.Location),
-				EKeyState.MouseLeft, Control.MousePosition, e.Location, DragDropEffects.Move, DragDropEffects.Move);
-			m_bIsPlacingShapes = true;
-			try
+			using (CustomDataObject objData = objControl.GetDragDataObject(objPageView, arrShapes, e.Location))
 			{
-				foreach (IShape objShape in arrShapes)
-					objPageView.SystemHiddenShapes.Add(objShape);
-				this.OnDragOver(objDragArgs);
-				if (objDragArgs.Effect != DragDropEffects.None && arrShapes.Any(objShape => objShape.Parent != objPageView.DropTarget))
-					this.OnDragDrop(objDragArgs);
-				else
-					this.OnDragLeave(objDragArgs);
-			}
-			finally
-			{
-				foreach (IShape objShape in arrShapes)
-					objPageView.SystemHiddenShapes.Remove(objShape);
-				m_bIsPlacingShapes = false;
+				DropTargetElementDragEventArgs objDragArgs = new DropTargetElementDragEventArgs(objPageView, e.Graphics, objData,
+					EKeyState.MouseLeft, Control.MousePosition, e.Location, DragDropEffects.Move, DragDropEffects.Move);
+				m_bIsPlacingShapes = true;
+				try
+				{
+					foreach (IShape objShape in arrShapes)
+						objPageView.SystemHiddenShapes.Add(objShape);
+					this.OnDragOver(objDragArgs);
+					if (objDragArgs.Effect != DragDropEffects.None && arrShapes.Any(objShape => objShape.Parent != objPageView.DropTarget))
+						this.OnDragDrop(objDragArgs);
+					else
+						this.OnDragLeave(objDragArgs);
+				}
+				finally
+				{
+					foreach (IShape objShape in arrShapes)
+						objPageView.SystemHiddenShapes.Remove(objShape);
+					m_bIsPlacingShapes = false;
+				}
 			}
 		}
 
