@@ -176,8 +176,13 @@ namespace Privivan.Diagram.Shapes.Tools
 					// Ctrl toggles the shape in the selection.
 					if (objPageView.SelectedShapes.Contains(objShape))
 					{
-						using (UIUndoSelectedShapes.Begin(objUIManager, objPageView))
-							objPageView.SelectedShapes.Remove(objShape);
+						// The selection block's two halves are one undo step.
+						using (UITransaction objTransaction = objUIManager.CreateTransaction("Selection changed"))
+						{
+							using (UIUndoSelectedShapes.Begin(objUIManager, objPageView))
+								objPageView.SelectedShapes.Remove(objShape);
+							objTransaction.Commit();
+						}
 					}
 					else
 					{
