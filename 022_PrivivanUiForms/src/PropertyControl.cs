@@ -24,7 +24,8 @@ namespace Privivan.Ui.Forms
 	/// Text is converted with the property's type converter in the culture of
 	/// <see cref="CultureManager"/>. An edit is checked against the property's validators and,
 	/// while <see cref="SetValueOnChange"/> is true, written to the property as soon as it is
-	/// valid; <see cref="ValueChanged"/> follows every accepted change.
+	/// valid; <see cref="ValueChanged"/> follows every accepted change. A change of the property
+	/// that the bound object tells (<see cref="INotifyPropertyChanged"/>) is shown at once.
 	/// </summary>
 	[DefaultEvent("ValueChanged")]
 	public class PropertyControl : DisposableUserControl, IServiceProvider, IWindowsFormsEditorService
@@ -48,6 +49,8 @@ namespace Privivan.Ui.Forms
 		private PreviewControl m_ctlPreview;
 
 		private PropertyEntry m_objPropertyEntry;
+		/// <summary>The bound object, while it tells of its property changes.</summary>
+		private INotifyPropertyChanged m_objNotifyPropertyChanged;
 		/// <summary>The value the controls show, as last set or read from the property.</summary>
 		private object m_objShownValue;
 		private bool m_bIsModified;
@@ -397,6 +400,11 @@ namespace Privivan.Ui.Forms
 			}
 			Finalize();
 			m_objPropertyEntry = objPropertyEntry;
+			m_objNotifyPropertyChanged = objPropertyEntry.SelectedObject as INotifyPropertyChanged;
+			if (m_objNotifyPropertyChanged != null)
+			{
+				m_objNotifyPropertyChanged.PropertyChanged += new PropertyChangedEventHandler(SelectedObject_PropertyChanged);
+			}
 			m_ctlPreview.PropertyEntry = objPropertyEntry;
 			m_txtValue.ReadOnly = objPropertyEntry.ReadOnly;
 			m_chkValue.Enabled = !objPropertyEntry.ReadOnly;
@@ -424,6 +432,11 @@ namespace Privivan.Ui.Forms
 		public void Finalize()
 		{
 			CloseDropDown();
+			if (m_objNotifyPropertyChanged != null)
+			{
+				m_objNotifyPropertyChanged.PropertyChanged -= new PropertyChangedEventHandler(SelectedObject_PropertyChanged);
+				m_objNotifyPropertyChanged = null;
+			}
 			m_objPropertyEntry = null;
 			m_ctlPreview.PropertyEntry = null;
 			m_objShownValue = null;
@@ -489,6 +502,18 @@ namespace Privivan.Ui.Forms
 		private void ScaleUnitManager_DisplayUnitChanged(object sender, EventArgs e)
 		{
 			if (IsInitialized)
+			{
+				RefreshControlValue(false);
+			}
+		}
+
+		/// <summary>
+		/// The bound property changed (or all of them, told with no name): its value is shown; an
+		/// edit in progress is kept.
+		/// </summary>
+		private void SelectedObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			if (IsInitialized && (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == m_objPropertyEntry.PropertyDescriptor.Name))
 			{
 				RefreshControlValue(false);
 			}
@@ -1008,11 +1033,9 @@ namespace Privivan.Ui.Forms
 			{
 				if (bIsDisposing)
 				{
-					CloseDropDown();
 					SetCultureManager(null, false);
 					SetScaleUnitManager(null, false);
-					m_objPropertyEntry = null;
-					m_objShownValue = null;
+					Finalize();
 				}
 			}
 			base.Dispose(bIsDisposing);
