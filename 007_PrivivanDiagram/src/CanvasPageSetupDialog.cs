@@ -593,9 +593,11 @@ namespace Privivan.Diagram
 
         private void cmdOK_Click(object sender,EventArgs e)
         {
-            // The size and margin checks below run after this call. If a check fails, the method
-            // returns without setting DialogResult, so the dialog stays open.
-            this.PerformValidation();
+            // A field left with a value that is not valid has told the user why; the dialog then
+            // stays open, as it does when a size or margin check below fails (the method returns
+            // without setting DialogResult).
+            if(this.PerformValidation()==false)
+                return;
             IScaleUnitManager objScaleUnitManager=ScaleUnitManager;
             CanvasPageSettings objPageSettings=PageSettingsInternal;
 

@@ -731,7 +731,7 @@ namespace Privivan.Ui.Forms
 				if (SetValueOnChange)
 				{
 					// Typing writes each text that converts and validates; text that does not is
-					// kept as an edit until it does or the control is left.
+					// kept as an edit until it does, and the control is not left with it.
 					ValidateAndSetValue(EPropertyControlValueOptions.ValidateValue | EPropertyControlValueOptions.SetValue | EPropertyControlValueOptions.ClearModified);
 				}
 			}
@@ -755,16 +755,22 @@ namespace Privivan.Ui.Forms
 		}
 
 		/// <summary>
-		/// Leaving the control with text that is not a valid value shows the stored value again.
+		/// Leaving the control with text that is not a valid value is refused: the user is told
+		/// why (the converter's or a validator's message) and the edit stays until it is valid.
 		/// </summary>
 		protected override void OnValidating(CancelEventArgs e)
 		{
 			base.OnValidating(e);
 			if (IsInitialized && m_bIsModified && SetValueOnChange)
 			{
-				if (!ValidateAndSetValue(EPropertyControlValueOptions.ValidateValue | EPropertyControlValueOptions.SetValue | EPropertyControlValueOptions.ClearModified))
+				try
 				{
-					RefreshControlValue(true);
+					ValidateAndSetValue(EPropertyControlValueOptions.ValidateValue | EPropertyControlValueOptions.SetValue | EPropertyControlValueOptions.ClearModified | EPropertyControlValueOptions.ThrowException);
+				}
+				catch (ArgumentException ex)
+				{
+					e.Cancel = true;
+					MessageBox.Show(this, ex.Message, "Validation", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
 		}
