@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Belribex.ImagePrint.Client.Data;
 using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
+using Privivan.Ui.Forms;
 using Xunit;
 
 namespace ImagePrint.Tests
@@ -12,7 +13,9 @@ namespace ImagePrint.Tests
 	/// <summary>
 	/// Selecting on the program's page: two images inserted at once stay selected together, a
 	/// selection made by the menu repaints the page (its handles), and Ungroup leaves the released
-	/// shapes where the group was in the paint order.
+	/// shapes where the group was in the paint order; Undo of Bring to Front gives the old paint
+	/// order back and each step repaints the page; Undo of a deselect selects again in one step,
+	/// and the status bar and the pane follow on.
 	/// </summary>
 	[Collection("Store")]
 	public class Issue32_SelectionTests
@@ -45,6 +48,54 @@ namespace ImagePrint.Tests
 
 				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuShape_Grouping_Ungroup").PerformClick();
 				Assert.Equal(lstImages.Concat(new[] { objAbove }), objLayer.Children.Cast<IShape>());
+			});
+		}
+
+		[Fact]
+		public void BringToFrontIsUndoneAndRedoneAndDrawnAtOnce()
+		{
+			MainFormHarness.Run((objService, objForm) =>
+			{
+				var objCanvas = MainFormHarness.GetField<ShapeCanvasControl>(objForm, "objCanvasControl");
+				ShapePageView objPageView = (ShapePageView)objCanvas.SelectedPageView;
+				Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
+				ICanvasElement objLayer = (ICanvasElement)objTarget;
+				BritetecImageShape.AddImages(objPageView, new PointF(2f, 2f), objTarget, new List<Image> { new Bitmap(40, 30), new Bitmap(40, 30), new Bitmap(40, 30) }, EAddShapeOptions.Default | EAddShapeOptions.AllowMultiple);
+				List<IShape> lstABC = objLayer.Children.Cast<IShape>().ToList();
+				List<IShape> lstBCA = new List<IShape> { lstABC[1], lstABC[2], lstABC[0] };
+				objCanvas.SelectedShapes.Select(objCanvas.UIManager, lstABC[0], false);
+
+				int intInvalidated = 0;
+				objCanvas.Invalidated += (s, e) => intInvalidated++;
+				foreach (var objStep in new[] { new { Menu = "mnuMain_Format_Order_BringToFront", Order = lstBCA }, new { Menu = "mnuMain_Edit_Undo", Order = lstABC }, new { Menu = "mnuMain_Edit_Redo", Order = lstBCA } })
+				{
+					intInvalidated = 0;
+					MainFormHarness.GetField<ToolStripItem>(objForm, objStep.Menu).PerformClick();
+					Assert.Equal(objStep.Order, objLayer.Children.Cast<IShape>());
+					Assert.True(intInvalidated > 0, objStep.Menu + " does not repaint the page");
+				}
+			});
+		}
+
+		[Fact]
+		public void UndoOfADeselectSelectsAgainAndTheStatusBarFollowsOn()
+		{
+			MainFormHarness.Run((objService, objForm) =>
+			{
+				var objCanvas = MainFormHarness.GetField<ShapeCanvasControl>(objForm, "objCanvasControl");
+				var objGrid = MainFormHarness.GetField<UIPropertyGrid>(objForm, "objPropertyGrid");
+				ToolStripItem objStatus = MainFormHarness.GetField<ToolStripItem>(objForm, "lblSelectedItems");
+				BritetecImageShape.AddImages(objCanvas.SelectedPageView, new PointF(1f, 1f), null, new List<Image> { new Bitmap(40, 30) });
+
+				// As a click on the empty page does.
+				objCanvas.SelectedShapes.ClearSelection(objCanvas.UIManager);
+				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_Edit_Undo").PerformClick();
+				Assert.Equal("1 of 1 items selected", objStatus.Text);
+
+				BritetecImageShape.AddImages(objCanvas.SelectedPageView, new PointF(2f, 2f), null, new List<Image> { new Bitmap(40, 30) });
+				Application.DoEvents();
+				Assert.Equal("1 of 2 items selected", objStatus.Text);
+				Assert.Same(objCanvas.SelectedShapes[0], objGrid.SelectedObject);
 			});
 		}
 	}
