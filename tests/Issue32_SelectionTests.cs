@@ -20,24 +20,31 @@ namespace ImagePrint.Tests
 	[Collection("Store")]
 	public class Issue32_SelectionTests
 	{
+		/// <summary>
+		/// As Insert > Image does with the files picked: the images go onto the page's layer, which
+		/// is returned.
+		/// </summary>
+		private static ICanvasElement AddImages(ShapeCanvasControl objCanvas, PointF pntLocation, params Image[] arrImages)
+		{
+			ShapePageView objPageView = (ShapePageView)objCanvas.SelectedPageView;
+			Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
+			BritetecImageShape.AddImages(objPageView, pntLocation, objTarget, arrImages.ToList(), EAddShapeOptions.Default | EAddShapeOptions.AllowMultiple);
+			return (ICanvasElement)objTarget;
+		}
+
 		[Fact]
 		public void InsertedImagesStaySelectedSelectAllRepaintsAndUngroupKeepsThePaintOrder()
 		{
 			MainFormHarness.Run((objService, objForm) =>
 			{
 				var objCanvas = MainFormHarness.GetField<ShapeCanvasControl>(objForm, "objCanvasControl");
-				ShapePageView objPageView = (ShapePageView)objCanvas.SelectedPageView;
-				Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
-				ICanvasElement objLayer = (ICanvasElement)objTarget;
 				SelectedShapeCollection objSelection = objCanvas.SelectedShapes;
-
-				// As Insert > Image does with two files picked.
-				BritetecImageShape.AddImages(objPageView, new PointF(2f, 2f), objTarget, new List<Image> { new Bitmap(400, 300), new Bitmap(300, 400) }, EAddShapeOptions.Default | EAddShapeOptions.AllowMultiple);
+				ICanvasElement objLayer = AddImages(objCanvas, new PointF(2f, 2f), new Bitmap(400, 300), new Bitmap(300, 400));
 				List<IShape> lstImages = objLayer.Children.Cast<IShape>().ToList();
 				Assert.Equal(lstImages, objSelection.ToList());
 
 				objSelection.Group<BritetecGroupShape>(2);
-				BritetecImageShape.AddImages(objPageView, new PointF(3f, 3f), objTarget, new List<Image> { new Bitmap(350, 350) }, EAddShapeOptions.Default | EAddShapeOptions.AllowMultiple);
+				AddImages(objCanvas, new PointF(3f, 3f), new Bitmap(350, 350));
 				IShape objAbove = objSelection.GetFirst();
 
 				int intInvalidated = 0;
@@ -57,10 +64,7 @@ namespace ImagePrint.Tests
 			MainFormHarness.Run((objService, objForm) =>
 			{
 				var objCanvas = MainFormHarness.GetField<ShapeCanvasControl>(objForm, "objCanvasControl");
-				ShapePageView objPageView = (ShapePageView)objCanvas.SelectedPageView;
-				Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
-				ICanvasElement objLayer = (ICanvasElement)objTarget;
-				BritetecImageShape.AddImages(objPageView, new PointF(2f, 2f), objTarget, new List<Image> { new Bitmap(40, 30), new Bitmap(40, 30), new Bitmap(40, 30) }, EAddShapeOptions.Default | EAddShapeOptions.AllowMultiple);
+				ICanvasElement objLayer = AddImages(objCanvas, new PointF(2f, 2f), new Bitmap(40, 30), new Bitmap(40, 30), new Bitmap(40, 30));
 				List<IShape> lstABC = objLayer.Children.Cast<IShape>().ToList();
 				List<IShape> lstBCA = new List<IShape> { lstABC[1], lstABC[2], lstABC[0] };
 				objCanvas.SelectedShapes.Select(objCanvas.UIManager, lstABC[0], false);
