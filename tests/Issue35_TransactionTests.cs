@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using Belribex.ImagePrint.Client.Data;
 using Privivan.Diagram;
@@ -17,12 +16,6 @@ namespace ImagePrint.Tests
 	[Collection("Store")]
 	public class Issue35_TransactionTests
 	{
-		private static void Mouse(Control objControl, string strMethod, Point pntClient)
-		{
-			Cursor.Position = objControl.PointToScreen(pntClient);
-			typeof(Control).GetMethod(strMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objControl, new object[] { new MouseEventArgs(MouseButtons.Left, 1, pntClient.X, pntClient.Y, 0) });
-		}
-
 		[Fact]
 		public void ACancelledPlacementOrAddLeavesNoShapeAndNoUndoStep()
 		{
@@ -35,8 +28,8 @@ namespace ImagePrint.Tests
 				ICanvasElement objLayer = (ICanvasElement)objTarget;
 
 				objCanvas.SelectedTool = MainFormHarness.GetField<BritetecTilesToolboxItem>(objForm, "m_objTilesToolboxItem");
-				Mouse(objCanvas, "OnMouseDown", new Point(200, 200));
-				Mouse(objCanvas, "OnMouseUp", new Point(200, 200));
+				MainFormHarness.Mouse(objCanvas, "OnMouseDown", new Point(200, 200));
+				MainFormHarness.Mouse(objCanvas, "OnMouseUp", new Point(200, 200));
 
 				Assert.Empty(objLayer.Children);
 				Assert.False(objUIManager.UndoController.CanUndo);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using Belribex.ImagePrint.Client.Application;
 using Belribex.ImagePrint.Client.Data;
@@ -56,18 +55,12 @@ namespace ImagePrint.Tests
 			return ToClient(objCanvas, CanvasElementUtility.ElementToParent(objShape.Parent, objCanvas.SelectedPageView.Page, ETransformOptions.ElementClient, pntCenter));
 		}
 
-		private static void Mouse(Control objControl, string strMethod, Point pntClient)
-		{
-			Cursor.Position = objControl.PointToScreen(pntClient);
-			typeof(Control).GetMethod(strMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objControl, new object[] { new MouseEventArgs(MouseButtons.Left, 1, pntClient.X, pntClient.Y, 0) });
-		}
-
 		private static void Drag(Control objControl, Point pntFrom, Point pntTo)
 		{
-			Mouse(objControl, "OnMouseDown", pntFrom);
+			MainFormHarness.Mouse(objControl, "OnMouseDown", pntFrom);
 			for (int i = 1; i <= 4; i++)
-				Mouse(objControl, "OnMouseMove", new Point(pntFrom.X + (pntTo.X - pntFrom.X) * i / 4, pntFrom.Y + (pntTo.Y - pntFrom.Y) * i / 4));
-			Mouse(objControl, "OnMouseUp", pntTo);
+				MainFormHarness.Mouse(objControl, "OnMouseMove", new Point(pntFrom.X + (pntTo.X - pntFrom.X) * i / 4, pntFrom.Y + (pntTo.Y - pntFrom.Y) * i / 4));
+			MainFormHarness.Mouse(objControl, "OnMouseUp", pntTo);
 		}
 
 		[Fact]
@@ -77,8 +70,8 @@ namespace ImagePrint.Tests
 			{
 				IShape objSecond = objTiles.Children[1];
 				Point pntSecond = ToClient(objCanvas, objSecond);
-				Mouse(objCanvas, "OnMouseDown", pntSecond);
-				Mouse(objCanvas, "OnMouseUp", pntSecond);
+				MainFormHarness.Mouse(objCanvas, "OnMouseDown", pntSecond);
+				MainFormHarness.Mouse(objCanvas, "OnMouseUp", pntSecond);
 
 				Assert.Same(objSecond, Assert.Single(objCanvas.SelectedShapes));
 				Assert.True(MainFormHarness.GetField<ToolStripItem>(objForm, "mnuShape_Image_Crop").Enabled);

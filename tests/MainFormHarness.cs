@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Belribex.ImagePrint.Client.Application;
@@ -67,6 +68,16 @@ namespace ImagePrint.Tests
 		internal static T GetField<T>(MainForm objForm, string strName)
 		{
 			return (T)typeof(MainForm).GetField(strName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(objForm);
+		}
+
+		/// <summary>
+		/// A mouse event (strMethod: OnMouseDown, OnMouseMove, OnMouseUp) of the left button at a client
+		/// point of objControl, with the cursor put there, as the user's mouse gives it.
+		/// </summary>
+		internal static void Mouse(Control objControl, string strMethod, Point pntClient)
+		{
+			Cursor.Position = objControl.PointToScreen(pntClient);
+			typeof(Control).GetMethod(strMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objControl, new object[] { new MouseEventArgs(MouseButtons.Left, 1, pntClient.X, pntClient.Y, 0) });
 		}
 	}
 }
