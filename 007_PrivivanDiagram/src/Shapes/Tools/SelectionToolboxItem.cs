@@ -630,6 +630,10 @@ namespace Privivan.Diagram.Shapes.Tools
 				case Keys.Escape:
 					if (this.IsMouseDown)
 					{
+						// The drag ends before its transaction rolls back: putting the shapes back lays the
+						// control out, which repeats the last mouse move, and a drag still on moved them again
+						// inside the rollback.
+						m_intDragMode = EDragMode.None;
 						this.EndTransactionInternal(false);
 						this.OnCancel(objPageView, e.Graphics, false);
 						this.EndDragInternal(objPageView);
