@@ -51,6 +51,7 @@ namespace Privivan.Diagram.Shapes.Tools
 		private UITransaction m_objTransaction;
 		private RectangleF? m_rcSelectionRectangle;
 		private Dictionary<IShape, PointF> m_objMoveStartLocations;
+		private SizeF m_szLayoutShift;
 		#endregion
 
 		public SelectionToolboxItem()
@@ -249,6 +250,7 @@ namespace Privivan.Diagram.Shapes.Tools
 				if (Math.Abs(e.Location.X - pntDown.X) < fltThreshold && Math.Abs(e.Location.Y - pntDown.Y) < fltThreshold)
 					return;
 				m_bHasDragStarted = true;
+				m_szLayoutShift = SizeF.Empty;
 				if (m_intDragMode == EDragMode.Move)
 					this.BeginMoveInternal(objPageView);
 				objPageView.StartAutoScroll();
@@ -260,16 +262,20 @@ namespace Privivan.Diagram.Shapes.Tools
 			if (m_bIsPlacingShapes)
 				return;
 
+			// Shapes placed past the paper's top or left edge move the paper down or right on the
+			// screen: the mouse is taken less the moves the placements made (measured after each;
+			// a scroll still counts), so a held mouse keeps the shapes in place.
+			PointF pntLocation = e.Location - m_szLayoutShift;
 			m_bIsPlacingShapes = true;
 			try
 			{
 				switch (m_intDragMode)
 				{
 					case EDragMode.Move:
-						this.MoveDraggedShapesInternal(objPageView, e.Location.X - this.MouseDownArgs.X, e.Location.Y - this.MouseDownArgs.Y);
+						this.MoveDraggedShapesInternal(objPageView, pntLocation.X - this.MouseDownArgs.X, pntLocation.Y - this.MouseDownArgs.Y);
 						break;
 					case EDragMode.Resize:
-						this.MoveDragHandleInternal(objPageView, e.Location);
+						this.MoveDragHandleInternal(objPageView, pntLocation);
 						break;
 					case EDragMode.Rectangle:
 						RectangleF rcOld = m_rcSelectionRectangle ?? RectangleF.Empty;
@@ -279,6 +285,7 @@ namespace Privivan.Diagram.Shapes.Tools
 						objPageView.InvalidateCanvas(RectangleF.Union(rcOld, m_rcSelectionRectangle.Value));
 						break;
 				}
+				m_szLayoutShift += new SizeF(objPageView.ClientToPage(new GraphicsDpiProvider(objGraphics), e.ControlLocation)) - new SizeF(e.Location);
 			}
 			finally
 			{
