@@ -49,20 +49,21 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		/// <summary>
-		/// Gets the number of shapes of a layer that can be selected.
+		/// Gets the number of shapes of a layer or shape that can be selected, with the shapes
+		/// inside them that their container lets be selected (the images in tiles, not a group's).
 		/// </summary>
-		public static int GetSelectableItemCount(ShapePageLayer objLayer)
+		public static int GetSelectableItemCount(IShapeContainer objContainer)
 		{
-			if (objLayer.AreShapesSelectable == false || objLayer.SupportsChildren == false || objLayer.HasChildren == false)
+			if (objContainer.AreShapesSelectable == false || objContainer.SupportsChildren == false || objContainer.HasChildren == false)
 				return 0;
 
 			int intCount = 0;
-			ShapeCollection objShapes = objLayer.Shapes;
+			ShapeCollection objShapes = objContainer.Shapes;
 			for (int i = 0; i < objShapes.Count; i++)
 			{
 				IShape objShape = objShapes[i];
 				if (objShape.IsSelectable && IsPreview(objShape) == false && objShape.Visibility == ECanvasElementVisibility.Visible)
-					intCount++;
+					intCount += 1 + GetSelectableItemCount(objShape);
 			}
 			return intCount;
 		}
