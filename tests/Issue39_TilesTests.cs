@@ -15,7 +15,8 @@ namespace ImagePrint.Tests
 	/// <summary>
 	/// Images in a tiles shape on the program's page: a click selects one alone, an image dragged
 	/// onto the tiles goes into them (Undo takes it out), one dragged out of them goes onto the
-	/// page, and the Properties pane shows a pasted image where the tiles put it.
+	/// page, the Properties pane shows a pasted image where the tiles put it, and the status bar
+	/// counts the images in the tiles among the selectable items.
 	/// </summary>
 	[Collection("Store")]
 	public class Issue39_TilesTests
@@ -128,6 +129,18 @@ namespace ImagePrint.Tests
 				objCanvas.Refresh();
 				Assert.Same(objPasted, objGrid.SelectedObject);
 				Assert.True(intGridRefreshed > 0, "the Properties pane still shows the location before the layout");
+			});
+		}
+
+		[Fact]
+		public void TheStatusBarCountsTheImagesInTheTilesAsSelectableItems()
+		{
+			WithTiles((objForm, objCanvas, objTiles) =>
+			{
+				ToolStripItem objStatus = MainFormHarness.GetField<ToolStripItem>(objForm, "lblSelectedItems");
+				Assert.Equal("1 of 3 items selected", objStatus.Text);
+				objCanvas.SelectedShapes.Select(objCanvas.UIManager, new[] { objTiles.Children[0], objTiles.Children[1] }, false);
+				Assert.Equal("2 of 3 items selected", objStatus.Text);
 			});
 		}
 	}
