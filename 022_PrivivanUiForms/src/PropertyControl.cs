@@ -56,6 +56,8 @@ namespace Privivan.Ui.Forms
 		private bool m_bIsModified;
 		/// <summary>True while the controls are filled from a value, so that is no user edit.</summary>
 		private bool m_bIsShowingValue;
+		/// <summary>True from the control's Leave to its Validating: the validation of a focus change.</summary>
+		private bool m_bIsLeaving;
 
 		private ICultureManager m_objCultureManager;
 		private IScaleUnitManager m_objScaleUnitManager;
@@ -731,7 +733,7 @@ namespace Privivan.Ui.Forms
 				if (SetValueOnChange)
 				{
 					// Typing writes each text that converts and validates; text that does not is
-					// kept as an edit until it does, and the control is not left with it.
+					// kept as an edit until it does, and told when the control is left with it.
 					ValidateAndSetValue(EPropertyControlValueOptions.ValidateValue | EPropertyControlValueOptions.SetValue | EPropertyControlValueOptions.ClearModified);
 				}
 			}
@@ -754,12 +756,24 @@ namespace Privivan.Ui.Forms
 			}
 		}
 
+		protected override void OnLeave(EventArgs e)
+		{
+			m_bIsLeaving = true;
+			base.OnLeave(e);
+		}
+
 		/// <summary>
-		/// Leaving the control with text that is not a valid value is refused: the user is told
-		/// why (the converter's or a validator's message) and the edit stays until it is valid.
+		/// Text that is not a valid value is told (the converter's or a validator's message) and
+		/// stays an edit, not written, until it is valid. The form's validation (a dialog's OK) and
+		/// leaving the control for the form's accept button (Enter, a click on OK) are refused with
+		/// it; leaving for another control is not, as Mono validates the control left once more for
+		/// a container control entered (another PropertyControl) and, when that is refused, leaves
+		/// that container active on a control it does not hold (a later focus there throws).
 		/// </summary>
 		protected override void OnValidating(CancelEventArgs e)
 		{
+			bool bIsLeaving = m_bIsLeaving;
+			m_bIsLeaving = false;
 			base.OnValidating(e);
 			if (IsInitialized && m_bIsModified && SetValueOnChange)
 			{
@@ -769,7 +783,7 @@ namespace Privivan.Ui.Forms
 				}
 				catch (ArgumentException ex)
 				{
-					e.Cancel = true;
+					e.Cancel = bIsLeaving == false || ParentForm?.ActiveControl == ParentForm?.AcceptButton;
 					MessageBox.Show(this, ex.Message, "Validation", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
