@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 using Privivan.Diagram;
 using Privivan.Drawing;
@@ -10,7 +11,7 @@ namespace ImagePrint.Tests
 {
 	/// <summary>
 	/// File > Page Setup on the new page: Width and Height show the chosen paper's size, and a margin
-	/// that does not fit is told and not applied.
+	/// that does not fit is told and not applied, also when its field is left with Tab.
 	/// </summary>
 	[Collection("Store")]
 	public class Issue38_PageSetupTests
@@ -106,6 +107,31 @@ namespace ImagePrint.Tests
 			Assert.Equal(new[] { "Validation" }, lstShown);
 			Assert.Equal(objMarginsBefore, objMargins);
 			Assert.Equal(EPaperOrientation.Landscape, intOrientation);
+		}
+
+		/// <summary>
+		/// A4 portrait, Top typed "50 cm" and left with Tab, then typed "2 cm" and left with Tab, then OK.
+		/// </summary>
+		[Fact]
+		public void AMarginThatDoesNotFitIsToldOnceWhenLeftWithTabAndTheCorrectedOneIsApplied()
+		{
+			var lstShown = new List<string>();
+			(PaperSizeF objPaperSize, PaddingF objMargins, EPaperOrientation intOrientation) = PageSetup(objDialog =>
+			{
+				Find<ComboBox>(objDialog, "cmbOrientation").Text = "Portrait";
+				TextBox txtMarginTop = Find<PropertyControl>(objDialog, "txtMarginTop").TextBox;
+				foreach (string strTyped in new[] { "50 cm", "2 cm" })
+				{
+					txtMarginTop.Select();
+					txtMarginTop.Text = strTyped;
+					typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(txtMarginTop, new object[] { Keys.Tab });
+				}
+				Find<Button>(objDialog, "cmdOK").PerformClick();
+			}, lstShown);
+
+			Assert.Equal(new[] { "Validation" }, lstShown);
+			Assert.Equal(2f, objMargins.Top);
+			Assert.Equal(EPaperOrientation.Portrait, intOrientation);
 		}
 	}
 }
