@@ -75,9 +75,9 @@ namespace Belribex.ImagePrint.Client.Data.File
         {
             get
             {
-                // Gray scale and the transparent color are not checked here, so a picture whose
-                // only change is one of these has ShouldWrite false.
-                return base.ShouldWrite || TransformSpecified || BrightnessSpecified || ContrastSpecified || HueSpecified || SaturationSpecified || TemperatureSpecified ||  NegativeSpecified || SepiaSpecified || TransparencySpecified;
+                // Gray scale and the transparent color are checked here along with the other values,
+                // so a picture whose only change is one of these has ShouldWrite true.
+                return base.ShouldWrite || TransformSpecified || UseTransparentColorSpecified || BrightnessSpecified || ContrastSpecified || HueSpecified || SaturationSpecified || TemperatureSpecified ||  NegativeSpecified || SepiaSpecified || GrayScaleSpecified || TransparencySpecified;
             }
         }
 
