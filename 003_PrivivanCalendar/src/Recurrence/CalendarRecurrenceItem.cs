@@ -14,6 +14,7 @@ namespace Privivan.Calendar.Recurrence
     {
         public CalendarRecurrenceItem()
         {
+            ExceptionOccurenceIndex = -1;
         }
 
         public object Id { get; set; }
