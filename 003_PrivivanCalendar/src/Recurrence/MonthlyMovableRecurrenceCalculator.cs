@@ -14,9 +14,10 @@ public abstract class MonthlyMovableRecurrenceCalculator : MovableRecurrenceCalc
         DateTime dtStartDateLocal, out DateTime bOutMovableStartDateLocal);
 
     /// <summary>
-    /// Index 0 uses the adjusted start. Other indices add whole months and then recompute the
-    /// movable day, because adding months to a weekday-based date would not keep the weekday. A
-    /// false result from the subclass is passed on, with the output left at MinValue.
+    /// Index 0 uses the adjusted start. Other indices add whole months to its base day, before
+    /// DayOffset, and then recompute the movable day, because adding months to a weekday-based
+    /// date would not keep the weekday. A false result from the subclass is passed on, with the
+    /// output left at MinValue.
     /// </summary>
     protected override bool TryGetOccurenceStartDateUtcCore(
         IRecurrencePattern objRecurrencePattern,
@@ -35,7 +36,7 @@ public abstract class MonthlyMovableRecurrenceCalculator : MovableRecurrenceCalc
             return true;
         }
 
-        DateTime dtOccurenceDateLocal = dtStartDateLocal.AddMonths(
+        DateTime dtOccurenceDateLocal = dtStartDateLocal.AddDays(-objMonthlyMovableRecurrencePattern.DayOffset).AddMonths(
             intOccurenceIndex * objMonthlyMovableRecurrencePattern.Interval);
 
         DateTime dtOccrenceStartDateReferLocal = DateTime.MinValue;
@@ -119,6 +120,9 @@ public abstract class MonthlyMovableRecurrenceCalculator : MovableRecurrenceCalc
 
         AdjustStartDateLocal(objMonthlyMovableRecurrencePattern, objContext, objRange, ref dtOccurenceStartDateLocal);
 
+        // Months are counted between the base days, before DayOffset, as the occurrences are.
+        dtOccurenceStartDateLocal = dtOccurenceStartDateLocal.AddDays(-objMonthlyMovableRecurrencePattern.DayOffset);
+        dtStartDateLocal = dtStartDateLocal.AddDays(-objMonthlyMovableRecurrencePattern.DayOffset);
         int intMonthDiff = (dtOccurenceStartDateLocal.Year * 12 + dtOccurenceStartDateLocal.Month) - (dtStartDateLocal.Year * 12 + dtStartDateLocal.Month);
 
         if ((intMonthDiff % objMonthlyMovableRecurrencePattern.Interval) != 0)
