@@ -20,6 +20,7 @@ namespace Privivan.Calendar.Recurrence
             this.DayOffset = intDayOffset;
         }
 
+        [DataMember]
         public int DayOffset { get; set; }
     }
 }
