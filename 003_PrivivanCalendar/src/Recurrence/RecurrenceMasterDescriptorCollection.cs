@@ -8,7 +8,7 @@ namespace Privivan.Calendar.Recurrence
     /// <summary>
     /// The attributes let XML and data-contract serializers handle the element type.
     /// </summary>
-    [Serializable, XmlInclude(typeof(RecurrenceMasterDescriptor)), DataContract, KnownType(typeof(RecurrenceMasterDescriptor))]
+    [Serializable, XmlInclude(typeof(RecurrenceMasterDescriptor)), CollectionDataContract, KnownType(typeof(RecurrenceMasterDescriptor))]
     public class RecurrenceMasterDescriptorCollection : List<RecurrenceMasterDescriptor>
     {
         public RecurrenceMasterDescriptorCollection()
