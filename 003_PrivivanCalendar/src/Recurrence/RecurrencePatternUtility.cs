@@ -27,7 +27,7 @@ public static class RecurrencePatternUtility
     }
 
     public static ECalendarWeekIndex GetWeekIndex(DateTime dtDate) =>
-        (ECalendarWeekIndex)(byte)(dtDate.Day / 7);
+        (ECalendarWeekIndex)(byte)((dtDate.Day - 1) / 7);
 
     /// <summary>
     /// The result is always in Sunday-to-Saturday order, whatever flags are set. None, or a value
