@@ -102,13 +102,13 @@ public sealed class YearlyMovableEasterRecurrenceCalculator : YearlyMovableRecur
 
             intEpact %= 30;
             intX = intEpact + 21;
-            // An epact of 29, or of 28 when intA1 is greater than 0, moves the base date back by
+            // An epact of 29, or of 28 when intA1 is greater than 10, moves the base date back by
             // one day.
             if (intEpact == 29)
             {
                 --intX;
             }
-            else if (intEpact == 28 && intA1 > 0)
+            else if (intEpact == 28 && intA1 > 10)
             {
                 --intX;
             }
