@@ -80,9 +80,9 @@ namespace Privivan
 						{
 							objFormatter.Serialize(objStream, objValue);
 							objStream.Position = 0;
-							// The deserialized copy is stored, but control still falls through to
-							// return false.
+							// The deserialized copy is stored and reported as the clone.
 							objOutClone = objFormatter.Deserialize(objStream);
+							return true;
 						}
 					}
 				}
