@@ -723,7 +723,10 @@ namespace Privivan.Collections
             Boolean bIsDisposing)
         {
             Int32 intIndex = this.IndexOf(objItem);
-            RemoveWithEvent(intIndex, objItem, bIsDisposing);
+            if (intIndex >= 0)
+            {
+                RemoveWithEvent(intIndex, objItem, bIsDisposing);
+            }
         }
 
         /// <summary>
