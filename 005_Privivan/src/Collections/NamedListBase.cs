@@ -79,10 +79,18 @@ namespace Privivan.Collections
                     // The field is assigned before the loop because RegisterName does nothing
                     // while the field is null.
                     m_objItemFromName = new Dictionary<String, T>();
-                    for (int intIndex = 0; intIndex < this.Count; intIndex++)
+                    try
                     {
-                        T objItem = this[intIndex];
-                        RegisterName(objItem);
+                        for (int intIndex = 0; intIndex < this.Count; intIndex++)
+                        {
+                            T objItem = this[intIndex];
+                            RegisterName(objItem);
+                        }
+                    }
+                    catch
+                    {
+                        m_objItemFromName = null;
+                        throw;
                     }
                 }
                 return m_objItemFromName;
