@@ -73,11 +73,19 @@ namespace Privivan.ComponentModel
 						{
 							if (objValue is IConvertible)
 							{
-								// The changed value is not returned from here; for a non-null
-								// value the method still ends by returning false.
+								// The changed value is returned when the change succeeds; a failed
+								// change falls through and a non-null value ends by returning false.
 								if (objDestinationType.IsPrimitive == true)
 								{
-									objValue = Convert.ChangeType(objValue, objDestinationType, objCulture);
+									try
+									{
+										objOutResult = Convert.ChangeType(objValue, objDestinationType, objCulture);
+
+										return true;
+									}
+									catch
+									{
+									}
 								}
 							}
 						}
@@ -303,7 +311,7 @@ namespace Privivan.ComponentModel
 		/// </summary>
 		public static String ConvertToString(CultureInfo objCulture, Object objValue)
 		{
-			var objConverter = TypeDescriptor.GetConverter(objValue);
+			var objConverter = objValue != null ? TypeDescriptor.GetConverter(objValue) : null;
 
 			if (objConverter != null)
 			{
