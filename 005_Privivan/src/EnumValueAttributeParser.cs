@@ -39,8 +39,8 @@ namespace Privivan
 				this.HasUnknownValue = true;
 			}
 
-			// A duplicate name or value makes Add throw; enum aliases with the same numeric value
-			// trigger this.
+			// A duplicate name or value keeps its first mapping; enum aliases with the same numeric
+			// value resolve to the first name.
 			foreach (FieldInfo objFieldInfo in EnumUtility.GetFields(objEnumType))
 			{
 				// Enum name
@@ -65,8 +65,14 @@ namespace Privivan
 				// Enum value
 				object objEnumValue = objFieldInfo.GetValue(objEnumType);
 
-				NameToValueLookup.Add(strEnumMemberName, objEnumValue);
-				ValueToNameLookup.Add(objEnumValue, strEnumMemberName);
+				if (!NameToValueLookup.ContainsKey(strEnumMemberName))
+				{
+					NameToValueLookup.Add(strEnumMemberName, objEnumValue);
+				}
+				if (!ValueToNameLookup.ContainsKey(objEnumValue))
+				{
+					ValueToNameLookup.Add(objEnumValue, strEnumMemberName);
+				}
 
 			}
 		}
@@ -160,7 +166,7 @@ namespace Privivan
 			if (EnumUtility.IsFlags(this.EnumType) && strEnumValue.IndexOf(FlagsSeparator) >= 0)
 			{
 				long intFlags = 0;
-				// The parts are not trimmed, so "A, B" looks up " B" with its leading space.
+				// The parts are trimmed, so "A, B" looks up "B" without its leading space.
 				string[] strParts = strEnumValue.Split(FlagsSeparator);
 
 				foreach (string strPart in strParts)
@@ -168,7 +174,7 @@ namespace Privivan
 					object objPartResult;
 					// When the enum has an unknown value, an unrecognized part contributes that
 					// value instead of failing the whole parse.
-					if (TryParseSingle(strPart, out objPartResult) == false)
+					if (TryParseSingle(strPart.Trim(), out objPartResult) == false)
 					{
 						return false;
 					}
