@@ -117,6 +117,8 @@ namespace Privivan.Runtime {
 						this.EndInvoke();
 					} catch (AsyncInvokeAbortedException) {
 						// Aborted calls are not interesting
+					} catch (Exception) {
+						// Exceptions of calls that were never ended have no receiver here
 					}
 				}
 			} finally {
@@ -201,7 +203,7 @@ namespace Privivan.Runtime {
 
 			// This check comes after the dispatcher state change and OperationStarted, so an
 			// invalid state throws with those already applied.
-			if (this.State != EAsyncInvokeState.None)
+			if (this.State != EAsyncInvokeState.None && !this.IsAborted)
 				throw new ApplicationException("Invalid AsyncInvoke state!");
 
 			switch (this.ThreadMode) {
