@@ -301,7 +301,7 @@ namespace Privivan
 							{
 								lock (m_objLock)
 								{
-									if (!this.IsDisposed && this.IsRunning)
+									if (!this.IsDisposed && (this.IsRunning || !objCancellation.IsCancellationRequested))
 									{
 										this.OnTick(objArgs);
 									}
@@ -314,7 +314,7 @@ namespace Privivan
 						{
 							lock (m_objLock)
 							{
-								if (!this.IsDisposed && this.IsRunning)
+								if (!this.IsDisposed && (this.IsRunning || !objCancellation.IsCancellationRequested))
 								{
 									this.OnTick(objArgs);
 								}
