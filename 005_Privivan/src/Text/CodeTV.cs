@@ -246,6 +246,13 @@ namespace Privivan.Text
 
             //	Skip spaces again
             SkipBlanks(strValue, ref intIndex);
+            if (intIndex >= intValueLength)
+            {
+                if (bThrowException)
+                    throw new FormatException("Keyword end tag not found!");
+                else
+                    return false;
+            }
             chrCurrent = strValue[intIndex];
 
             //	Check for format
