@@ -16,8 +16,16 @@ namespace Privivan.Text
 				var arrInstance = (object[]) objInstance;
 				foreach (object objItem in arrInstance)
 				{
-					var objFormatKeywordResolverProvider =
-						FormatKeywordResolverProviderUtility.GetFormatKeywordResolverProvider(objItem);
+					IFormatKeywordResolverProvider objFormatKeywordResolverProvider;
+					try
+					{
+						objFormatKeywordResolverProvider =
+							FormatKeywordResolverProviderUtility.GetFormatKeywordResolverProvider(objItem);
+					}
+					catch (ArgumentException)
+					{
+						continue;
+					}
 					if (objFormatKeywordResolverProvider != null)
 					{
 						return objFormatKeywordResolverProvider;
