@@ -248,7 +248,8 @@ namespace Privivan.Deployment
 		#region fields
 
 		/// <summary>
-		/// Keyed by lower-cased assembly name; filled once by LoadFileGroups.
+		/// Keyed by lower-cased assembly name, followed by ", " and the lower-cased culture for a
+		/// satellite assembly; filled once by LoadFileGroups.
 		/// </summary>
 		private static Dictionary<string, FileGroup> m_lstFileGroups = null;
 
@@ -667,8 +668,14 @@ namespace Privivan.Deployment
 									if (string.IsNullOrEmpty(objGroup.AssemblyName)) throw new ApplicationException("Invalid assembly name!");
 									objGroup.AssemblyName = objGroup.AssemblyName.ToLower();
 
+									// satellite assemblies share the name, so the culture is part of the key
+									string strKey = objGroup.AssemblyName;
+									XmlAttribute objLanguage = objAssemblyNode.Attributes["language"];
+									if (objLanguage != null && !string.IsNullOrEmpty(objLanguage.Value) && !objLanguage.Value.Equals("neutral", StringComparison.OrdinalIgnoreCase))
+										strKey += ", " + objLanguage.Value.ToLower();
+
 									// add
-									FileGroups.Add(objGroup.AssemblyName, objGroup);
+									FileGroups.Add(strKey, objGroup);
 								}
 							}
 						}
@@ -771,6 +778,8 @@ namespace Privivan.Deployment
 			{
 				// get name
 				string strLookupName = GetValidAssemblyName(objAssemblyName);
+				if (objAssemblyName.CultureInfo != null && !string.IsNullOrEmpty(objAssemblyName.CultureInfo.Name))
+					strLookupName += ", " + objAssemblyName.CultureInfo.Name.ToLower();
 
 				// search
 				FileGroup objGroup;
