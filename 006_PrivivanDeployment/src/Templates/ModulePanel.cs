@@ -42,8 +42,9 @@ public partial class ModulePanel : DisposableUserControl
         Bitmap offscreenBitmap = new Bitmap(width, height, PixelFormat.Format32bppPArgb);
         Graphics offscreenGraphics = Graphics.FromImage(offscreenBitmap);
 
-        e.ClipRectangle.Offset(base.Location);
-        PaintEventArgs offscreenPaintEventArgs = new PaintEventArgs(offscreenGraphics, e.ClipRectangle);
+        Rectangle clip = e.ClipRectangle;
+        clip.Offset(base.Location);
+        PaintEventArgs offscreenPaintEventArgs = new PaintEventArgs(offscreenGraphics, clip);
         try
         {
             base.InvokePaintBackground(base.Parent, offscreenPaintEventArgs);
