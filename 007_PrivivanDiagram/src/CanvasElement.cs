@@ -403,10 +403,10 @@ namespace Privivan.Diagram
 		public void EnsureLayoutUpdated(CanvasElementPaintEventArgs e)
 		{
 			CanvasPage objPage = e.PageView.Page;
-			// TrySet consumes the pending flag even when layout is still suspended on the element
-			// or page. In that case the pending request is dropped rather than kept.
-			if (SafeSignal.TrySet(ref m_bIsLayoutUpdateRequired, false) &&
-				!IsLayoutSuspended && !objPage.IsLayoutSuspended)
+			// TrySet consumes the pending flag only when layout is not suspended on the element
+			// or page. Otherwise the pending request is kept for a later paint.
+			if (!IsLayoutSuspended && !objPage.IsLayoutSuspended &&
+				SafeSignal.TrySet(ref m_bIsLayoutUpdateRequired, false))
 			{
 				// The flag is set before OnLayout and cleared in finally, so an engine exception
 				// cannot leave the element permanently refusing layout.
