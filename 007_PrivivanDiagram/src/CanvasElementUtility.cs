@@ -383,7 +383,7 @@ namespace Privivan.Diagram
         /// </summary>
         private static void AppendElementClientTransformInternal(ref Matrix2D mxOutTransform, ICanvasElement objElement)
         {
-            if (objElement.SupportsClientTransform == true)
+            if ((objElement != null) && (objElement.SupportsClientTransform == true))
             {
                 Matrix2D objOffset = objElement.GetClientTransform();
 
