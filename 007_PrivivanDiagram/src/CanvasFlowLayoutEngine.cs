@@ -31,17 +31,17 @@ namespace Privivan.Diagram
                 int intTotalChildren = children.Count;
                 // MeasureRow writes the index where the row broke into the loop variable, so the
                 // next row starts at that child.
-                for (int intChildIndex = 0; intChildIndex < intTotalChildren; intChildIndex++)
+                for (int intChildIndex = 0; intChildIndex < intTotalChildren;)
                 {
                     RectangleF rcRemainingDisplayRectangle =
                         new RectangleF
                         (
                             rcDisplayRectangle.X,
-                            rcDisplayRectangle.Y,
+                            rcDisplayRectangle.Y + szMeasuredSize.Height,
                             rcDisplayRectangle.Width,
                             rcDisplayRectangle.Height - szMeasuredSize.Height
                         );
-                    MeasureRow
+                    SizeF szRow = MeasureRow
                     (
                         objContainerElement,
                         intChildIndex,
@@ -50,7 +50,13 @@ namespace Privivan.Diagram
                         bShouldMeasureOnly,
                         out intChildIndex
                     );
+                    szMeasuredSize.Height += szRow.Height;
+                    if (szMeasuredSize.Width < szRow.Width)
+                    {
+                        szMeasuredSize.Width = szRow.Width;
+                    }
                 }
+                return szMeasuredSize;
             }
             return SizeF.Empty;
         }
