@@ -106,14 +106,13 @@ public class OrgChartNodeView : UIElement, IOrgChartNodeView
   }
 
   /// <summary>
-  /// Reads the parent from the model node but writes it to the view; the two can differ until the
-  /// model follows.
+  /// Reads and writes the parent of the view.
   /// </summary>
   IOrgChartNode IOrgChartNode.Parent
   {
     get
     {
-      return Node.Parent;
+      return Parent;
     }
     set
     {
