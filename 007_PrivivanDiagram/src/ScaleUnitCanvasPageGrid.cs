@@ -117,7 +117,7 @@ namespace Privivan.Diagram
 						m_objCachedBitmap = null;
 					}
 
-					var szCachedBitmapSize = new Size((int)Math.Ceiling(rcControlClientRectangle.Width), (int)Math.Ceiling(rcControlClientRectangle.Height));
+					var szCachedBitmapSize = new Size((int)Math.Ceiling(rcControlClientRectangle.Width + szZoomedGridSizeInPixels.Width) + 1, (int)Math.Ceiling(rcControlClientRectangle.Height + szZoomedGridSizeInPixels.Height) + 1);
 					m_objCachedBitmap = new Bitmap(szCachedBitmapSize.Width, szCachedBitmapSize.Height, PixelFormat.Format32bppPArgb);
 
 					lock (m_objCachedBitmap)
