@@ -143,9 +143,9 @@ namespace Privivan.Diagram
                             // page length, plus 2 px.
                             float fltTickMarkSize = objGraphics.MeasureString(((int)fltPageSizeInDisplayUnits).ToString(), objFont, objStringFormat).Width + 2;
                             int intMaxTicksPerFullDisplayUnit = 8;
-                            // Example: 37.8 px per unit and 12 px labels give ceil(3.15) = 4
+                            // Example: 37.8 px per unit and 12 px labels give floor(3.15) = 3
                             // subdivisions; there are at most 8.
-                            int intTicksPerFullDisplayUnit = Math.Min((int)Math.Ceiling(fltTicksPerDisplayUnitAtZoom100 / fltTickMarkSize), intMaxTicksPerFullDisplayUnit);
+                            int intTicksPerFullDisplayUnit = Math.Min((int)Math.Floor(fltTicksPerDisplayUnitAtZoom100 / fltTickMarkSize), intMaxTicksPerFullDisplayUnit);
                             int intDisplayUnitsPrTick = 1;
                             // The count is rounded down to an even number so that a half-unit tick
                             // exists; a result of 1 becomes 0.
