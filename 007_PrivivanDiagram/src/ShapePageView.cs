@@ -459,9 +459,8 @@ namespace Privivan.Diagram
             Graphics objGraphics = e.Graphics;
             ShapePage objPage = Page;
 
-            // The page transform is saved once and put back after all layers, because each layer's
-            // transform is prepended onto what the previous layers left rather than restored
-            // between layers.
+            // The page transform is saved once and put back after each layer, so every layer's
+            // transform is prepended onto the page transform alone.
             using (Matrix objPageMatrix = objGraphics.Transform)
             {
                 for (int x = 0; x < objPage.Layers.Count; x++)
@@ -472,6 +471,7 @@ namespace Privivan.Diagram
                         if (objLayer.SupportsTransform)
                         { Matrix2D objLayerTransform = objLayer.GetTransform(); objGraphics.MultiplyTransform(ref objLayerTransform, MatrixOrder.Prepend); }
                         DrawSelectedShapesInternal(e, objLayer.Shapes);
+                        objGraphics.Transform = objPageMatrix;
                     }
                 }
 
