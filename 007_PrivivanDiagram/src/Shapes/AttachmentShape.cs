@@ -469,9 +469,9 @@ namespace Privivan.Diagram.Shapes
         protected Boolean TryGetLayoutAndOldTransform(CanvasPageView objPageView, Graphics objGraphics, out RectangleF rcOutLayout, out Matrix mxOutOldTransform, out Single fltOutScale)
         {
             ECanvasElementLayoutOptions options = objPageView.GetCanvasElementLayoutOptions();
-            // With any rotation, the view's rotation support flag is cleared from the layout
+            // Without rotation, the view's rotation support flag is cleared from the layout
             // options.
-            if (Rotation != 0F)
+            if (Rotation == 0F)
                 options &= ~ECanvasElementLayoutOptions.SupportRotation;
 
             Boolean bResult = objPageView.TryGetLayoutAndOldTransform(objGraphics, this, options, out rcOutLayout, out mxOutOldTransform, out fltOutScale);
