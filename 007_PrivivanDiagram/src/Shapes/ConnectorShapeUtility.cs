@@ -304,8 +304,8 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		/// <summary>
-		/// Removes connectors on objShape1's points whose ConnectorShape equals objShape2, so
-		/// objShape2 must be the connector shape itself for anything to match. Iterates from the
+		/// Removes connectors on objShape1's points whose connector shape is also attached to a
+		/// point of objShape2. Iterates from the
 		/// end for the same reason as the single-shape overload.
 		/// </summary>
 		public static int Unlink( ConnectorShapePageLayer objConnectorLayer, UIObject.IChildCollectionView objConnectorLayerShapesView, IShape objShape1, IShape objShape2 )
@@ -336,7 +336,7 @@ namespace Privivan.Diagram.Shapes
 							{
 								IConnector	objConnector = objConnectionPoint.Sources[j];
 
-								if (objConnector.ConnectorShape == objShape2)
+								if (IsConnectorOf( objShape2, objConnector.ConnectorShape ))
 								{
 									IConnectorShape	objConnectorShape = objConnector.ConnectorShape;
 								
@@ -351,7 +351,7 @@ namespace Privivan.Diagram.Shapes
 							{
 								IConnector	objConnector = objConnectionPoint.Sinks[j];
 								
-								if (objConnector.ConnectorShape == objShape2)
+								if (IsConnectorOf( objShape2, objConnector.ConnectorShape ))
 								{
 									IConnectorShape	objConnectorShape = objConnector.ConnectorShape;
 
@@ -366,6 +366,27 @@ namespace Privivan.Diagram.Shapes
 			return intDeletedConnectorShapes;
 		}
 		
+		private static bool IsConnectorOf( IShape objShape, IConnectorShape objConnectorShape )
+		{
+			if (objShape.SupportsDesigner && objShape.Designer.SupportsConnectionPoints)
+			{
+				foreach (IConnectionPoint objConnectionPoint in objShape.Designer.GetConnectionPoints( EConnectionPointDirection.Any, EConnectonPointMode.All ))
+				{
+					for (int k = 0; k < objConnectionPoint.Sources.Count; k++)
+					{
+						if (objConnectionPoint.Sources[k].ConnectorShape == objConnectorShape)
+							return true;
+					}
+					for (int k = 0; k < objConnectionPoint.Sinks.Count; k++)
+					{
+						if (objConnectionPoint.Sinks[k].ConnectorShape == objConnectorShape)
+							return true;
+					}
+				}
+			}
+			return false;
+		}
+
 		/// <summary>
 		/// Returns an empty collection when either point has no shape or the shape has no parent.
 		/// Otherwise both points are taken in page coordinates of objPage.
