@@ -53,8 +53,8 @@ namespace Privivan.Diagram.Shapes.Design
                 var objDragHandleElement = objDragHandle.Shape;
                 // Both points are mapped into the handle shape's own space, so the angle is
                 // measured around that shape's middle.
-                var pntDownPt = objPage.PageToElement(objDragHandleElement, ETransformOptions.None, pntMouseDownPageClientLocation);
-                var pntMovePt = objPage.PageToElement(objDragHandleElement, ETransformOptions.None, pntMouseMovePageClientLocation);
+                var pntDownPt = objPage.PageToElement(objDragHandleElement, ETransformOptions.ApplyCanvasTransforms, pntMouseDownPageClientLocation);
+                var pntMovePt = objPage.PageToElement(objDragHandleElement, ETransformOptions.ApplyCanvasTransforms, pntMouseMovePageClientLocation);
 
                 var rcBounds = RectangleUtility.GetRelativeNormalizedRectangleF(objDragHandleElement.Bounds);
                 var pntMiddle = rcBounds.GetMiddleCenter();
