@@ -142,7 +142,7 @@ namespace Privivan.Diagram.Shapes
                             {
                                 objProperties["GrayScale"].SetValue(objImageShape.Format, PictureFormat.DefaultGrayScale);
                             }
-                            if (objImageShape.Format.Transparency != PictureFormat.DefaultGrayScale)
+                            if (objImageShape.Format.Transparency != PictureFormat.DefaultTransparency)
                             {
                                 objProperties["Transparency"].SetValue(objImageShape.Format, PictureFormat.DefaultTransparency);
                             }
