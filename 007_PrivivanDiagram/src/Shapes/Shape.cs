@@ -274,6 +274,10 @@ namespace Privivan.Diagram.Shapes
 													}
 												}
 											}
+											else
+											{
+												return false;
+											}
 										}
 										else
 										{
