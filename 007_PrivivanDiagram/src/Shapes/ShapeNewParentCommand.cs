@@ -51,6 +51,8 @@ namespace Privivan.Diagram.Shapes
             }
         }
 
+        private ShapePage m_objSuspendedPage;
+
         /// <summary>
         /// Suspends the connector bounds updating.
         /// </summary>
@@ -58,6 +60,7 @@ namespace Privivan.Diagram.Shapes
         {
             // A shape not on a page has nothing to suspend, so both helpers do nothing then.
             ShapePage page = ShapeUtility.GetPage(Item);
+            m_objSuspendedPage = page;
             if (page != null)
                 page.SuspendUpdateConnectorBounds();
         }
@@ -67,7 +70,8 @@ namespace Privivan.Diagram.Shapes
         /// </summary>
         protected void ResumeUpdateConnectorBounds()
         {
-            ShapePage page = ShapeUtility.GetPage(Item);
+            ShapePage page = m_objSuspendedPage;
+            m_objSuspendedPage = null;
             if (page != null)
                 page.ResumeUpdateConnectorBounds();
         }
