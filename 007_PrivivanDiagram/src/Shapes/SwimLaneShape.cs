@@ -479,7 +479,10 @@ namespace Privivan.Diagram.Shapes
 
 					return rcRightHeaderLayout;
 
-				// None also reaches this branch and throws, because there is no case for it here.
+				case EShapeHeaderAlignment.None:
+					return RectangleF.Empty;
+
+				// Any other value reaches this branch and throws.
 				default:
 					throw new ApplicationException("Unknown header alignment!");
 			}
