@@ -644,12 +644,9 @@ namespace Privivan.Diagram.Shapes
 		{
 			get
 			{
-				RectangleF rcClient = base.ClientRectangle;
-				PaddingF objPadding = this.Padding;
-				// Inflating by the padding, rather than deflating, is intended here and must match
-				// every use of ClientRectangle in layout and hit tests.
-				RectangleUtility.InflateF(ref rcClient, ref objPadding);
-				return rcClient;
+				// The container's client rectangle is already deflated by the padding, which keeps
+				// the client area inside the shape, so it is not deflated a second time here.
+				return base.ClientRectangle;
 			}
 		}
 		#endregion
@@ -2423,9 +2420,10 @@ namespace Privivan.Diagram.Shapes
 										PaintTopLeftCorner(objGraphics, rcTopLeftBounds);
 									}
 
-									// Restore the transform
-									objGraphics.Transform = objOldTransform;
 								}
+
+								// Restore the transform
+								objGraphics.Transform = objOldTransform;
 
 								//draw the guides on top
 								if (TableEditMode != ETableShapeEditMode.None)
