@@ -1736,13 +1736,22 @@ namespace Privivan.Diagram.Shapes
 				{
 					if (bIsDisposing)
 					{
-						// Only references are dropped here. Timers still in the dictionary are not
-						// stopped or disposed by this method.
+						// References are dropped here. Timers still in the dictionary are
+						// stopped and disposed before the dictionary is released.
 						if (m_objPageViews != null)
 							m_objPageViews = null;
 
 						if (m_objTimers != null)
+						{
+							foreach (var objTimer in m_objTimers.Values)
+							{
+								objTimer.Stop();
+								objTimer.Tick -= TxTimer_Tick;
+								objTimer.Dispose();
+							}
+
 							m_objTimers = null;
+						}
 
 						m_objCursor = null;
 						m_objOwner = null;
