@@ -121,8 +121,8 @@ namespace Privivan.Diagram.Shapes
                 if (SupportsChildren &&
                     HasChildren)
                 {    
-                    // The original clip is captured first and restored at the end; the translate
-                    // is undone by hand, but the scale is not undone here.
+                    // The original clip is captured first and restored at the end; the scale and
+                    // the translate are undone by hand.
                     using (Region objSaveRegion = objGraphics.Clip)
                     {
                         objGraphics.IntersectClip(rcClientRectangle);
@@ -139,6 +139,10 @@ namespace Privivan.Diagram.Shapes
                             System.Drawing.Drawing2D.MatrixOrder.Prepend);
 
                         Children.OnPaint(e); 
+                        objGraphics.ScaleTransform(
+                            1 / m_szZoom.Width,
+                            1 / m_szZoom.Height,
+                            System.Drawing.Drawing2D.MatrixOrder.Prepend);
                         objGraphics.TranslateTransform(
                             -rcClientRectangle.X,
                             -rcClientRectangle.Y);      
