@@ -254,7 +254,7 @@ namespace Privivan.Diagram {
 					cursorOffsetInRun += Run.Paragraph.CharOffset;
 
 					// Scans forward for the first paragraph whose end is at or after the target;
-					// past the last paragraph the loop ends on it and the offset is not clamped.
+					// past the last paragraph the loop ends on it and the offset is clamped to its end.
 					for (int i = objEditor.Paragraphs.IndexOf(cursorParagraph) + 1; i < objEditor.Paragraphs.Count; i++) {
 						cursorParagraph = objEditor.Paragraphs[i];
 						if (cursorOffsetInRun <= (cursorParagraph.CharOffset + cursorParagraph.GetTextLength())) {
@@ -262,6 +262,7 @@ namespace Privivan.Diagram {
 						}
 					}
 
+					cursorOffsetInRun = System.Math.Min(cursorOffsetInRun, cursorParagraph.CharOffset + cursorParagraph.GetTextLength());
 					cursorOffsetInRun -= cursorParagraph.CharOffset;
 					return cursorParagraph.Runs.GetCursorLocationFromCharOffset(cursorOffsetInRun);
 				}
