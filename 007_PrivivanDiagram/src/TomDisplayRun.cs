@@ -132,7 +132,7 @@ namespace Privivan.Diagram
                 string strRunText = this.GetRunText();
                 // set white space
                 if (StringUtility.IsWhiteSpaces(strRunText))
-                    m_intAttributes = ETomDisplayRunAttributes.StartWhiteSpace | ETomDisplayRunAttributes.EndWhiteSpace | ETomDisplayRunAttributes.WhiteSpaces;
+                    m_intAttributes |= ETomDisplayRunAttributes.StartWhiteSpace | ETomDisplayRunAttributes.EndWhiteSpace | ETomDisplayRunAttributes.WhiteSpaces;
                 else
                 {
                     // WhiteSpaces is cleared first so a run that used to be all blanks loses the
