@@ -447,10 +447,9 @@ namespace Privivan.Diagram
                             }
                             else
                             {
-                                // A bare '\n' takes the three-character path, which advances the
-                                // pointer by three and inserts a space. With "a\nb", the '\n' also
-                                // consumes the 'b'.
-                                intLength = 3;
+                                // A bare '\n' is a one-character paragraph break, so only the
+                                // '\n' itself is consumed.
+                                intLength = 1;
                             }
 
                             pchTextEnd += intLength;
