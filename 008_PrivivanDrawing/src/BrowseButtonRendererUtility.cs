@@ -36,14 +36,14 @@ namespace Privivan.Drawing
         /// <summary>
         /// The three dots are 1x1 pixels spaced 3 apart, spanning 7 pixels, and centered
         /// horizontally. For a width of 21 they start at Left+7. Vertically they sit at the middle
-        /// minus 1 plus 7.
+        /// minus 1.
         /// </summary>
         private static void DrawButtonDotsInternal(Graphics objGraphics, in Rectangle rcBounds, PushButtonState intState)
         {
             if (rcBounds.Width <= 0 || rcBounds.Height <= 0) return;
 
             var intX = rcBounds.Left + (rcBounds.Width - 7) / 2;
-            var intY = rcBounds.Top + rcBounds.Height / 2 - 1 + 7;
+            var intY = rcBounds.Top + rcBounds.Height / 2 - 1;
             var clrColor = intState != PushButtonState.Disabled ?
                 ButtonRendererUtility.GetColor(ColorProperty.TextColor) :
                 ButtonRendererUtility.GetColor(ColorProperty.TextShadowColor);
