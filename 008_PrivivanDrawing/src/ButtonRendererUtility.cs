@@ -134,8 +134,8 @@ namespace Privivan.Drawing
         #region GetButtonStateFromPushButtonState
 
         /// <summary>
-        /// The classic style has no hot look, so Hot draws as Normal. Pressed maps to Flat, and
-        /// Default or other values throw.
+        /// The classic style has no hot look, so Hot draws as Normal. Default draws as Normal,
+        /// Pressed maps to Flat, and other values throw.
         /// </summary>
         public static ButtonState GetButtonStateFromPushButtonState(PushButtonState intButtonState)
         {
@@ -144,6 +144,8 @@ namespace Privivan.Drawing
                 case PushButtonState.Normal:
                     return ButtonState.Normal;
                 case PushButtonState.Hot:
+                    return ButtonState.Normal;
+                case PushButtonState.Default:
                     return ButtonState.Normal;
                 case PushButtonState.Pressed:
                     return ButtonState.Flat;
