@@ -92,9 +92,10 @@ namespace Privivan.Drawing
     /// <returns>A clone of the current instance.</returns>
     protected override CloneableObject CloneCore()
     {
-      // The clone may share the cached brush reference with the source; disposing either one
-      // disposes it for both.
-      return ( CachedBrush2D )base.CloneCore();
+      // The clone builds its own cached brush on first use instead of sharing the source's.
+      CachedBrush2D objClone = ( CachedBrush2D )base.CloneCore();
+      objClone.m_objBrush = null;
+      return objClone;
     }
 
     /// <summary>

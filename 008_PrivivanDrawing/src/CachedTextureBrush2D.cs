@@ -32,8 +32,8 @@ namespace Privivan.Drawing
     /// <returns>A clone of the current instance.</returns>
     protected override CloneableObject CloneCore()
     {
-      // The cast checks the clone type; the cached brush has the same sharing caveat as in
-      // CachedBrush2D.
+      // The cast checks the clone type; as in CachedBrush2D, the clone builds its own cached
+      // brush.
       return ( CachedTextureBrush2D )base.CloneCore();
     }
 
