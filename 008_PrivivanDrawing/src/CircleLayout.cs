@@ -36,7 +36,7 @@ namespace Privivan.Drawing
 				var pntItemMiddleCenter = objItem.GetBounds().GetMiddleCenter();
 				var dbX = pntCenter.X + (dbRadius * Math.Cos(dbAngle)) - pntItemMiddleCenter.X;
 				var dbY = pntCenter.Y + (dbRadius * Math.Sin(dbAngle)) - pntItemMiddleCenter.Y;
-				objItem.Location = new PointF((float)dbX,(float)dbY);
+				objItem.Location = new PointF(objItem.Location.X + (float)dbX,objItem.Location.Y + (float)dbY);
 				var rcItemBounds = objItem.GetBounds();
 				// The first item seeds the union so that an empty default rectangle at the origin
 				// never enters the bounds.
