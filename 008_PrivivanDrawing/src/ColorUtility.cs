@@ -343,8 +343,12 @@ namespace Privivan.Drawing
 					{
 						// Reached only for "#" text that is not a number; the returned colour is
 						// always Black on false.
-						intOutColor = Color.FromName(strColor);
-						return true;
+						Color intNamedColor = Color.FromName(strColor);
+						if (intNamedColor.IsKnownColor)
+						{
+							intOutColor = intNamedColor;
+							return true;
+						}
 					}
 					catch { }
 				}
