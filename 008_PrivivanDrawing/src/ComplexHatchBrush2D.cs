@@ -252,10 +252,10 @@ namespace Privivan.Drawing
 
                                             if (objForegroundPen != null)
                                             {
-                                                // The foreground line is shifted by half its width
-                                                // along the diagonal, so it sits over one edge of
-                                                // the wider background band.
-                                                objGraphics.DrawLine(objForegroundPen, new PointF(fltCurrentIndex - fltForwardDiagonalPaddingHack + fltForegroundWidthInPixels * 0.5f * (float)Math.Sqrt(2.0), fltFromForwardY + fltForwardDiagonalPaddingHack), new PointF(fltCurrentIndex + fltIterForward + fltForwardDiagonalPaddingHack + fltForegroundWidthInPixels * 0.5f * (float)Math.Sqrt(2.0), -fltForwardDiagonalPaddingHack));
+                                                // The foreground line is shifted by half a period
+                                                // along the diagonal, so it fills the space between
+                                                // two background bands.
+                                                objGraphics.DrawLine(objForegroundPen, new PointF(fltCurrentIndex - fltForwardDiagonalPaddingHack + (fltBackgroundWidthInPixels + fltForegroundWidthInPixels) * 0.5f * (float)Math.Sqrt(2.0), fltFromForwardY + fltForwardDiagonalPaddingHack), new PointF(fltCurrentIndex + fltIterForward + fltForwardDiagonalPaddingHack + (fltBackgroundWidthInPixels + fltForegroundWidthInPixels) * 0.5f * (float)Math.Sqrt(2.0), -fltForwardDiagonalPaddingHack));
                                             }
                                         }
                                         break;
@@ -270,7 +270,7 @@ namespace Privivan.Drawing
 
                                             if (objForegroundPen != null)
                                             {
-                                                objGraphics.DrawLine(objForegroundPen, new PointF(fltCurrentIndex - fltForwardDiagonalPaddingHack + fltForegroundWidthInPixels * 0.5f * (float)Math.Sqrt(2.0), -fltForwardDiagonalPaddingHack), new PointF(fltCurrentIndex + fltIterForward + fltForwardDiagonalPaddingHack + fltForegroundWidthInPixels * 0.5f * (float)Math.Sqrt(2.0), fltFromForwardY + fltForwardDiagonalPaddingHack));
+                                                objGraphics.DrawLine(objForegroundPen, new PointF(fltCurrentIndex - fltForwardDiagonalPaddingHack + (fltBackgroundWidthInPixels + fltForegroundWidthInPixels) * 0.5f * (float)Math.Sqrt(2.0), -fltForwardDiagonalPaddingHack), new PointF(fltCurrentIndex + fltIterForward + fltForwardDiagonalPaddingHack + (fltBackgroundWidthInPixels + fltForegroundWidthInPixels) * 0.5f * (float)Math.Sqrt(2.0), fltFromForwardY + fltForwardDiagonalPaddingHack));
                                             }
                                         }
                                         break;
