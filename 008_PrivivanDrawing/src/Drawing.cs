@@ -105,8 +105,8 @@ public static class PolygonFactory
         {
             case ETriangleDirection.Up:
             case ETriangleDirection.Down:
-                TransformationUtility.OffsetPoints(aptPoints, rcTriangleBounds.X + ((rcTriangleBounds.Width - fltHeightWidth) / 2),
-                    rcTriangleBounds.Y + ((rcTriangleBounds.Height - fltHeight) / 2));
+                TransformationUtility.OffsetPoints(aptPoints, rcTriangleBounds.X + ((rcTriangleBounds.Width - fltWidth) / 2),
+                    rcTriangleBounds.Y + ((rcTriangleBounds.Height - fltHeightHeight) / 2));
                 break;
             case ETriangleDirection.Left:
             case ETriangleDirection.Right:
