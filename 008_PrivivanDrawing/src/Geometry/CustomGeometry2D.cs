@@ -82,11 +82,11 @@ namespace Privivan.Drawing.Geometry
 
         protected override Geometry2D CloneCore()
         {
-            // Pen and provider are shared by reference with the copy, yet both objects dispose the
-            // pen; Geometry2D.Clone then sets the transform and unit provider.
+            // The pen is cloned, because each geometry disposes its own pen; the provider is
+            // shared by reference. Geometry2D.Clone then sets the transform and unit provider.
             return new CustomGeometry2D()
             {
-                m_objPen = m_objPen,
+                m_objPen = m_objPen != null ? m_objPen.Clone() : null,
                 m_objPathProvider = m_objPathProvider,
             };
         }
