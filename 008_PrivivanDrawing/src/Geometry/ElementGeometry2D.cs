@@ -140,6 +140,8 @@ namespace Privivan.Drawing.Geometry {
       switch (intBoundType) {
         case EElementBoundType2D.NormalizedBounds:
           return NormalizedBounds;
+        case EElementBoundType2D.TransformedNormalizedBounds:
+          return Bounds;
         case EElementBoundType2D.RelativeNormalizedBounds:
           return RelativeNormalizedBounds;
         case EElementBoundType2D.TransformedRelativeNormalizedBounds:
@@ -149,7 +151,7 @@ namespace Privivan.Drawing.Geometry {
         case EElementBoundType2D.TransformedPathBounds:
           return TransformedPath.GetBounds();
         default:
-          // Only the five listed bound types are accepted.
+          // Only the six listed bound types are accepted.
           throw new ArgumentOutOfRangeException(nameof(intBoundType));
       }
     }
