@@ -118,9 +118,9 @@ namespace Privivan.Drawing.Geometry
                                                1);
 
 
-                    // Connect is true, so this figure joins the previous figure's last point in
+                    // Connect is false, so this figure stays separate from the previous figure in
                     // objPath.
-                    objPath.AddPath(objFigurePath, true);
+                    objPath.AddPath(objFigurePath, false);
                 }
             }
         }
@@ -147,7 +147,9 @@ namespace Privivan.Drawing.Geometry
                 if (IsClosed)
                     objFigurePath.CloseFigure();
 
-                objPath.AddPath(objFigurePath, true);
+                // Connect is false, so this figure stays separate from the previous figure in
+                // objPath.
+                objPath.AddPath(objFigurePath, false);
             }
         }
     }
