@@ -280,7 +280,9 @@ namespace Privivan.Drawing
             }
             // Ranges are measured in page units, and each region is then scaled by the inverse
             // ratio so the bounds come back in the caller's unit.
-            Region[] arrRegions = objGraphics.MeasureCharacterRanges(strText, objFont, rcBounds, objFormat, arrCharacterRanges);
+            RectangleF rcBoundsInPageUnits = rcBounds;
+            RectangleUtility.ScaleF(ref rcBoundsInPageUnits, szRatio);
+            Region[] arrRegions = objGraphics.MeasureCharacterRanges(strText, objFont, rcBoundsInPageUnits, objFormat, arrCharacterRanges);
             if (arrRegions != null)
             {
                 using (Matrix mxMatrix = new Matrix())
