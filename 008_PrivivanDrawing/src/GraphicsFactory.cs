@@ -623,10 +623,10 @@ namespace Privivan.Drawing {
 		private static SizeF ScaleImage(Image objImage, RectangleF rcBounds, PictureBoxSizeMode intImageSizeMode) {
 			// Scale down.
 			if (intImageSizeMode == PictureBoxSizeMode.Zoom) {
-				// Both factors are computed, and the larger one is used.
+				// Both factors are computed, and the smaller one is used.
 				float fltFactorX = ((float) rcBounds.Width) / objImage.Width;
 				float fltFactorY = ((float) rcBounds.Height) / objImage.Height;
-				float fltFactor = Math.Max(fltFactorX, fltFactorY);
+				float fltFactor = Math.Min(fltFactorX, fltFactorY);
 				return new SizeF(objImage.Width * fltFactor, objImage.Height * fltFactor);
 			} 
 			return new SizeF(objImage.Width, objImage.Height);
