@@ -51,6 +51,12 @@ namespace Privivan.Drawing
             // Iterate over the rest of the points to find the closing point.
             for (var i = intIndex + 1; i < objPath.PointCount; i++)
             {
+                // A new figure starts here, so the current figure is open.
+                if (IsStartingPoint(objPath, i))
+                {
+                    break;
+                }
+
                 if (IsClosingPointInternal(objPath, i))
                 {
                     intIndex = i;
