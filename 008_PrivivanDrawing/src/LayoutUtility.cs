@@ -185,11 +185,11 @@ namespace Privivan.Drawing
 				// canvas width 100, item width 40 gives 30. A wider item gives a negative offset.
 				fltX = (rcCanvasSize.Width - szItemSize.Width) / 2;
 			}
-			else if ((intAlignment & EItemAlignment.Right) == EItemAlignment.Right || (intAlignment & EItemAlignment.RightToLeft) == EItemAlignment.RightToLeft)
+			else if (((intAlignment & EItemAlignment.Right) == EItemAlignment.Right) != ((intAlignment & EItemAlignment.RightToLeft) == EItemAlignment.RightToLeft))
 			{
-				// With RightToLeft set, any non-centered horizontal alignment lands on the right
-				// edge here, whatever the Left or Right bit. Example: canvas 100, item 40 gives
-				// 60.
+				// With RightToLeft set, Right is mirrored to the left edge and any other
+				// non-centered horizontal alignment lands on the right edge here. Example:
+				// canvas 100, item 40 gives 60.
 				fltX = rcCanvasSize.Width - szItemSize.Width;
 			}
 
