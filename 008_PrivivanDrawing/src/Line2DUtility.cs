@@ -76,10 +76,10 @@ namespace Privivan.Drawing
 
         public static bool TryGetIntersection(this ILine2D objLine, ILine2D objOther, out PointF pntOutIntersection)
         {
-            // The result of the underlying call is ignored, so this method always returns true.
-            LineUtility.TryGetIntersectionF(objLine.Start, objLine.End, objOther.Start, objOther.End, out pntOutIntersection);
+            // Returns the result of the underlying call.
+            bool blnResult = LineUtility.TryGetIntersectionF(objLine.Start, objLine.End, objOther.Start, objOther.End, out pntOutIntersection);
 
-            return true;
+            return blnResult;
         }
 
         public static bool TryGetSegmentIntersection(this ILine2D objLine, ILine2D objOther, bool bIncludeEndPoints, out PointF pntOutIntersection)
@@ -154,10 +154,10 @@ namespace Privivan.Drawing
             }
 
             PointF pntEllipseTopLeft = rcEllipseBounds.GetTopLeft();
-            float fltEllipseX = pntEllipseTopLeft.X;
-            float fltEllipseY = pntEllipseTopLeft.Y;
+            float fltEllipseX = pntEllipseTopLeft.X + rcEllipseBounds.Width / 2;
+            float fltEllipseY = pntEllipseTopLeft.Y + rcEllipseBounds.Height / 2;
 
-            // Moves the line so the ellipse's top-left corner is the origin. Results are moved
+            // Moves the line so the ellipse's centre is the origin. Results are moved
             // back before they are returned.
             PointF pntLineStart = PointUtility.OffsetF(objLine.Start, -fltEllipseX, -fltEllipseY);
             PointF pntLineEnd = PointUtility.OffsetF(objLine.End, -fltEllipseX, -fltEllipseY);
@@ -168,7 +168,7 @@ namespace Privivan.Drawing
             float fltHeightSquared = rcEllipseBounds.Height / 2;
             if (objLine.IsVertical())
             {
-                float fltResult = (float)((fltWidthSquared / fltHeightSquared) * Math.Sqrt(fltHeightSquared * fltHeightSquared - pntLineStart.X * pntLineStart.X));
+                float fltResult = (float)((fltHeightSquared / fltWidthSquared) * Math.Sqrt(fltWidthSquared * fltWidthSquared - pntLineStart.X * pntLineStart.X));
 
                 PointF pnt1 = new PointF(pntLineStart.X + fltEllipseX, -fltResult + fltEllipseY);
                 PointF pnt2 = new PointF(pntLineStart.X + fltEllipseX, fltResult + fltEllipseY);
@@ -187,9 +187,9 @@ namespace Privivan.Drawing
                 double dblGradient = (pntLineEnd.Y - pntLineStart.Y) / (pntLineEnd.X - pntLineStart.X);
                 double dblYIntersect = pntLineStart.Y - (dblGradient * pntLineStart.X);
 
-                double dblA = dblGradient * dblGradient * (fltHeightSquared * fltHeightSquared) + fltWidthSquared * fltWidthSquared;
-                double dblB = 2 * dblGradient * dblYIntersect * (fltHeightSquared * fltHeightSquared);
-                double dblC = fltHeightSquared * fltHeightSquared * (dblYIntersect * dblYIntersect) - (fltHeightSquared * fltHeightSquared) * (fltWidthSquared * fltWidthSquared);
+                double dblA = dblGradient * dblGradient * (fltWidthSquared * fltWidthSquared) + fltHeightSquared * fltHeightSquared;
+                double dblB = 2 * dblGradient * dblYIntersect * (fltWidthSquared * fltWidthSquared);
+                double dblC = fltWidthSquared * fltWidthSquared * (dblYIntersect * dblYIntersect) - (fltWidthSquared * fltWidthSquared) * (fltHeightSquared * fltHeightSquared);
 
                 // Above zero gives two crossings, exactly zero one tangent point, and below zero
                 // no crossing. Each crossing is kept only if it lies within the line's box.
@@ -357,7 +357,7 @@ namespace Privivan.Drawing
             }
 
             // A gradient of zero divides here and gives an infinite or NaN x-intercept.
-            fltOutXintercept = -1 * (fltOutYintercept / fltOutGradient);
+            fltOutXintercept = fltOutYintercept / fltOutGradient;
             return true;
         }
 
@@ -402,7 +402,7 @@ namespace Privivan.Drawing
 
         private static float GetYIntersect(this ILine2D objLine, float fltGradient)
         {
-            return objLine.Start.Y - fltGradient * objLine.Start.X;
+            return objLine.Start.Y + fltGradient * objLine.Start.X;
         }
 
         public static float GetDeterminant(Line2D objLine1, Line2D objLine2)
