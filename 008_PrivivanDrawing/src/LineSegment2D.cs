@@ -48,10 +48,10 @@ public sealed class LineSegment2D : Segment2D
 
 	public override RectangleF GetBounds()
 	{
-		return new RectangleF(m_pntStart.X,
-		                      m_pntStart.Y,
-		                      m_pntEnd.X-m_pntStart.X,
-		                      m_pntEnd.Y-m_pntStart.Y);
+		return new RectangleF(System.Math.Min(m_pntStart.X, m_pntEnd.X),
+		                      System.Math.Min(m_pntStart.Y, m_pntEnd.Y),
+		                      System.Math.Abs(m_pntEnd.X-m_pntStart.X),
+		                      System.Math.Abs(m_pntEnd.Y-m_pntStart.Y));
 	}
 
 	public override void Offset(in PointF pntOffset)
