@@ -124,6 +124,8 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
 
             while(intIndex <= intEndIndex - 1) {
                if(m_objPoints[intIndex].GetDistanceF(m_objPoints[intIndex + 1]) <= fltDistance) {
+                  m_objTypes[intIndex] |= m_objTypes[intIndex + 1];
+
                   m_objPoints.RemoveAt(intIndex + 1);
                   m_objTypes.RemoveAt(intIndex + 1);
 
@@ -282,8 +284,8 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
    }
 
    /// <summary>
-   /// First tests the path's edges against the rectangle, then optionally whether the path's own
-   /// bounds corners are filled. All points are treated as one closed ring, not split into figures.
+   /// First tests the path's edges against the rectangle, then optionally whether the rectangle's
+   /// corners are filled. All points are treated as one closed ring, not split into figures.
    /// </summary>
    public bool IntersectsWith(in RectangleF rcRectangle, bool bCheckInterior = true) {
       if((m_objPoints != null) && (m_objPoints.Count > 0)) {
@@ -310,10 +312,10 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
 
             // Catches the case where no edge crosses the rectangle but the path encloses it.
             if(bCheckInterior) {
-               if(IsVisible(rcBounds.GetTopLeft()) ||
-                   IsVisible(rcBounds.GetTopRight()) ||
-                   IsVisible(rcBounds.GetBottomLeft()) ||
-                   IsVisible(rcBounds.GetBottomRight())) {
+               if(IsVisible(rcRectangle.GetTopLeft()) ||
+                   IsVisible(rcRectangle.GetTopRight()) ||
+                   IsVisible(rcRectangle.GetBottomLeft()) ||
+                   IsVisible(rcRectangle.GetBottomRight())) {
                   return true;
                }
             }
@@ -343,7 +345,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
    /// </summary>
    public Region ToRegion() {
       if((m_objPoints is null) || (m_objPoints.Count < 2)) {
-         return new Region();
+         return new Region(RectangleF.Empty);
       }
 
       using GraphicsPath
@@ -354,7 +356,9 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
 
    #region Shape
    public void AddPolygon(IList<PointF> objPoints, int intStartIndex, int intCount) {
+      this.StartFigure();
       this.AddLines(objPoints, intStartIndex, intCount);
+      this.CloseFigure();
    }
    #endregion
 
@@ -554,10 +558,10 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
                               break;
                            case LineCap.Square: {
                                  // A square cap reaches corners at √2 × half-width, 45° either
-                                 // side of the direction. For a half-width of 2 that is about 2.83
+                                 // side of the outward direction. For a half-width of 2 that is about 2.83
                                  // from the end point.
-                                 objOutsideFigure.LineTo(new PointF(pntEndPoint.X + (float)(Math.Sqrt(2) * fltHalfStrokeWidth * Math.Cos(Math.PI / 4 + dblAngle)), pntEndPoint.Y + (float)(Math.Sqrt(2) * fltHalfStrokeWidth * Math.Sin(Math.PI / 4 + dblAngle))));
-                                 objOutsideFigure.LineTo(new PointF(pntEndPoint.X + (float)(Math.Sqrt(2) * fltStrokeSide * Math.Cos(-Math.PI / 4 + dblAngle)), pntEndPoint.Y + (float)(Math.Sqrt(2) * fltStrokeSide * Math.Sin(-Math.PI / 4 + dblAngle))));
+                                 objOutsideFigure.LineTo(new PointF(pntEndPoint.X + (float)(Math.Sqrt(2) * fltHalfStrokeWidth * Math.Cos(3 * Math.PI / 4 + dblAngle)), pntEndPoint.Y + (float)(Math.Sqrt(2) * fltHalfStrokeWidth * Math.Sin(3 * Math.PI / 4 + dblAngle))));
+                                 objOutsideFigure.LineTo(new PointF(pntEndPoint.X + (float)(Math.Sqrt(2) * fltStrokeSide * Math.Cos(-3 * Math.PI / 4 + dblAngle)), pntEndPoint.Y + (float)(Math.Sqrt(2) * fltStrokeSide * Math.Sin(-3 * Math.PI / 4 + dblAngle))));
                               }
                               break;
                            case LineCap.Flat: {
@@ -896,7 +900,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
    }
 
    public void AddBezier(in PointF pntStart, in PointF pntControl1, in PointF pntControl2, in PointF pntEnd) {
-      AddPointInternal(pntStart, m_bIsNewFigure ? EPathPointType.Start : EPathPointType.Bezier);
+      AddPointInternal(pntStart, m_bIsNewFigure ? EPathPointType.Start : EPathPointType.Line);
 
       m_bIsNewFigure = false;
 
@@ -904,7 +908,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
    }
 
    public void AddBeziers(IList<PointF> objPoints) {
-      AddPointInternal(objPoints[0], m_bIsNewFigure ? EPathPointType.Start : EPathPointType.Bezier);
+      AddPointInternal(objPoints[0], m_bIsNewFigure ? EPathPointType.Start : EPathPointType.Line);
 
       m_bIsNewFigure = false;
 
