@@ -541,9 +541,10 @@ namespace Privivan.Drawing
         public static bool TryGetRectangleF(this IList<PointF> objPoints, int intStartIndex, int intCount,
             out RectangleF rcOutRectangle)
         {
-            // Only exactly four points qualify. The order must be top-left, top-right,
-            // bottom-right, bottom-left, starting at intStartIndex. Any other count returns false
-            // without reading the list.
+            // Only exactly four points qualify. They must go round the box from intStartIndex,
+            // first edge horizontal, e.g. top-left first, or top-right first as Path2D.AddRectangle
+            // adds them. The result is normalized. Any other count returns false without reading
+            // the list.
             if (intCount == 4)
             {
                 var pntTopLeft = objPoints[intStartIndex];
@@ -558,7 +559,7 @@ namespace Privivan.Drawing
                     && FloatUtility.Equals(pntTopRight.X, pntBottomRight.X)
                     && FloatUtility.Equals(pntTopLeft.X, pntBottomLeft.X))
                 {
-                    rcOutRectangle = RectangleF.FromLTRB(pntTopRight.X, pntTopRight.Y, pntBottomLeft.X, pntBottomLeft.Y);
+                    rcOutRectangle = RectangleUtility.NormalizeRectangleF(RectangleF.FromLTRB(pntTopLeft.X, pntTopLeft.Y, pntBottomRight.X, pntBottomRight.Y));
                     return true;
                 }
             }
