@@ -129,7 +129,7 @@ namespace Privivan.Drawing.Printing
         }
 
         /// <summary>
-        /// True once Load has started. Refresh resets it to false.
+        /// True once Load has completed. Refresh resets it to false.
         /// </summary>
         public Boolean IsLoaded => SafeSignal.Get(ref m_bIsPrinterInfoLoaded);
 
@@ -139,13 +139,13 @@ namespace Privivan.Drawing.Printing
 
         public void Load()
         {
-            // The loaded flag is switched before the fields are read, so only the first caller
-            // does the spooler query. Later callers return at once. The fields are filled while
-            // holding m_objLock, and every getter takes that lock before calling Load, so a getter
-            // never reads a half-filled set.
-            if (SafeSignal.TrySet(ref m_bIsPrinterInfoLoaded, true))
+            // The loaded flag is checked and set while holding m_objLock, and set only after the
+            // fields are read, so only the first successful caller does the spooler query. The
+            // fields are filled while holding m_objLock, and every getter takes that lock before
+            // calling Load, so a getter never reads a half-filled set.
+            lock (m_objLock)
             {
-                lock (m_objLock)
+                if (!SafeSignal.Get(ref m_bIsPrinterInfoLoaded))
                 {
                     // Info level 2 supplies names, priorities and attribute flags in one call. The
                     // attribute-based properties below all read from this one snapshot until
@@ -167,6 +167,7 @@ namespace Privivan.Drawing.Printing
                     m_intPriority = (int)objInfo2.Priority;
                     m_intDefaultPriority = (int)objInfo2.DefaultPriority;
                     m_intAttributes = objInfo2.Attributes;
+                    SafeSignal.Set(ref m_bIsPrinterInfoLoaded, true);
                 }
             }
         }
@@ -1115,10 +1116,10 @@ namespace Privivan.Drawing.Printing
                                         break;
                                     }
 
-                                    // The new form is added to the cached Forms collection
-                                    // directly, so the cache matches the spooler without reloading
-                                    // every form.
-                                    Forms.AddReadOnly(
+                                    // A loaded Forms cache gets the new form directly, so it
+                                    // matches the spooler without reloading every form; an empty
+                                    // cache reads the new form with the rest on the next load.
+                                    m_objForms?.AddReadOnly(
                                         objForm
                                         );
 
@@ -1560,7 +1561,7 @@ namespace Privivan.Drawing.Printing
                 // After Dispose the name is null, so the base hash is used.
                 if (!String.IsNullOrEmpty(PrinterName))
                 {
-                    return PrinterName.GetHashCode();
+                    return StringComparer.OrdinalIgnoreCase.GetHashCode(PrinterName);
                 }
             }
 
@@ -1574,13 +1575,14 @@ namespace Privivan.Drawing.Printing
                 if (ReferenceEquals(this, objPrinter))
                     return true;
 
+                var strOtherName = objPrinter.PrinterName;
                 lock (m_objLock)
                 {
                     // Printers are equal when their names match, ignoring case. Two separate
                     // instances for the same queue therefore compare equal.
                     if (String.Equals(
                         PrinterName,
-                        objPrinter.PrinterName,
+                        strOtherName,
                         StringComparison.OrdinalIgnoreCase))
                     {
                         return true;
