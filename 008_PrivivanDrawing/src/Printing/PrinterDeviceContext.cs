@@ -78,9 +78,9 @@ namespace Privivan.Drawing.Printing
         {
             get
             {
-                // A nonzero SCALINGFACTORX is taken as landscape; zero or an unsupported
-                // capability reads as portrait.
-                if (NativeMethods.GetDeviceCaps(this.Hdc, NativeMethods.DeviceCap.SCALINGFACTORX) != 0) { return EPaperOrientation.Landscape; }
+                // A physical width greater than the physical height is taken as landscape;
+                // otherwise the page reads as portrait.
+                if (this.PhysicalWidthInPixels > this.PhysicalHeightInPixels) { return EPaperOrientation.Landscape; }
                 else { return EPaperOrientation.Portrait; }
             }
         }
