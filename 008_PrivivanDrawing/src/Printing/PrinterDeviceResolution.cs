@@ -74,10 +74,11 @@ namespace Privivan.Drawing.Printing
 		/// A hash code for the current <see cref="System.Object" />.
 		/// </returns>
 		/// <remarks>
-		/// Gets a hash value. The hash value is computed as the exclusive disjunction (XOR) of the <see cref="Kind"/>, <see cref="DpiX"/> and <see cref="DpiY"/>.
+		/// Gets a hash value. For <see cref="PrinterResolutionKind.Custom"/> the hash value is computed as the exclusive disjunction (XOR) of the <see cref="Kind"/>, <see cref="DpiX"/> and <see cref="DpiY"/>; otherwise it is computed from <see cref="Kind"/> alone.
 		/// </remarks>
 		public override int GetHashCode()
 		{
+			if (Kind != PrinterResolutionKind.Custom) return Kind.GetHashCode();
 			return Kind.GetHashCode() ^ DpiX ^ DpiY;
 		}
 
