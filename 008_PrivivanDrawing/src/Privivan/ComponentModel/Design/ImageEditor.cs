@@ -43,6 +43,7 @@ namespace Privivan.ComponentModel.Design
     protected override Image LoadFromStream( Stream objStream )
     {
       // Icon decoding is tried first, and any failure falls back to the bitmap loader.
+      long lngPosition = objStream.CanSeek ? objStream.Position : 0;
       try
       {
         return BitmapFactory.CreateFromIcon( new Icon( objStream ),
@@ -50,8 +51,10 @@ namespace Privivan.ComponentModel.Design
       }
       catch { }
 
-      // A failed Icon attempt may have moved the stream position; this call reuses the same
-      // stream.
+      // A failed Icon attempt may have moved the stream position, so it is restored before
+      // this call reuses the same stream.
+      if ( objStream.CanSeek )
+        objStream.Position = lngPosition;
       return base.LoadFromStream( objStream );
     }
 
