@@ -190,10 +190,16 @@ namespace Privivan.Runtime.Serialization
             rcfGradient, aclrLinearColors[0], aclrLinearColors[1], 0.0f);
 
           // Set to correct values
-          objBrush.Blend = objBlend;
-          // InterpolationColors is set after Blend, so when both were stored the colour blend is
-          // the last one applied.
-          objBrush.InterpolationColors = objColorBlend;
+          if ( objBlend != null )
+          {
+            objBrush.Blend = objBlend;
+          }
+          // InterpolationColors is applied only when no Blend was stored, so a stored Blend is
+          // kept.
+          else if ( objColorBlend != null )
+          {
+            objBrush.InterpolationColors = objColorBlend;
+          }
           // These keys are read with GetValue, so a stream written without them fails here instead
           // of taking a default.
           objBrush.GammaCorrection = (bool)info.GetValue(
