@@ -183,7 +183,9 @@ namespace Privivan.Drawing
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return Rectangle.GetHashCode() ^ Unit.GetHashCode();
+			// Equals converts between units and compares the converted floats exactly, so no
+			// field-based value is shared by every pair of equal instances.
+			return 0;
 		}
 
 		/// <summary>
