@@ -171,9 +171,9 @@ public static class ScaleUnitUtility
         objReader.SkipBlanks();
         if (objReader.TryParseAlphaNumericName(out var strName))
         {
-            // The result is ignored, but the out value is still written. If the name is not
-            // recognised, intOutUnit may no longer hold intDefaultUnit.
-            TryParse(objCulture, strName, out intOutUnit);
+            // If the name is not recognised, intOutUnit keeps intDefaultUnit.
+            if (TryParse(objCulture, strName, out var intParsedUnit))
+                intOutUnit = intParsedUnit;
         }
 
         // Only the first character after the unit name is checked; any other trailing text is
