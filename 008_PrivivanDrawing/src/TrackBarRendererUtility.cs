@@ -276,7 +276,7 @@ namespace Privivan.Drawing
 
                             // The raised border is drawn over the fill, so it has to come after
                             // it.
-                            NativeMethods.DrawEdge(objGraphics, ref rcBounds, NativeMethods.BDR.RAISEDINNER | NativeMethods.BDR.RAISEDOUTER, NativeMethods.BF.FLAT | NativeMethods.BF.MIDDLE);
+                            NativeMethods.DrawEdge(objGraphics, ref rcBounds, NativeMethods.BDR.RAISEDINNER | NativeMethods.BDR.RAISEDOUTER, NativeMethods.BF.FLAT | NativeMethods.BF.LEFT | NativeMethods.BF.TOP | NativeMethods.BF.RIGHT | NativeMethods.BF.BOTTOM);
                         }
                         else
                         {
@@ -374,10 +374,10 @@ namespace Privivan.Drawing
                                 {
                                     case ETrackBarThumbType.LeftPointing:
                                     {
-                                        // Box part to the right of the tip, without its right
+                                        // Box part to the right of the tip, without its left
                                         // side, so the tip's edges join it along the box's open
                                         // side.
-                                        NativeMethods.DrawEdge(hdc, new NativeMethods.RECT(rcBounds.Left + intSize, rcBounds.Top, rcBounds.Right, rcBounds.Bottom), NativeMethods.BDR.RAISEDINNER | NativeMethods.BDR.RAISEDOUTER, NativeMethods.BF.FLAT | NativeMethods.BF.LEFT | NativeMethods.BF.TOP | NativeMethods.BF.BOTTOM);
+                                        NativeMethods.DrawEdge(hdc, new NativeMethods.RECT(rcBounds.Left + intSize, rcBounds.Top, rcBounds.Right, rcBounds.Bottom), NativeMethods.BDR.RAISEDINNER | NativeMethods.BDR.RAISEDOUTER, NativeMethods.BF.FLAT | NativeMethods.BF.RIGHT | NativeMethods.BF.TOP | NativeMethods.BF.BOTTOM);
                                         NativeMethods.DrawEdge(hdc, new NativeMethods.RECT(rcBounds.Left, rcBounds.Top, rcBounds.Left + intSize, rcBounds.Top + intSize + 1), NativeMethods.BDR.RAISEDINNER | NativeMethods.BDR.RAISEDOUTER, NativeMethods.BF.FLAT | NativeMethods.BF.EXTTOP | NativeMethods.BF.TOP | NativeMethods.BF.TOPRIGHT);
                                         // The lower diagonal uses a sunken outer border so the
                                         // lower slope reads as shadow.
