@@ -117,18 +117,19 @@ namespace Privivan.Drawing.Pdf
 
 			bool bolCompressed = ( intFlags & 0x0000800 ) == 0x0000800;
 			bool bolPointType16 = ( intFlags & 0x0004000 ) == 0x0004000;//16 bit Points, 32 bit inherited
+			bool bolRunLength = ( intFlags & 0x0001000 ) == 0x0001000;
 
 			PointF[] aryPoints = objReader.ReadPoints( intStreamSize, MetafileEnumeratorUtility.GetPointType( bolCompressed, bolPointType16 ) );
 			byte[] aryPathTypes = null;
-			if( bolCompressed )
+			if( bolRunLength )
 			{
 				aryPathTypes = new byte[ intStreamSize ];
 				int intIndex = 0;
 				while( intIndex < intStreamSize )
 				{
 					ushort lngPathType = objReader.ReadUInt16();
-					int intPathType = lngPathType & 0xFF; //lower byte
-					int intPathCount = lngPathType >> 8; //higher byte
+					int intPathType = lngPathType >> 8; //higher byte
+					int intPathCount = lngPathType & 0x3F; //lower byte, run count bits
 					while( intPathCount-- > 0 ) //repeat count
 					{
 						aryPathTypes[ intIndex++ ] = ( byte )intPathType;
