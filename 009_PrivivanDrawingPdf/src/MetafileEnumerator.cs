@@ -25,6 +25,8 @@ namespace Privivan.Drawing.Pdf
 		private Metafile m_objMetafile;
 		private bool m_bHasUnsupportedRecords;
 		private EmfPlusObject[] m_arrObjectTable;
+		private MemoryStream m_objContinuedObject;
+		private long m_lngContinuedObjectSize;
 
 		/// ------------------------------------------------------------------------------------
 		private void ProcessRecord_SetClipRect(int intFlags, BinaryReader objReader)
@@ -295,10 +297,10 @@ namespace Privivan.Drawing.Pdf
 		{
 			var inttImageIndex = intFlags & 0xFF;
 			var objImage = GetObject<EmfPlusImage>(inttImageIndex);
-			// Bit 0x8000 selects Int16 points and bit 0x1000 selects relative points. Relative
+			// Bit 0x4000 selects Int16 points and bit 0x0800 selects relative points. Relative
 			// wins when both are set.
-			var bIsCompressed = ((intFlags & 0x00008000) != 0);
-			var bIsRelative = ((intFlags & 0x00001000) != 0);
+			var bIsCompressed = ((intFlags & 0x00004000) != 0);
+			var bIsRelative = ((intFlags & 0x00000800) != 0);
 			// A value outside 0..63 means the record has no attributes, and the handler then
 			// receives null. The same rule applies in DrawImage.
 			var intImageAttributes = objReader.ReadInt32();
@@ -328,7 +330,7 @@ namespace Privivan.Drawing.Pdf
 		{
 			var inttImageIndex = intFlags & 0xFF;
 			var objImage = GetObject<EmfPlusImage>(inttImageIndex);
-			var bIsCompressed = ((intFlags & 0x00008000) != 0);
+			var bIsCompressed = ((intFlags & 0x00004000) != 0);
 			var intImageAttributes = objReader.ReadInt32();
 			EmfPlusImageAttributes objImageAttributes = null;
 			if (IsObjectIndex(intImageAttributes))
@@ -336,10 +338,10 @@ namespace Privivan.Drawing.Pdf
 			var intSourceUnit = objReader.ReadInt32(); // Enum UnitType
 			var rcSrcRect = objReader.ReadRectangleF();
 			RectangleF rcDestRect = RectangleF.Empty;
-			// Compressed rectangles are four Int32 values and uncompressed ones are four floats.
-			// Both take 16 bytes.
+			// Compressed rectangles are four Int16 values (8 bytes) and uncompressed ones are four
+			// floats (16 bytes).
 			if (bIsCompressed)
-				rcDestRect = (RectangleF)objReader.ReadRectangle();
+				rcDestRect = new RectangleF(objReader.ReadInt16(), objReader.ReadInt16(), objReader.ReadInt16(), objReader.ReadInt16());
 			else
 				rcDestRect = objReader.ReadRectangleF();
 			OnDrawImage(objImage, in rcDestRect, in rcSrcRect, objImageAttributes);
@@ -566,9 +568,26 @@ namespace Privivan.Drawing.Pdf
 		/// ------------------------------------------------------------------------------------
 		private void ProcessRecord_Object(int intFlags, BinaryReader objReader)
 		{
-			// The object type is taken from bits 8..15 and the slot from bits 0..7. For example,
+			// Bit 15 marks an object, such as a large image, that goes on in the next Object
+			// record; a record with it set starts with the object's total size. The parts are
+			// joined, and the object is loaded once all of its bytes are there.
+			if (((intFlags & 0x8000) != 0) || (m_objContinuedObject != null))
+			{
+				if (m_objContinuedObject == null)
+					m_objContinuedObject = new MemoryStream();
+				if ((intFlags & 0x8000) != 0)
+					m_lngContinuedObjectSize = objReader.ReadUInt32();
+				objReader.BaseStream.CopyTo(m_objContinuedObject);
+				if (m_objContinuedObject.Length < m_lngContinuedObjectSize)
+					return;
+				m_objContinuedObject.Position = 0;
+				objReader = new BinaryReader(m_objContinuedObject);
+				m_objContinuedObject = null;
+			}
+
+			// The object type is taken from bits 8..14 and the slot from bits 0..7. For example,
 			// flags 0x0203 give type 2 in slot 3.
-			var intObjectType = (EmfPlusObjectType)(byte)((intFlags >> 8) & 0xFF);
+			var intObjectType = (EmfPlusObjectType)(byte)((intFlags >> 8) & 0x7F);
 			var intObjectIndex = intFlags & 0xFF;
 			EmfPlusObject objItem = null;
 
