@@ -34,6 +34,22 @@ namespace Privivan.Drawing.Pdf
 		}
 
 		/// ------------------------------------------------------------------------------------
+		private static int ReadInteger7Or15(BinaryReader objReader)
+		{
+			int intValue = objReader.ReadByte();
+			if ((intValue & 0x80) != 0)
+			{
+				intValue = ((intValue & 0x7F) << 8) | objReader.ReadByte();
+				if ((intValue & 0x4000) != 0)
+					intValue -= 0x8000;
+			}
+			else if ((intValue & 0x40) != 0)
+				intValue -= 0x80;
+
+			return intValue;
+		}
+
+		/// ------------------------------------------------------------------------------------
 		public static EMetafilePointType GetPointType(bool bIsRelative, bool bIsCompressed)
 		{
 			// The relative encoding takes precedence over the compressed one.
@@ -52,7 +68,7 @@ namespace Privivan.Drawing.Pdf
 			if (objReader.BaseStream.CanSeek)
 			{
 				long lngRemaining = objReader.BaseStream.Length - objReader.BaseStream.Position;
-				// Bytes per point are 8 for floats, 4 for Int16 pairs and 2 for relative points.
+				// Bytes per point are 8 for floats, 4 for Int16 pairs and at least 2 for relative points.
 				long lngPointSize = (intPointType == EMetafilePointType.PointF) ? 8 : (intPointType == EMetafilePointType.Point) ? 4 : 2;
 				if ((long)intCount * lngPointSize > lngRemaining)
 					throw new EndOfStreamException();
@@ -65,8 +81,8 @@ namespace Privivan.Drawing.Pdf
 				case EMetafilePointType.PointR7:
 					for (uint i = 0; i < intCount; i++)
 					{
-						var chX = objReader.ReadByte();
-						var chY = objReader.ReadByte();
+						var chX = ReadInteger7Or15(objReader);
+						var chY = ReadInteger7Or15(objReader);
 						var pntPoint = new PointF(chX, chY);
 						// Each relative point is added to the previous one. For example, bytes
 						// (10,20),(5,5) give (10,20),(15,25).
