@@ -74,7 +74,7 @@ namespace Privivan.Drawing.Pdf
         /// <returns></returns>
         private static PageSize GetPageSizeFromPaperKindInternal(PaperKind intKind)
         {
-            // Only these twelve kinds have a PDFsharp equivalent; a new mapping must name the same
+            // Only these eleven kinds have a PDFsharp equivalent; a new mapping must name the same
             // physical sheet on both sides.
             switch (intKind)
             {
@@ -83,7 +83,7 @@ namespace Privivan.Drawing.Pdf
                 case PaperKind.A5: return PageSize.A5;
                 case PaperKind.A2: return PageSize.A2;
                 case PaperKind.B4: return PageSize.B4;
-                case PaperKind.B5: return PageSize.B5;
+                case PaperKind.B5: return PageSize.Undefined; // 182 x 257 mm sheet has no PDFsharp equivalent
                 case PaperKind.Executive: return PageSize.Executive;
                 case PaperKind.Letter: return PageSize.Letter;
                 case PaperKind.Legal: return PageSize.Legal;
