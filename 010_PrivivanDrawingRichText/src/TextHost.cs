@@ -156,7 +156,7 @@ namespace Privivan.Drawing.RichText
 
 		/// <summary>
 		/// Reports the client size in hundredths of a millimetre, rounded up. For example, 96
-		/// pixels at 96 dpi is 2.54 cm, which gives 254.
+		/// pixels at 96 dpi is 2.54 cm, which gives 2540.
 		/// </summary>
 		public virtual int TxGetExtentInHimetric( out NativeMethods.SIZE lpExtent )
 		{
