@@ -26,7 +26,7 @@ namespace Privivan.Globalization
                     var objCountries = new Dictionary<string, CountryInfo>(objCultures.Length);
                     for (int iIndex = 0; iIndex < objCultures.Length; iIndex++)
                     {
-                        var objRegion = new RegionInfo(objCultures[iIndex].LCID);
+                        var objRegion = new RegionInfo(objCultures[iIndex].Name);
                         var strIso3 = objRegion.ThreeLetterISORegionName;
                         // Several cultures share a region, for example many languages for one
                         // country, so the first culture seen per three-letter code wins.
@@ -98,9 +98,9 @@ namespace Privivan.Globalization
 
         public static bool TryGetCountry(CultureInfo objCulture, out CountryInfo objOutCountry)
         {
-            // Throws when the culture is null or has no region, such as the invariant culture or a
-            // neutral one.
-            var objRegion = new RegionInfo(objCulture.LCID);
+            // Throws when the culture is null or its name is not a region or specific culture
+            // name, such as the invariant culture.
+            var objRegion = new RegionInfo(objCulture.Name);
             return TryGetCountry(objRegion.ThreeLetterISORegionName, out objOutCountry);
         }
         static readonly Object s_objSystemCountriesLock = new Object();
