@@ -63,9 +63,9 @@ namespace Privivan.Globalization
                     // names.
                     for (int i = 0; i < arrCultures.Length; i++)
                     {
-                        // RegionInfo is built from the LCID, so the currency names come from the
+                        // RegionInfo is built from the culture name, so the currency names come from the
                         // region of that culture, not from the culture's own language.
-                        RegionInfo objRegionInfo = new RegionInfo(arrCultures[i].LCID);
+                        RegionInfo objRegionInfo = new RegionInfo(arrCultures[i].Name);
                         string strIsoCurrencySymbol = objRegionInfo.ISOCurrencySymbol;
                         // Duplicates are keyed by the ISO symbol as an exact, case-sensitive
                         // string.
@@ -155,9 +155,9 @@ namespace Privivan.Globalization
         public static bool TryGetCurrency(CultureInfo objCulture, out CurrencyInfo objOutCurrency)
         {
             objOutCurrency = null;
-            // Throws for a null culture, and may throw for a culture whose LCID cannot produce a
+            // Throws for a null culture, and may throw for a culture whose name cannot produce a
             // RegionInfo, such as a neutral culture.
-            RegionInfo objRegionInfo = new RegionInfo(objCulture.LCID);
+            RegionInfo objRegionInfo = new RegionInfo(objCulture.Name);
             string strIsoCurrencySymbol = objRegionInfo.ISOCurrencySymbol;
             return TryGetCurrencyFromIsoCurrencySymbol(strIsoCurrencySymbol, out objOutCurrency);
         }
