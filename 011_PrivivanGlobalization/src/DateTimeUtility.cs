@@ -17,9 +17,8 @@ namespace Privivan.Globalization
         /// <returns>Converted string.</returns>
         public static string ToShortDateString(this DateTime dtValue, CultureInfo objCulture)
         {
-            // Only the pattern comes from the culture; ToString without a provider formats names
-            // and separators with the current thread culture.
-            return dtValue.ToString(objCulture.DateTimeFormat.ShortDatePattern);
+            // The pattern, names and separators all come from the given culture.
+            return dtValue.ToString(objCulture.DateTimeFormat.ShortDatePattern, objCulture);
         }
 
         /// <summary>
@@ -30,9 +29,8 @@ namespace Privivan.Globalization
         /// <returns>Converted string.</returns>
         public static string ToShortTimeString(this DateTime dtValue, CultureInfo objCulture)
         {
-            // The same applies here: the pattern is from objCulture, but the symbols come from the
-            // current culture.
-            return dtValue.ToString(objCulture.DateTimeFormat.ShortTimePattern);
+            // The same applies here: the pattern and the symbols both come from objCulture.
+            return dtValue.ToString(objCulture.DateTimeFormat.ShortTimePattern, objCulture);
         }
 
         /// <summary>
@@ -43,7 +41,7 @@ namespace Privivan.Globalization
         /// <returns>Converted string.</returns>
         public static string ToLongDateString(this DateTime dtValue, CultureInfo objCulture)
         {
-            return dtValue.ToString(objCulture.DateTimeFormat.LongDatePattern);
+            return dtValue.ToString(objCulture.DateTimeFormat.LongDatePattern, objCulture);
         }
 
         /// <summary>
@@ -54,7 +52,7 @@ namespace Privivan.Globalization
         /// <returns>Converted string.</returns>
         public static string ToLongTimeString(this DateTime dtValue, CultureInfo objCulture)
         {
-            return dtValue.ToString(objCulture.DateTimeFormat.LongTimePattern);
+            return dtValue.ToString(objCulture.DateTimeFormat.LongTimePattern, objCulture);
         }
 
         // GetMonths ----------------------------------------------------------
