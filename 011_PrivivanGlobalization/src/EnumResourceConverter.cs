@@ -45,10 +45,10 @@ namespace Privivan.Globalization
                     if (EnumValueResourceUtility.GetParser(this.EnumType).TryParse(objRequiredCulture, strValue, out objEnumValue) ||
                         EnumUtility.TryGetDefaultValue(this.EnumType, out objEnumValue)) {
                         object objOutResultValue;
-                        // Derived classes can reject a value through TryGetEnumValue; the value
-                        // returned is the parsed one, not the out result.
+                        // Derived classes can reject or replace a value through TryGetEnumValue; the value
+                        // returned is the out result.
                         if (TryGetEnumValue(objEnumValue, out objOutResultValue)) {
-                            return objEnumValue;
+                            return objOutResultValue;
                         }
                     } else {
                         throw new System.FormatException("Unable to convert to enum from string!");
