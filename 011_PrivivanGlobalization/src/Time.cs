@@ -486,7 +486,10 @@ namespace Privivan.Globalization
         /// <returns>The time object representing the difference.</returns>
         public static Time operator -(Time t1, TimeSpan t2)
         {
-            return new Time(t1.Ticks - t2.Ticks);
+            // A result before midnight wraps back into the previous day.
+            long lngTicks = t1.Ticks - t2.Ticks;
+            if (lngTicks < 0) lngTicks = (lngTicks % (MaxTicks + 1)) + MaxTicks + 1;
+            return new Time(lngTicks);
         }
 
 
@@ -647,9 +650,11 @@ namespace Privivan.Globalization
 
         void IXmlSerializable.WriteXml(XmlWriter objWriter)
         {
-            // This uses the same short form as ToString(), with the default culture, so seconds
-            // and milliseconds appear only when they are nonzero.
-            string strTime = this.ToString();
+            // Hours, minutes and seconds are always written, with the invariant culture.
+            // Milliseconds appear only when they are nonzero.
+            CultureInfo objInvariant = CultureInfo.InvariantCulture;
+            string strTime = IntegerToString(Hour, "00", objInvariant) + ":" + IntegerToString(Minute, "00", objInvariant) + ":" + IntegerToString(Second, "00", objInvariant);
+            if (Millisecond > 0) strTime += "." + IntegerToString(Millisecond, "000", objInvariant);
             objWriter.WriteString(strTime);
         }
 
