@@ -225,7 +225,7 @@ namespace Privivan.Globalization
 			}
 			else if(intKind==DateTimeKind.Unspecified)
 			{
-				// Unspecified kind is rejected, but the returned value itself is built without a
+				// Unspecified kind is rejected; the returned value is built with the requested
 				// kind.
 				throw(new System.ArgumentException("intKind cannot be "+DateTimeKind.Unspecified.ToString()));
 			}
@@ -242,7 +242,7 @@ namespace Privivan.Globalization
 				intDayOfMonth=intDaysInMonth;
 			}
 
-			DateTime	objUntil		= new DateTime(intYear,intMonth,intDayOfMonth);
+			DateTime	objUntil		= new DateTime(intYear,intMonth,intDayOfMonth,0,0,0,intKind);
 			
 			// Moves forward from the start day to the first matching weekday, at most six days.
 			if(DayType==ETzDayType.DayOfWeekGreaterOrEqual)
