@@ -73,9 +73,9 @@ public class GlobalizedStringEditor : UITypeEditor
         }
 
         var objGlobalizedString = value as GlobalizedString;
-        // The dialog edits a clone, so a cancelled dialog leaves the original untouched; a value
-        // that is not a GlobalizedString makes this line throw.
-        var objGlobString = objGlobalizedString.Clone();
+        // The dialog edits a clone, or a new string when there is none, so a cancelled dialog
+        // leaves the original untouched.
+        var objGlobString = objGlobalizedString is null ? new GlobalizedString() : objGlobalizedString.Clone();
         var objUIManager = UIManagerUtility.GetRequiredUIManager(TypeDescriptorContextUtility.GetRequiredUIServiceProvider(objContext));
         using (var objDlg = new GlobalizedStringEditorDialog((GlobalizedString)objGlobString, objUIManager.CultureManager))
         {
