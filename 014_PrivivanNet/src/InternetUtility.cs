@@ -23,7 +23,7 @@ public static class InternetUtility
     /// </summary>
     public static bool TryConnectToNetwork()
     {
-        int lpdwConnection = 0;
+        IntPtr lpdwConnection = IntPtr.Zero;
         return NativeMethods.InternetDial(IntPtr.Zero, string.Empty, NativeMethods.InternetDialOptions.INTERNET_DIAL_FORCE_PROMPT, ref lpdwConnection, 0) == NativeMethods.ERROR_SUCCESS;
     }
     private static class NativeMethods
@@ -56,7 +56,7 @@ public static class InternetUtility
 
         // MSDN Reference: http://msdn2.microsoft.com/en-us/library/aa384697.aspx        
         [DllImport("Wininet.dll", ExactSpelling = true, SetLastError = true, CharSet = CharSet.Ansi)]
-        public static extern int InternetDial(IntPtr hwndParent, string lpszConnectoid, InternetDialOptions dwFlags, ref int lpdwConnection, int dwReserved);
+        public static extern int InternetDial(IntPtr hwndParent, string lpszConnectoid, InternetDialOptions dwFlags, ref IntPtr lpdwConnection, int dwReserved);
 
         public const int ERROR_SUCCESS = 0;
         public const int ERROR_INVALID_PARAMETER = 135;
