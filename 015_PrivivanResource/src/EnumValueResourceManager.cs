@@ -127,9 +127,8 @@ namespace Privivan.Resource
                 {
                     long lngThisEnumValue = Convert.ToInt64( objThisEnumValue );
 
-                    // A zero-valued member always matches this test, so its text is included in
-                    // every combination, including an empty value.
-                    if ((lngEnumValue & lngThisEnumValue) == lngThisEnumValue)
+                    // A zero-valued member is included only when the value itself is empty.
+                    if ((lngEnumValue & lngThisEnumValue) == lngThisEnumValue && (lngThisEnumValue != 0 || lngEnumValue == 0))
                     {
                         string strEnumValue =
                             GetStringSingle(
