@@ -14,10 +14,12 @@ namespace Privivan.Resource
         #region member variables
 
         /// <summary>
-        /// The per-culture dictionary is not locked, yet GetParser hands one shared instance to
-        /// every caller.
+        /// The per-culture dictionary is guarded by m_objLock, since GetParser hands one shared
+        /// instance to every caller.
         /// </summary>
         private Dictionary<CultureInfo, CultureEntry> m_objKeywords; //lang : keyword : enumValue
+
+        private readonly object m_objLock = new object();
 
         #endregion member variables
 
@@ -81,20 +83,23 @@ namespace Privivan.Resource
         {
             objOutEnumValue = null;
 
-            if (m_objKeywords == null)
+            lock (m_objLock)
             {
-                m_objKeywords = new Dictionary<CultureInfo, CultureEntry>();
+                if (m_objKeywords == null)
+                {
+                    m_objKeywords = new Dictionary<CultureInfo, CultureEntry>();
+                }
+
+                CultureEntry objCultureEntry;
+                if (!m_objKeywords.TryGetValue( objCulture, out objCultureEntry ))
+                {
+                    objCultureEntry = new CultureEntry( EnumType, objCulture );
+
+                    m_objKeywords.Add( objCulture, objCultureEntry );
+                }
+
+                return objCultureEntry.TryGetValue( strEnumValue, out objOutEnumValue );
             }
-
-            CultureEntry objCultureEntry;
-            if (!m_objKeywords.TryGetValue( objCulture, out objCultureEntry ))
-            {
-                objCultureEntry = new CultureEntry( EnumType, objCulture );
-
-                m_objKeywords.Add( objCulture, objCultureEntry );
-            }
-
-            return objCultureEntry.TryGetValue( strEnumValue, out objOutEnumValue );
         }
 
         #endregion methods
