@@ -68,14 +68,15 @@ namespace Privivan.Resource
                             return objResourceManager;
                         }
                         // A struct or enum is found by matching the manifest names: an entry must
-                        // start with the assembly name and end with ".Name.resources".
+                        // start with the assembly name and end with ".Name.resources", or with
+                        // "+Name.resources" for a nested type.
                         if (objType.IsValueType)
                         {
                             // 'Privivan.Win32.User32+BoolEx.resources' oder 'User32+BoolEx.resources' => 'Privivan.Win32.User32+BoolEx'
                             StringBuilder objTypeNameBuilder = new StringBuilder();
                             // The leading delimiter keeps a type named BoolEx from matching an
                             // entry for a type named XBoolEx.
-                            objTypeNameBuilder.Append( Type.Delimiter );
+                            objTypeNameBuilder.Append( objType.IsNested ? '+' : Type.Delimiter );
                             objTypeNameBuilder.Append( objType.Name );
                             objTypeNameBuilder.Append( RESOURCES_EXTENSION );
                             string strRessourceSuffix = objTypeNameBuilder.ToString();
