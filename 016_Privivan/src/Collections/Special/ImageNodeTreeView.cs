@@ -14,9 +14,14 @@ namespace Privivan.Collections.Special
         //--------------------------------------------------------------------------------
         private Image GetImageInternal(BindingTreeViewImageEventArgs e)
         {
-            // Chooses the image by the node's current expand state; the node must be an
-            // ImageTreeViewNode.
+            // Chooses the image by the node's current expand state; returns null when the node
+            // is not an ImageTreeViewNode.
             ImageTreeViewNode objNode = this.GetNode<ImageTreeViewNode>(e.Node);
+            if (objNode == null)
+            {
+                return null;
+            }
+
             if (e.IsExpanded)
             {
                 return objNode.ImageExpanded;
@@ -43,9 +48,9 @@ namespace Privivan.Collections.Special
                 return objNode.ImageSize;
             }
 
-            // Reached only when the node is not an ImageTreeViewNode, and then needs a non-null
-            // image.
-            return GetImageInternal(e).Size;
+            // Reached only when the node is not an ImageTreeViewNode, which has no image.
+            Image objImage = GetImageInternal(e);
+            return objImage != null ? objImage.Size : Size.Empty;
         }
 
         protected override void PaintImageCore(BindingTreeViewPaintImageEventArgs e)
