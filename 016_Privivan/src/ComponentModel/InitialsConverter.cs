@@ -56,7 +56,7 @@ namespace Privivan.ComponentModel
                     else
                     {
                         // Upper-casing uses the given culture, so results can differ by culture.
-                        var sInitial = chr.ToString().ToUpper(objCulture);
+                        var sInitial = chr.ToString().ToUpper(objCulture ?? CultureInfo.CurrentCulture);
                         sb.Append(sInitial);
                     }
                 }
