@@ -620,7 +620,8 @@ namespace Privivan.Reflection
 		public TypeConverter GetConverterInstance()
 		{
 			// A null converter is never cached, so the lookup repeats on each call until a
-			// converter is found. The Converter and ConverterStyle setters reset this cache.
+			// converter is found. The Converter, ConverterStyle and PropertyType setters reset
+			// this cache.
 			if (m_objCachedConverter == null)
 			{
 				m_objCachedConverter = CreateConverterInstance();
@@ -690,6 +691,7 @@ namespace Privivan.Reflection
 			set
 			{
 				m_objPropertyType = value;
+				m_objCachedConverter = null;
 			}
 		}
 
