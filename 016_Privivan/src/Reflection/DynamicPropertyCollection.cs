@@ -256,9 +256,9 @@ namespace Privivan.Reflection
 			// Drops the cached descriptors so the next request rebuilds them with the new
 			// property.
 			m_objDescriptors = null;
-			// Owner must be set; a collection built without one throws here after the item was
-			// already added.
-			this.Owner.Property_Inserted(intIndex, objItem);
+			// A collection built without an owner has no one to notify.
+			if (this.Owner != null)
+				this.Owner.Property_Inserted(intIndex, objItem);
 		}
 
 		protected override void RemoveCore(Int32 intIndex, DynamicProperty objItem, Boolean bIsDisposing)
@@ -266,8 +266,9 @@ namespace Privivan.Reflection
 			UnregisterGuid(objItem);
 			m_objDescriptors = null;
 			// The owner is told before the base removal, which may dispose the item since
-			// DisposeItems is true.
-			this.Owner.Property_Removed(objItem);
+			// DisposeItems is true. A collection built without an owner has no one to notify.
+			if (this.Owner != null)
+				this.Owner.Property_Removed(objItem);
 			base.RemoveCore(intIndex, objItem, bIsDisposing);
 		}
 
