@@ -31,9 +31,8 @@ namespace Privivan.Reflection
 
         public object CreateEditorInstance()
         {
-            // The created instance is cast to UITypeEditor, so an editor type that does not derive
-            // from it throws InvalidCastException here.
-            return (UITypeEditor)ObjectFactory.CreateInstance(this.EditorType, System.Reflection.BindingFlags.Instance |
+            // The created instance is returned as is, whatever editor base type it was registered for.
+            return ObjectFactory.CreateInstance(this.EditorType, System.Reflection.BindingFlags.Instance |
                     System.Reflection.BindingFlags.Public);
         }
     }
