@@ -654,7 +654,7 @@ namespace Privivan.Reflection
 
 
         /// <summary>
-        /// Flags are only ever OR-ed in, so they build on whatever the field held before. Checkbox
+        /// Flags are cleared on each load and then OR-ed in, so earlier loads do not carry over. Checkbox
         /// and Textbox never both appear, and Dropdown is added only with Textbox.
         /// </summary>
         public EDisplayControl VisibleControls
@@ -664,6 +664,7 @@ namespace Privivan.Reflection
                 if ((this.m_intIsLoaded & ELoadedState.VisibleControls) != ELoadedState.VisibleControls)
                 {
                     this.m_intIsLoaded |= ELoadedState.VisibleControls;
+                    this.m_intVisibleControls = 0;
 
                     if (this.IsPaintValueSupported == true && this.PaintEditor != null)
                     {
