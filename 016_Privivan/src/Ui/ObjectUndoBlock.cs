@@ -48,12 +48,12 @@ namespace Privivan.Ui
         public abstract ObjectChangedCommand<TObject>.ObjectChangedCallback AfterCallback { get; }
 
         /// <summary>
-        /// The after-command is skipped if the block has been cleared or has an empty description,
+        /// The after-command is skipped if the block has been cleared,
         /// so the block's closing step happens only once.
         /// </summary>
         protected void ExecuteEnd()
         {
-            if (m_objServiceProvider != null && m_objComponent != null && !string.IsNullOrEmpty(m_strDescription))
+            if (m_objServiceProvider != null && m_objComponent != null)
             {
                 // Callbacks are swapped compared with the first command: execute runs After, and
                 // rollback runs Before.
