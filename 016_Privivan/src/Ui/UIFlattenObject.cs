@@ -96,8 +96,10 @@ namespace Privivan.Ui
 								objCollection.Add(objFlattenProperty);
 							}
 						}
-						// These handlers are detached only in ReleaseTargetObjects.
+						// Each target keeps one subscription per handler; ReleaseTargetObjects detaches them.
+						objTarget.UIPropertyChanging -= TargetObject_UIPropertyChanging;
 						objTarget.UIPropertyChanging += TargetObject_UIPropertyChanging;
+						objTarget.UIPropertyChanged -= TargetObject_UIPropertyChanged;
 						objTarget.UIPropertyChanged += TargetObject_UIPropertyChanged;
 					}
 				}
