@@ -931,8 +931,8 @@ namespace Privivan.Ui
                     UIObject objUIObject = (UIObject)objComponent;
                     object objOldValue = this.GetValue(objComponent);
                     this.FirePropertyChangingAll(objUIObject, EUndoRedoMode.None);
-                    object objNewValue = this.GetValue(objComponent);
                     this.BaseProperty.ResetValue(objComponent);
+                    object objNewValue = this.GetValue(objComponent);
                     this.FirePropertyChangedAll(objUIObject, objOldValue, objNewValue, EUndoRedoMode.None);
                 }
                 else if (!this.IsReadOnly)
@@ -2399,7 +2399,10 @@ namespace Privivan.Ui
             public void Remove(object value, EUndoRedoMode intUndoState, EChildCollectionViewRemoveOptions intOptions)
             {
                 int intIndex = this.IndexOf(value);
-                this.RemoveInternal(intIndex, (T)value, intUndoState, intOptions);
+                if (intIndex >= 0)
+                {
+                    this.RemoveInternal(intIndex, (T)value, intUndoState, intOptions);
+                }
             }
             #endregion Remove
             #region RemoveAt
@@ -4889,7 +4892,7 @@ namespace Privivan.Ui
                         {
                             T objItemAdded = (T)e.Item;
                             bool bBelong = true;
-                            for (int x = 1; x < this.Views.Count; x++)
+                            for (int x = 0; x < this.Views.Count; x++)
                             {
                                 IChildCollectionView objViewItem = this.Views[x];
                                 if (!objViewItem.Contains(objItemAdded))
@@ -5375,7 +5378,7 @@ namespace Privivan.Ui
                 for (int i = 0; i < this.Views.Count; i++)
                 {
                     IChildCollectionView objView = this.Views[i];
-                    if (!objView.IsParentingCycle(objNewChild))
+                    if (objView.IsParentingCycle(objNewChild))
                         return true;
                 }
                 return false;
@@ -6991,7 +6994,7 @@ namespace Privivan.Ui
                     TProxy objProxyItem = (TProxy)(object)this.SourceView[i];
                     var objItem = this.GetItemFromProxy(objProxyItem);
 
-                    if (this.EvaluateFilter(objItem))
+                    if (objItem != null && this.EvaluateFilter(objItem))
                     {
                         this.Items.Add(objItem);
                         this.HookPropertyChanged(objItem);
