@@ -197,14 +197,13 @@ namespace Privivan.Undo
 				// One Added and one Removed.
 				return EModifiedState.None;
 			}
-			if(intBeforeState == EModifiedState.Added)
+			if(intBeforeState == EModifiedState.Added || intAfterState == EModifiedState.Added)
 			{
 				// One Added (Either beforestate or afterstate).
 				return EModifiedState.Added;
 			}
-			// Only the second argument is tested here; Removed as the first argument with Changed
-			// falls through to Changed.
-			if(intAfterState == EModifiedState.Removed)
+			// Both arguments are tested here; Removed with Changed yields Removed.
+			if(intBeforeState == EModifiedState.Removed || intAfterState == EModifiedState.Removed)
 			{
 				// One Removed (Either beforestate or afterstate).
 				return EModifiedState.Removed;
