@@ -105,9 +105,9 @@ namespace Privivan.Undo
 			// Remove previous saved state.
 			ClearSavedState();
 			// Set new saved state.
-			if(this.CanUndo)
+			if(CurrentIndex >= 0)
 			{
-				var objCurrentUndoUnit = CurrentUndoUnit;
+				var objCurrentUndoUnit = UndoUnits[CurrentIndex];
 				m_objSavedState = new SavedStateBookmark(objCurrentUndoUnit);
 				Bookmarks.AddInternal(m_objSavedState, objCurrentUndoUnit);
 			}
