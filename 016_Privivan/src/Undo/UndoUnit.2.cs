@@ -192,11 +192,10 @@ namespace Privivan.Undo
 
                 object objChangedObject = objUndoEvent.GetComponent(objUndoEngine);
 
-                // The notification is raised only when TryAdd fails, that is, for a component
-                // already seen earlier in this loop. A component that appears in only one event
-                // gets no commit notification.
+                // The notification is raised only when TryAdd succeeds, that is, the first time
+                // a component is seen in this loop, so each component is notified once.
                 if ((objChangedObject != null) &&
-                    (!objChanged.TryAdd(objChangedObject)))
+                    (objChanged.TryAdd(objChangedObject)))
                 {
                     IUIEditableObject objDescrObject =
                         objChangedObject as IUIEditableObject;
@@ -210,10 +209,10 @@ namespace Privivan.Undo
 
                 IList objChangedList = objUndoEvent.GetList(objUndoEngine);
 
-                // The same rule applies to lists: a list is notified only when it appears in more
-                // than one event.
+                // The same rule applies to lists: a list is notified only the first time it
+                // appears.
                 if ((objChangedList != null) &&
-                    (!objListsChanged.TryAdd(objChangedList)))
+                    (objListsChanged.TryAdd(objChangedList)))
                 {
                     IUIEditableList objDescrList =
                         objChangedList as IUIEditableList;
