@@ -91,6 +91,11 @@ namespace Privivan.Ui.EntityModel
                                 objIndex.FirePropertyChanged(objEntity);
                                 }
                             }
+                        else
+                            {
+                            // No key index to keep in step - simply set the value
+                            base.SetValue(objComponent, objValue);
+                            }
                         }
                     }
                 }
