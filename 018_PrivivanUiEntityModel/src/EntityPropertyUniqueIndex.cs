@@ -51,8 +51,10 @@ namespace Privivan.Ui.EntityModel
             {
             lock (m_objReadWriteLock)
                 {
-                // Removes by value alone, without checking that the entry belongs to this entity.
-                ItemFromValue.Remove(objValue);
+                // Removes the value only when its entry belongs to this entity.
+                Entity objOutEntity;
+                if (ItemFromValue.TryGetValue(objValue, out objOutEntity) && ReferenceEquals(objOutEntity, objEntity))
+                    ItemFromValue.Remove(objValue);
                 }
             }
 
