@@ -16,6 +16,7 @@ namespace Privivan.Ui.EntityModel
 		private string m_strFlattenPropertyName;
 		private Entity m_objItemChild;
 		private bool m_bIsItemChildInitialized;
+		private Entity m_objSubscribedEntity;
 
 		/// <summary>
 		/// Default construtor.
@@ -30,11 +31,26 @@ namespace Privivan.Ui.EntityModel
 		/// <param name="e"></param>
 		protected override void OnItemChanged(EventArgs e)
 		{
-			// Subscribes again on every item change and never detaches from the previous entity
-			// here, so each change adds another handler.
+			// Detaches from the previous entity and its cached child before subscribing to the
+			// new entity, so only one handler is attached at a time.
 			base.OnItemChanged(e);
 
+			//reset the cached item-child of the previous entity
+			if (m_objItemChild != null)
+			{
+				RemoveItemChildListeners(m_objItemChild);
+				m_objItemChild = null;
+			}
+			m_bIsItemChildInitialized = false;
+
+			//detach from the previous entity
+			if (m_objSubscribedEntity != null)
+			{
+				m_objSubscribedEntity.UIPropertyChanged -= Entity_UIPropertyChanged;
+			}
+
 			//attach a UI changed event to this Entity
+			m_objSubscribedEntity = this.Entity;
 			this.Entity.UIPropertyChanged += Entity_UIPropertyChanged;
 		}
 
