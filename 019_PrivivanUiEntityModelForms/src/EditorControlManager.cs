@@ -52,13 +52,17 @@ namespace Privivan.Ui.EntityModel.Forms
                     objHost.UnloadData();
                 }
             }
-            // A new editor starts loading as soon as it is created; cached editors are not
-            // reloaded here.
+            // A new editor starts loading as soon as it is created; a cached editor is
+            // reloaded here, since its data was unloaded above.
             if ( !m_objEditors.TryGetValue( objEditorType, out T objEditor ) )
             {
                 objEditor = ( T ) this.UiService.CreateInstance( objEditorType );
                 objEditor.LoadDataAsync();
                 m_objEditors.Add( objEditorType, objEditor );
+            }
+            else
+            {
+                objEditor.LoadDataAsync();
             }
             // If the requested editor is already the first child, the container is left as is,
             // avoiding a clear and re-add that would cause flicker.
