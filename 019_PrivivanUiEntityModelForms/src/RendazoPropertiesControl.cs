@@ -374,6 +374,18 @@ namespace Privivan.Ui.EntityModel.Forms
                                 if (AsyncLoadContext.IsValidControl(this))
                                 {
                                     this.StopProgress();
+                                    if (!bIsValid)
+                                    {
+                                        lock (this.SelectedObjectLock)
+                                        {
+                                            // A load that was not applied no longer holds the
+                                            // loading marker, so the object can be requested again.
+                                            if (object.Equals(m_objLoadingObject, objSelectedObject))
+                                            {
+                                                m_objLoadingObject = m_objSelectedObject;
+                                            }
+                                        }
+                                    }
                                     // The toolbar is re-enabled only for the load that was
                                     // applied. A discarded load leaves it as the newer request set
                                     // it.
