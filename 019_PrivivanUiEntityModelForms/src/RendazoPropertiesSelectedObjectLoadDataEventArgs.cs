@@ -30,9 +30,15 @@ namespace Privivan.Ui.EntityModel.Forms
                     {
                         objView = objMethod();
                         // Hands the view on only if this load is still the current one, so a
-                        // superseded load never replaces a newer view.
+                        // superseded load never replaces a newer view; a superseded view is disposed.
                         if (LoadContext.IsValidVersion)
                             objCompletedCallback(objView);
+                        else if (objView != null)
+                        {
+                            IDisposable objStaleView = (IDisposable)objView;
+                            objView = null;
+                            objStaleView.Dispose();
+                        }
                     }
                     catch
                     {
@@ -43,8 +49,8 @@ namespace Privivan.Ui.EntityModel.Forms
                     }
                     finally
                     {
-                        // A view is disposed only when a failure follows its creation, such as the
-                        // completion callback throwing; it is never disposed on success.
+                        // Here a view is disposed only when a failure follows its creation, such as
+                        // the completion callback throwing; a view handed on is never disposed.
                         if (bExceptionOccured && objView != null)
                         {
                             ((IDisposable)objView).Dispose();
