@@ -237,12 +237,11 @@ namespace Privivan.Ui.EntityModel.Forms
 
 		protected DateTime? EndValue
 		{
-			// Null when there is no selected object; the setter has no such check and needs
-			// SelectedObject set.
+			// Null when there is no selected object; the setter then does nothing.
 			get { return this.SelectedObject == null ? (DateTime?)null : (DateTime?)this.SelectedObject.GetPropertyValue(this.EndDateTimeMember); }
 			set
 			{
-				if (value != EndValue)
+				if (this.SelectedObject != null && value != EndValue)
 				{
 					this.SelectedObject.SetPropertyValue(this.EndDateTimeMember, value);
 				}
