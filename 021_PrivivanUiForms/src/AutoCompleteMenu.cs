@@ -1134,7 +1134,7 @@ namespace Privivan.Ui.Forms
             {
                 IAutoCompleteTextBox objWrapper;
 
-                if( this.TryGetWrapper( objControl, out objWrapper ) )
+                if( null != m_objControls && m_objControls.TryGetValue( objControl, out objWrapper ) )
                 {
                     // Handlers are removed before the wrapper is disposed, so no event reaches a
                     // disposed wrapper.
@@ -1267,9 +1267,9 @@ namespace Privivan.Ui.Forms
         /// </summary>
         private void TextBox_LostFocus( object sender, EventArgs e )
         {
-            // Focus that moves into the drop-down itself, as with CaptureFocus, must not close the
-            // menu.
-            if( false == this.DropDown.Focused )
+            // Focus that moves into the drop-down or its list, as with CaptureFocus, must not close
+            // the menu.
+            if( false == this.DropDown.ContainsFocus )
             {
                 Close();
             }
@@ -1665,6 +1665,7 @@ namespace Privivan.Ui.Forms
             // single item closed with the specific value
             if( bIsForced && objVisibleItems.Count == 1 && intSelectedItemIndex == 0 )
             {
+                objListControl.SelectedIndex = intSelectedItemIndex;
                 this.DoSelect( objWrapper );
                 this.Close();
                 return;
@@ -1710,7 +1711,7 @@ namespace Privivan.Ui.Forms
                     this.DropDown.Show( objWrapper.Control, intLocation );
 
                     // With CaptureFocus the list takes focus. TextBox_LostFocus checks
-                    // DropDown.Focused so that this focus move does not close the menu.
+                    // DropDown.ContainsFocus so that this focus move does not close the menu.
                     if( this.CaptureFocus )
                     {
                         this.DropDown.ListControl.Focus();
