@@ -271,12 +271,30 @@ namespace Privivan.Ui.Forms
                     Bitmap objBitmap = objTryGetBitmapArgs.Bitmap;
                     lock (objBitmap)
                     {
-                        objSaveCallback(objBitmap);
+                        using (Bitmap objFlatBitmap = ToFlattenedBitmap(objBitmap, intPixelFormat, intBackColor))
+                        {
+                            objSaveCallback(objFlatBitmap);
+                        }
                     }
                     return true;
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// Draws objSource onto a new bitmap of the given pixel format, filled first with the back color.
+        /// </summary>
+        private static Bitmap ToFlattenedBitmap(Bitmap objSource, PixelFormat intPixelFormat, Color intBackColor)
+        {
+            Bitmap objResult = new Bitmap(objSource.Width, objSource.Height, intPixelFormat);
+            objResult.SetResolution(objSource.HorizontalResolution, objSource.VerticalResolution);
+            using (Graphics objGraphics = Graphics.FromImage(objResult))
+            {
+                objGraphics.Clear(intBackColor);
+                objGraphics.DrawImage(objSource, 0, 0, objSource.Width, objSource.Height);
+            }
+            return objResult;
         }
 
         /// <summary>
