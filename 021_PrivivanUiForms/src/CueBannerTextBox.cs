@@ -129,11 +129,13 @@ namespace Privivan.Ui.Forms
         protected override void OnGotFocus(EventArgs e)
         {
             base.OnGotFocus(e);
+            Invalidate();
         }
 
         protected override void OnLostFocus(EventArgs e)
         {
             base.OnLostFocus(e);
+            Invalidate();
         }
     }
 }
