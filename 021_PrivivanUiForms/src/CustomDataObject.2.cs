@@ -1165,10 +1165,12 @@ namespace Privivan.Ui.Forms
                 // still works after Dispose clears the fields. EndOperation may arrive on another
                 // thread, so DisableAsyncInternal and the pin release are marshalled to
                 // objSynchronizingObject.
-                m_objOwner.EndAsyncOperation += delegate ( object g, EventArgs i )
+                EventHandler objEndHandler = null;
+                objEndHandler = delegate ( object g, EventArgs i )
                 {
                     if ( objOwner != null )
                     {
+                        objOwner.EndAsyncOperation -= objEndHandler;
                         ControlUtility.InvokeIfRequired( objSynchronizingObject, new MethodInvoker( delegate
                         {
                             objOwner.DisableAsyncInternal();
@@ -1180,6 +1182,7 @@ namespace Privivan.Ui.Forms
                         } ), EInvokeOptions.Default );
                     }
                 };
+                objOwner.EndAsyncOperation += objEndHandler;
             }
 
             /// <summary>
@@ -1198,6 +1201,7 @@ namespace Privivan.Ui.Forms
                             // callback runs.
                             if ( !m_bIsAsync )
                             {
+                                m_objOwner.StartAsyncOperation -= DataObject_AsyncStarting;
                                 m_objOwner.DisableAsyncInternal();
                             }
 
