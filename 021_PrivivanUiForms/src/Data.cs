@@ -288,6 +288,7 @@ namespace Privivan.Ui.Forms
                     try
                     {
                         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter objFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                        objStream.Position = lngCurrent + SerializedObjectId.Length;
                         e.Data = objFormatter.Deserialize(objStream);
                     }
                     catch (Exception ex)
