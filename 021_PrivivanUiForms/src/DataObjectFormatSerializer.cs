@@ -330,7 +330,7 @@ namespace Privivan.Ui.Forms
 										objOutData = e.Data;
 										// The file is copied into memory because the FileStream is
 										// closed when the using block ends.
-										if (fsIn == objOutData)
+										if (fsIn == objOutData || objCOMStream == objOutData)
 										{
 											fsIn.Position = 0;
 											objOutData = fsIn.ToMemoryStream();
