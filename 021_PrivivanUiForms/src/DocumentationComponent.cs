@@ -259,7 +259,7 @@ namespace Privivan.Ui.Forms
     private void Control_HelpRequested( object sender, HelpEventArgs e )
     {
       Component source = sender as Component;
-      if( source != null )
+      if( source != null && !e.Handled )
       {
         // For a ToolStrip, every selected item that has help shows it, and then the strip's own
         // help is shown if the strip is registered as well.
