@@ -385,7 +385,7 @@ public static class DragSourceHelper
     {
         // Private message understood by the shell drag image window; it is posted rather than sent
         // so the drag loop is not blocked.
-        const int WM_INVALIDATEDRAGIMAGE = 0x0402;
+        const int WM_INVALIDATEDRAGIMAGE = 0x0403;
 
         // The window handle is stored by the shell in the data object; IsWindow guards against a
         // handle that has already been destroyed.
