@@ -237,7 +237,7 @@ namespace Privivan.Ui.Forms
                                     if (sz.Width > fltWidthSpace && sz.Width < rcCanvas.Width) {
                                         pntLocation.X = 0;
                                         pntLocation.Y += fltLineAscent + intSpace;
-                                        fltMaxLineAscent = 0;
+                                        fltMaxLineAscent = sz.Height;
                                         m_intLines++;
                                     }
                                 }
