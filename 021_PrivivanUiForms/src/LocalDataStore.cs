@@ -123,7 +123,7 @@ namespace Privivan.Ui.Forms
 		public bool TryGetEntryBySerializer<TSerializer>(ECustomDataObjectScope intAnyScope,
 			DVASPECT intAspect, int intIndex, out LocalDataStoreEntry objOutEntry) where TSerializer : DataObjectFormatSerializer
 		{
-			foreach(LocalDataStoreEntry objEntry in GetEntries(ECustomDataObjectScope.Remote, DVASPECT.DVASPECT_CONTENT, 0))
+			foreach(LocalDataStoreEntry objEntry in GetEntries(intAnyScope, intAspect, intIndex))
 			{
 				if(!objEntry.IsComSetData &&
 					!String.IsNullOrEmpty(objEntry.Format) &&
@@ -158,7 +158,7 @@ namespace Privivan.Ui.Forms
 								if((objEntry.Scope & intAnyScope) != 0)
 								{
 									// An exact aspect match (and index match, or any index when
-									// intIndex is -1) wins at once. Otherwise the last
+									// intIndex is -1) wins at once. Otherwise the first (newest)
 									// content/index-0 entry in scope is remembered as a fallback.
 									if(intAspect == objEntry.Aspect)
 									{
@@ -169,7 +169,7 @@ namespace Privivan.Ui.Forms
 											break;
 										}
 									}
-									if(objEntry.Aspect == DVASPECT.DVASPECT_CONTENT && objEntry.Index == 0)
+									if(objDefaultEntry == null && objEntry.Aspect == DVASPECT.DVASPECT_CONTENT && objEntry.Index == 0)
 									{
 										objDefaultEntry = objEntry;
 									}
@@ -218,14 +218,14 @@ namespace Privivan.Ui.Forms
 									return true;
 								}
 							}
-							if(objEntry.Aspect == DVASPECT.DVASPECT_CONTENT && objEntry.Index == 0)
+							if(objDefaultEntry == null && objEntry.Aspect == DVASPECT.DVASPECT_CONTENT && objEntry.Index == 0)
 							{
 								objDefaultEntry = objEntry;
 							}
 						}
 					}
-					// With no exact match, the content/index-0 entry acts as the default for any
-					// requested aspect and index.
+					// With no exact match, the first (newest) content/index-0 entry acts as the
+					// default for any requested aspect and index.
 					if(objDefaultEntry != null)
 					{
 						objOutEntry = objDefaultEntry;
@@ -455,7 +455,7 @@ namespace Privivan.Ui.Forms
 			}
 			try
 			{
-				SetDataInternal(objDataObject, strFormat, objInFormatEtc.cfFormat, objInStorageMedium, StorageMediumDataObjectFormatSerializer.Default, true, 
+				SetDataInternal(objDataObject, strFormat, objInFormatEtc.cfFormat, objStolenStorageMedium, StorageMediumDataObjectFormatSerializer.Default, true, 
 					ECustomDataObjectScope.All, objInFormatEtc.dwAspect, objInFormatEtc.lindex, true);
 			}
 			catch(Exception e)
@@ -638,7 +638,7 @@ namespace Privivan.Ui.Forms
 								// entry. The ONLYONCE check below runs either way, so such a
 								// connection is dropped after its first change even when nothing
 								// was sent.
-								if(objFormat.cfFormat == objEntry.FormatId && objFormat.dwAspect == objEntry.Aspect)
+								if(objFormat.cfFormat == (short)objEntry.FormatId && objFormat.dwAspect == objEntry.Aspect)
 								{
 									if((objAdviseEntry.AdviseFlags & ADVF.ADVF_NODATA) == ADVF.ADVF_NODATA)
 									{
