@@ -305,14 +305,14 @@ namespace Privivan.Ui.Forms
                                         if (objHMetafile != IntPtr.Zero)
                                         {
                                             // MM_ANISOTROPIC lets the receiver scale freely; the
-                                            // extents carry the metafile Size as the suggested
-                                            // dimensions.
+                                            // extents carry the metafile Size, in hundredths of a
+                                            // millimetre, as the suggested dimensions.
                                             IntPtr objWindowsMetafile = NativeMethods.StructureToHGlobal(new NativeMethods.METAFILEPICT
                                             {
                                                 hMF = objHMetafile,
                                                 mm = NativeMethods.MM.MM_ANISOTROPIC,
-                                                xExt = objMetafileSize.Width,
-                                                yExt = objMetafileSize.Height
+                                                xExt = (int)Math.Round(objMetafileSize.Width * 2540.0 / objMetafile.HorizontalResolution),
+                                                yExt = (int)Math.Round(objMetafileSize.Height * 2540.0 / objMetafile.VerticalResolution)
                                             }, false, 0);
                                             objInOutStorageMedium.tymed = TYMED.TYMED_MFPICT;
                                             objInOutStorageMedium.unionmember = objWindowsMetafile;
