@@ -68,7 +68,7 @@ namespace Privivan.Ui.Forms
         {
             // Rejected characters are marked handled so they never reach the text; the check uses
             // the caret position and the current culture.
-            e.Handled = !IsDigit(Text, e.KeyChar, SupportedNumberStyles, SelectionStart, CurrentCulture);
+            e.Handled = !Char.IsControl(e.KeyChar) && !IsDigit(Text, e.KeyChar, SupportedNumberStyles, SelectionStart, CurrentCulture);
             base.OnKeyPress(e);
         }
 
