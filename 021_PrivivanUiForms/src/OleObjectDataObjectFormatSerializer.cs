@@ -376,10 +376,10 @@ namespace Privivan.Ui.Forms
 				object objData = e.Data;
 				if (objData is DragDropEffects effects)
 				{
-					// The effect is written as a single byte, so only the low 8 bits of the flags
-					// are kept. The stream is left open for the caller.
+					// The effect is written as a 32-bit value holding all of the flags. The stream
+					// is left open for the caller.
 					using (BinaryWriter objWriter = new BinaryWriter(e.Stream, Encoding.Default, true))
-						objWriter.Write((byte) effects);
+						objWriter.Write((int) effects);
 					return true;
 				}
 			}
