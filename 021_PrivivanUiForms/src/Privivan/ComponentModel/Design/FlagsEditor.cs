@@ -67,12 +67,13 @@ namespace Privivan.ComponentModel.Design {
                     Object[] arrItems = new Object[m_objListBox.Items.Count];
                     m_objListBox.Items.CopyTo(arrItems, 0);
 
-                    // A member is checked when it shares any bit with the value, so a combined
-                    // member shows as checked even if only part of its bits are set.
+                    // A member is checked when all of its bits are set in the value, so a combined
+                    // member shows as checked only when every one of its bits is set.
                     UInt64 intSelectedHashCode = Convert.ToUInt64(value);
                     foreach (Object objCurrentEnum in arrItems) {
                         int  i         = m_objListBox.Items.IndexOf(objCurrentEnum);
-                        Boolean bIsChecked = (Convert.ToUInt64(objCurrentEnum) & intSelectedHashCode) != 0;
+                        UInt64 intMember = Convert.ToUInt64(objCurrentEnum);
+                        Boolean bIsChecked = (intMember & intSelectedHashCode) == intMember;
                         m_objListBox.SetItemChecked(i, bIsChecked);
                     }
                 }
