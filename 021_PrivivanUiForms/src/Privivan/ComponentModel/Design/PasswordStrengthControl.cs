@@ -70,19 +70,19 @@ namespace Privivan.ComponentModel.Design
         {
             int intPasswordPoolSize = 0;
 
-            if (ContainsNumbers(this.Password))//digits 0-9
+            if (ContainsNumbers(this.Password ?? string.Empty))//digits 0-9
             {
                 intPasswordPoolSize += 10;
             }
-            if (ContainsLowerCaseChars(this.Password))//lower case
+            if (ContainsLowerCaseChars(this.Password ?? string.Empty))//lower case
             {
                 intPasswordPoolSize += 26;
             }
-            if (ContainsUpperCaseChars(this.Password))//upper case
+            if (ContainsUpperCaseChars(this.Password ?? string.Empty))//upper case
             {
                 intPasswordPoolSize += 26;
             }
-            if (ContainsPunctuation(this.Password))//symbols
+            if (ContainsPunctuation(this.Password ?? string.Empty))//symbols
             {
                 intPasswordPoolSize += 31;
             }
@@ -95,9 +95,13 @@ namespace Privivan.ComponentModel.Design
             // double to infinity. A 93-character pool does this past about 156 characters.
             double dblBits = Math.Log(Math.Pow(intPasswordPoolSize, intLength)) / Math.Log(2);
 
-            // An infinite result is treated as the top grade with a fixed BitKey of 2000, because
+            // An empty pool with a non-zero length gives the log of zero; it counts as 0 bits.
+            if (double.IsNegativeInfinity(dblBits))
+                dblBits = 0;
+
+            // A positive infinite result is treated as the top grade with a fixed BitKey of 2000, because
             // rounding infinity to int is not meaningful.
-            if (double.IsInfinity(dblBits))
+            if (double.IsPositiveInfinity(dblBits))
             {
                 m_intStrength = EPasswordStrength.Strong;
                 m_intBitKey = 2000;
@@ -226,6 +230,7 @@ namespace Privivan.ComponentModel.Design
                 objGraphics.FillRectangle(Brushes.White, objClient);
                 Rectangle objInternal = new Rectangle(objClient.X + 2, objClient.Y + 2, objClient.Width - 4, objClient.Height - 4);
 
+                if (objInternal.Width > 0 && objInternal.Height > 0)
                 using (LinearGradientBrush objBrush = new LinearGradientBrush(objInternal, Color.Red, Color.Green, LinearGradientMode.Horizontal))
                 {
                     // The gradient runs red to yellow to green across the full inner width, so a
