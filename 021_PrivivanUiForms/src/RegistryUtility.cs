@@ -31,9 +31,9 @@ namespace Privivan.Ui.Forms
 
                 if (typeof(string) == objReturnType)
                 {
-                    objOutValue = (T) objTemp;
+                    objOutValue = default(T);
 
-                    return true;
+                    return false;
                 }
 
                 if (typeof(int) == objReturnType)
@@ -52,9 +52,15 @@ namespace Privivan.Ui.Forms
 
                 if (typeof(bool) == objReturnType)
                 {
-                    // Only the string "1", ignoring surrounding spaces, reads as true. Anything
-                    // else returns true from this method but with a value of false.
-                    bool bTemp = strTemp?.Trim() == "1";
+                    // Only the string "1", ignoring surrounding spaces, reads as true. Any other
+                    // string returns true from this method but with a value of false.
+                    if (strTemp == null)
+                    {
+                        objOutValue = default(T);
+                        return false;
+                    }
+
+                    bool bTemp = strTemp.Trim() == "1";
 
                     objOutValue = (T) (object) bTemp;
 
