@@ -214,7 +214,7 @@ namespace Privivan.Ui.Forms
 				if (objDataObject != null)
 				{
 					objDataObject.EndOperation(0, null, 1);
-					if (m_intOldAsyncMode == 1)
+					if (m_intOldAsyncMode == 0)
 						objDataObject.SetAsyncMode(m_intOldAsyncMode);
 				}
 			}
