@@ -81,7 +81,7 @@ namespace Privivan.Ui.Forms
                 }
 
                 // Maximum
-                if ((intChanged & EScrollBarStateChangedOptions.Minimum) == EScrollBarStateChangedOptions.Minimum)
+                if ((intChanged & EScrollBarStateChangedOptions.Maximum) == EScrollBarStateChangedOptions.Maximum)
                 {
                     // Ceiling keeps the maximum from falling below the source value. For example,
                     // 10.2 with Delta 1 gives 11.
@@ -89,13 +89,13 @@ namespace Privivan.Ui.Forms
                 }
 
                 // SmallChange
-                if ((intChanged & EScrollBarStateChangedOptions.Minimum) == EScrollBarStateChangedOptions.Minimum)
+                if ((intChanged & EScrollBarStateChangedOptions.SmallChange) == EScrollBarStateChangedOptions.SmallChange)
                 {
                     SmallChange = (Int32)System.Math.Ceiling(objScrollBarState.SmallChange / objScrollBarState.Delta);
                 }
 
                 // LargeChange
-                if ((intChanged & EScrollBarStateChangedOptions.Minimum) == EScrollBarStateChangedOptions.Minimum)
+                if ((intChanged & EScrollBarStateChangedOptions.LargeChange) == EScrollBarStateChangedOptions.LargeChange)
                 {
                     LargeChange = (Int32)System.Math.Ceiling(objScrollBarState.LargeChange / objScrollBarState.Delta);
                 }
@@ -403,7 +403,7 @@ namespace Privivan.Ui.Forms
                     if (HasChanged(EScrollBarStateChangedOptions.SmallChange | EScrollBarStateChangedOptions.LargeChange))
                     {
                         var intMaximum = Maximum + (LargeChange - SmallChange);
-                        if (objScrollBar.Maximum != intMaximum)
+                        if (HasChanged(EScrollBarStateChangedOptions.Maximum) && (objScrollBar.Maximum != intMaximum))
                         {
                             objScrollBar.Maximum += LargeChange - SmallChange;
                         }
