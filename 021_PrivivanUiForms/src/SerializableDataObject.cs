@@ -69,9 +69,11 @@ namespace Privivan.Ui.Forms
 
                                         STGMEDIUM objMedium;
                                         // The request uses the source's own FORMATETC as it was
-                                        // offered, while the stored entry records only the single
-                                        // chosen medium type.
-                                        objCustomDataObjectAsData.GetData(ref objOriginalFormatEtc, out objMedium);
+                                        // offered, narrowed to the single chosen medium type that
+                                        // the stored entry records.
+                                        FORMATETC objRequestEtc = objOriginalFormatEtc;
+                                        objRequestEtc.tymed = tyMed;
+                                        objCustomDataObjectAsData.GetData(ref objRequestEtc, out objMedium);
 
                                         SerializableDataObjectEntry objEntry = new SerializableDataObjectEntry(objFormatEtc, objMedium);
                                         Entries.Add(objEntry);
