@@ -249,9 +249,11 @@ namespace Privivan.Ui.Forms
 
                 szIcon.Width += 1;
                 szIcon.Height += 1;
+
+                return szIcon;
             }
 
-            return new Size(48, 48);
+            return new Size();
         }
 
         protected override void OnPaint(PaintEventArgs e)
