@@ -192,6 +192,7 @@ public class ToolStripCultureComboBox : ToolStripComboBox
                 (_, objCulture) => { m_objCultureManager.CurrentCulture = objCulture; }, objCurrentCulture, objSelectedCulture,
                 string.Format("Change language from '{0}' to '{1}'", objCurrentCulture.NativeName, objSelectedCulture.NativeName)).Execute();
         }
+        base.OnSelectedIndexChanged(e);
     }
 
     protected override void OnKeyDown(KeyEventArgs e)
