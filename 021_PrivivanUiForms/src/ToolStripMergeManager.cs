@@ -380,7 +380,7 @@ namespace Privivan.Ui.Forms
 
                         // MergeIndex is clamped to the destination count, so -1 or any large value
                         // both append; for example, MergeIndex 10 with 4 items inserts at 4.
-                        int index2 = Math.Min(objDestinationItems.Count, objSourceItem.MergeIndex);
+                        int index2 = objSourceItem.MergeIndex < 0 ? objDestinationItems.Count : Math.Min(objDestinationItems.Count, objSourceItem.MergeIndex);
                         objDestinationItems.Insert(index2, objSourceItem);
 
                         objHistoryItem.IndexCollection = objDestinationItems;
@@ -537,7 +537,7 @@ namespace Privivan.Ui.Forms
                         {
                             bKeepReverting = false;
                         }
-                        else
+                        else if (objSourceToolStrip != null)
                         {
                             // Remember the master toolstrip if we need to undo the merge as well.
                             toolStripRevertList.Push(objMergeHistory.MergedToolStrip);
