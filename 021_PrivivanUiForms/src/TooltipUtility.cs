@@ -207,6 +207,7 @@ namespace Privivan.Ui.Forms
                 {
                     objToolTip.SetToolTip(objControl, string.Empty);
                 }
+                objToolTip.Active = true;
             }
         }
     }
