@@ -13,7 +13,7 @@ namespace Privivan.Ui.Forms
     /// </summary>
     public class TreeViewEx : TreeView
     {
-        private const int TVM_SETEXTENDEDSTYLE = 0x1100 + 28;
+        private const int TVM_SETEXTENDEDSTYLE = 0x1100 + 44;
         private const int TVM_GETEXTENDEDSTYLE = 0x1100 + 29;
         private const int TVS_EX_DOUBLEBUFFER = 0x0004;
         private const int WM_PRINTCLIENT = 0x0318;
