@@ -84,7 +84,7 @@ namespace Privivan.Ui.Forms
                     }
 
                     // Finished is the only way out of the loop; every TWAIN event other than Null
-                    // ends the pump.
+                    // and device events ends the pump.
                     case ProcessTwainEventType.Finished:
                     {
                         return;
@@ -185,15 +185,15 @@ namespace Privivan.Ui.Forms
                             return ProcessTwainEventType.Finished;
                         }
 
-                        // The device event is passed on and then the pump ends, just as for the
-                        // close events, but the source is not closed here.
+                        // The device event is passed on and the pump keeps running, because the
+                        // source is still enabled.
                         case TW_Message.DeviceEvent:
                         {
                             // Don't know what these events are
                             m_objDataSource.DataSourceManager.RaiseOnDeviceEvent(
                                 new TwainDataSourceEventArgs(m_objDataSource));
 
-                            return ProcessTwainEventType.Finished;
+                            return ProcessTwainEventType.Ignore;
                         }
 
                         default:
