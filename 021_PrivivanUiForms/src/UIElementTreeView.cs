@@ -180,8 +180,8 @@ namespace Privivan.Ui.Forms
 						components.Dispose();
 						components = null;
 					}
-					// Dropping the root does not detach its list handlers, so the root still
-					// refers to this control afterwards.
+					// The root's list handlers are detached before it is dropped.
+					RemoveRootListeners();
 					m_objRootElement = null;
 					m_strDisplayMember = null;
 				}
