@@ -568,8 +568,8 @@ namespace Privivan.Ui.Forms
                 {
                     using (BinaryWriter objWriter = new BinaryWriter(objStream, Encoding.Default, true))
                     {
-                        // Written as a single byte, matching the one-byte read above.
-                        objWriter.Write((byte)objEffect);
+                        // Written as a 32-bit value; the read above only needs its low byte.
+                        objWriter.Write((int)objEffect);
                     }
                     return true;
                 }
