@@ -166,9 +166,9 @@ namespace Privivan.Ui.Forms
             get { return m_objView; }
             set
             {
-                // The menu owns its view: setting a new one disposes the old, including when the
-                // same instance is set again.
-                if (m_objView != null)
+                // The menu owns its view: setting a new one disposes the old; setting the same
+                // instance again keeps it.
+                if (m_objView != null && m_objView != value)
                 {
                     m_objView.Dispose();
                     m_objView = null;
