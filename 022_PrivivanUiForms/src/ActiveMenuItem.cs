@@ -209,7 +209,7 @@ namespace Privivan.Ui.Forms
 				{
 					lock (objDrawStateStyle.ImageAttributes)
 					{
-						RectangleF rcSource = new RectangleF(0, 0, m_rcImageBounds.Width, m_rcImageBounds.Width);
+						RectangleF rcSource = new RectangleF(0, 0, objImage.Width, objImage.Height);
 						GraphicsExtension.DrawImage(
 							objGraphics,
 							objImage,
