@@ -53,8 +53,8 @@ namespace Privivan.Ui.Forms
         private ApplicationItemCollection m_colItems;
 
 		/// <summary>
-		/// Stays 0 when the list is empty; it is only moved by SetSelectedIndex, which ignores
-		/// calls while there are no items.
+		/// Stays 0 when the list is empty; it is moved by SetSelectedIndex, which ignores calls
+		/// while there are no items, and set back to 0 when the last item is removed.
 		/// </summary>
 		private int m_intSelectedIndex;
 
@@ -106,6 +106,13 @@ namespace Privivan.Ui.Forms
             {
                 throw new OutOfMemoryException("Unable to allocate collection of items!");
             }
+            m_colItems.ListChanged += (objSender, e) =>
+            {
+                if (e.ListChangedType == Privivan.Collections.EListBaseChangedType.Remove)
+                {
+                    Items_AfterRemoveItem((ApplicationItem)e.Item);
+                }
+            };
         }
 
         /// <summary>
