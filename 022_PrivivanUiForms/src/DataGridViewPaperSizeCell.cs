@@ -141,14 +141,16 @@ namespace Privivan.Ui.Forms
             int intHeightPadding = rcBorderWidths.Bottom + objPadding.Vertical;
             int intWidthPadding = rcBorderWidths.Right + objPadding.Horizontal;
 
-            string strValue = GetFormattedValue(
+            object objFormattedValue = GetFormattedValue(
                 GetValue(rowIndex),
                 rowIndex,
                 ref objCellStyle,
                 null,
                 null,
                 DataGridViewDataErrorContexts.Formatting
-                | DataGridViewDataErrorContexts.PreferredSize) as string;
+                | DataGridViewDataErrorContexts.PreferredSize);
+            string strValue = objFormattedValue as string;
+            PaperSizeF objPaperSize = objFormattedValue as PaperSizeF;
 
             // An empty value is measured as a single space, so the row still gets the height of
             // one line of text.
@@ -166,9 +168,33 @@ namespace Privivan.Ui.Forms
 
             Size objPreferredSize = new Size();
 
+            // A paper size is measured the same way PaintPrivate draws it. Its icon is as tall as
+            // the content, so a free height is taken from the row's current height, which is
+            // also the height reported.
+            if ((objPaperSize != null) && (this.OwningColumn != null))
+            {
+                int intContentHeight = Math.Max(1, (intFree == EDataGridViewFreeDimension.Width
+                    ? constraintSize.Height : GetSize(rowIndex).Height) - intHeightPadding
+                    - (objCellStyle.WrapMode == DataGridViewTriState.True ? 1 : 2) - 1);
+                using (StringFormat objFormat = CreateStringFormatForCellStyleAlignment(
+                    objDataGridView.RightToLeft == RightToLeft.Yes,
+                    objCellStyle.Alignment, objCellStyle.WrapMode))
+                {
+                    RectangleF rcTextBounds = new RectangleF(0F, 0F,
+                        intFree == EDataGridViewFreeDimension.Height
+                        ? Math.Max(1, constraintSize.Width - intWidthPadding) : float.MaxValue,
+                        intContentHeight);
+                    Size objMeasured = Size.Ceiling(objPaperSize.Measure(objGraphics,
+                        ref rcTextBounds, 0, objCellStyle.Font, objFormat,
+                        this.OwningColumn.DisplayUnit, CultureInfo.CurrentCulture).Size);
+                    objPreferredSize = new Size(
+                        intFree == EDataGridViewFreeDimension.Height ? 0 : objMeasured.Width,
+                        intFree == EDataGridViewFreeDimension.Width ? 0 : intContentHeight);
+                }
+            }
             // Without wrapping, or with a single character, the text is measured as one
             // unconstrained line.
-            if ((objCellStyle.WrapMode != DataGridViewTriState.True) ||
+            else if ((objCellStyle.WrapMode != DataGridViewTriState.True) ||
                 (strValue.Length <= 1))
             {
                 switch (intFree)
