@@ -35,7 +35,7 @@ namespace Privivan.Ui.Forms
         /// <summary>
         /// Gets or sets the column's sorting mode.
         /// </summary>
-        [DefaultValue(DataGridViewColumnSortMode.Automatic)]
+        [DefaultValue(DataGridViewColumnSortMode.NotSortable)]
         public new DataGridViewColumnSortMode SortMode
         {
             get { return base.SortMode; }
