@@ -28,7 +28,7 @@ namespace Privivan.Ui.Forms
             {
                 // Only bound rows with a data item provide a descriptor; otherwise the TextBox
                 // keeps the length set by the base class.
-                if (GetPropertyDescriptorInternal(out PropertyDescriptor? pdProperty, out _))
+                if (GetPropertyDescriptorInternal(out PropertyDescriptor? pdProperty, out _) && pdProperty is not null)
                 {
                     if (pdProperty.Attributes[typeof(StringMaximumLengthAttribute)] is StringMaximumLengthAttribute objAttribute
                         && !objAttribute.IsDefaultAttribute())
