@@ -124,14 +124,16 @@ namespace Privivan.Ui.Forms
                             BindingMemberInfo objMemberInfo = new BindingMemberInfo(strDataPropertyName);
 
                             
-                            // The binding context is keyed on the data source plus the binding
-                            // path of DataPropertyName, so a dotted name binds to the list reached
-                            // through its path rather than the root list.
-                            m_objCurrencyManager = objDataGridView.BindingContext[objDataSource, objMemberInfo.BindingPath] as CurrencyManager;
+                            // The binding context is keyed on the data source plus the grid's
+                            // DataMember, so the manager tracks the same list as the grid rows.
+                            m_objCurrencyManager = objDataGridView.BindingContext[objDataSource, objDataGridView.DataMember] as CurrencyManager;
                             // The handler is attached once per cached manager; DisposeItems
                             // detaches it before clearing the field, so the next read subscribes
                             // afresh and handlers never stack.
-                            m_objCurrencyManager.ListChanged += CurrencyManager_ListChanged;
+                            if (m_objCurrencyManager != null)
+                            {
+                                m_objCurrencyManager.ListChanged += CurrencyManager_ListChanged;
+                            }
                         }
                     }
                 }
