@@ -309,7 +309,7 @@ namespace Privivan.Ui.Forms
                             var objItem = objCategory.Items[intCurrentItemIndex];
 
                             // Measure everything to the longest title and longest description.
-                            SizeF sizMeasured = objCategory.Items[intCurrentItemIndex].MeasureLayout(e, objItemStyle, EActiveMenuItemMeasureOptions.All, fltTextWidth, fltTitleHeight, fltDescriptionHeight, false);
+                            SizeF sizMeasured = objCategory.Items[intCurrentItemIndex].MeasureLayout(e, objItemStyle, EActiveMenuItemMeasureOptions.All, fltTextWidth, fltTitleHeight, fltDescriptionHeight, bSetValues);
 
                             if (bSetValues)
                             {
