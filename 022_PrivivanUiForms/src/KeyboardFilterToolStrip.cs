@@ -127,8 +127,8 @@ namespace Privivan.Ui.Forms
 			}
 			finally
 			{
-				// false skips an immediate layout pass after the rebuild.
-				ResumeLayout(false);
+				// Performs the pending layout pass after the rebuild.
+				ResumeLayout();
 			}
 		}
 
