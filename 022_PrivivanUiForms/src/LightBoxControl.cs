@@ -139,7 +139,7 @@ namespace Privivan.Ui.Forms
 							// Only system commands sent to the form's own window are handled here.
 							if (m.HWnd == objForm.Handle)
 							{
-								int intSubMessage = m.WParam.ToInt32();
+								int intSubMessage = m.WParam.ToInt32() & 0xFFF0;
 								switch (intSubMessage)
 								{
 									case (SC_SIZE):
@@ -733,8 +733,8 @@ namespace Privivan.Ui.Forms
 		#region ProcessCmdKey
 
 		/// <summary>
-		/// Always returns true, so this control and its children get no other command-key handling
-		/// while it exists.
+		/// Keys not handled here get the base command-key handling, so they reach the child
+		/// controls.
 		/// </summary>
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
@@ -744,10 +744,9 @@ namespace Privivan.Ui.Forms
 				Keys intKey = (keyData & Keys.KeyCode);
 				switch (intKey)
 				{
-					// Enter and Space act on the accept button, and Escape on the cancel button. A
+					// Enter acts on the accept button, and Escape on the cancel button. A
 					// hidden button still takes the key, but nothing happens.
 					case Keys.Return:
-					case Keys.Space:
 					{
 						IButtonControl objAcceptButton = objBox.AcceptButton;
 						if (objAcceptButton != null)
@@ -755,7 +754,10 @@ namespace Privivan.Ui.Forms
 							if (IsButtonVisible(objAcceptButton))
 							{
 								objAcceptButton.PerformClick();
-								objBox.DialogResult = objAcceptButton.DialogResult;
+								if (!(objAcceptButton is Control))
+								{
+									Close(objAcceptButton.DialogResult);
+								}
 							}
 							return true;
 						}
@@ -770,7 +772,10 @@ namespace Privivan.Ui.Forms
 							if (IsButtonVisible(objCancelButton))
 							{
 								objCancelButton.PerformClick();
-								objBox.DialogResult = objCancelButton.DialogResult;
+								if (!(objCancelButton is Control))
+								{
+									Close(objCancelButton.DialogResult);
+								}
 							}
 							return true;
 						}
@@ -779,7 +784,7 @@ namespace Privivan.Ui.Forms
 				}
 			}
 
-			return true;
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		#endregion
