@@ -278,6 +278,7 @@ namespace Privivan.Ui.Forms
 			m_objSuspendValueChanged.Suspend();
 			try
 			{
+				m_bIsDirty = false;
 				m_objPageRanges = objPageRanges;
 				UpdateTextInternal();
 			}
