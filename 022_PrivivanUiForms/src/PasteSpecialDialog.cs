@@ -372,7 +372,7 @@ namespace Privivan.Ui.Forms
 
                 // The chosen entry is moved to the front because the dialog is opened with
                 // nSelectedIndex 0.
-                if (intSelectedIndex > 1)
+                if (intSelectedIndex > 0)
                 {
                     ArrayUtility.Move(arrPasteEntries, intSelectedIndex, 0);
                 }
@@ -419,9 +419,23 @@ namespace Privivan.Ui.Forms
                             // The returned flags replace the stored ones, so link mode and the
                             // icon checkbox persist to the next run.
                             m_intFlags = objOleUIPasteSpecial.dwFlags;
-                            // This index is into the reordered array, which can differ from the
-                            // SupportedFormats order when an entry was moved.
-                            SelectedIndex = objOleUIPasteSpecial.nSelectedIndex;
+                            // This index is into the reordered array, so it is mapped back to the
+                            // order before the chosen entry was moved to the front.
+                            int intReturnedIndex = objOleUIPasteSpecial.nSelectedIndex;
+
+                            if (intSelectedIndex > 0)
+                            {
+                                if (intReturnedIndex == 0)
+                                {
+                                    intReturnedIndex = intSelectedIndex;
+                                }
+                                else if (intReturnedIndex <= intSelectedIndex)
+                                {
+                                    intReturnedIndex--;
+                                }
+                            }
+
+                            SelectedIndex = intReturnedIndex;
 
                             if (objOleUIPasteSpecial.hMetaPict != IntPtr.Zero)
                             {
