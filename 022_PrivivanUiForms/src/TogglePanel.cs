@@ -440,15 +440,24 @@ namespace Privivan.Ui.Forms
 			{
 				SelectedIndex = 0;
 			}
+			else if ( intIndex <= SelectedIndex && Items.Count > 1 )
+			{
+				++SelectedIndex;
+			}
 		}
 
 		internal void ItemRemoved(Int32 intIndex)
 		{
 			// Items before the selection shift it down so the same item stays selected; removing
-			// the selected item itself keeps the index, which then names the next item.
+			// the selected item itself keeps the index, which then names the next item, or the
+			// new last item when it was the last.
 			if ( intIndex < SelectedIndex )
 			{
 				--SelectedIndex;
+			}
+			else if ( SelectedIndex >= Items.Count )
+			{
+				SelectedIndex = Items.Count - 1;
 			}
 			
 			Invalidate();
