@@ -472,8 +472,9 @@ namespace Privivan.Ui.Forms {
             TokenItemNormalStateStyle objItemStyle = this.GetItemStyle(e, intItemState);
             // Get close button image
             Image objCloseButtonImage = this.GetCloseButtonImage(objItemStyle, intItemState);
+            SizeF szCloseButton = objCloseButtonImage != null ? (SizeF) objCloseButtonImage.Size : SizeF.Empty;
             // Get occupied size by close button
-            float fltOccupiedSize = BUTTON_TEXT_SPACE + 2F * ITEM_PADDING + objCloseButtonImage.Width;
+            float fltOccupiedSize = BUTTON_TEXT_SPACE + 2F * ITEM_PADDING + szCloseButton.Width;
             // Get text
             string strText = this.Text;
             // Empty or whitespace-only text is measured as "0", so an empty token still gets the
@@ -502,7 +503,7 @@ namespace Privivan.Ui.Forms {
             // Calculate text bounds
             TextBounds = new RectangleF(ITEM_PADDING + fltProgressOccupiedSize, ITEM_PADDING, szTextSize.Width, fltItemHeight);
             // Calculate close button bounds
-            CloseButtonBounds = new RectangleF(szItemSize.Width - objCloseButtonImage.Width - ITEM_PADDING, (szItemSize.Height - objCloseButtonImage.Height) / 2F, objCloseButtonImage.Width, objCloseButtonImage.Height);
+            CloseButtonBounds = new RectangleF(szItemSize.Width - szCloseButton.Width - ITEM_PADDING, (szItemSize.Height - szCloseButton.Height) / 2F, szCloseButton.Width, szCloseButton.Height);
             // Store size
             Size = szItemSize;;
             // Return size
