@@ -176,7 +176,7 @@ namespace Privivan.Ui.Forms
                 {
                     if (this.IsCurrentlyEditing)
                     {
-                        this.EditBox.Text = value;
+                        this.EditBox.SelectedText = value;
                     }
                     else
                     {
@@ -1241,6 +1241,13 @@ namespace Privivan.Ui.Forms
                 objNewItem = AddNew(objText);
                 BeginEditMode(objNewItem, true);
 
+                if ((m_objNewItemTransaction != null) && !(this.IsCurrentlyEditing && ReferenceEquals(m_objFocusItem, objNewItem)))
+                {
+                    EndUiTransaction(m_objNewItemTransaction, true);
+                    m_objNewItemTransaction = null;
+                    this.IsNewItem = false;
+                }
+
                 return true;
             }
         }
@@ -1413,7 +1420,7 @@ namespace Privivan.Ui.Forms
         /// <summary>
         /// Puts the item under the inline edit box. EditModeChanging may cancel, and
         /// AllowInplaceEditing false also leaves the state unchanged; in both cases a caller that
-        /// has already opened a new-item transaction keeps it. The item must already be in Items.
+        /// has already opened a new-item transaction must close it. The item must already be in Items.
         /// </summary>
         private void BeginEditMode(ITokenItem objItem, bool bIsNew)
         {
