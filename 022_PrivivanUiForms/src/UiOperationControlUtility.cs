@@ -23,6 +23,11 @@ namespace Privivan.Ui.Forms
         /// </summary>
         private static bool TryGetActiveControlInternal(Control objItem, EUiOperation intMode, UiOperationInfo objInfo)
         {
+            return TryGetActiveControlInternal(objItem, ref intMode, objInfo);
+        }
+
+        private static bool TryGetActiveControlInternal(Control objItem, ref EUiOperation intMode, UiOperationInfo objInfo)
+        {
             object objControl = objItem;
 
             if(objControl is IContainerControl)
@@ -30,7 +35,7 @@ namespace Privivan.Ui.Forms
                 IContainerControl objContainer = (IContainerControl)objControl;
                 if(objContainer.ActiveControl != null)
                 {
-                    if(TryGetActiveControlInternal(objContainer.ActiveControl, intMode, objInfo))
+                    if(TryGetActiveControlInternal(objContainer.ActiveControl, ref intMode, objInfo))
                     {
                         return true;
                     }
