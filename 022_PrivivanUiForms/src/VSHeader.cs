@@ -59,6 +59,11 @@ namespace Privivan.Ui.Forms
 				Brush objBackgroundBrush = null;
 				Pen objFrameLinePen = null;
 
+				if ((rcClient.Width <= 0) || (rcClient.Height <= 0))
+				{
+					return;
+				}
+
 				if (m_intHeaderStyle == EVSHeaderStyle.Gradient)
 				{
 					clrGradientStart = this.ColorTable.OverflowButtonGradientBegin;
