@@ -46,9 +46,9 @@ namespace Privivan.Calendar.Recurrence
 				return true;
 			}
 
-			// Example: with Interval 2, index 3 moves six years past occurrence 0, and the date is
-			// then recomputed for that year.
-			dtOccurenceStartDateLocal = dtOccurenceStartDateLocal.AddYears(intOccurenceIndex * objYearlyMovableRecurrencePattern.Interval);
+			// Example: with Interval 2, index 3 moves six years past the base day of occurrence 0,
+			// before DayOffset, and the date is then recomputed for that year.
+			dtOccurenceStartDateLocal = dtOccurenceStartDateLocal.AddDays(-objYearlyMovableRecurrencePattern.DayOffset).AddYears(intOccurenceIndex * objYearlyMovableRecurrencePattern.Interval);
 
 			DateTime dtYearlyMovableStartDateLocal = DateTime.MinValue;
 
@@ -115,7 +115,8 @@ namespace Privivan.Calendar.Recurrence
 			if (!this.AdjustStartDateLocal(objYearlyMovableRecurrencePattern, objContext, objRange, true, ref dtOccurenceStartDateLocal))
 				return false;
 
-			int intYears = dtOccurenceStartDateLocal.Year - dtPatternStartDateLocal.Year;
+			// Years are counted between the base days, before DayOffset, as the occurrences are.
+			int intYears = dtOccurenceStartDateLocal.AddDays(-objYearlyMovableRecurrencePattern.DayOffset).Year - dtPatternStartDateLocal.AddDays(-objYearlyMovableRecurrencePattern.DayOffset).Year;
 
 			// Rounds the year difference up to the next multiple of Interval. Example: Interval 3
 			// and 4 years gives 6, so index 2.
