@@ -8,7 +8,7 @@ namespace Privivan.Calendar.Recurrence
     /// <summary>
     /// A list of expanded occurrences. The attributes allow it to be serialized.
     /// </summary>
-    [Serializable, XmlInclude(typeof(OccurenceDescriptor)), DataContract, KnownType(typeof(OccurenceDescriptor))]
+    [Serializable, XmlInclude(typeof(OccurenceDescriptor)), CollectionDataContract, KnownType(typeof(OccurenceDescriptor))]
     public class OccurenceDescriptorCollection : List<OccurenceDescriptor>
     {
         public OccurenceDescriptorCollection()
