@@ -8,7 +8,7 @@ namespace Privivan.Calendar.Recurrence
     /// <summary>
     /// A list of exceptions. The attributes allow it to be serialized.
     /// </summary>
-    [Serializable, XmlInclude(typeof(OccurenceExceptionDescriptor)), DataContract, KnownType(typeof(OccurenceExceptionDescriptor))]
+    [Serializable, XmlInclude(typeof(OccurenceExceptionDescriptor)), CollectionDataContract, KnownType(typeof(OccurenceExceptionDescriptor))]
     public class OccurenceExceptionDescriptorCollection : List<OccurenceExceptionDescriptor>
     {
         public OccurenceExceptionDescriptorCollection()
