@@ -8,7 +8,7 @@ namespace Privivan.Calendar.Recurrence
 	/// <summary>
 	/// A list of pattern occurrences. The attributes allow it to be serialized.
 	/// </summary>
-	[Serializable, XmlInclude(typeof(RecurrencePatternOccurenceDescriptor)), DataContract, KnownType(typeof(RecurrencePatternOccurenceDescriptor))]
+	[Serializable, XmlInclude(typeof(RecurrencePatternOccurenceDescriptor)), CollectionDataContract, KnownType(typeof(RecurrencePatternOccurenceDescriptor))]
 	public class RecurrencePatternOccurenceDescriptorCollection : List<RecurrencePatternOccurenceDescriptor>
 	{
 		public RecurrencePatternOccurenceDescriptorCollection()
