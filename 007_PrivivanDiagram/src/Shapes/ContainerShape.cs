@@ -26,7 +26,7 @@ namespace Privivan.Diagram.Shapes
 	public class ContainerShape : ControlShape, IContainerShape
 	{
 		/// <summary>
-		/// Zero until set. The value is added to the base client rectangle by ClientRectangle.
+		/// Zero until set. The value is taken off the base client rectangle by ClientRectangle.
 		/// </summary>
 		private PaddingF m_objPadding;
 		/// <summary>
@@ -90,7 +90,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		/// <summary>
-		/// Gets the client rectangle relative to the top-left corner, inflated by the padding.
+		/// Gets the client rectangle relative to the top-left corner, deflated by the padding.
 		/// </summary>
 		[Browsable(false)]
 		public override RectangleF ClientRectangle
@@ -101,7 +101,7 @@ namespace Privivan.Diagram.Shapes
 				PaddingF objPadding = this.Padding;
 				
 				// Padding is copied to a local because a property cannot be passed by ref.
-				RectangleUtility.InflateF(ref rcClientRect, ref objPadding);
+				RectangleUtility.DeflateF(ref rcClientRect, ref objPadding);
 				return rcClientRect;
 			}
 		}
