@@ -85,6 +85,23 @@ namespace ImagePrint.Tests
 		}
 
 		/// <summary>
+		/// The new page has the narrow margins, half an inch on every side.
+		/// </summary>
+		[Fact]
+		public void TheNewPagesMarginsAreHalfAnInch()
+		{
+			var lstMargins = new List<string>();
+			PageSetup(objDialog =>
+			{
+				foreach (string strName in new[] { "txtMarginLeft", "txtMarginTop", "txtMarginRight", "txtMarginBottom" })
+					lstMargins.Add(Find<PropertyControl>(objDialog, strName).Text);
+				objDialog.DialogResult = DialogResult.Cancel;
+			}, new List<string>());
+
+			Assert.Equal(new[] { "1.27 cm", "1.27 cm", "1.27 cm", "1.27 cm" }, lstMargins);
+		}
+
+		/// <summary>
 		/// A5 portrait, Top 15 cm, then Bottom typed key by key: "1" fits, "10" does not.
 		/// </summary>
 		[Fact]
