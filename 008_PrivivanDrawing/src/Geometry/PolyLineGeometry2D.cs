@@ -183,7 +183,8 @@ namespace Privivan.Drawing.Geometry
 		{
 			PolyLineGeometry2D objClone;
 			objClone = new PolyLineGeometry2D();
-			objClone.m_objPen = m_objPen;
+			// The pen is cloned, because each geometry disposes its own pen.
+			objClone.m_objPen = m_objPen != null ? m_objPen.Clone() : null;
 			if (m_objPoints != null && m_objPoints.Count > 0)
 			{
 				objClone.Points.AddRange(m_objPoints);
