@@ -113,7 +113,9 @@ namespace Privivan.Drawing
 
 		public override int GetHashCode()
 		{
-			return Size.GetHashCode() ^ Unit.GetHashCode();
+			// Equals converts between units and compares the converted floats exactly, so no
+			// field-based value is shared by every pair of equal instances.
+			return 0;
 		}
 
 		public sealed override bool Equals(object obj)
