@@ -161,9 +161,10 @@ public class ToolStripNumericTextBox : ToolStripTextBox
 
     private void Textbox_KeyPress(object sender, KeyPressEventArgs e)
     {
-        // Rejects a keystroke unless it gives valid input for the enabled styles at the caret,
+        // Control characters, such as the copy, cut, paste and undo shortcuts, pass. Any other
+        // keystroke is rejected unless it gives valid input for the enabled styles at the caret,
         // using the same culture as parsing and display.
-        e.Handled = !NumericTextBox.IsDigit(Text, e.KeyChar, SupportedNumberStyles, SelectionStart, CurrentCulture);
+        e.Handled = !Char.IsControl(e.KeyChar) && !NumericTextBox.IsDigit(Text, e.KeyChar, SupportedNumberStyles, SelectionStart, CurrentCulture);
     }
 
     private void Textbox_TextChanged(object sender, EventArgs e)
