@@ -120,8 +120,6 @@ namespace Privivan.Ui.Forms
                         object objDataSource = objDataGridView.DataSource;
                         if (objDataSource != null)
                         {
-                            string strDataPropertyName = DataPropertyName;
-                            BindingMemberInfo objMemberInfo = new BindingMemberInfo(strDataPropertyName);
 
                             
                             // The binding context is keyed on the data source plus the grid's
