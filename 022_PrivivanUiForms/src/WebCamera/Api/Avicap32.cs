@@ -34,8 +34,8 @@ namespace Privivan.Ui.Forms.WebCamera.Api
 			public UInt32 dwTimeCaptured;
 			public UInt32 dwUser;
 			public UInt32 dwFlags;
-			[MarshalAs(UnmanagedType.SafeArray)]
-			byte[] dwReserved;
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+			IntPtr[] dwReserved;
 		}
 		
 		/// <summary>A callback message to capture frames.</summary>
