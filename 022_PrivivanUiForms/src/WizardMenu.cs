@@ -358,14 +358,17 @@ namespace Privivan.Ui.Forms {
 		}
 
 		/// <summary>
-		/// Dialog keys such as Tab and Return are sent to the page through OnKeyDown before normal
-		/// dialog handling.
+		/// Dialog keys such as Tab and Return that normal dialog handling consumes are sent to the
+		/// page through OnKeyDown; other keys reach it when the key-down message is dispatched.
 		/// </summary>
 		protected override bool ProcessDialogKey(Keys keyData) {
 			KeyEventArgs objKeyArgs = new KeyEventArgs(keyData);
-			this.OnKeyDown(objKeyArgs);
+			bool bProcessed = base.ProcessDialogKey(keyData);
+			if (bProcessed) {
+				this.OnKeyDown(objKeyArgs);
+			}
 
-			return base.ProcessDialogKey(keyData);
+			return bProcessed;
 		}
 
 		[field: NonSerialized]
