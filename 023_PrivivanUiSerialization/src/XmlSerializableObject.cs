@@ -97,6 +97,10 @@ namespace Privivan.Ui.Serialization
 				{
 					objSerializationInfo.AddValue (objObjectProperty.PropertyName, objPropertyValue, objPropertyValue.GetType ());
 				}
+				else
+				{
+					objSerializationInfo.AddValue (objObjectProperty.PropertyName, null, typeof (object));
+				}
 			}
 			StreamingContext objStreamingContext = new StreamingContext (
 				StreamingContextStates.CrossProcess |
