@@ -695,6 +695,7 @@ namespace Belribex.ImagePrint.Client.Application
                             using (WaitCursor.Show(this))
                             {
                                 UiService.ApplyChanges(strFileName);
+                                UiService.UIManager.UndoController.ApplyChanges();
                             }
                         }
                         else
@@ -767,8 +768,11 @@ namespace Belribex.ImagePrint.Client.Application
                 DialogResult eResult = MessageBox.Show(this, "Do you want to save the changes?", "Save Changes", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
                 if (eResult == DialogResult.Yes)
                 {
-                    // Try saving.
-                    SaveAsyncInternal(intOptions, null);
+                    // Try saving. A cancelled or unfinished synchronous save cancels the operation.
+                    if (SaveAsyncInternal(intOptions, null) == null && HasChanges)
+                    {
+                        return false;
+                    }
                 }
                 else if (eResult == DialogResult.Cancel)
                 {
