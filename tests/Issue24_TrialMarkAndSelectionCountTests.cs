@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
+using Belribex.ImagePrint.Client.Application;
 using Belribex.ImagePrint.Client.Data;
 using Privivan.Diagram;
 using Privivan.Diagram.Shapes;
@@ -85,6 +88,46 @@ namespace ImagePrint.Tests
 				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_File_New").PerformClick();
 				Assert.Equal("0 of 0 items selected", objStatus.Text);
 			});
+		}
+
+		[Fact]
+		public void FileNewKeepsThePageWhenTheSaveThatItsPromptStartedIsCancelled()
+		{
+			// The prompt to save the changes is answered Yes once; the save dialog, and each later
+			// form, No.
+			bool bSaveAnswered = false;
+			MainFormHarness.Run((objService, objForm) =>
+			{
+				ToolStripItem objStatus = MainFormHarness.GetField<ToolStripItem>(objForm, "lblSelectedItems");
+
+				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_Insert_Tiles").PerformClick();
+				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_File_New").PerformClick();
+				Assert.True(bSaveAnswered);
+				Assert.Equal("1 of 1 items selected", objStatus.Text);
+			}, objOpen =>
+			{
+				bool bSave = !bSaveAnswered && objOpen.Text == "Save Changes";
+				bSaveAnswered |= bSave;
+				objOpen.DialogResult = bSave ? DialogResult.Yes : DialogResult.No;
+			});
+		}
+
+		[Fact]
+		public void FileNewOpensTheNewPageOnceTheSaveThatItsPromptStartedIsDone()
+		{
+			// A page opened from a file is saved there without a dialog.
+			string strFileName = Path.Combine(Path.GetTempPath(), "Issue24_saved.cipx");
+			MainFormHarness.Run((objService, objForm) =>
+			{
+				ToolStripItem objStatus = MainFormHarness.GetField<ToolStripItem>(objForm, "lblSelectedItems");
+				objService.ApplyChanges(strFileName);
+				typeof(MainForm).GetMethod("OpenFileInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objForm, new object[] { strFileName });
+
+				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_Insert_Tiles").PerformClick();
+				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_File_New").PerformClick();
+				Assert.Equal("0 of 0 items selected", objStatus.Text);
+			}, objOpen => objOpen.DialogResult = objOpen.Text == "Save Changes" ? DialogResult.Yes : DialogResult.No);
+			File.Delete(strFileName);
 		}
 	}
 }
