@@ -18,16 +18,10 @@ namespace Privivan.Diagram.Shapes
         public ShapeConnectionPointChangedEventArgs(EConnectionPointChangedType intChangedType, IConnectionPoint objConnectionPoint, bool bIsHandled = false)
             : base(bIsHandled)
         {
-            // The intChangedType argument is stored so handlers can read it
+            // The intChangedType argument is accepted but not stored, so handlers cannot read it
             // from these arguments.
-            ChangedType = intChangedType;
             ConnectionPoint = objConnectionPoint;
         }
-
-        /// <summary>
-        /// The type of change that happened to the connection point.
-        /// </summary>
-        public EConnectionPointChangedType ChangedType { get; private set; }
 
         /// <summary>
         /// The connection point that was changed.
