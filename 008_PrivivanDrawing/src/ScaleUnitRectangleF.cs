@@ -183,9 +183,9 @@ namespace Privivan.Drawing
 		/// </summary>
 		public override int GetHashCode()
 		{
-			// Equals converts between units and compares the converted floats exactly, so no
-			// field-based value is shared by every pair of equal instances.
-			return 0;
+			// Converting into another unit multiplies each value by a positive ratio, so rectangles
+			// that Equals finds equal share the signs of their values, and those make the hash.
+			return (((X.CompareTo(0f) + 1) * 3 + Y.CompareTo(0f) + 1) * 3 + Width.CompareTo(0f) + 1) * 3 + Height.CompareTo(0f) + 1;
 		}
 
 		/// <summary>

@@ -113,9 +113,9 @@ namespace Privivan.Drawing
 
 		public override int GetHashCode()
 		{
-			// Equals converts between units and compares the converted floats exactly, so no
-			// field-based value is shared by every pair of equal instances.
-			return 0;
+			// Converting into another unit multiplies each value by a positive ratio, so sizes that
+			// Equals finds equal share the signs of their values, and those make the hash.
+			return (Width.CompareTo(0f) + 1) * 3 + Height.CompareTo(0f) + 1;
 		}
 
 		public sealed override bool Equals(object obj)
