@@ -3,9 +3,9 @@ using System.Drawing;
 namespace Privivan.Diagram.Shapes
 {
 	/// <summary>
-	/// SProportionalhape.
+	/// ProportionalShape.
 	/// </summary>
-	public interface ISProportionalhape : 
+	public interface IProportionalShape : 
 		IShape
 	{
 		#region Methods
