@@ -37,31 +37,31 @@ namespace Privivan.Diagram.Shapes
 			}
 			// Both chains run root-first, so popping while the tops match walks down to the
 			// deepest shared container.
-			Stack<IShapeContainer> stack = Privivan.Collections.StackUtility.ToStack(UIElementUtility.GetAncestorsOf<IShapeContainer>(x, true));
-			Stack<IShapeContainer> stack2 = Privivan.Collections.StackUtility.ToStack(UIElementUtility.GetAncestorsOf<IShapeContainer>(y, true));
-			IShapeContainer shapeContainer = null;
-			while (stack.Count > 0 && stack2.Count > 0 && stack.Peek() == stack2.Peek())
+			Stack<IShapeContainer> objXAncestors = Privivan.Collections.StackUtility.ToStack(UIElementUtility.GetAncestorsOf<IShapeContainer>(x, true));
+			Stack<IShapeContainer> objYAncestors = Privivan.Collections.StackUtility.ToStack(UIElementUtility.GetAncestorsOf<IShapeContainer>(y, true));
+			IShapeContainer objSharedContainer = null;
+			while (objXAncestors.Count > 0 && objYAncestors.Count > 0 && objXAncestors.Peek() == objYAncestors.Peek())
 			{
-				shapeContainer = stack.Pop();
-				stack2.Pop();
+				objSharedContainer = objXAncestors.Pop();
+				objYAncestors.Pop();
 			}
-			IUIElement uIElement = ((stack.Count > 0) ? stack.Pop() : null);
-			IUIElement uIElement2 = ((stack2.Count > 0) ? stack2.Pop() : null);
+			IUIElement objXChild = ((objXAncestors.Count > 0) ? objXAncestors.Pop() : null);
+			IUIElement objYChild = ((objYAncestors.Count > 0) ? objYAncestors.Pop() : null);
 			// If x's chain runs out, x is that shared container or an ancestor of y, so it is
 			// painted first.
-			if (uIElement == null)
+			if (objXChild == null)
 			{
 				return ECompareResult.Smallest1;
 			}
-			if (uIElement2 == null)
+			if (objYChild == null)
 			{
 				return ECompareResult.Smallest2;
 			}
 			// Siblings under the shared container are compared by their index in its Shapes list;
 			// a lower index is painted earlier.
-			int item = shapeContainer.Shapes.IndexOf(uIElement);
-			int item2 = shapeContainer.Shapes.IndexOf(uIElement2);
-			return Privivan.Collections.CompareUtility.Compare(item, item2);
+			int intXIndex = objSharedContainer.Shapes.IndexOf(objXChild);
+			int intYIndex = objSharedContainer.Shapes.IndexOf(objYChild);
+			return Privivan.Collections.CompareUtility.Compare(intXIndex, intYIndex);
 		}
 	}
 }
