@@ -61,34 +61,34 @@ namespace Privivan.Diagram.Shapes
 				}
 				ShapeUtility.EnsureValidDropTarget(ref objDropTarget);
 				graphics.PageUnit = GraphicsUnit.Pixel;
-				using (CanvasDataObjectFormatPasteArgs canvasDataObjectFormatPasteArgs = new CanvasDataObjectFormatPasteArgs(objDataObject, objSettings, objFormat, objData, selectedPageView, objDropTarget))
+				using (CanvasDataObjectFormatPasteArgs objPasteArgs = new CanvasDataObjectFormatPasteArgs(objDataObject, objSettings, objFormat, objData, selectedPageView, objDropTarget))
 				{
-					UIManager uIManager = UIManagerUtility.GetRequiredUIManager(selectedPageView);
+					UIManager objUIManager = UIManagerUtility.GetRequiredUIManager(selectedPageView);
 					// Layout, property-grid updates, selection and path finding are suspended for
 					// the whole paste and restored in reverse order, so one undo step covers it
 					// all.
-					using (UITransaction uITransaction = uIManager.CreateTransaction("Paste shapes", EUITransactionOptions.Required))
+					using (UITransaction objTransaction = objUIManager.CreateTransaction("Paste shapes", EUITransactionOptions.Required))
 					{
-						Exception ex = null;
-						bool flag = false;
-						using (UIUndoControlSuspendLayout.Begin(uIManager, objCanvasControl))
+						Exception objException = null;
+						bool bPasted = false;
+						using (UIUndoControlSuspendLayout.Begin(objUIManager, objCanvasControl))
 						{
-							using (UIUndoPropertyGridSuspendValueUpdate.Begin(uIManager, objCanvasControl))
+							using (UIUndoPropertyGridSuspendValueUpdate.Begin(objUIManager, objCanvasControl))
 							{
-								using (UIUndoSelectedShapes.Begin((IServiceProvider)uIManager, selectedPageView))
+								using (UIUndoSelectedShapes.Begin((IServiceProvider)objUIManager, selectedPageView))
 								{
-									using (PathFinder.Suspend(uITransaction, objDropTarget))
+									using (PathFinder.Suspend(objTransaction, objDropTarget))
 									{
 										// The selection is cleared first, so the handler can
 										// select exactly the shapes it adds.
 										selectedPageView.SelectedShapes.Clear();
 										try
 										{
-											flag = PasteData(canvasDataObjectFormatPasteArgs);
+											bPasted = PasteData(objPasteArgs);
 										}
-										catch (Exception ex2)
+										catch (Exception objCaughtException)
 										{
-											ex = ex2;
+											objException = objCaughtException;
 										}
 									}
 								}
@@ -97,13 +97,13 @@ namespace Privivan.Diagram.Shapes
 						// The exception is rethrown only after the suspend scopes have closed. Any
 						// failure cancels the transaction; otherwise it is applied with the
 						// handler's result.
-						if (ex != null)
+						if (objException != null)
 						{
-							uITransaction.Cancel();
-							throw ExceptionUtility.PreserveStackTrace(ex);
+							objTransaction.Cancel();
+							throw ExceptionUtility.PreserveStackTrace(objException);
 						}
-						uITransaction.Apply(flag);
-						return flag;
+						objTransaction.Apply(bPasted);
+						return bPasted;
 					}
 				}
 			}
