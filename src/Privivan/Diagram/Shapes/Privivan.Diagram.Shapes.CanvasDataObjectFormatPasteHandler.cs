@@ -18,7 +18,7 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		protected CanvasDataObjectFormatPasteHandler(DataObjectFormat objFormat)
-			: this((IList<DataObjectFormat>)new DataObjectFormat[1] { objFormat })
+			: this(new DataObjectFormat[1] { objFormat })
 		{
 		}
 
@@ -75,7 +75,7 @@ namespace Privivan.Diagram.Shapes
 						{
 							using (UIUndoPropertyGridSuspendValueUpdate.Begin(objUIManager, objCanvasControl))
 							{
-								using (UIUndoSelectedShapes.Begin((IServiceProvider)objUIManager, selectedPageView))
+								using (UIUndoSelectedShapes.Begin(objUIManager, selectedPageView))
 								{
 									using (PathFinder.Suspend(objTransaction, objDropTarget))
 									{

@@ -29,12 +29,12 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		public ImageStreamDataObjectFormatPasteHandler(DataObjectFormat objFormat, ImageDataObjectFormatPasteHandler.GetLayerCallback objLayerCallback, ImageDataObjectFormatPasteHandler.AddCreateImageShapeCallback objCreateCallback, ImageDataObjectFormatPasteHandler.AddLoadImageShapeCallback objLoadCallback)
-			: this((IList<DataObjectFormat>)new DataObjectFormat[1] { objFormat }, objLayerCallback, objCreateCallback, objLoadCallback)
+			: this(new DataObjectFormat[1] { objFormat }, objLayerCallback, objCreateCallback, objLoadCallback)
 		{
 		}
 
 		public ImageStreamDataObjectFormatPasteHandler(ImageDataObjectFormatPasteHandler.GetLayerCallback objLayerCallback, ImageDataObjectFormatPasteHandler.AddCreateImageShapeCallback objCreateCallback, ImageDataObjectFormatPasteHandler.AddLoadImageShapeCallback objLoadCallback)
-			: this((IList<DataObjectFormat>)DataObjectFormat.FileStreamFormats, objLayerCallback, objCreateCallback, objLoadCallback)
+			: this(DataObjectFormat.FileStreamFormats, objLayerCallback, objCreateCallback, objLoadCallback)
 		{
 		}
 

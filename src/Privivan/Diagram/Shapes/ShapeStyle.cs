@@ -39,7 +39,7 @@ namespace Privivan.Diagram.Shapes
 			{
 				// The owner passed in through the constructor is an IShape, so this cast holds for
 				// styles built with an owner; otherwise it is null.
-				return ((IShape)(object)(base.Owner));
+				return ((IShape)(base.Owner));
 			}
 		}
 
