@@ -46,10 +46,8 @@ namespace Privivan.Diagram.Shapes
 				{
 					maxImageSize = new SizeF(16383f, 16383f);
 				}
-				BitmapDataObjectFormatArgs bitmapDataObjectFormatArgs = e;
-				CanvasPage page = canvasPageDragData.Page;
 				SizeF imageMaxSize = canvasPageDragData.ImageMaxSize;
-				bitmapDataObjectFormatArgs.Bitmap = CanvasPageUtility.ExportTo<Bitmap>(page, SizeUtility.MinF(ref imageMaxSize, ref maxImageSize), canvasPageDragData.CanvasControl.Font, e.BackColor, canvasPageDragData.PaintOptions, canvasPageDragData.BoundsScope, (SizeF szImageSize) => BitmapFactory.CreateBitmap(ref szImageSize, e.PixelFormat));
+				e.Bitmap = CanvasPageUtility.ExportTo<Bitmap>(canvasPageDragData.Page, SizeUtility.MinF(ref imageMaxSize, ref maxImageSize), canvasPageDragData.CanvasControl.Font, e.BackColor, canvasPageDragData.PaintOptions, canvasPageDragData.BoundsScope, (SizeF szImageSize) => BitmapFactory.CreateBitmap(ref szImageSize, e.PixelFormat));
 				// The bitmap is created here and belongs to the receiver, which must dispose it.
 				e.ShouldDispose = true;
 				return true;

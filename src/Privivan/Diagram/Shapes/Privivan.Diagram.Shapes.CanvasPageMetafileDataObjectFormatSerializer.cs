@@ -34,9 +34,8 @@ namespace Privivan.Diagram.Shapes
 				// Every metafile is capped at 8191 pixels per side, or less if the drag data asks
 				// for less, and gets a transparent background.
 				SizeF maxImageSize = new SizeF(8191f, 8191f);
-				CanvasPage page = canvasPageDragData.Page;
 				SizeF imageMaxSize = canvasPageDragData.ImageMaxSize;
-				e.Metafile = CanvasPageUtility.ExportTo<Metafile>(page, SizeUtility.MinF(ref imageMaxSize, ref maxImageSize), canvasPageDragData.CanvasControl.Font, Color.Transparent, canvasPageDragData.PaintOptions, canvasPageDragData.BoundsScope, (SizeF szImageSize) => MetafileFactory.CreateMetafile(szImageSize, EScaleUnit.Pixel, MetafileFrameUnit.Pixel, EmfType.EmfPlusDual, null));
+				e.Metafile = CanvasPageUtility.ExportTo<Metafile>(canvasPageDragData.Page, SizeUtility.MinF(ref imageMaxSize, ref maxImageSize), canvasPageDragData.CanvasControl.Font, Color.Transparent, canvasPageDragData.PaintOptions, canvasPageDragData.BoundsScope, (SizeF szImageSize) => MetafileFactory.CreateMetafile(szImageSize, EScaleUnit.Pixel, MetafileFrameUnit.Pixel, EmfType.EmfPlusDual, null));
 				e.ShouldDispose = true;
 				return true;
 			}

@@ -60,8 +60,7 @@ namespace Privivan.Diagram.Shapes
 		{
 			try
 			{
-				Image image = ImageUtility.FromStream(objStream);
-				objOutData = image;
+				objOutData = ImageUtility.FromStream(objStream);
 				return true;
 			}
 			catch (Exception innerException)
