@@ -33,18 +33,18 @@ namespace Privivan.Diagram.Shapes
 				string format = e.Format;
 				// The default cap is 8191 pixels per side, raised to 16383 for PNG, JFIF and Tiff.
 				// The drag data's own maximum is applied only if it is smaller.
-				SizeF maxImageSize = new SizeF(8191f, 8191f);
+				SizeF maxImageSize = new SizeF(BitmapFactory.BmpMaxWidth, BitmapFactory.BmpMaxHeight);
 				if (DataObjectFormatSerializer.IsFormatEqual("PNG", format))
 				{
-					maxImageSize = new SizeF(16383f, 16383f);
+					maxImageSize = new SizeF(BitmapFactory.PngMaxWidth, BitmapFactory.PngMaxHeight);
 				}
 				if (DataObjectFormatSerializer.IsFormatEqual("JFIF", format))
 				{
-					maxImageSize = new SizeF(16383f, 16383f);
+					maxImageSize = new SizeF(BitmapFactory.JpegMaxWidth, BitmapFactory.JpegMaxHeight);
 				}
 				if (DataObjectFormatSerializer.IsFormatEqual("Tiff", format))
 				{
-					maxImageSize = new SizeF(16383f, 16383f);
+					maxImageSize = new SizeF(BitmapFactory.TiffMaxWidth, BitmapFactory.TiffMaxHeight);
 				}
 				SizeF imageMaxSize = canvasPageDragData.ImageMaxSize;
 				e.Bitmap = CanvasPageUtility.ExportTo<Bitmap>(canvasPageDragData.Page, SizeUtility.MinF(ref imageMaxSize, ref maxImageSize), canvasPageDragData.CanvasControl.Font, e.BackColor, canvasPageDragData.PaintOptions, canvasPageDragData.BoundsScope, (SizeF szImageSize) => BitmapFactory.CreateBitmap(ref szImageSize, e.PixelFormat));

@@ -33,10 +33,10 @@ namespace Privivan.Diagram.Shapes
                 string strFormat = e.Format;
                 // PNG, JFIF and TIFF get a 16383 pixel cap per side; all other bitmap formats keep
                 // 8191.
-                SizeF szMaximumImageSize = new SizeF(8191F, 8191F);
-                if (DataObjectFormatSerializer.IsFormatEqual("PNG", strFormat)) szMaximumImageSize = new SizeF(16383F, 16383F);
-                if (DataObjectFormatSerializer.IsFormatEqual("JFIF", strFormat)) szMaximumImageSize = new SizeF(16383F, 16383F);
-                if (DataObjectFormatSerializer.IsFormatEqual("Tiff", strFormat)) szMaximumImageSize = new SizeF(16383F, 16383F);
+                SizeF szMaximumImageSize = new SizeF(BitmapFactory.BmpMaxWidth, BitmapFactory.BmpMaxHeight);
+                if (DataObjectFormatSerializer.IsFormatEqual("PNG", strFormat)) szMaximumImageSize = new SizeF(BitmapFactory.PngMaxWidth, BitmapFactory.PngMaxHeight);
+                if (DataObjectFormatSerializer.IsFormatEqual("JFIF", strFormat)) szMaximumImageSize = new SizeF(BitmapFactory.JpegMaxWidth, BitmapFactory.JpegMaxHeight);
+                if (DataObjectFormatSerializer.IsFormatEqual("Tiff", strFormat)) szMaximumImageSize = new SizeF(BitmapFactory.TiffMaxWidth, BitmapFactory.TiffMaxHeight);
                 e.Bitmap = ShapeUtility.ExportTo<IShape, Bitmap>(arrShapes, szMaximumImageSize, objData.CanvasControl.Font, e.BackColor, objData.PaintOptions, szImageSize => BitmapFactory.CreateBitmap(szImageSize, e.PixelFormat));
                 // The bitmap is made fresh here, so the caller is told to dispose it after use.
                 e.ShouldDispose = true;
