@@ -133,7 +133,7 @@ namespace Privivan.Diagram.Forms
                 Color clrNew = this.NewColor;
                 Color clrOld = this.OldColor;
                 bool bShowOldColor = this.ShowOldColor;
-                System.Drawing.Drawing2D.SmoothingMode ushOldSmoothingMode = clsGraphics.SmoothingMode;
+                System.Drawing.Drawing2D.SmoothingMode enumOldSmoothingMode = clsGraphics.SmoothingMode;
 
                 // Smoothing is switched off so the rectangle edges and the one-pixel divider land
                 // on whole pixels. The caller's mode is put back after drawing.
@@ -183,7 +183,7 @@ namespace Privivan.Diagram.Forms
                     }
                 }
 
-                clsGraphics.SmoothingMode = ushOldSmoothingMode;
+                clsGraphics.SmoothingMode = enumOldSmoothingMode;
             }
 
             base.OnPaint(e);

@@ -46,10 +46,10 @@ namespace Privivan.Diagram.Shapes
                 {
                     // The previous smoothing mode is restored so the grid's own drawing is
                     // unchanged.
-                    System.Drawing.Drawing2D.SmoothingMode blnOldSmoothingMode = graphics.SmoothingMode;
+                    System.Drawing.Drawing2D.SmoothingMode enumOldSmoothingMode = graphics.SmoothingMode;
                     graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                     graphics.DrawPath(Pens.Black, shape);
-                    graphics.SmoothingMode = blnOldSmoothingMode;
+                    graphics.SmoothingMode = enumOldSmoothingMode;
                 }
             }
         }

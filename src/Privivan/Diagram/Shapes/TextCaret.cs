@@ -271,13 +271,13 @@ namespace Privivan.Diagram.Shapes
                 var rect = Bounds;
                 if (rect.Width > 0 && rect.Height > 0)
                 {
-                    SmoothingMode blnOldSmoothingMode = objGraphics.SmoothingMode;
+                    SmoothingMode enumOldSmoothingMode = objGraphics.SmoothingMode;
 
                     // Smoothing is turned off so the filled bar has hard edges, and the old mode
                     // is restored afterwards.
                     objGraphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
                     objGraphics.FillRectangle(Brushes.Black, rect);
-                    objGraphics.SmoothingMode = blnOldSmoothingMode;
+                    objGraphics.SmoothingMode = enumOldSmoothingMode;
                 }
 
             }
