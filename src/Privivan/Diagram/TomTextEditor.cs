@@ -827,8 +827,6 @@ namespace Privivan.Diagram
             int intOriginalChars = intCharacters;
             intCharacters    = Math.Max(0, Math.Min(intCharacters, intLength - intStartOffset));
 
-            bool b = intCharacters == intLength;
-
             TomDisplayParagraph firstParagraph = objStartCursor.Paragraph;
 
             if(!bForce && intCharacters <= 0)
@@ -894,10 +892,10 @@ namespace Privivan.Diagram
 
                     intCharacters -= character;
 
-                    string temp = run.Paragraph.Text;
+                    string strParagraphText = run.Paragraph.Text;
 
-                    string strStart = temp.Substring(0, run.CharOffset + startCursor.RunCharOffset);
-                    string strEnd   = temp.Substring(run.CharOffset + startCursor.RunCharOffset + character);
+                    string strStart = strParagraphText.Substring(0, run.CharOffset + startCursor.RunCharOffset);
+                    string strEnd   = strParagraphText.Substring(run.CharOffset + startCursor.RunCharOffset + character);
 
                     run.Paragraph.Text = strStart + strEnd;
                     run.CharLength -= character;
@@ -946,25 +944,25 @@ namespace Privivan.Diagram
 
                     // The next run is found before an emptied run is removed, so the offset shift
                     // still starts at the right run.
-                    TomDisplayRun next1 = run.FindNextRunInParagraph();
+                    TomDisplayRun objNextRun = run.FindNextRunInParagraph();
 
                     if(run.CharLength <= 0)
                     {
                         run.Paragraph.Runs.Remove(run);
                     }
 
-                    if(next1 != null)
+                    if(objNextRun != null)
                     {
                         // Shifts the next run, the runs after it, and later paragraphs. Without a
                         // next run, only later paragraphs shift.
-                        PropagateCharOffset(next1, -character);
+                        PropagateCharOffset(objNextRun, -character);
                     }
                     else
                     {
-                        TomDisplayParagraph next2 = Paragraphs.FindNext(run.Paragraph);
-                        if(next2 != null)
+                        TomDisplayParagraph objNextParagraph = Paragraphs.FindNext(run.Paragraph);
+                        if(objNextParagraph != null)
                         {
-                            PropagateCharOffset(next2, -character);
+                            PropagateCharOffset(objNextParagraph, -character);
                         }
                     }
                 }
