@@ -12,7 +12,7 @@ namespace Privivan.Diagram.Design {
 
 		public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext objContext, System.Globalization.CultureInfo objCulture, object value, System.Type objDestinationType) {
 			if (typeof(string).Equals(objDestinationType) && value is float) {
-				float value2 = (float)value;
+				float fltValue = (float)value;
 				System.IServiceProvider objServiceProvider = Privivan.Reflection.TypeDescriptorContextUtility.GetRequiredUIServiceProvider(objContext);
 				System.Globalization.CultureInfo localizationCulture = Privivan.Globalization.CultureManagerUtility.GetRequiredCulture(objServiceProvider, objCulture);
 
@@ -23,7 +23,7 @@ namespace Privivan.Diagram.Design {
 					// Converts from the system unit to the display unit. "0.##" asks for at most
 					// two decimals.
 					return Privivan.Drawing.ScaleUnitUtility.ToString(
-						value2, localizationCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Privivan.Drawing.EMeasurementType.Normal);
+						fltValue, localizationCulture, objScaleUnitManager.SystemUnit, objScaleUnitManager.DisplayUnit, "0.##", Privivan.Drawing.EMeasurementType.Normal);
 				}
 			}
 			return base.ConvertTo(objContext, objCulture, value, objDestinationType);
@@ -45,14 +45,14 @@ namespace Privivan.Diagram.Design {
 					System.Globalization.CultureInfo localizationCulture = Privivan.Globalization.CultureManagerUtility.GetRequiredCulture(objServiceProvider, objCulture);
 
 					Privivan.Drawing.IScaleUnitManager objScaleUnitManager;
-					float tempFloat; Privivan.Drawing.EScaleUnit tempUnit; Privivan.Drawing.EMeasurementType enumMeasurementType;
+					float fltValue; Privivan.Drawing.EScaleUnit enumUnit; Privivan.Drawing.EMeasurementType enumMeasurementType;
 					if (Privivan.Drawing.ScaleUnitManagerUtility.TryGetScaleUnitManager(objServiceProvider, out objScaleUnitManager)
-						&& Privivan.Drawing.ScaleUnitUtility.TryParse(localizationCulture, strValue, objScaleUnitManager.DisplayUnit, out tempFloat, out tempUnit, out enumMeasurementType)) {
+						&& Privivan.Drawing.ScaleUnitUtility.TryParse(localizationCulture, strValue, objScaleUnitManager.DisplayUnit, out fltValue, out enumUnit, out enumMeasurementType)) {
 
 						// Check the unit that came with the typed value, with the display unit as
 						// the fallback, before converting into the system unit used for storage.
-						objScaleUnitManager.EnsureValidUnit(ref tempUnit, objScaleUnitManager.DisplayUnit);
-						return Privivan.Drawing.ScaleUnitUtility.Convert(tempFloat, tempUnit, objScaleUnitManager.SystemUnit, null);
+						objScaleUnitManager.EnsureValidUnit(ref enumUnit, objScaleUnitManager.DisplayUnit);
+						return Privivan.Drawing.ScaleUnitUtility.Convert(fltValue, enumUnit, objScaleUnitManager.SystemUnit, null);
 					}
 				}
 				// Empty or whitespace-only text becomes zero. So does text that cannot be parsed,

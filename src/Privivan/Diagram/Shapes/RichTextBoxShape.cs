@@ -350,7 +350,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
                 CharOffset = nCharacterOffset,
                 HorizontalAlignment = StringAlignment.Near
             };
-            TomTextStyle? textStyle2 = null;
+            TomTextStyle? objLastTextStyle = null;
             for (int j = 0; j < 4; j++)
             {
                 // The index i * 6 + j wraps separately over each table. For example, i = 1 and j =
@@ -373,13 +373,13 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
                 paragraph.Runs.Add(run);
                 nCharacterOffset += run.CharLength;
                 // Remembers the last run's style so the end-of-paragraph run can reuse it.
-                textStyle2 = textStyle;
+                objLastTextStyle = textStyle;
             }
             paragraph.Text += "\r";
             nCharacterOffset += "\r".Length;
             paragraph.Runs.Add(new TomDisplayTextRun(paragraph)
             {
-                Style = textStyle2,
+                Style = objLastTextStyle,
                 Attributes = ETomDisplayRunAttributes.EndParagraph,
                 CharOffset = paragraph.Text.Length - 1,
                 CharLength = 1
