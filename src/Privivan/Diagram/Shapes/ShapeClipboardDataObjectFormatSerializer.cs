@@ -40,21 +40,21 @@ namespace Privivan.Diagram.Shapes
 				{
 					using (MemoryStream objMemoryStream = new MemoryStream())
 					{
-						using (DataObjectFormatSerializerStreamWriteArgs arg = new DataObjectFormatSerializerStreamWriteArgs(objDataObject, objStore, strFormat, intIndex, objInOutData, false, objMemoryStream))
+						using (DataObjectFormatSerializerStreamWriteArgs objWriteArgs = new DataObjectFormatSerializerStreamWriteArgs(objDataObject, objStore, strFormat, intIndex, objInOutData, false, objMemoryStream))
 						{
-							if (TryWriteDataToStream(arg))
+							if (TryWriteDataToStream(objWriteArgs))
 							{
 								// The write leaves the stream at its end, so it is rewound before
 								// the same stream is read back.
 								objMemoryStream.Position = 0;
-								using (DataObjectFormatSerializerStreamReadArgs arg2 = new DataObjectFormatSerializerStreamReadArgs(objDataObject, objStore, strFormat, intIndex, arg.Stream))
+								using (DataObjectFormatSerializerStreamReadArgs objReadArgs = new DataObjectFormatSerializerStreamReadArgs(objDataObject, objStore, strFormat, intIndex, objWriteArgs.Stream))
 								{
-									if (TryReadDataFromStream(arg2))
+									if (TryReadDataFromStream(objReadArgs))
 									{
 										// The caller's object is replaced by the deserialized
 										// document, so it gets the read form rather than the drag
 										// data.
-										objInOutData = arg2.Data;
+										objInOutData = objReadArgs.Data;
 										return;
 									}
 									else
