@@ -42,8 +42,8 @@ namespace Privivan.Diagram.Shapes
 				// it is the single selected shape, or else the handler's layer.
 				if ((objSettings.Fields & EDataObjectFormatPasteSettingsFields.MouseLocation) == EDataObjectFormatPasteSettingsFields.MouseLocation)
 				{
-					PointF ptObj = objSettings.MouseLocation;
-					if (!selectedPageView.TryGetDropTarget(graphics, in ptObj, out objDropTarget))
+					PointF pntMouseLocation = objSettings.MouseLocation;
+					if (!selectedPageView.TryGetDropTarget(graphics, in pntMouseLocation, out objDropTarget))
 					{
 						objDropTarget = GetPageLayer(selectedPageView);
 					}
