@@ -940,8 +940,6 @@ namespace Privivan.Diagram
 		public bool HasPaperMargins
 		{ get
 			{
-				PaddingF objPaperMargins = m_objPaperMargins;
-				_ = objPaperMargins;
 				return true;
 			}
 		}
