@@ -135,10 +135,10 @@ namespace Privivan.Diagram
                 for (int i = 0; i < m_objRows.Count; i++)
                 {
                     var row = m_objRows[i];
-                    var s = row.Size;
-                    fltHeight += s.Height;
-                    if (fltWidth < s.Width)
-                        fltWidth = s.Width;
+                    var szRowSize = row.Size;
+                    fltHeight += szRowSize.Height;
+                    if (fltWidth < szRowSize.Width)
+                        fltWidth = szRowSize.Width;
                 }
                 this.Size = new SizeF(fltWidth, fltHeight);
             }

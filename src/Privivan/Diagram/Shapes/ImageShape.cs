@@ -107,12 +107,12 @@ namespace Privivan.Diagram.Shapes
 		{
 			var objUIManager = objPageView.GetRequiredUIManager();
 			CanvasControl objControl = (CanvasControl)objPageView.CanvasControl;
-			using (var f = new ImageCorrectionsDialog())
+			using (var objDialog = new ImageCorrectionsDialog())
 			{
-				f.ImageShape = this;
+				objDialog.ImageShape = this;
 				using (var objTransaction = objUIManager.CreateTransaction("Image Corrections"))
 				{
-					var eResult = f.ShowDialog(objControl);
+					var eResult = objDialog.ShowDialog(objControl);
 					// The transaction is applied with the dialog result, so a cancelled dialog can
 					// roll back the corrections made on the shape.
 					objTransaction.Apply(eResult == System.Windows.Forms.DialogResult.OK);

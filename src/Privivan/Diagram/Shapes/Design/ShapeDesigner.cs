@@ -1173,12 +1173,12 @@ namespace Privivan.Diagram.Shapes.Design
 
 		public SizeF GetHandleSizeFDefault(ShapePageView objPageView, Graphics objGraphics)
 		{
-			float v = objPageView.GetZoomedScaleUnitsFrom(
+			float fltHandleSize = objPageView.GetZoomedScaleUnitsFrom(
 				EScaleUnit.Pixel,
 				DragHandleSizeInPixels,
 				new GraphicsDpiProvider(objGraphics)
 				);
-			return new SizeF(v, v);
+			return new SizeF(fltHandleSize, fltHandleSize);
 		}
 
 		#endregion
@@ -1265,12 +1265,12 @@ namespace Privivan.Diagram.Shapes.Design
 			if (objHandle == RotationHandle)
 			{
 				var pntRotationLocation = rcBounds.GetTopCenter();
-                float t = ScaleUnitUtility.Convert(RotateHandleOffsetInPixels, EScaleUnit.Pixel, objPageView.Page.Unit, new GraphicsDpiProvider(objGraphics));
+                float fltRotateHandleOffset = ScaleUnitUtility.Convert(RotateHandleOffsetInPixels, EScaleUnit.Pixel, objPageView.Page.Unit, new GraphicsDpiProvider(objGraphics));
                 // remove zoom from handle location
-				t /= objPageView.CanvasControl.ZoomFactor; 
+				fltRotateHandleOffset /= objPageView.CanvasControl.ZoomFactor; 
                 // Shapes with a negative height have the handle placed below instead of above, so
                 // it stays on the visual top side.
-                pntRotationLocation.Y = pntRotationLocation.Y - t * Math.Sign(rcBounds.Height);
+                pntRotationLocation.Y = pntRotationLocation.Y - fltRotateHandleOffset * Math.Sign(rcBounds.Height);
 				return pntRotationLocation;
 			}
 			throw new ArgumentOutOfRangeException("objHandle");
