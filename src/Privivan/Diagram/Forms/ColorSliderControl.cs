@@ -382,7 +382,7 @@ namespace Privivan.Diagram.Forms
 			{
 				// With Height 91, row 0 gives 255, row 91 gives 0, and row 45 gives 255 -
 				// round(126.1) = 129.
-				int intRed = 255 - (int)Math.Round((float)255f * ((float)y / intWinHeight));
+				int intRed = 255 - (int)Math.Round(255f * ((float)y / intWinHeight));
 				using (Pen objPen = new Pen(Color.FromArgb(intRed, objColor.G, objColor.B)))
 				{
 					objGraphics.DrawLine(objPen, new Point(ARROW_COLUMN_WIDTH, y), new Point(intWinWidth - ARROW_COLUMN_WIDTH - 1, y));
@@ -398,7 +398,7 @@ namespace Privivan.Diagram.Forms
 
 			for (int y = 0; y <= intWinHeight; y++)
 			{
-				int intGreen = 255 - (int)Math.Round((float)255f * ((float)y / intWinHeight));
+				int intGreen = 255 - (int)Math.Round(255f * ((float)y / intWinHeight));
 				using (Pen objPen = new Pen(Color.FromArgb(objColor.R, intGreen, objColor.B)))
 				{
 					objGraphics.DrawLine(objPen, new Point(ARROW_COLUMN_WIDTH, y), new Point(intWinWidth - ARROW_COLUMN_WIDTH - 1, y));
@@ -414,7 +414,7 @@ namespace Privivan.Diagram.Forms
 
 			for (int y = 0; y <= intWinHeight; y++)
 			{
-				int intBlue = 255 - (int)Math.Round((float)255f * ((float)y / intWinHeight));
+				int intBlue = 255 - (int)Math.Round(255f * ((float)y / intWinHeight));
 				using (Pen objPen = new Pen(Color.FromArgb(objColor.R, objColor.G, intBlue)))
 				{
 					objGraphics.DrawLine(objPen, new Point(ARROW_COLUMN_WIDTH, y), new Point(intWinWidth - ARROW_COLUMN_WIDTH - 1, y));
@@ -498,17 +498,17 @@ namespace Privivan.Diagram.Forms
 				}
 				case EColorSelectorDrawStyle.Red:
 				{
-					int intRed = 255 - (int)Math.Round((float)255f * ((float)intLocationY / intWinHeight));
+					int intRed = 255 - (int)Math.Round(255f * ((float)intLocationY / intWinHeight));
 					return ColorUtility.ToHsl(Color.FromArgb(intRed, this.RgbColor.G, this.RgbColor.B));
 				}
 				case EColorSelectorDrawStyle.Green:
 				{
-					int intGreen = 255 - (int)Math.Round((float)255f * ((float)intLocationY / intWinHeight));
+					int intGreen = 255 - (int)Math.Round(255f * ((float)intLocationY / intWinHeight));
 					return ColorUtility.ToHsl(Color.FromArgb(this.RgbColor.R, intGreen, this.RgbColor.B));
 				}
 				case EColorSelectorDrawStyle.Blue:
 				{
-					int intBlue = 255 - (int)Math.Round((float)255f * ((float)intLocationY / intWinHeight));
+					int intBlue = 255 - (int)Math.Round(255f * ((float)intLocationY / intWinHeight));
 					return ColorUtility.ToHsl(Color.FromArgb(this.RgbColor.R, this.RgbColor.G, intBlue));
 				}
 			}

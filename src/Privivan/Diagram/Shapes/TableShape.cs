@@ -315,7 +315,7 @@ namespace Privivan.Diagram.Shapes
 								// Setting Size through TypeDescriptor goes through the property
 								// descriptor instead of a direct assignment.
 								TypeDescriptor.GetProperties(objColumn)["Size"].SetValue(
-									objColumn, (float)fltPageWidth);
+									objColumn, fltPageWidth);
 
 								// The cells are re-laid out so the new size is applied to their
 								// bounds.
@@ -349,7 +349,7 @@ namespace Privivan.Diagram.Shapes
 									pntShapeLocation.Y - rcRowBounds.Top, fltMinimumHeight);
 
 								TypeDescriptor.GetProperties(objRow)["Size"].SetValue(
-									objRow, (float)fltPageHeight);
+									objRow, fltPageHeight);
 
 								this.PerformLayout();
 
