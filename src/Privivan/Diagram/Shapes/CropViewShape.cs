@@ -456,7 +456,7 @@ namespace Privivan.Diagram.Shapes
 				ICropViewShape objCropViewShape;
 
 				objGraphics = e.Graphics;
-				objPage = (ShapePage)e.PageView.Page;
+				objPage = e.PageView.Page;
 
 				objImageShape = objCropImageShape.SourceImageShape;
 

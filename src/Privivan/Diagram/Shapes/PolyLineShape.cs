@@ -85,7 +85,7 @@ namespace Privivan.Diagram.Shapes
 			{
 				// Valid only while CreateGeometryInstance returns a PolyLineGeometry2D.
 				// PolygonShape narrows this further.
-				return (PolyLineGeometry2D)(ElementGeometry2D)base.Geometry;
+				return (PolyLineGeometry2D)base.Geometry;
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace Privivan.Diagram.Shapes
 				{
 					OnPropertyChanging("Brush", ECanvasElementChangeOptions.Undoable, ECanvasElementChangeType.Properties); 
 					// The previous brush is not disposed by this setter.
-					m_objBrush = (Brush2D)value;
+					m_objBrush = value;
 					OnPropertyChanged("Brush", ECanvasElementChangeOptions.UndoableRedone, ECanvasElementChangeType.Properties); 
 				}
 			}

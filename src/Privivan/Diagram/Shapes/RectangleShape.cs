@@ -57,7 +57,7 @@ namespace Privivan.Diagram.Shapes
 					OnPropertyChanging("Border", ECanvasElementChangeOptions.UndoableRedone, ECanvasElementChangeType.Properties); 
 					// The border is stored on the geometry. Layout runs before Changed so
 					// listeners see the new layout.
-					Geometry.Border = (RectangleBorder2D)value;
+					Geometry.Border = value;
 					PerformLayout();
 					OnPropertyChanged("Border", ECanvasElementChangeOptions.UndoableRedone, ECanvasElementChangeType.Properties); 
 				}

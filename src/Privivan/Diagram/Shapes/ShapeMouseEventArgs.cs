@@ -89,7 +89,7 @@ namespace Privivan.Diagram.Shapes
             {
                 // Throws InvalidCastException if the event was raised for a view that is not a
                 // ShapePageView.
-                return (ShapePageView)(CanvasPageView)base.PageView;
+                return (ShapePageView)base.PageView;
             }
         }
     }

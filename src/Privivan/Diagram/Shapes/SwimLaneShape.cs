@@ -204,7 +204,7 @@ namespace Privivan.Diagram.Shapes
 		/// </summary>
 		protected new RectangleGeometry2D Geometry
 		{
-			get { return (RectangleGeometry2D)base.Geometry; }
+			get { return base.Geometry; }
 		}
 
 

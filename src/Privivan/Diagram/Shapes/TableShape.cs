@@ -1637,7 +1637,7 @@ namespace Privivan.Diagram.Shapes
 		{
 			get
 			{
-				return (RectangleGeometry2D)base.Geometry;
+				return base.Geometry;
 			}
 		}
 

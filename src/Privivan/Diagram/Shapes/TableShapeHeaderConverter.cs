@@ -29,7 +29,7 @@ namespace Privivan.Diagram.Shapes
 
 			// Only a non-null value that casts to TableShapeHeader is shown as its Text; anything
 			// else falls through to the base conversion.
-			if ((value != null) && typeof(string).Equals(destinationType) && ((objHeader = ((TableShapeHeader)UIObjectUtility.DynamicCast<TableShapeHeader>(value))) != null))
+			if ((value != null) && typeof(string).Equals(destinationType) && ((objHeader = UIObjectUtility.DynamicCast<TableShapeHeader>(value)) != null))
 			{
 				return objHeader.Text;
 			}

@@ -105,7 +105,7 @@ namespace Privivan.Diagram.Shapes
             get
             {
                 // The cast holds only while CreateGeometryInstance returns a RectangleGeometry2D.
-                return (Privivan.Drawing.Geometry.RectangleGeometry2D)base.Geometry;
+                return base.Geometry;
             }
         }
 
