@@ -198,7 +198,7 @@ public class CanvasPaperSizeDialog : RendazoForm
 				// the candidate sizes, which are built in that unit.
 				ScaleUnitSizeF objMaximumPaperSize = objMaximumPaperSizeInScaleUnits.ChangeUnit(objContentBoundsInScaleUnits.Unit, objPrinterDeviceContext);
 				ScaleUnitSizeF objMinimumPaperSize = objMinimumPaperSizeInScaleUnits.ChangeUnit(objContentBoundsInScaleUnits.Unit, objPrinterDeviceContext);
-				PaddingF objMarginsTopInScaleUnits = ((ScaleUnitPaddingF)objMarginsInScaleUnits).ConvertTo(objContentBoundsInScaleUnits.Unit, objPrinterDeviceContext);
+				PaddingF objMarginsTopInScaleUnits = objMarginsInScaleUnits.ConvertTo(objContentBoundsInScaleUnits.Unit, objPrinterDeviceContext);
 
 				List<PrinterPaperSizeF> objPaperSizes = objPrinter.PaperSizes.ToList();
 
@@ -247,7 +247,7 @@ public class CanvasPaperSizeDialog : RendazoForm
 							// The paper size is converted to printer pixels and rounded up, so
 							// page counting works in whole device pixels and a fractional edge
 							// never hides a needed extra page.
-							SizeF objPaperSizeInPixels = ((ScaleUnitSizeF)objPaperSize).ConvertTo(EScaleUnit.Pixel, objPrinterDeviceContext);
+							SizeF objPaperSizeInPixels = objPaperSize.ConvertTo(EScaleUnit.Pixel, objPrinterDeviceContext);
 							SizeUtility.CeilingF(ref objPaperSizeInPixels);
 
 							PaperSizeF objPaperSizeInPixels2 = new PaperSizeF(ref objPaperSizeInPixels, EScaleUnit.Pixel, objPaperSize.RawKind);

@@ -156,7 +156,7 @@ namespace Privivan.Diagram.Shapes
 			{
 				if (m_objTextStyle == null)
 				{
-					m_objTextStyle = new ShapeTextStyle((IShape)this);
+					m_objTextStyle = new ShapeTextStyle(this);
 					m_objTextStyle.BeginInit();
 					try
 					{

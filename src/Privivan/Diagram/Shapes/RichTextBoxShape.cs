@@ -229,7 +229,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
             value.Y += clientRect.Y;
             rcInvalidate = value;
         }
-        CanvasElementUtility.Invalidate((ICanvasElement)this, rcInvalidate);
+        CanvasElementUtility.Invalidate(this, rcInvalidate);
     }
 
     /// <summary>
@@ -277,7 +277,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
     /// </summary>
     void ITomTextEditorHost.Focus(CanvasPageView objPageView)
     {
-        VisualElementUtility.Focus((IVisualElement)this, objPageView);
+        VisualElementUtility.Focus(this, objPageView);
     }
 
     /// <summary>
@@ -451,7 +451,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
     {
         if (m_objCultureManager == null)
         {
-            UIManager requiredUIManager = ((IServiceProvider)this).GetRequiredUIManager();
+            UIManager requiredUIManager = this.GetRequiredUIManager();
             m_objCultureManager = requiredUIManager.CultureManager;
             m_objCultureManager.CurrentCultureChanged += CultureManager_CurrentCultureChanged;
         }
@@ -459,7 +459,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
 
     private void CultureManager_CurrentCultureChanged(object? sender, CultureChangedEventArgs e)
     {
-        CanvasElementUtility.Invalidate((ICanvasElement)this);
+        CanvasElementUtility.Invalidate(this);
     }
 
     /// <summary>

@@ -1576,7 +1576,7 @@ namespace Privivan.Diagram.Shapes
 						InitializeDefault(objPage, objColumn, i + 1);
 						objUIManager.InitializeObject(objColumn);
 
-						((IList)objCollection).Add(objColumn);
+						objCollection.Add(objColumn);
 					}
 				}
 
@@ -1588,7 +1588,7 @@ namespace Privivan.Diagram.Shapes
 						InitializeDefault(objPage, objRow, i + 1);
 						objUIManager.InitializeObject(objRow);
 
-						((IList)objCollection).Add(objRow);
+						objCollection.Add(objRow);
 					}
 				}
 
@@ -1668,7 +1668,7 @@ namespace Privivan.Diagram.Shapes
 				// divided by the zoom factor to get back to relative units.
 				if (objDocument.AutoScaleText)
 				{
-					float fltZoomFactor = ((IZoomProvider)objPageView.CanvasControl).ZoomFactor;
+					float fltZoomFactor = objPageView.CanvasControl.ZoomFactor;
 					float fltMidZoomFactor = (1 / fltZoomFactor);
 
 					fltColumnHeader *= fltMidZoomFactor;

@@ -133,7 +133,7 @@ namespace Privivan.Diagram.Shapes.Tools
 		private static void OnShapeMouseDownInternal(ShapePageView objPageView, IShape objShape, CanvasElementMouseEventArgs e)
 		{
 			ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
-			((IVisualElement)objShape).OnMouseDown(objShapeArgs);
+			objShape.OnMouseDown(objShapeArgs);
 			((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseDown(objShapeArgs);
 			e.Handled = objShapeArgs.Handled;
 		}
@@ -309,7 +309,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			objPageView.UpdateHoverItemInternal(objShape, objGraphics);
 			if (objShape != null)
 			{
-				((IVisualElement)objShape).OnMouseMove(e);
+				objShape.OnMouseMove(e);
 				PointF pntShapeLocation = objPageView.Page.PageToElement(objShape, ETransformOptions.None, e.Location);
 				Cursor objCursor = objShape.GetCursor(objPageView, objGraphics, pntShapeLocation);
 				e.Cursor = objCursor ?? (objShape.Locked ? Cursors.Default : Cursors.SizeAll);
@@ -514,7 +514,7 @@ namespace Privivan.Diagram.Shapes.Tools
 				{
 					IShape objShape = HitTestShapeInternal(objPageView, e.Graphics, e.Location);
 					if (objShape != null)
-						((IVisualElement)objShape).OnMouseUp(e);
+						objShape.OnMouseUp(e);
 				}
 			}
 
@@ -560,7 +560,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			if (objShape != null)
 			{
 				ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
-				((IVisualElement)objShape).OnMouseClick(objShapeArgs);
+				objShape.OnMouseClick(objShapeArgs);
 				((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseClick(objShapeArgs);
 				e.Handled = objShapeArgs.Handled;
 			}
@@ -578,7 +578,7 @@ namespace Privivan.Diagram.Shapes.Tools
 			if (objShape != null)
 			{
 				ShapePageMouseEventArgs objShapeArgs = CreateShapeMouseEventArgsInternal(objPageView, objShape, e);
-				((IVisualElement)objShape).OnMouseDoubleClick(objShapeArgs);
+				objShape.OnMouseDoubleClick(objShapeArgs);
 				((ShapeCanvasControl)objPageView.CanvasControl).FireOnShapeMouseDoubleClick(objShapeArgs);
 				e.Handled = objShapeArgs.Handled;
 			}
