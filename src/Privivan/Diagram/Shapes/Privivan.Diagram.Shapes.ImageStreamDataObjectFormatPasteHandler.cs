@@ -29,12 +29,12 @@ namespace Privivan.Diagram.Shapes
 		}
 
 		public ImageStreamDataObjectFormatPasteHandler(DataObjectFormat objFormat, ImageDataObjectFormatPasteHandler.GetLayerCallback objLayerCallback, ImageDataObjectFormatPasteHandler.AddCreateImageShapeCallback objCreateCallback, ImageDataObjectFormatPasteHandler.AddLoadImageShapeCallback objLoadCallback)
-			: this((IList<DataObjectFormat>)new DataObjectFormat[1] { objFormat }, objLayerCallback, objCreateCallback, objLoadCallback)
+			: this(new DataObjectFormat[1] { objFormat }, objLayerCallback, objCreateCallback, objLoadCallback)
 		{
 		}
 
 		public ImageStreamDataObjectFormatPasteHandler(ImageDataObjectFormatPasteHandler.GetLayerCallback objLayerCallback, ImageDataObjectFormatPasteHandler.AddCreateImageShapeCallback objCreateCallback, ImageDataObjectFormatPasteHandler.AddLoadImageShapeCallback objLoadCallback)
-			: this((IList<DataObjectFormat>)DataObjectFormat.FileStreamFormats, objLayerCallback, objCreateCallback, objLoadCallback)
+			: this(DataObjectFormat.FileStreamFormats, objLayerCallback, objCreateCallback, objLoadCallback)
 		{
 		}
 
@@ -60,8 +60,7 @@ namespace Privivan.Diagram.Shapes
 		{
 			try
 			{
-				Image image = ImageUtility.FromStream(objStream);
-				objOutData = image;
+				objOutData = ImageUtility.FromStream(objStream);
 				return true;
 			}
 			catch (Exception innerException)

@@ -229,7 +229,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
             value.Y += clientRect.Y;
             rcInvalidate = value;
         }
-        CanvasElementUtility.Invalidate((ICanvasElement)this, rcInvalidate);
+        CanvasElementUtility.Invalidate(this, rcInvalidate);
     }
 
     /// <summary>
@@ -277,7 +277,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
     /// </summary>
     void ITomTextEditorHost.Focus(CanvasPageView objPageView)
     {
-        VisualElementUtility.Focus((IVisualElement)this, objPageView);
+        VisualElementUtility.Focus(this, objPageView);
     }
 
     /// <summary>
@@ -350,7 +350,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
                 CharOffset = nCharacterOffset,
                 HorizontalAlignment = StringAlignment.Near
             };
-            TomTextStyle? textStyle2 = null;
+            TomTextStyle? objLastTextStyle = null;
             for (int j = 0; j < 4; j++)
             {
                 // The index i * 6 + j wraps separately over each table. For example, i = 1 and j =
@@ -373,13 +373,13 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
                 paragraph.Runs.Add(run);
                 nCharacterOffset += run.CharLength;
                 // Remembers the last run's style so the end-of-paragraph run can reuse it.
-                textStyle2 = textStyle;
+                objLastTextStyle = textStyle;
             }
             paragraph.Text += "\r";
             nCharacterOffset += "\r".Length;
             paragraph.Runs.Add(new TomDisplayTextRun(paragraph)
             {
-                Style = textStyle2,
+                Style = objLastTextStyle,
                 Attributes = ETomDisplayRunAttributes.EndParagraph,
                 CharOffset = paragraph.Text.Length - 1,
                 CharLength = 1
@@ -451,7 +451,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
     {
         if (m_objCultureManager == null)
         {
-            UIManager requiredUIManager = ((IServiceProvider)this).GetRequiredUIManager();
+            UIManager requiredUIManager = this.GetRequiredUIManager();
             m_objCultureManager = requiredUIManager.CultureManager;
             m_objCultureManager.CurrentCultureChanged += CultureManager_CurrentCultureChanged;
         }
@@ -459,7 +459,7 @@ public class RichTextBoxShape : RectangleShape, IRichTextBoxShape, IShape, ICanv
 
     private void CultureManager_CurrentCultureChanged(object? sender, CultureChangedEventArgs e)
     {
-        CanvasElementUtility.Invalidate((ICanvasElement)this);
+        CanvasElementUtility.Invalidate(this);
     }
 
     /// <summary>

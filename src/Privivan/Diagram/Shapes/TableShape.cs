@@ -315,7 +315,7 @@ namespace Privivan.Diagram.Shapes
 								// Setting Size through TypeDescriptor goes through the property
 								// descriptor instead of a direct assignment.
 								TypeDescriptor.GetProperties(objColumn)["Size"].SetValue(
-									objColumn, (float)fltPageWidth);
+									objColumn, fltPageWidth);
 
 								// The cells are re-laid out so the new size is applied to their
 								// bounds.
@@ -349,7 +349,7 @@ namespace Privivan.Diagram.Shapes
 									pntShapeLocation.Y - rcRowBounds.Top, fltMinimumHeight);
 
 								TypeDescriptor.GetProperties(objRow)["Size"].SetValue(
-									objRow, (float)fltPageHeight);
+									objRow, fltPageHeight);
 
 								this.PerformLayout();
 
@@ -1576,7 +1576,7 @@ namespace Privivan.Diagram.Shapes
 						InitializeDefault(objPage, objColumn, i + 1);
 						objUIManager.InitializeObject(objColumn);
 
-						((IList)objCollection).Add(objColumn);
+						objCollection.Add(objColumn);
 					}
 				}
 
@@ -1588,7 +1588,7 @@ namespace Privivan.Diagram.Shapes
 						InitializeDefault(objPage, objRow, i + 1);
 						objUIManager.InitializeObject(objRow);
 
-						((IList)objCollection).Add(objRow);
+						objCollection.Add(objRow);
 					}
 				}
 
@@ -1637,7 +1637,7 @@ namespace Privivan.Diagram.Shapes
 		{
 			get
 			{
-				return (RectangleGeometry2D)base.Geometry;
+				return base.Geometry;
 			}
 		}
 
@@ -1668,7 +1668,7 @@ namespace Privivan.Diagram.Shapes
 				// divided by the zoom factor to get back to relative units.
 				if (objDocument.AutoScaleText)
 				{
-					float fltZoomFactor = ((IZoomProvider)objPageView.CanvasControl).ZoomFactor;
+					float fltZoomFactor = objPageView.CanvasControl.ZoomFactor;
 					float fltMidZoomFactor = (1 / fltZoomFactor);
 
 					fltColumnHeader *= fltMidZoomFactor;
