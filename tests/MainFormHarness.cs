@@ -37,7 +37,7 @@ namespace ImagePrint.Tests
 		/// </summary>
 		internal static void Run(Action<BritetecUiService, MainForm> objTest, Action<Form> objAnswer = null)
 		{
-			Part024_StartTests.UseTheProgramAsEntryAssembly();
+			StartTests.UseTheProgramAsEntryAssembly();
 			WindowsApplicationUtility.SetUserRegistryValue<bool>(Privivan.Api.Microsoft.Store.MicrosoftStoreService.RateAndReviewPromptedFieldName, true);
 			BuyMeACoffeeUtility.ShouldShowDialog = false;
 			using (Timer objCloser = AnswerModalForms(objAnswer ?? (objOpen => objOpen.DialogResult = DialogResult.No)))

@@ -1,0 +1,51 @@
+using System.Drawing;
+using Privivan;
+using Privivan.Drawing;
+using Xunit;
+
+namespace ImagePrint.Tests
+{
+    public class GeometryTests
+    {
+        [Fact]
+        public void MirroredNeighbourContinuesTheLine()
+        {
+            // An open figure's virtual previous point: current (0,0) and next (2,0) give (-2,0).
+            var pntCurrent = new PointF(0, 0);
+            Vector2D objDirection = Vector2D.Subtract(pntCurrent, new PointF(2, 0));
+
+            Assert.Equal(new PointF(-2, 0), Vector2D.Add(pntCurrent, objDirection));
+        }
+
+        [Fact]
+        public void CrossProductTellsTheSide()
+        {
+            var objLine = new Vector2D(new PointF(0, 0), new PointF(10, 0));
+
+            Assert.True(Vector2D.CrossProduct(objLine, new Vector2D(0, 5)) > 0);
+            Assert.True(Vector2D.CrossProduct(objLine, new Vector2D(0, -5)) < 0);
+            Assert.Equal(0f, Vector2D.CrossProduct(objLine, new Vector2D(20, 0)));
+            Assert.Equal(90f, Vector2D.AngleBetweenInDegrees(objLine, new Vector2D(0, 5)), 3);
+        }
+
+        [Theory]
+        [InlineData(-90f, 270f)]
+        [InlineData(725f, 5f)]
+        [InlineData(360f, 0f)]
+        public void AnglesAreBroughtIntoOneTurn(float fltAngle, float fltExpected)
+        {
+            Assert.Equal(fltExpected, MathUtility.GetPositiveAngleInDegrees(fltAngle), 3);
+        }
+
+        [Fact]
+        public void RoundingAndRanks()
+        {
+            Assert.Equal(1.23f, MathUtility.Ceiling(1.23f, 2));
+            Assert.Equal(1.24f, MathUtility.Ceiling(1.231f, 2));
+            Assert.Equal(9, MathUtility.Log2(1000));
+            Assert.Equal(10, MathUtility.Log2(1024));
+            Assert.True(FloatUtility.Equals(0.1f + 0.2f, 0.3f));
+            Assert.False(FloatUtility.IsZero(0.01f));
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.ComponentModel;
+using System.Linq;
+using Privivan.Collections;
+using Privivan.Ui.Forms;
+using Xunit;
+
+namespace ImagePrint.Tests
+{
+    /// <summary>
+    /// The flat list that a tree grid shows: the visible nodes of a tree, in tree order.
+    /// </summary>
+    [Collection(WindowsFormsCollection.Name)]
+    public class TreeGridTests
+    {
+        private sealed class Node : ITreeViewNode
+        {
+            private readonly BindingList<Node> m_objChildren = new BindingList<Node>();
+
+            public Node(string strName, params Node[] arrChildren)
+            {
+                Name = strName;
+                foreach (Node objChild in arrChildren)
+                {
+                    m_objChildren.Add(objChild);
+                }
+            }
+
+            public string Name { get; }
+
+            public bool CanRemove => true;
+
+            public bool CanRemoveChildNode(object objNode) => true;
+
+            public bool SupportsChildren => m_objChildren.Count > 0;
+
+            public IBindingList GetChildren() => m_objChildren;
+
+            public int ChildrenCount => m_objChildren.Count;
+
+            public bool IsLoadingRequired => false;
+
+            public void Reset() { }
+        }
+
+        /// <summary>The rows, through the indexer and Count (the enumerator walks the root children only).</summary>
+        private static string[] Names(TreeGridViewDataSource objSource)
+        {
+            var objRows = (System.Collections.IList)objSource;
+            return Enumerable.Range(0, objRows.Count).Select(i => ((Node)objRows[i]).Name).ToArray();
+        }
+
+        [Fact]
+        public void ExpandingANodeShowsItsChildrenBelowItAndCollapsingHidesThem()
+        {
+            var objA = new Node("A", new Node("A1"), new Node("A2"));
+            var objRoot = new Node("root", objA, new Node("B"));
+            using (var objTree = new NodeTreeView(objRoot))
+            using (var objSource = new TreeGridViewDataSource(objTree))
+            {
+                Assert.Equal(new[] { "A", "B" }, Names(objSource));
+
+                Assert.True(objTree.Expand(objA));
+                Assert.Equal(new[] { "A", "A1", "A2", "B" }, Names(objSource));
+
+                objTree.Collapse(objA);
+                Assert.Equal(new[] { "A", "B" }, Names(objSource));
+            }
+        }
+    }
+}
