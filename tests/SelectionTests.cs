@@ -18,7 +18,7 @@ namespace ImagePrint.Tests
 	/// and the status bar and the pane follow on.
 	/// </summary>
 	[Collection("Store")]
-	public class Issue32_SelectionTests
+	public class SelectionTests
 	{
 		/// <summary>
 		/// As Insert > Image does with the files picked: the images go onto the page's layer, which

@@ -15,7 +15,7 @@ namespace ImagePrint.Tests
 	/// lands there, and one Undo puts it back.
 	/// </summary>
 	[Collection("Store")]
-	public class Issue47_DragPastPaperEdgeTests
+	public class DragPastPaperEdgeTests
 	{
 		[Fact]
 		public void AnImageDraggedPastThePapersTopLeftStaysWhereThePointerPutIt()

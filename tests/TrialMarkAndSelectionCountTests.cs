@@ -18,7 +18,7 @@ namespace ImagePrint.Tests
 	/// Delete is taken from the page without the deleted shapes.
 	/// </summary>
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
-	public class Issue24_TrialMarkAndSelectionCountTests
+	public class TrialMarkAndSelectionCountTests
 	{
 		[Fact]
 		public void TheTrialMarkIsPaintedOnThePaper()
@@ -73,7 +73,7 @@ namespace ImagePrint.Tests
 	}
 
 	[Collection("Store")]
-	public class Issue24_NewPageCountTests
+	public class NewPageCountTests
 	{
 		[Fact]
 		public void FileNewTellsTheCountOfTheNewPage()
@@ -116,7 +116,7 @@ namespace ImagePrint.Tests
 		public void FileNewOpensTheNewPageOnceTheSaveThatItsPromptStartedIsDone()
 		{
 			// A page opened from a file is saved there without a dialog.
-			string strFileName = Path.Combine(Path.GetTempPath(), "Issue24_saved.cipx");
+			string strFileName = Path.Combine(Path.GetTempPath(), "NewPageCountTests_saved.cipx");
 			MainFormHarness.Run((objService, objForm) =>
 			{
 				ToolStripItem objStatus = MainFormHarness.GetField<ToolStripItem>(objForm, "lblSelectedItems");

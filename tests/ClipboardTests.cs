@@ -3,7 +3,7 @@ using Xunit;
 
 namespace ImagePrint.Tests
 {
-    public class Issue18_ClipboardTests
+    public class ClipboardTests
     {
         /// <summary>
         /// As the canvas copies shapes: data set for the remote side only is put on the clipboard

@@ -16,7 +16,7 @@ namespace ImagePrint.Tests
 	/// redone again, the page matching each earlier state (shapes, bounds, order, images).
 	/// </summary>
 	[Collection("Store")]
-	public class Issue19_UndoTests
+	public class UndoTests
 	{
 		private static string DescribePage(ICanvasElement objLayer)
 		{

@@ -9,7 +9,7 @@ namespace ImagePrint.Tests
 	/// canvas much larger than it.
 	/// </summary>
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
-	public class Issue31_ZoomTests
+	public class ZoomTests
 	{
 		[Fact]
 		public void TheNavigationPanePaintsThePageAtTheSmallestZoom()

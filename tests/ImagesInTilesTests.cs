@@ -19,7 +19,7 @@ namespace ImagePrint.Tests
 	/// counts the images in the tiles among the selectable items.
 	/// </summary>
 	[Collection("Store")]
-	public class Issue39_TilesTests
+	public class ImagesInTilesTests
 	{
 		/// <summary>
 		/// Inserts tiles holding two images (a wide and a tall one) on the shown page and hands them on

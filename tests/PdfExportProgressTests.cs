@@ -13,7 +13,7 @@ using Xunit;
 namespace ImagePrint.Tests
 {
     [Collection(WindowsFormsCollection.Name)]
-    public class Issue22_PdfExportTests
+    public class PdfExportProgressTests
     {
         private sealed class SlowPageDocument : RenderDocument
         {

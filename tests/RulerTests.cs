@@ -9,7 +9,7 @@ namespace ImagePrint.Tests
 	/// The rulers count from the paper's corner when a shape lies left of and above the paper.
 	/// </summary>
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
-	public class Issue41_RulerTests
+	public class RulerTests
 	{
 		[Fact]
 		public void TheRulersStartAtThePapersCornerWithAShapeBeyondIt()

@@ -13,7 +13,7 @@ namespace ImagePrint.Tests
 	/// that CUPS serves (the README's cups-pdf queue), here into a file the printer writes.
 	/// </summary>
 	[Collection("Store")]
-	public class Issue23_PrintTests
+	public class PrintTests
 	{
 		/// <summary>
 		/// Clicks the menu item, then prints the page as the print dialog's Print does, to a file
@@ -21,7 +21,7 @@ namespace ImagePrint.Tests
 		/// </summary>
 		private static string PrintAfter(string strMenuItem, Action<Form> objAnswer = null)
 		{
-			string strFilename = Path.Combine(Path.GetTempPath(), "Issue23_PrintTests.ps");
+			string strFilename = Path.Combine(Path.GetTempPath(), "PrintTests.ps");
 			File.Delete(strFilename);
 			MainFormHarness.Run((objService, objForm) =>
 			{

@@ -14,7 +14,7 @@ namespace ImagePrint.Tests
 	/// a factor typed into the zoom box and Enter zoom the canvas.
 	/// </summary>
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
-	public class Issue21_ViewAndZoomTests
+	public class ViewAndZoomTests
 	{
 		/// <summary>
 		/// Paints an empty A4 page with 5 mm grid and 20 mm margins, as the document sets, and

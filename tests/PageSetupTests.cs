@@ -14,7 +14,7 @@ namespace ImagePrint.Tests
 	/// that does not fit is told and not applied, also when its field is left with Tab.
 	/// </summary>
 	[Collection("Store")]
-	public class Issue38_PageSetupTests
+	public class PageSetupTests
 	{
 		private static T Find<T>(Form objDialog, string strName) where T : Control
 		{

@@ -15,7 +15,7 @@ namespace ImagePrint.Tests
 	/// cropping and keeps the crop.
 	/// </summary>
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
-	public class Issue25_CropTests
+	public class CropTests
 	{
 		/// <summary>
 		/// Shows a 120 x 80 image at (20, 20), begins cropping it and drags the crop frame's right

@@ -14,7 +14,7 @@ namespace ImagePrint.Tests
 	/// in which an add fails rolls back what was added in it when it is cancelled.
 	/// </summary>
 	[Collection("Store")]
-	public class Issue35_TransactionTests
+	public class TransactionTests
 	{
 		[Fact]
 		public void ACancelledPlacementOrAddLeavesNoShapeAndNoUndoStep()

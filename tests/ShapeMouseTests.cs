@@ -14,7 +14,7 @@ namespace ImagePrint.Tests
 	/// shape as a shape mouse event, in the shape's coordinates.
 	/// </summary>
 	[Collection("Diagram canvas")] // shapes cache their designer types in a dictionary meant for the UI thread alone
-	public class Issue17_ShapeMouseTests
+	public class ShapeMouseTests
 	{
 		private sealed class TestShape : RectangleShape
 		{

@@ -13,7 +13,7 @@ using Xunit;
 namespace ImagePrint.Tests
 {
 	[Collection("Store")]
-	public class Issue20_PropertyGridTests
+	public class PropertyGridTests
 	{
 		[Fact]
 		public void OptionsKeepTheUnitChosenOnOkAndNotTheOneOnCancel()

@@ -16,7 +16,7 @@ namespace ImagePrint.Tests
 	/// goes back with no undo step, and the next drag moves it as one step.
 	/// </summary>
 	[Collection("Store")]
-	public class Issue46_EscapeDragTests
+	public class EscapeDragTests
 	{
 		[Fact]
 		public void EscapeDuringAMoveOrAResizePutsTheImageBackAndTheNextDragIsOneUndoStep()
