@@ -13,7 +13,7 @@ namespace ImagePrint.Tests
 {
 	/// <summary>
 	/// The invoke manager, the async load manager, the program's end and the calendar time grid
-	/// of parts 019/020; the UI service tests are in UiServiceTests.cs.
+	/// of Privivan.Ui.Forms; the UI service tests are in UiServiceTests.cs.
 	/// Run on their own: they pump this thread's messages and replace its synchronization
 	/// context while a load runs.
 	/// </summary>

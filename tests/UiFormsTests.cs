@@ -17,7 +17,7 @@ using Xunit;
 namespace ImagePrint.Tests
 {
     /// <summary>
-    /// The forms tests of parts 004/021/022 share one collection (Mono's Windows Forms keeps one
+    /// The forms tests of Privivan.Ui.Forms share one collection (Mono's Windows Forms keeps one
     /// X11 event queue for the process).
     /// </summary>
     [CollectionDefinition(WindowsFormsCollection.Name, DisableParallelization = true)]
