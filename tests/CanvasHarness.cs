@@ -96,7 +96,7 @@ namespace ImagePrint.Tests
 
 		public ShapePageView PageView
 		{
-			get { return (ShapePageView)this.Control.SelectedPageView; }
+			get { return this.Control.SelectedPageView; }
 		}
 
 		/// <summary>

@@ -199,7 +199,7 @@ namespace ImagePrint.Tests
 				objHidden.Visible = false;
 
 				objControl.Document = objFixture.Document;
-				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+				ShapePageView objPageView = objControl.SelectedPageView;
 				SelectedShapeCollection objSelection = objPageView.SelectedShapes;
 
 				objSelection.SelectAll(objFixture.UIManager, false);
@@ -305,7 +305,7 @@ namespace ImagePrint.Tests
 				Assert.Equal(objControl.TopRuler.BoundsInPixels.Bottom, rcCanvas.Top);
 
 				objControl.PaintTo(objGraphics);
-				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+				ShapePageView objPageView = objControl.SelectedPageView;
 				Point pntInShape = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(70f, 60f)));
 				Point pntOnPaper = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(150f, 200f)));
 				Assert.Equal(Color.Red.ToArgb(), objBitmap.GetPixel(pntInShape.X, pntInShape.Y).ToArgb());
@@ -332,7 +332,7 @@ namespace ImagePrint.Tests
 				objControl.Document = objFixture.Document;
 				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
 				objControl.PerformLayout();
-				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+				ShapePageView objPageView = objControl.SelectedPageView;
 
 				Point pntDown;
 				float fltFiftyPixels;
@@ -370,7 +370,7 @@ namespace ImagePrint.Tests
 				objControl.Document = objFixture.Document;
 				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
 				objControl.PerformLayout();
-				ShapePageView objPageView = (ShapePageView)objControl.SelectedPageView;
+				ShapePageView objPageView = objControl.SelectedPageView;
 
 				Belribex.ImagePrint.Client.Data.BritetecImageToolboxItem objTool = new Belribex.ImagePrint.Client.Data.BritetecImageToolboxItem();
 				objTool.SelectedImages.Add(new Bitmap(400, 300));

@@ -33,7 +33,7 @@ namespace ImagePrint.Tests
 			MainFormHarness.Run((objService, objForm) =>
 			{
 				MainFormHarness.GetField<ToolStripItem>(objForm, "mnuMain_File_PageSetup").PerformClick();
-				CanvasPage objPage = (CanvasPage)MainFormHarness.GetField<CanvasControl>(objForm, "objCanvasControl").SelectedPage;
+				CanvasPage objPage = MainFormHarness.GetField<CanvasControl>(objForm, "objCanvasControl").SelectedPage;
 				objAfter = (objPage.PaperSize, objPage.PaperMargins, objPage.Orientation);
 			}, objOpen =>
 			{

@@ -26,10 +26,10 @@ namespace ImagePrint.Tests
 		/// </summary>
 		private static ICanvasElement AddImages(ShapeCanvasControl objCanvas, PointF pntLocation, params Image[] arrImages)
 		{
-			ShapePageView objPageView = (ShapePageView)objCanvas.SelectedPageView;
+			ShapePageView objPageView = objCanvas.SelectedPageView;
 			Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
 			BritetecImageShape.AddImages(objPageView, pntLocation, objTarget, arrImages.ToList(), EAddShapeOptions.Default | EAddShapeOptions.AllowMultiple);
-			return (ICanvasElement)objTarget;
+			return objTarget;
 		}
 
 		[Fact]

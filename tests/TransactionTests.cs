@@ -25,7 +25,7 @@ namespace ImagePrint.Tests
 				UIManager objUIManager = objCanvas.UIManager;
 				ShapePageView objPageView = objCanvas.SelectedPageView;
 				Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
-				ICanvasElement objLayer = (ICanvasElement)objTarget;
+				ICanvasElement objLayer = objTarget;
 
 				objCanvas.SelectedTool = MainFormHarness.GetField<BritetecTilesToolboxItem>(objForm, "m_objTilesToolboxItem");
 				MainFormHarness.Mouse(objCanvas, "OnMouseDown", new Point(200, 200));

@@ -41,9 +41,9 @@ namespace ImagePrint.Tests
 			{
 				var objCanvas = MainFormHarness.GetField<ShapeCanvasControl>(objForm, "objCanvasControl");
 				UndoController objUndo = objCanvas.UIManager.UndoController;
-				ShapePageView objPageView = (ShapePageView)objCanvas.SelectedPageView;
+				ShapePageView objPageView = objCanvas.SelectedPageView;
 				Assert.True(objPageView.TryGetDropTargetLayer(out IDropTargetElement objTarget));
-				ICanvasElement objLayer = (ICanvasElement)objTarget;
+				ICanvasElement objLayer = objTarget;
 				SelectedShapeCollection objSelection = objCanvas.SelectedShapes;
 
 				var lstStates = new List<string>();
