@@ -185,7 +185,7 @@ namespace Privivan.Ui.Forms
                 }
             }
             // A missing format is reported as E_FAIL instead of returning an empty medium.
-            throw Marshal.GetExceptionForHR(unchecked((int)0x80004005)); // E_FAIL
+            throw Marshal.GetExceptionForHR(NativeMethods.E_FAIL);
         }
 
         /// <summary>
@@ -196,9 +196,9 @@ namespace Privivan.Ui.Forms
         {
             if (!(objInOutStorageMedium.tymed == TYMED.TYMED_ISTORAGE || objInOutStorageMedium.tymed == TYMED.TYMED_ISTREAM))
             {
-                throw Marshal.GetExceptionForHR(unchecked((int)0x80040069)); // DV_E_TYMED
+                throw Marshal.GetExceptionForHR(NativeMethods.DV_E_TYMED);
             }
-            throw Marshal.GetExceptionForHR(unchecked((int)0x80004005)); // E_FAIL
+            throw Marshal.GetExceptionForHR(NativeMethods.E_FAIL);
         }
 
         int IDataObject.QueryGetData(ref FORMATETC objInFormatEtc)
@@ -218,7 +218,7 @@ namespace Privivan.Ui.Forms
         void IDataObject.SetData(ref FORMATETC objInFormatEtc, ref STGMEDIUM objInStorageMedium,
             bool bRelease)
         {
-            throw Marshal.GetExceptionForHR(unchecked((int)0x80004001)); // E_NOTIMPL
+            throw Marshal.GetExceptionForHR(NativeMethods.E_NOTIMPL);
         }
 
         int IDataObject.GetCanonicalFormatEtc(ref FORMATETC objInFormatEtc, out FORMATETC objOutFormatEtc)
@@ -228,7 +228,7 @@ namespace Privivan.Ui.Forms
             objOutFormatEtc.ptd = IntPtr.Zero;
             if (objInFormatEtc.lindex != -1)
             {
-                return unchecked((int)0x80040068); // DV_E_LINDEX
+                return NativeMethods.DV_E_LINDEX;
             }
             return NativeMethods.DATA_S_SAMEFORMATETC;
         }
@@ -247,7 +247,7 @@ namespace Privivan.Ui.Forms
             }
             else
             {
-                throw Marshal.GetExceptionForHR(unchecked((int)0x80004001)); // E_NOTIMPL
+                throw Marshal.GetExceptionForHR(NativeMethods.E_NOTIMPL);
             }
             return objResult;
         }
@@ -256,18 +256,18 @@ namespace Privivan.Ui.Forms
             IAdviseSink objAdviseSink, out int intOutConnectionId)
         {
             intOutConnectionId = 0;
-            return unchecked((int)0x80004001); // E_NOTIMPL
+            return NativeMethods.E_NOTIMPL;
         }
 
         void IDataObject.DUnadvise(int intConnectionId)
         {
-            throw Marshal.GetExceptionForHR(unchecked((int)0x80004001)); // E_NOTIMPL
+            throw Marshal.GetExceptionForHR(NativeMethods.E_NOTIMPL);
         }
 
         int IDataObject.EnumDAdvise(out IEnumSTATDATA objOutEnumAdvise)
         {
             objOutEnumAdvise = null;
-            return unchecked((int)0x80040003); // OLE_E_ADVISENOTSUPPORTED;
+            return NativeMethods.OLE_E_ADVISENOTSUPPORTED;
         }
 
 

@@ -544,7 +544,7 @@ namespace Privivan.Ui.Forms
                 // DV_E_LINDEX instead of picking a file.
                 if (e.Index < 0)
                 {
-                    throw new COMException("DV_E_LINDEX", unchecked((int)0x80040068));
+                    throw new COMException("DV_E_LINDEX", NativeMethods.DV_E_LINDEX);
                 }
                 // Any exception from the content writer, including its out-of-range throw, is
                 // swallowed here and the method falls through to return false.
