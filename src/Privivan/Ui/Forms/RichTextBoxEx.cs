@@ -65,7 +65,7 @@ namespace Privivan.Ui.Forms
 
 				if ( this.TransparentBackground )
 				{
-					objParams.ExStyle |= 0x20;
+					objParams.ExStyle |= Win32.NativeMethods.WS_EX_TRANSPARENT;
 				}
 				return objParams;
 			}

@@ -45,7 +45,7 @@ namespace Privivan.Ui.Forms
 
 				if ( TransparentBackground )
 				{
-					objParams.ExStyle |= 0x20;
+					objParams.ExStyle |= Privivan.Windows.Win32.NativeMethods.WS_EX_TRANSPARENT;
 				}
 				return objParams;
 			}
