@@ -308,19 +308,19 @@ namespace Privivan.Ui.Forms {
 				Color crOrange = COLOR_DARK;
 
 				Rectangle rcHeader = this.ClientRectangle;
-				rcHeader.Height = 50;
+				rcHeader.Height = HEADER_HEIGHT;
 				this.DrawHeaderFooter(e.Graphics, rcHeader, DrawType.Header, crOrange, Color.WhiteSmoke);
 
 				Rectangle rcScreen = this.ClientRectangle;
-				rcScreen.Y = 50;
+				rcScreen.Y = HEADER_HEIGHT;
 				// The gradient area is the client height minus the 50 px header and 50 px footer,
 				// matching GetPageBounds.
-				rcScreen.Height = rcScreen.Height - (50 + 50);
+				rcScreen.Height = rcScreen.Height - (HEADER_HEIGHT + FOOTER_HEIGHT);
 				this.FillGradientRect(e.Graphics, rcScreen);
 
 				Rectangle rcFooter = this.ClientRectangle;
-				rcFooter.Y = rcFooter.Bottom - 50;
-				rcFooter.Height = 50;
+				rcFooter.Y = rcFooter.Bottom - FOOTER_HEIGHT;
+				rcFooter.Height = FOOTER_HEIGHT;
 				this.DrawHeaderFooter(e.Graphics, rcFooter, DrawType.Footer, crOrange, Color.Orange);
 			}
 		}
@@ -338,7 +338,7 @@ namespace Privivan.Ui.Forms {
 		private RectangleF GetPageBounds() {
 			// Every page gets the same rectangle between the header and footer; e.g. 776x447 gives
 			// (0, 50, 776, 347).
-			return new RectangleF(0, 50, this.ClientSize.Width, this.ClientSize.Height - 50 - 50);
+			return new RectangleF(0, HEADER_HEIGHT, this.ClientSize.Width, this.ClientSize.Height - HEADER_HEIGHT - FOOTER_HEIGHT);
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e) {

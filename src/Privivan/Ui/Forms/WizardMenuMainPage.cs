@@ -43,7 +43,7 @@ namespace Privivan.Ui.Forms {
 
 			// The hover manager is created only here, so mouse, key and paint handlers must not
 			// run before Initialize.
-			m_objHoverManager = new HoverManager(this.GetEffectManager(), 128, 255, 10, 20, 20);
+			m_objHoverManager = new HoverManager(this.GetEffectManager(), WizardMenuItem.ITEM_MIN_ALPHA, WizardMenuItem.ITEM_MAX_ALPHA, WizardMenuItem.ITEM_STEP_OUT_ALPHA, WizardMenuItem.ITEM_STEP_IN_ALPHA, 20);
 		}
 
 		private Font m_fntTitle = null;

@@ -39,13 +39,13 @@ namespace Privivan.Ui.Forms
 
 		private Color m_intSelectedBackGradientEndColor = WizardProgressControl.DefaultSelectedBackGradientEndColor;
 
-		private float m_fltOuterCircleDiameter = 44f;
+		private float m_fltOuterCircleDiameter = WizardProgressControl.DefaultOuterCircleDiameter;
 
-		private float m_fltOuterLineHeight = 20f;
+		private float m_fltOuterLineHeight = WizardProgressControl.DefaultOuterLineHeight;
 
-		private float m_fltInnerCircleDiameter = 30f;
+		private float m_fltInnerCircleDiameter = WizardProgressControl.DefaultInnerCircleDiameter;
 
-		private float m_fltInnerLineHeight = 6f;
+		private float m_fltInnerLineHeight = WizardProgressControl.DefaultInnerLineHeight;
 
 		private int m_intBorderHeight = DefaultBorderHeight;
 
