@@ -121,7 +121,7 @@ namespace Privivan.Ui.Forms
 
 		public static int PreviewWidth
 		{
-			get { return 20 + PAINT_VALUE_MARGIN + 1; }
+			get { return PAINT_VALUE_WIDTH + PAINT_VALUE_MARGIN + 1; }
 		}
 
 		#endregion

@@ -277,7 +277,7 @@ namespace Privivan.Ui.Forms
 			Int32 intHover = HitTest(e.Location);
 			
 			// Releases outside any item leave the selection unchanged.
-			if ( intHover != -1 )
+			if ( intHover != INVALID_ITEM )
 			{
 				SelectedIndex = intHover;
 			}
@@ -436,7 +436,7 @@ namespace Privivan.Ui.Forms
 			Invalidate();
 			
 			// The first inserted item becomes selected when nothing is selected.
-			if ( SelectedIndex == -1 )
+			if ( SelectedIndex == INVALID_ITEM )
 			{
 				SelectedIndex = 0;
 			}

@@ -490,7 +490,7 @@ namespace Privivan.Ui.Forms
                         try
                         {
                             objGraphics.SetClip(rcCellBounds);
-                            objTreeGridView.DrawCellProgress(objGraphics, new RectangleF(ptProgressLocation, new SizeF(16, 16)), bDrawSelectionBackground);
+                            objTreeGridView.DrawCellProgress(objGraphics, new RectangleF(ptProgressLocation, new SizeF(ProgressSize, ProgressSize)), bDrawSelectionBackground);
                         }
                         finally
                         {

@@ -26,7 +26,7 @@ namespace Privivan.Ui.Forms
                     // Probes driver indices 0 to 9 once on first access; the list is cached and
                     // never refreshed, so a camera attached later is not seen until this manager
                     // is recreated.
-                    for (UInt16 i = 0; i < 10; i++)
+                    for (UInt16 i = 0; i < Avicap32.MAX_DEVICES; i++)
                     {
                         StringBuilder name = new StringBuilder(256);
                         StringBuilder version = new StringBuilder(256);
