@@ -497,8 +497,8 @@ namespace Privivan.Ui.Forms
         {
             if (strText != null && strText.Length > 0)
             {
-                string strNumberNegativeSign = GetNumberPositiveSign(objCulture);
-                return (strText.Contains(strNumberNegativeSign));
+                string strNumberPositiveSign = GetNumberPositiveSign(objCulture);
+                return (strText.Contains(strNumberPositiveSign));
             }
             return (false);
         }

@@ -246,9 +246,9 @@ namespace Privivan.Ui.Forms
 						{
 							// The 64-bit length is split into two 32-bit halves. For example,
 							// 0x1_0000_0005 gives a high part of 1 and a low part of 5.
-							long objLen = objFile.Length.Value;
-							fileDescriptor.nFileSizeHigh = (uint) NativeMethods.HIDWORD(objLen);
-							fileDescriptor.nFileSizeLow = (uint) NativeMethods.LODWORD(objLen);
+							long lngLength = objFile.Length.Value;
+							fileDescriptor.nFileSizeHigh = (uint) NativeMethods.HIDWORD(lngLength);
+							fileDescriptor.nFileSizeLow = (uint) NativeMethods.LODWORD(lngLength);
 							fileDescriptor.dwFlags |= NativeMethods.FD.FD_FILESIZE;
 						}
 
@@ -315,9 +315,9 @@ namespace Privivan.Ui.Forms
 
 						if (objFile.Length.HasValue)
 						{
-							long objLen = objFile.Length.Value;
-							fileDescriptor.nFileSizeHigh = (uint) NativeMethods.HIDWORD(objLen);
-							fileDescriptor.nFileSizeLow = (uint) NativeMethods.LODWORD(objLen);
+							long lngLength = objFile.Length.Value;
+							fileDescriptor.nFileSizeHigh = (uint) NativeMethods.HIDWORD(lngLength);
+							fileDescriptor.nFileSizeLow = (uint) NativeMethods.LODWORD(lngLength);
 							fileDescriptor.dwFlags |= NativeMethods.FD.FD_FILESIZE;
 						}
 

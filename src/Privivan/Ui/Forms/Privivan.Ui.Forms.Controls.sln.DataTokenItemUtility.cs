@@ -121,7 +121,7 @@ public static class DataTokenItemUtility
             {
                 // The search value is the left operand, so equality is decided by the IComparable
                 // implementation of the value passed in, not of the stored data.
-                if (objTokenT.Data is { } objTokenType && Equals(objData, objTokenType))
+                if (objTokenT.Data is { } objTokenData && Equals(objData, objTokenData))
                 {
                     objOutToken = objTokenT;
                     return true;

@@ -54,12 +54,12 @@ namespace Privivan.Ui.Forms
             DateTime? result;
             if (EndDate != null)
             {
-                DateTime localStart =
+                DateTime dtRoundedEndDateTime =
                     TimeUtility.RoundUpEndOfDay(dtEndDateTime, ETimeEndOfDay.Today235959);
 
                 result =
                     DateTimeUtility.Max(
-                        localStart,
+                        dtRoundedEndDateTime,
                         TimeUtility.RoundUpEndOfDay(EndDate.Value, ETimeEndOfDay.Today235959));
             }
             else

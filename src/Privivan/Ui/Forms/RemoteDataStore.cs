@@ -137,9 +137,9 @@ namespace Privivan.Ui.Forms
 				NativeMethods.IDataObjectAsyncCapability objDataObject = m_objComDataObject as NativeMethods.IDataObjectAsyncCapability;
 				if (objDataObject != null)
 				{
-					int intInAsyncOperation;
-					objDataObject.GetAsyncMode(out intInAsyncOperation);
-					if (intInAsyncOperation != 0)
+					int intAsyncMode;
+					objDataObject.GetAsyncMode(out intAsyncMode);
+					if (intAsyncMode != 0)
 						return true;
 
 					try
@@ -153,8 +153,8 @@ namespace Privivan.Ui.Forms
 						return false;
 					}
 
-					objDataObject.GetAsyncMode(out intInAsyncOperation);
-					if (intInAsyncOperation != 0)
+					objDataObject.GetAsyncMode(out intAsyncMode);
+					if (intAsyncMode != 0)
 					{
 						objDataObject.SetAsyncMode(0);
 						return true;
@@ -172,9 +172,9 @@ namespace Privivan.Ui.Forms
 				NativeMethods.IDataObjectAsyncCapability objDataObject = m_objComDataObject as NativeMethods.IDataObjectAsyncCapability;
 				if (objDataObject != null)
 				{
-					int intInAsyncOperation;
-					objDataObject.GetAsyncMode(out intInAsyncOperation);
-					return intInAsyncOperation != 0;
+					int intAsyncMode;
+					objDataObject.GetAsyncMode(out intAsyncMode);
+					return intAsyncMode != 0;
 				}
 				return false;
 			}

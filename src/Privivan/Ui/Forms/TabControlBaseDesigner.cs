@@ -135,8 +135,8 @@ namespace Privivan.Ui.Forms
 			// otherwise the designer handles all clicks.
 			if (m_bIsTabControlSelected)
 			{
-				Point pntCondition = objTabControlBase.PointToClient(pntScreen);
-				return (! objTabControlBase.DisplayRectangle.Contains(pntCondition));
+				Point pntClient = objTabControlBase.PointToClient(pntScreen);
+				return (! objTabControlBase.DisplayRectangle.Contains(pntClient));
 			}
 			else
 			{

@@ -1216,7 +1216,7 @@ namespace Privivan.Ui.Forms
         /// new item is already being edited, so a second key press or paste does not nest. A
         /// leftover new-item transaction is treated as a broken state and throws.
         /// </summary>
-        private bool EnterNewItemMode(string objText)
+        private bool EnterNewItemMode(string strText)
         {
             lock (m_objEditLock)
             {
@@ -1238,7 +1238,7 @@ namespace Privivan.Ui.Forms
 
                 // The item is inserted before BeginEditMode runs, because that method throws when
                 // the item is not in Items.
-                objNewItem = AddNew(objText);
+                objNewItem = AddNew(strText);
                 BeginEditMode(objNewItem, true);
 
                 if ((m_objNewItemTransaction != null) && !(this.IsCurrentlyEditing && ReferenceEquals(m_objFocusItem, objNewItem)))
@@ -1321,9 +1321,9 @@ namespace Privivan.Ui.Forms
 
         protected IDisposable CreateUiTransaction(string strTransactionName)
         {
-            IDisposable obj = OnBeginUiTransactionCore(strTransactionName);
-            Transactions.Push(obj);
-            return obj;
+            IDisposable objTransaction = OnBeginUiTransactionCore(strTransactionName);
+            Transactions.Push(objTransaction);
+            return objTransaction;
         }
 
         protected virtual IDisposable OnBeginUiTransactionCore(string strTransactionName)
@@ -2001,7 +2001,7 @@ namespace Privivan.Ui.Forms
         {
             var objNormalFont = CreateFont(FontStyle.Regular);
             var objBoldFont = CreateFont(FontStyle.Bold);
-            var objStrikeoutFont = CreateFont(FontStyle.Regular);
+            var objHoverFont = CreateFont(FontStyle.Regular);
             var objForeBrush = new SolidBrush(Enabled ? ItemNormalStyle.Normal.ForeColor : SystemColors.GrayText);
             var objSelectedForeBrush = new SolidBrush(Enabled ? ItemSelectedStyle.Normal.ForeColor : SystemColors.GrayText);
             var objHoverForeBrush = new SolidBrush(Enabled ? ItemNormalStyle.Hover.ForeColor : SystemColors.GrayText);
@@ -2012,7 +2012,7 @@ namespace Privivan.Ui.Forms
                 e.Graphics,
                 objNormalFont,
                 objBoldFont,
-                objStrikeoutFont,
+                objHoverFont,
                 objFormat,
                 objForeBrush,
                 objSelectedForeBrush,
@@ -2025,10 +2025,10 @@ namespace Privivan.Ui.Forms
         {
             Font objNormalFont = CreateFont(FontStyle.Regular);
             Font objBoldFont = CreateFont(FontStyle.Bold);
-            Font objStrikeoutFont = CreateFont(FontStyle.Regular);
+            Font objHoverFont = CreateFont(FontStyle.Regular);
             StringFormat objFormat = CreateFormat();
 
-            return new TokenItemMeasureEventArgs(this, objGraphics, objNormalFont, objBoldFont, objStrikeoutFont, objFormat, objHoverItem);
+            return new TokenItemMeasureEventArgs(this, objGraphics, objNormalFont, objBoldFont, objHoverFont, objFormat, objHoverItem);
         }
 
         protected override FlowItemDescriptor CreateDescriptorInstance(IFlowItem objItem)
@@ -2044,7 +2044,7 @@ namespace Privivan.Ui.Forms
 
             // The name says control but this reads Shift. Shift extends a range from the current
             // selection or caret, while Control (bNew below) toggles single tokens.
-            bool bControlKey = (ModifierKeys & Keys.Shift) == Keys.Shift;
+            bool bShiftKey = (ModifierKeys & Keys.Shift) == Keys.Shift;
             ITokenItem objHitTestResult = (ITokenItem)HitTest(e.Location);
             if (objHitTestResult != null)
             {
@@ -2074,7 +2074,7 @@ namespace Privivan.Ui.Forms
                     this.BeginUpdate();
                     try
                     {
-                        if (bControlKey)
+                        if (bShiftKey)
                         {
                             // Edit mode: select
 
@@ -2148,7 +2148,7 @@ namespace Privivan.Ui.Forms
 
                 if (Items.Count > 0)
                 {
-                    if (bControlKey)
+                    if (bShiftKey)
                     {
                         Int32Interval objSel = SelectedItems.Count > 0
                             ? GetSelectedRange()
@@ -2650,14 +2650,14 @@ namespace Privivan.Ui.Forms
                 {
                     if (objToken.ErrorState == ETokenItemErrorState.None && !objToken.IsLoading)
                     {
-                        string s = objToken.Text;
-                        if (!string.IsNullOrEmpty(s))
+                        string strText = objToken.Text;
+                        if (!string.IsNullOrEmpty(strText))
                         {
                             if (strbText.Length > 0)
                             {
                                 strbText.Append("; ");
                             }
-                            strbText.Append(s);
+                            strbText.Append(strText);
                         }
                     }
                 }

@@ -559,9 +559,9 @@ namespace Privivan.Ui.Forms
 								((IAsyncTaskProvider)LoadManager).BeginTask((objInvokes) => objBindingTreeView.EnsureLoadedAsync(objInvokes, objValue),
 									() =>
 									{
-										var e = AsyncTaskContext.Current;
-										var bIsAborted = e.IsAborted;
-										e.SendAlways((MethodInvoker)delegate()
+										var objContext = AsyncTaskContext.Current;
+										var bIsAborted = objContext.IsAborted;
+										objContext.SendAlways((MethodInvoker)delegate()
 										{
 											if (bIsAborted == false)
 												DoExpand(objBindingTreeView, objNode, objValue);

@@ -45,13 +45,13 @@ namespace Privivan.Ui.Forms
 		/// </summary>
 		private TW_IMAGEINFO GetImageInfo()
 		{
-			TW_IMAGEINFO objErrorInfo = new TW_IMAGEINFO();
+			TW_IMAGEINFO objImageInfo = new TW_IMAGEINFO();
 
 			TW_ReturnCode intReturnCode	= m_objDataSource.Execute(
 				TW_DataGroup.Image, 
 				TW_DataArgumentType.ImageInfo, 
 				TW_Message.Get, 
-				objErrorInfo);
+				objImageInfo);
 
 			if(intReturnCode != TW_ReturnCode.Success)
 			{
@@ -60,7 +60,7 @@ namespace Privivan.Ui.Forms
 				throw new TwainException("Unable to get the objImage objErrorInfo!", intReturnCode, intConditionCode);
 			}
 
-			return objErrorInfo;
+			return objImageInfo;
 		}
 
 		#region DisposableObject members

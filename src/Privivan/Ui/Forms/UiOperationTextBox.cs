@@ -148,15 +148,15 @@ namespace Privivan.Ui.Forms
                     // text unchanged.
                     if((intIndex + intRemoveLength) <= TextBox.TextLength)
                     {
-                        string intText = TextBox.Text;
-                        if(!string.IsNullOrEmpty(intText))
+                        string strText = TextBox.Text;
+                        if(!string.IsNullOrEmpty(strText))
                         {
                             System.Text.StringBuilder objNewText = new System.Text.StringBuilder();
                             if(intIndex > 0)
                             {
-                                objNewText.Append(intText.Substring(0, intIndex));
+                                objNewText.Append(strText.Substring(0, intIndex));
                             }
-                            objNewText.Append(intText.Substring(intIndex + intRemoveLength));
+                            objNewText.Append(strText.Substring(intIndex + intRemoveLength));
                             TextBox.Text = objNewText.ToString();
                             // Caret is restored to the removal point because assigning Text resets
                             // it.

@@ -49,12 +49,12 @@ namespace Privivan.Ui.Forms {
 
         protected override void OnLayout(LayoutEventArgs e) {
             base.OnLayout(e);
-            Rectangle rcButtom = ClientRectangle;
+            Rectangle rcClient = ClientRectangle;
             // Stretches the combo box so its right margin matches the label's left edge, e.g. 761
             // - 14 - 82 = 665, ending at 747.
-            cmbDevices.Width = rcButtom.Width - lblDevices.Left - cmbDevices.Left;
+            cmbDevices.Width = rcClient.Width - lblDevices.Left - cmbDevices.Left;
             // Centres the preview horizontally, e.g. (761 - 320) / 2 = 220.
-            m_objWebCamera.Left = (rcButtom.Width - m_objWebCamera.Width) / 2;
+            m_objWebCamera.Left = (rcClient.Width - m_objWebCamera.Width) / 2;
         }
 
         #endregion

@@ -131,13 +131,13 @@ namespace Privivan.Ui.Forms {
 				// gives 380x380.
 				SizeF sfLogoZone = new SizeF(ClientSize.Width / 2f - 20f, ClientSize.Height - 20f);
 
-				float intLogoScale = ScaleUtility.ScaleToMaximumF(this.m_imgLogo.Size, ref sfLogoZone);
+				float fltLogoScale = ScaleUtility.ScaleToMaximumF(this.m_imgLogo.Size, ref sfLogoZone);
 				// A scale of 1 or more means the logo already fits, so it is drawn at native size
 				// rather than enlarged.
-				if (intLogoScale >= 1) {
+				if (fltLogoScale >= 1) {
 					this.m_rcLogoRect = new Rectangle(new Point(0, 0), this.m_imgLogo.Size);
 				} else {
-					this.m_rcLogoRect = new Rectangle(0, 0, (int)(this.m_imgLogo.Width * intLogoScale), (int)(this.m_imgLogo.Height * intLogoScale));
+					this.m_rcLogoRect = new Rectangle(0, 0, (int)(this.m_imgLogo.Width * fltLogoScale), (int)(this.m_imgLogo.Height * fltLogoScale));
 				}
 
 				// Centres the logo inside the zone, which starts 10 px right of the midline and 10
@@ -161,11 +161,11 @@ namespace Privivan.Ui.Forms {
 					intTotalHeight -= 20;
 
 					int intFreeHeight = (int)(ClientSize.Height - intTotalHeight);
-					float intOffsetX = 100f;
+					float fltOffsetX = 100f;
 					// Items are centred vertically; if they are taller than the page the offset is
 					// clamped to 0 and the overflow goes to the scroll margin.
-					float intOffsetY = intFreeHeight / 2f;
-					if (intOffsetY < 0) { intOffsetY = 0; }
+					float fltOffsetY = intFreeHeight / 2f;
+					if (fltOffsetY < 0) { fltOffsetY = 0; }
 
 					this.SetScrollMargins(0, Math.Max(-intFreeHeight, 0));
 
@@ -173,9 +173,9 @@ namespace Privivan.Ui.Forms {
 						RectangleF rcBounds = miItem.Bounds;
 						// Offsets are added to the item's current bounds, so the items are
 						// expected to come from Measure with a zero origin before this point.
-						rcBounds.Offset(intOffsetX, intOffsetY);
+						rcBounds.Offset(fltOffsetX, fltOffsetY);
 						miItem.SetBounds(rcBounds, false);
-						intOffsetY += rcBounds.Height + 20;
+						fltOffsetY += rcBounds.Height + 20;
 					}
 				}
 			}
