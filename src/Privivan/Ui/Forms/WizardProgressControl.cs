@@ -439,23 +439,23 @@ namespace Privivan.Ui.Forms
             IList<IWizardProgressItem> objItems,
             RectangleF rcCanvas,
             Graphics objGraphics,
-            ref EWizardLayoutUpdatedOptions intÏnOutLayoutOptions,
+            ref EWizardLayoutUpdatedOptions intInOutLayoutOptions,
             ref GraphicsPath objInOutOuterPath,
             ref GraphicsPath objInOutInnerPath
         )
             where TWizardControl : Control, IWizardProgressControl
         {
-            if (intÏnOutLayoutOptions != EWizardLayoutUpdatedOptions.None)
+            if (intInOutLayoutOptions != EWizardLayoutUpdatedOptions.None)
             {
-                if ((intÏnOutLayoutOptions & EWizardLayoutUpdatedOptions.Outer) == EWizardLayoutUpdatedOptions.Outer)
+                if ((intInOutLayoutOptions & EWizardLayoutUpdatedOptions.Outer) == EWizardLayoutUpdatedOptions.Outer)
                 {
                     BuildOuterLayout<TWizardControl>(objControl, objItems, rcCanvas, ref objInOutOuterPath);
                 }
-                if ((intÏnOutLayoutOptions & EWizardLayoutUpdatedOptions.Inner) == EWizardLayoutUpdatedOptions.Inner)
+                if ((intInOutLayoutOptions & EWizardLayoutUpdatedOptions.Inner) == EWizardLayoutUpdatedOptions.Inner)
                 {
                     BuildInnerLayout<TWizardControl>(objControl, objItems, rcCanvas, ref objInOutInnerPath);
                 }
-                intÏnOutLayoutOptions = EWizardLayoutUpdatedOptions.None;
+                intInOutLayoutOptions = EWizardLayoutUpdatedOptions.None;
             }
             objGraphics.SmoothingMode = SmoothingMode.AntiAlias;
             if (rcCanvas.Width > 0 && rcCanvas.Height > 0)
@@ -512,19 +512,19 @@ namespace Privivan.Ui.Forms
                                     if (!string.IsNullOrEmpty(strText))
                                     {
                                         Font objFont = objControl.Font;
-                                        Brush objSelectedBrush1 = objBrush;
+                                        Brush objTextBrush = objBrush;
                                         // Compares against the raw SelectedIndex, so this agrees
                                         // with the inner path when the index is out of range.
                                         if (intSelectedIndex == i)
                                         {
                                             objFont = objControl.SelectedFont;
-                                            objSelectedBrush1 = objSelectedBrush;
+                                            objTextBrush = objSelectedBrush;
                                         }
                                         // A disabled control greys every caption, selected ones
                                         // included.
                                         if (!bIsEnabled)
                                         {
-                                            objSelectedBrush1 = SystemBrushes.GrayText;
+                                            objTextBrush = SystemBrushes.GrayText;
                                         }
                                         // Uses the bounds stored on the item by BuildOuterLayout,
                                         // so the outer layout must have run before captions are
@@ -542,7 +542,7 @@ namespace Privivan.Ui.Forms
                                         );
                                         objGraphics.DrawString(strText,
                                             objFont,
-                                            objSelectedBrush1,
+                                            objTextBrush,
                                             rcInnerText,
                                             objSF);
                                     }
