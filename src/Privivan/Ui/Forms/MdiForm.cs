@@ -182,12 +182,12 @@ namespace Privivan.Ui.Forms
             {
                 if (IsMdiContainer)
                 {
-                    IToolStripsProvider objX;
+                    IToolStripsProvider objActiveChild;
 
                     // A child that is not a tool strips provider yields null, which clears the
                     // active child in the manager.
-                    objX = ActiveMdiChild as IToolStripsProvider;
-                    ToolStripManager.ActiveChild = objX;
+                    objActiveChild = ActiveMdiChild as IToolStripsProvider;
+                    ToolStripManager.ActiveChild = objActiveChild;
                 }
             }
         }

@@ -261,10 +261,10 @@ namespace Privivan.Ui.Forms
                         {
                             if (s_objMouseLeaveTimers != null)
                             {
-                                int i = s_objMouseLeaveTimers.IndexOf(this);
-                                if (i >= 0)
+                                int intIndex = s_objMouseLeaveTimers.IndexOf(this);
+                                if (intIndex >= 0)
                                 {
-                                    s_objMouseLeaveTimers.RemoveAt(i);
+                                    s_objMouseLeaveTimers.RemoveAt(intIndex);
                                 }
                             }
                         }

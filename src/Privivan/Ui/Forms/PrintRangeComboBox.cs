@@ -47,9 +47,9 @@ namespace Privivan.Ui.Forms
 			{
 				var g = objBufferedGraphics.Graphics;
 				var intIndex = e.Index;
-				using (Brush somebrush = new SolidBrush(e.BackColor))
+				using (Brush objBackBrush = new SolidBrush(e.BackColor))
 				{
-					g.FillRectangle(somebrush, bounds);
+					g.FillRectangle(objBackBrush, bounds);
 				}
 				if (CollectionUtility.IsIndexInBounds(Items, intIndex))
 				{

@@ -42,7 +42,7 @@ public sealed class PrinterComboBox : CustomComboBox
             if (Items[iIndex] is Printer objPrinter)
             {
                 var objBounds = e.Bounds;
-                var istStates = e.State;
+                var intStates = e.State;
 
                 // Anti-aliasing is switched on only for this item and put back at the end, so
                 // later drawing on the shared Graphics is unaffected.
@@ -65,17 +65,17 @@ public sealed class PrinterComboBox : CustomComboBox
 
                 if (!string.IsNullOrEmpty(strPrinter))
                 {
-                    using var tf = StringFormatUtility.CreateTypographic();
-                    StringFormatUtility.SetAlignment(tf, ContentAlignment.MiddleLeft);
-                    tf.FormatFlags |= StringFormatFlags.NoWrap;
-                    tf.Trimming = StringTrimming.EllipsisCharacter;
+                    using var objFormat = StringFormatUtility.CreateTypographic();
+                    StringFormatUtility.SetAlignment(objFormat, ContentAlignment.MiddleLeft);
+                    objFormat.FormatFlags |= StringFormatFlags.NoWrap;
+                    objFormat.Trimming = StringTrimming.EllipsisCharacter;
 
                     var objBrush = SystemBrushes.ControlText;
-                    if ((istStates & DrawItemState.Disabled) == DrawItemState.Disabled)
+                    if ((intStates & DrawItemState.Disabled) == DrawItemState.Disabled)
                     {
                         objBrush = SystemBrushes.GrayText;
                     }
-                    else if ((istStates & DrawItemState.Selected) == DrawItemState.Selected)
+                    else if ((intStates & DrawItemState.Selected) == DrawItemState.Selected)
                     {
                         objBrush = SystemBrushes.HighlightText;
                     }
@@ -93,11 +93,11 @@ public sealed class PrinterComboBox : CustomComboBox
                             objBounds.Width - objIconBounds.Right - objPadding.Left - objPadding.Right,
                             objBounds.Height - objPadding.Vertical
                         ),
-                        tf
+                        objFormat
                     );
                 }
 
-                if ((istStates & DrawItemState.Focus) == DrawItemState.Focus)
+                if ((intStates & DrawItemState.Focus) == DrawItemState.Focus)
                 {
                     e.DrawFocusRectangle();
                 }

@@ -50,9 +50,9 @@ namespace Privivan.Ui.Forms
 				{
 					// Obviously, EndInvoke() was called while this thread was running. Ignore this exception.
 				}
-				catch (Exception p_objException)
+				catch (Exception objException)
 				{
-					throw ExceptionUtility.PreserveStackTrace(p_objException);
+					throw ExceptionUtility.PreserveStackTrace(objException);
 				}
 				finally
 				{

@@ -79,9 +79,9 @@ namespace Privivan.Ui.Forms
             objComboBox.Items.Clear();
 
             // The weekday order follows GetFirstDayOfWeek, so the list starts on that day.
-            WeekdayInfo[] arrDamyWeekdays = RecurrencePatternUtility.GetWeekdays(GetFirstDayOfWeek());
+            WeekdayInfo[] arrWeekdays = RecurrencePatternUtility.GetWeekdays(GetFirstDayOfWeek());
 
-            foreach (WeekdayInfo objWeek in arrDamyWeekdays)
+            foreach (WeekdayInfo objWeek in arrWeekdays)
             {
                 objComboBox.Items.Add(objWeek);
             }
@@ -95,9 +95,9 @@ namespace Privivan.Ui.Forms
         {
             objComboBox.Items.Clear();
 
-            MonthInfo[] arrDamyMonthes = RecurrencePatternUtility.GetMonths();
+            MonthInfo[] arrMonths = RecurrencePatternUtility.GetMonths();
 
-            foreach (MonthInfo objMonth in arrDamyMonthes)
+            foreach (MonthInfo objMonth in arrMonths)
             {
                 objComboBox.Items.Add(objMonth);
             }
@@ -111,11 +111,11 @@ namespace Privivan.Ui.Forms
         {
             objComboBox.Items.Clear();
 
-            WeekIndexInfo[] arrDamyWeekIndicies = RecurrencePatternUtility.GetWeekIndices();
+            WeekIndexInfo[] arrWeekIndices = RecurrencePatternUtility.GetWeekIndices();
 
-            for (int i = 0; i < arrDamyWeekIndicies.Length; i++)
+            for (int i = 0; i < arrWeekIndices.Length; i++)
             {
-                objComboBox.Items.Add(arrDamyWeekIndicies[i]);
+                objComboBox.Items.Add(arrWeekIndices[i]);
             }
 
             // Selects the week position that RecurrencePatternUtility computes for the given date.

@@ -13,9 +13,9 @@ namespace Privivan.Ui.Forms
 
         public static bool TryGetValue<T>(this RegistryKey objKey, string strFieldName, out T objOutValue)
         {
-            object objTemp = objKey.GetValue(strFieldName, UndefinedValue);
+            object objRawValue = objKey.GetValue(strFieldName, UndefinedValue);
 
-            if (object.Equals(objTemp, UndefinedValue))
+            if (object.Equals(objRawValue, UndefinedValue))
             {
                 objOutValue = default(T);
                 return false;
@@ -24,10 +24,10 @@ namespace Privivan.Ui.Forms
             Type objReturnType = typeof(T);
 
             // A stored value whose type differs from T is converted from its string form only. A
-            // non-string value leaves strTemp null, and each parse below then fails.
-            if (!objReturnType.IsInstanceOfType(objTemp))
+            // non-string value leaves strRawValue null, and each parse below then fails.
+            if (!objReturnType.IsInstanceOfType(objRawValue))
             {
-                string strTemp = objTemp as string;
+                string strRawValue = objRawValue as string;
 
                 if (typeof(string) == objReturnType)
                 {
@@ -38,14 +38,14 @@ namespace Privivan.Ui.Forms
 
                 if (typeof(int) == objReturnType)
                 {
-                    int intTemp;
-                    if (!int.TryParse(strTemp, out intTemp))
+                    int intValue;
+                    if (!int.TryParse(strRawValue, out intValue))
                     {
                         objOutValue = default(T);
                         return false;
                     }
 
-                    objOutValue = (T) (object) intTemp;
+                    objOutValue = (T) (object) intValue;
 
                     return true;
                 }
@@ -54,46 +54,46 @@ namespace Privivan.Ui.Forms
                 {
                     // Only the string "1", ignoring surrounding spaces, reads as true. Any other
                     // string returns true from this method but with a value of false.
-                    if (strTemp == null)
+                    if (strRawValue == null)
                     {
                         objOutValue = default(T);
                         return false;
                     }
 
-                    bool bTemp = strTemp.Trim() == "1";
+                    bool bValue = strRawValue.Trim() == "1";
 
-                    objOutValue = (T) (object) bTemp;
+                    objOutValue = (T) (object) bValue;
 
                     return true;
                 }
 
                 if (typeof(DateTime?) == objReturnType || typeof(DateTime) == objReturnType)
                 {
-                    DateTime dtTemp;
+                    DateTime dtValue;
                     // Dates are parsed with the invariant culture, and a value without a time zone
                     // is taken as local time.
-                    if (!DateTime.TryParse(strTemp, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeLocal, out dtTemp))
+                    if (!DateTime.TryParse(strRawValue, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeLocal, out dtValue))
                     {
                         objOutValue = default(T);
                         return false;
                     }
 
-                    objOutValue = (T) (object) dtTemp;
+                    objOutValue = (T) (object) dtValue;
 
                     return true;
                 }
 
                 if (objReturnType.IsEnum)
                 {
-                    object objTemp2;
+                    object objEnumValue;
 
-                    if (!EnumUtility.TryParse(typeof(T), strTemp, out objTemp2))
+                    if (!EnumUtility.TryParse(typeof(T), strRawValue, out objEnumValue))
                     {
                         objOutValue = default(T);
                         return false;
                     }
 
-                    objOutValue = (T) objTemp2;
+                    objOutValue = (T) objEnumValue;
 
                     return true;
                 }
@@ -104,7 +104,7 @@ namespace Privivan.Ui.Forms
             }
             else
             {
-                objOutValue = (T) objTemp;
+                objOutValue = (T) objRawValue;
 
                 return true;
             }

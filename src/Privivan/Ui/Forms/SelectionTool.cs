@@ -143,28 +143,28 @@ namespace Privivan.Ui.Forms
 					switch (m_intScrollDirection)
 					{
 						case EScrollDirection.Up:
-							int vs = DayView.VScrollBar.Value;
-							vs -= DayView.VScrollBar.SmallChange;
-							if (vs < 0)
+							int intUpValue = DayView.VScrollBar.Value;
+							intUpValue -= DayView.VScrollBar.SmallChange;
+							if (intUpValue < 0)
 							{
-								vs = 0;
+								intUpValue = 0;
 							}
-							DayView.VScrollBar.Value = vs;
+							DayView.VScrollBar.Value = intUpValue;
 							MouseMove(m_objMouseEventArgs);
 							break;
 						case EScrollDirection.Down:
-							int vs2 = DayView.VScrollBar.Value;
-							vs2 += DayView.VScrollBar.SmallChange;
+							int intDownValue = DayView.VScrollBar.Value;
+							intDownValue += DayView.VScrollBar.SmallChange;
 							// The top limit is Maximum - LargeChange, since a Windows Forms scroll
 							// bar cannot reach Maximum by the user; Minimum is the lower bound if
 							// the range is small.
-							int max = Math.Max(DayView.VScrollBar.Minimum,
+							int intMaxValue = Math.Max(DayView.VScrollBar.Minimum,
 								DayView.VScrollBar.Maximum - DayView.VScrollBar.LargeChange);
-							if (vs2 > max)
+							if (intDownValue > intMaxValue)
 							{
-								vs2 = max;
+								intDownValue = intMaxValue;
 							}
-							DayView.VScrollBar.Value = vs2;
+							DayView.VScrollBar.Value = intDownValue;
 							MouseMove(m_objMouseEventArgs);
 							break;
 					}

@@ -267,12 +267,12 @@ namespace Privivan.Ui.Forms
 					// failure is rethrown.
 					objDesignerTransaction = objDesignerHost.CreateTransaction("TabControlBaseAddTab" + Component.Site.Name);
 				}
-				catch (CheckoutException u)
+				catch (CheckoutException objException)
 				{
 					// We're already listening to this one, so just suppress
-					if (u != CheckoutException.Canceled)
+					if (objException != CheckoutException.Canceled)
 					{
-						throw u;
+						throw objException;
 					}
 					return;
 				}
@@ -544,12 +544,12 @@ namespace Privivan.Ui.Forms
 							// destroyed.
 							RaiseComponentChanging(mdTabPages);
 						}
-						catch (CheckoutException u)
+						catch (CheckoutException objException)
 						{
 							// We're already listening to this one, so just suppress
-							if (u != CheckoutException.Canceled)
+							if (objException != CheckoutException.Canceled)
 							{
-								throw u;
+								throw objException;
 							}
 							return;
 						}

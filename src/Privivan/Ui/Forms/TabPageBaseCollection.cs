@@ -160,11 +160,11 @@ namespace Privivan.Ui.Forms
 
 		public virtual void RemoveByKey(string strKey)
 		{
-			int n = IndexOfKey(strKey);
+			int intIndex = IndexOfKey(strKey);
 			
-			if ( n >= 0 )
+			if ( intIndex >= 0 )
 			{
-				RemoveAt(n);
+				RemoveAt(intIndex);
 			}
 		}
 
@@ -174,10 +174,10 @@ namespace Privivan.Ui.Forms
 			{
 				if ( !string.IsNullOrEmpty(strKey) )
 				{
-					int n = IndexOfKey(strKey);
-					if ( n >= 0 )
+					int intIndex = IndexOfKey(strKey);
+					if ( intIndex >= 0 )
 					{
-						return this[n];
+						return this[intIndex];
 					}
 				}
 				

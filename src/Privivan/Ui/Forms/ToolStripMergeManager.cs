@@ -380,11 +380,11 @@ namespace Privivan.Ui.Forms
 
                         // MergeIndex is clamped to the destination count, so -1 or any large value
                         // both append; for example, MergeIndex 10 with 4 items inserts at 4.
-                        int index2 = objSourceItem.MergeIndex < 0 ? objDestinationItems.Count : Math.Min(objDestinationItems.Count, objSourceItem.MergeIndex);
-                        objDestinationItems.Insert(index2, objSourceItem);
+                        int intInsertIndex = objSourceItem.MergeIndex < 0 ? objDestinationItems.Count : Math.Min(objDestinationItems.Count, objSourceItem.MergeIndex);
+                        objDestinationItems.Insert(intInsertIndex, objSourceItem);
 
                         objHistoryItem.IndexCollection = objDestinationItems;
-                        objHistoryItem.Index = index2;
+                        objHistoryItem.Index = intInsertIndex;
                         objHistoryStack.Push(objHistoryItem);
                     }
                     break;
@@ -396,18 +396,18 @@ namespace Privivan.Ui.Forms
                         if (objMatch != null)
                         {
                             ToolStripDropDownItem objTargetItem = objMatch as ToolStripDropDownItem;
-                            ToolStripDropDownItem objSourceItem2 = objSourceItem as ToolStripDropDownItem;
+                            ToolStripDropDownItem objSourceDropDownItem = objSourceItem as ToolStripDropDownItem;
 
                             // items without a dropdown have nothing to match below them
-                            if (objTargetItem == null || objSourceItem2 == null)
+                            if (objTargetItem == null || objSourceDropDownItem == null)
                                 return;
 
                             // if the merge source dropdownmenu collection is empty, we should return, since the matchonly
                             // as no actions and no member.
-                            if (objSourceItem2.DropDownItems.Count == 0)
+                            if (objSourceDropDownItem.DropDownItems.Count == 0)
                                 return;
 
-                            int initialSourceCount = objSourceItem2.DropDownItems.Count;
+                            int initialSourceCount = objSourceDropDownItem.DropDownItems.Count;
                             // Always false after the check just above.
                             if (initialSourceCount == 0)
                             {
@@ -416,23 +416,23 @@ namespace Privivan.Ui.Forms
 
                             int j = initialSourceCount;
 
-                            objSourceItem2.DropDown.SuspendLayout();
+                            objSourceDropDownItem.DropDown.SuspendLayout();
                             try
                             {
                                 int k = 0;
                                 for (int i = 0; i < initialSourceCount; i++)
                                 {
-                                    ToolStripItem sourcechild = objSourceItem2.DropDownItems[k];
-                                    MergeRecursiveInternal(sourcechild, sourcechild.MergeAction, objTargetItem.DropDownItems, objHistoryStack);
+                                    ToolStripItem objSourceChild = objSourceDropDownItem.DropDownItems[k];
+                                    MergeRecursiveInternal(objSourceChild, objSourceChild.MergeAction, objTargetItem.DropDownItems, objHistoryStack);
                                     // Same index tracking as Merge: k stays when the child moved
                                     // out of the source dropdown and advances when it stayed.
-                                    k = j - objSourceItem2.DropDownItems.Count > 0 ? k : k + 1;
-                                    j = objSourceItem2.DropDownItems.Count;
+                                    k = j - objSourceDropDownItem.DropDownItems.Count > 0 ? k : k + 1;
+                                    j = objSourceDropDownItem.DropDownItems.Count;
                                 }
                             }
                             finally
                             {
-                                objSourceItem2.DropDown.ResumeLayout();
+                                objSourceDropDownItem.DropDown.ResumeLayout();
                             }
                         }
                         break;

@@ -579,10 +579,10 @@ namespace Privivan.Ui.Forms
                                 }
                                 while (objParent != null)
                                 {
-                                    bool bHasChildren2 = this.GetHasChildren(objBindingTreeView, objParent);
+                                    bool bParentHasChildren = this.GetHasChildren(objBindingTreeView, objParent);
                                     bIsLastSibling = this.GetIsLastSibling(objBindingTreeView, objParent);
 
-                                    if (bHasChildren2 && !bIsLastSibling)
+                                    if (bParentHasChildren && !bIsLastSibling)
                                     {
                                         objGraphics.DrawLine(objLinesPen, intNewX, rcCellBounds.Top, intNewX, rcCellBounds.Bottom);
                                     }
@@ -633,16 +633,16 @@ namespace Privivan.Ui.Forms
         /// </summary>
         private void DrawSimpleGlyph(Graphics objGraphics, Rectangle rcGlyphRect, bool bIsExpanded)
         {
-            int intHalfSize = 8;
+            int intHeight = 8;
             int intSize = 8;
             int intX = rcGlyphRect.X;
             int intY = rcGlyphRect.Y + rcGlyphRect.Height / 2 - 4;
-            objGraphics.DrawRectangle(new Pen(SystemBrushes.ControlDark), intX, intY, intSize, intHalfSize);
-            objGraphics.FillRectangle(new SolidBrush(Color.White), intX + 1, intY + 1, intSize - 1, intHalfSize - 1);
+            objGraphics.DrawRectangle(new Pen(SystemBrushes.ControlDark), intX, intY, intSize, intHeight);
+            objGraphics.FillRectangle(new SolidBrush(Color.White), intX + 1, intY + 1, intSize - 1, intHeight - 1);
             objGraphics.DrawLine(new Pen(new SolidBrush(Color.Black)), intX + 2, intY + 4, intX + intSize - 2, intY + 4);
             if (!bIsExpanded)
             {
-                objGraphics.DrawLine(new Pen(new SolidBrush(Color.Black)), intX + 4, intY + 2, intX + 4, intY + intHalfSize - 2);
+                objGraphics.DrawLine(new Pen(new SolidBrush(Color.Black)), intX + 4, intY + 2, intX + 4, intY + intHeight - 2);
             }
         }
 

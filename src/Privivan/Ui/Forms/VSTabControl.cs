@@ -67,9 +67,9 @@ namespace Privivan.Ui.Forms
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
 			base.OnPaintBackground(e);
-			Graphics Graphics = e.Graphics;
-			this.PrepareGraphics(Graphics);
-			this.DrawControl(Graphics, e.ClipRectangle);
+			Graphics objGraphics = e.Graphics;
+			this.PrepareGraphics(objGraphics);
+			this.DrawControl(objGraphics, e.ClipRectangle);
 		}
 
 		/// <summary>

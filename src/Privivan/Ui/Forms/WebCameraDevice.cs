@@ -337,14 +337,14 @@ namespace Privivan.Ui.Forms
 			if (hWnd == IntPtr.Zero)
 			  throw new ArgumentNullException("hWnd");
 
-			NativeMethods.BITMAPINFO tmpBMP = new NativeMethods.BITMAPINFO();
+			NativeMethods.BITMAPINFO objVideoFormat = new NativeMethods.BITMAPINFO();
 
-			if (Gdi32.SendBitmapMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_GET_VIDEOFORMAT, Marshal.SizeOf(tmpBMP), ref tmpBMP) <= 0)
+			if (Gdi32.SendBitmapMessage(hWnd, Privivan.Ui.Forms.WebCamera.Api.User32.WM_CAP_GET_VIDEOFORMAT, Marshal.SizeOf(objVideoFormat), ref objVideoFormat) <= 0)
 			{
 				throw new WebCameraException("Unsupported videoformat!");
 			}
 
-			return (tmpBMP);
+			return (objVideoFormat);
 		}
 
 		private static void aviCapSetVideoFormat(IntPtr hWnd, NativeMethods.BITMAPINFO objBmpInfo)
@@ -386,15 +386,15 @@ namespace Privivan.Ui.Forms
 		/// </summary>
 		private static NativeMethods.BITMAPINFO BuildVideoFormat(NativeMethods.BITMAPINFO objSourceBitmapInfo, System.Drawing.Size szFrameSize)
 		{
-			NativeMethods.BITMAPINFO tmpNewBmp = new NativeMethods.BITMAPINFO();
+			NativeMethods.BITMAPINFO objVideoFormat = new NativeMethods.BITMAPINFO();
 
-			tmpNewBmp.bmiHeader.biSize = objSourceBitmapInfo.bmiHeader.biSize;
-			tmpNewBmp.bmiHeader.biWidth = szFrameSize.Width;
-			tmpNewBmp.bmiHeader.biHeight = szFrameSize.Height;
-			tmpNewBmp.bmiHeader.biPlanes = objSourceBitmapInfo.bmiHeader.biPlanes;
-			tmpNewBmp.bmiHeader.biBitCount = objSourceBitmapInfo.bmiHeader.biBitCount;
+			objVideoFormat.bmiHeader.biSize = objSourceBitmapInfo.bmiHeader.biSize;
+			objVideoFormat.bmiHeader.biWidth = szFrameSize.Width;
+			objVideoFormat.bmiHeader.biHeight = szFrameSize.Height;
+			objVideoFormat.bmiHeader.biPlanes = objSourceBitmapInfo.bmiHeader.biPlanes;
+			objVideoFormat.bmiHeader.biBitCount = objSourceBitmapInfo.bmiHeader.biBitCount;
 
-			return (tmpNewBmp);
+			return (objVideoFormat);
 		}
 
 		public void StartFrameGrabbing()

@@ -389,14 +389,14 @@ namespace Privivan.Ui.Forms
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
 			base.OnPaintBackground(e);
-			Graphics Graphics = e.Graphics;
+			Graphics objGraphics = e.Graphics;
 			Rectangle rcControl = base.ClientRectangle;
 			if (rcControl.Width > 0 && rcControl.Height > 0)
 			{
 				Rectangle rcCanvas = this.GetCanvasRectangle(rcControl);
 				// The painter may replace the cached paths and clear the flags through the ref
 				// arguments, which is why they are fields and not locals.
-				WizardProgressControl.PaintContent<WizardTabControl>(this, this.TabPages, rcCanvas, Graphics, ref this.m_intIsLayoutUpdateNeeded, ref this.m_objOuterPath, ref this.m_objInnerPath);
+				WizardProgressControl.PaintContent<WizardTabControl>(this, this.TabPages, rcCanvas, objGraphics, ref this.m_intIsLayoutUpdateNeeded, ref this.m_objOuterPath, ref this.m_objInnerPath);
 			}
 		}
 
