@@ -103,38 +103,36 @@ namespace Privivan.Ui.Forms
             // lets the next conversion rely on the Graphics DPI alone.
             var objRect = OLE.LPtoDP(hdcDraw, lprcBounds);
 
-            using (var objNetGDIWrapper = Graphics.FromHdc(hdcDraw))
+            using (var objGraphics = Graphics.FromHdc(hdcDraw))
             {
-                var objNetGDI = objNetGDIWrapper;
-
                 // The Graphics object wraps the host's DC, so page unit and transform changes are
                 // undone in the finally block and do not leak into the host's later drawing.
-                var objSeek = objNetGDI.Save();
+                var objSavedState = objGraphics.Save();
                 try
                 {
-                    objNetGDI.PageUnit = GraphicsUnit.Inch;
+                    objGraphics.PageUnit = GraphicsUnit.Inch;
 
                     // With the page unit set to inches, scaling by the reciprocal of the
                     // inch-to-Unit ratio makes one drawing unit equal one Unit. For a ratio of
                     // 25.4 Units per inch, the scale is 1/25.4. If no ratio is found, drawing
                     // stays in inches.
-                    if (ScaleUnitUtility.TryGetConversionRatio(new GraphicsDpiProvider(objNetGDI), EScaleUnit.Inch, Unit, out var szRatio))
+                    if (ScaleUnitUtility.TryGetConversionRatio(new GraphicsDpiProvider(objGraphics), EScaleUnit.Inch, Unit, out var szRatio))
                     {
-                        objNetGDI.ScaleTransform(1 / szRatio.Width, 1 / szRatio.Height);
+                        objGraphics.ScaleTransform(1 / szRatio.Width, 1 / szRatio.Height);
                     }
 
                     // The converted rectangle and the transform above must use the same Unit and
                     // DPI, or OnPaint's coordinates will not line up with what it draws.
-                    RectangleF rcBounds = ScaleUnitUtility.Convert(objRect.ToRectangleF(), EScaleUnit.Pixel, Unit, new GraphicsDpiProvider(objNetGDI));
+                    RectangleF rcBounds = ScaleUnitUtility.Convert(objRect.ToRectangleF(), EScaleUnit.Pixel, Unit, new GraphicsDpiProvider(objGraphics));
 
-                    OnPaint(objNetGDI, rcBounds);
+                    OnPaint(objGraphics, rcBounds);
                 }
                 finally
                 {
-                    if (objSeek != null)
+                    if (objSavedState != null)
                     {
-                        objNetGDI.Restore(objSeek);
-                        objSeek = null;
+                        objGraphics.Restore(objSavedState);
+                        objSavedState = null;
                     }
                 }
             }

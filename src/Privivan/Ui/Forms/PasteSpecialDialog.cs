@@ -450,9 +450,7 @@ namespace Privivan.Ui.Forms
                                     {
                                         try
                                         {
-                                            Metafile objIcon = Drawing.MetafileUtility.FromMETAFILEPICT(ref objMETAFILEPICT);
-
-                                            m_objIcon = objIcon;
+                                            m_objIcon = Drawing.MetafileUtility.FromMETAFILEPICT(ref objMETAFILEPICT);
                                         }
                                         finally
                                         {

@@ -81,8 +81,7 @@ namespace Privivan.Ui.Forms
 
                 // The template may reference file_name and page_index; the resolver supplies both
                 // with the current culture's digits.
-                var strStatus = objFormatKeywordResolver.FormatWith(m_strStatusTemplateText, StringFormatterErrorFormatter.Default, false, objCulture);
-                m_objProgressState.Description = strStatus;
+                m_objProgressState.Description = objFormatKeywordResolver.FormatWith(m_strStatusTemplateText, StringFormatterErrorFormatter.Default, false, objCulture);
                 m_objProgressState.Update();
             }
         }

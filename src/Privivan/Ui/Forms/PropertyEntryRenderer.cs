@@ -71,8 +71,7 @@ namespace Privivan.Ui.Forms
 				if (intControl == EDisplayControl.Preview)
 				{
 					// Indent 1px on left border. We are right behind type descriptor with no margin or border!
-					Rectangle rcPreview = new Rectangle(rcClient.X + 1, rcClient.Y + 1, PAINT_VALUE_WIDTH, rcClient.Height - 2);
-					return rcPreview;
+					return new Rectangle(rcClient.X + 1, rcClient.Y + 1, PAINT_VALUE_WIDTH, rcClient.Height - 2);
 				}
 				else
 				{

@@ -519,8 +519,7 @@ namespace Privivan.Ui.Forms
                 throw new System.ApplicationException("Unable to get the instance property!");
             }
 
-            var objInstance = objPropertyInfo.GetValue(objGridItem, null);
-            return objInstance;
+            return objPropertyInfo.GetValue(objGridItem, null);
         }
 
         protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, System.Windows.Forms.Keys intKeyData)

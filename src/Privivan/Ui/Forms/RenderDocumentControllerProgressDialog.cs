@@ -90,14 +90,12 @@ namespace Privivan.Ui.Forms
                         m_intTotalPages.ToString(objCulture)
                     )
                 );
-                string strStatusText =
+                m_objProgressState.Description =
                     m_strStatusTemplateText.FormatWith
                     (
                         objFormatKeywordResolver,
                         new StringFormatterErrorFormatter()
                     );
-
-                m_objProgressState.Description = strStatusText;
                 m_objProgressState.Update();
             }
         }
@@ -126,7 +124,7 @@ namespace Privivan.Ui.Forms
         {
             // The lambda runs inside the dialog's execution. The state and token are stored first
             // so that the event handlers, which run during Render, can reach them.
-            bool bResult =
+            return
                 ProgressDialog.Execute
                 (
                     objOwner,
@@ -145,7 +143,6 @@ namespace Privivan.Ui.Forms
                     intOptions,
                     objOpenProgressDialogs
                 );
-            return bResult;
         }
 
         protected override void Dispose(bool bIsDisposing)

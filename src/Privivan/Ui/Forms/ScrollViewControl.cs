@@ -486,9 +486,8 @@ public abstract class ScrollViewControl : VisualStyleControl, IScrollBarStatePro
 
     public ControlDrawingContext CreateControlDrawingContext(Graphics objGraphics, EControlDrawingContextOptions intOptions = EControlDrawingContextOptions.None) {
         try {
-            var objTemp = objGraphics;
             var rc = ClientRectangle;
-            return new ControlDrawingContext(objTemp, in rc, intOptions);
+            return new ControlDrawingContext(objGraphics, in rc, intOptions);
         }
         catch( OutOfMemoryException ex ) {
             throw ExceptionUtility.PreserveStackTrace(ex);

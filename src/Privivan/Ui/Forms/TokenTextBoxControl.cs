@@ -1254,8 +1254,7 @@ namespace Privivan.Ui.Forms
 
         public ITokenItem AddNew(string strText)
         {
-            int intCaretIndex = this.CaretIndex;
-            return AddNew(intCaretIndex, strText);
+            return AddNew(this.CaretIndex, strText);
         }
 
         public ITokenItem AddNew(int intIndex, string strText)
@@ -1388,12 +1387,9 @@ namespace Privivan.Ui.Forms
 
             // Places the edit box at the item's padded content origin in client coordinates, one
             // pixel to the right, with values rounded up to whole pixels.
-            var intPos = new Point(
+            return new Point(
                 (int)Math.Ceiling(rcItem.Left + TokenItem.ITEM_PADDING) + 1,
                 (int)Math.Ceiling(rcItem.Top + TokenItem.ITEM_PADDING));
-
-
-            return intPos;
         }
 
         [Browsable(false)]
@@ -2321,9 +2317,7 @@ namespace Privivan.Ui.Forms
                             PointF pntLocation = GetCaretLocation(intCaretIndex, ContentAlignment.TopLeft);
                             // Find caret index in prev line
                             pntLocation.Y -= LineHeight + Space;
-                            int intNewCaretIndex = GetCaretIndex(pntLocation);
-
-                            this.CaretIndex = intNewCaretIndex;
+                            this.CaretIndex = GetCaretIndex(pntLocation);
 
                             e.Handled = true;
                             e.SuppressKeyPress = true;
@@ -2341,8 +2335,7 @@ namespace Privivan.Ui.Forms
                             PointF pntLocation = GetCaretLocation(intCaretIndex, ContentAlignment.BottomLeft);
                             // Find caret index in next line
                             pntLocation.Y += LineHeight + Space;
-                            int intNewCaretIndex = GetCaretIndex(pntLocation);
-                            this.CaretIndex = intNewCaretIndex;
+                            this.CaretIndex = GetCaretIndex(pntLocation);
                             e.Handled = true;
                             e.SuppressKeyPress = true;
                         }

@@ -277,8 +277,7 @@ namespace Privivan.Ui.Forms
                 for (int i = 0; i < ToolStrips.Count; i++)
                 {
                     ToolStrip ts = ToolStrips[i];
-                    bool visible = IsToolStripVisible(ts);
-                    ts.Visible = visible;
+                    ts.Visible = IsToolStripVisible(ts);
                 }
             }
         }

@@ -348,9 +348,7 @@ namespace Privivan.Ui.Forms
                     objHistoryItem.PreviousIndex = objSourceItem.Owner.Items.IndexOf(objSourceItem);
                     objHistoryItem.TargetItem = objSourceItem;
 
-                    int newIndex = objDestinationItems.Add(objSourceItem);
-
-                    objHistoryItem.Index = newIndex;
+                    objHistoryItem.Index = objDestinationItems.Add(objSourceItem);
                     objHistoryItem.IndexCollection = objDestinationItems;
                     objHistoryStack.Push(objHistoryItem);
                     break;

@@ -306,8 +306,7 @@ namespace Privivan.Ui.Forms
         {
             set
             {
-                IToolStripsProvider objActiveChild = (value != null ? MdiControl.GetToolStripProvider(value) : null);
-                ActiveChild = objActiveChild;
+                ActiveChild = (value != null ? MdiControl.GetToolStripProvider(value) : null);
             }
         }
 

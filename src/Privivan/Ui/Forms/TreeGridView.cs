@@ -365,8 +365,7 @@ namespace Privivan.Ui.Forms
 		[Description("Returns the TreeGridViewNode for the given DataGridViewRow")]
 		public TreeGridViewNode GetNodeForRow(int index)
 		{
-			var objRow = Rows[index];
-			return GetNodeForRow(objRow);
+			return GetNodeForRow(Rows[index]);
 		}
 
 		protected override void OnRowsAdded(DataGridViewRowsAddedEventArgs e)

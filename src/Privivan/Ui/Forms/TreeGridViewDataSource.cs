@@ -229,8 +229,7 @@ namespace Privivan.Ui.Forms
         {
             // Returns null when the item has no state, meaning it is not currently in the view.
             // Callers that dereference the result assume the item is visible.
-            ItemViewState objViewState = FindItemViewState(objItem);
-            return (objViewState);
+            return (FindItemViewState(objItem));
         }
 
         /// <summary>
@@ -1486,8 +1485,7 @@ namespace Privivan.Ui.Forms
         public bool CanRemove(int intIndex)
         {
             // intIndex is a grid row, not an index in a sibling list.
-            object objNode = this.Items[intIndex];
-            return (CanRemove(objNode));
+            return (CanRemove(this.Items[intIndex]));
         }
 
         /// <summary>

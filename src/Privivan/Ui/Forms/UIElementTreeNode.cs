@@ -211,8 +211,7 @@ namespace Privivan.Ui.Forms
             IUIElement objParent = objChild.Parent;
             if (objParent != null)
             {
-                int intIndex = objParent.Children.IndexOf(objChild);
-                return intIndex;
+                return objParent.Children.IndexOf(objChild);
             }
             return -1;
         }
@@ -227,8 +226,7 @@ namespace Privivan.Ui.Forms
             string strDisplayMember = GetDisplayMember();
             if (e.Property != null && string.Equals(e.Property.Name, strDisplayMember))
             {
-                string strNewText = (e.NewValue != null) ? e.NewValue.ToString() : string.Empty;
-                base.Text = strNewText;
+                base.Text = (e.NewValue != null) ? e.NewValue.ToString() : string.Empty;
             }
         }
 

@@ -342,8 +342,7 @@ namespace Privivan.Ui.Forms
                 {
                     // Only the first byte is read, which is enough for the copy, move and link
                     // bits; the stream is left open.
-                    DragDropEffects objEffect = (DragDropEffects)objReader.ReadByte();
-                    e.Data = objEffect;
+                    e.Data = (DragDropEffects)objReader.ReadByte();
                 }
                 return true;
             }
