@@ -141,7 +141,7 @@ namespace Privivan.Ui.Forms
             {
                 // The single value travels as a pointer-sized field; it is narrowed to int and
                 // then to short.
-                return (short)(int)((IntPtr)objCapability.GetOneValue().
+                return (short)(int)(objCapability.GetOneValue().
                     IntPtrValue);
             }
         }

@@ -251,7 +251,7 @@ namespace Privivan.Ui.Forms
 
 				intParentHWND = objParentControl.Handle;
 				szClientSize = objParentControl.ClientSize;
-				intWindowStyle = (uint)(((int)(Privivan.Ui.Forms.WebCamera.Api.User32.WS_CHILD)) | ((int)(Privivan.Ui.Forms.WebCamera.Api.User32.WS_VISIBLE)));
+				intWindowStyle = Privivan.Ui.Forms.WebCamera.Api.User32.WS_CHILD | Privivan.Ui.Forms.WebCamera.Api.User32.WS_VISIBLE;
 			}
 
 			// Without a parent the window is created with style 0 and a 0 by 0 size.
