@@ -104,10 +104,10 @@ namespace Privivan.Ui.Forms
             // printing, since the event handlers read both fields while the controller prints.
             return ProgressDialog.Execute(
                 objOwner,
-                (objProgressState, objCancellationToken) =>
+                (objProgressState, objCancellationTokenSource) =>
                 {
                     m_objProgressState = objProgressState;
-                    m_objCancellationTokenSource = objCancellationToken;
+                    m_objCancellationTokenSource = objCancellationTokenSource;
                     m_objPrintController.Print(m_objPrintDocument);
                 },
                 intOptions,

@@ -128,16 +128,16 @@ namespace Privivan.Ui.Forms
                 ProgressDialog.Execute
                 (
                     objOwner,
-                    (objProgressState, objCancellationToken) =>
+                    (objProgressState, objCancellationTokenSource) =>
                     {
                         m_objProgressState = objProgressState;
-                        m_objCancellationTokenSource = objCancellationToken;
+                        m_objCancellationTokenSource = objCancellationTokenSource;
 
                         m_objRenderController.Render(m_objRenderDocument);
                         // The extra callback runs only after a render that was not cancelled.
-                        if (objCallback != null && objCancellationToken.IsCancellationRequested == false)
+                        if (objCallback != null && objCancellationTokenSource.IsCancellationRequested == false)
                         {
-                            objCallback(objProgressState, objCancellationToken);
+                            objCallback(objProgressState, objCancellationTokenSource);
                         }
                     },
                     intOptions,
