@@ -81,8 +81,7 @@ namespace Privivan.Ui.Forms
 
                 // The template may reference file_name and page_index; the resolver supplies both
                 // with the current culture's digits.
-                var strStatus = objFormatKeywordResolver.FormatWith(m_strStatusTemplateText, StringFormatterErrorFormatter.Default, false, objCulture);
-                m_objProgressState.Description = strStatus;
+                m_objProgressState.Description = objFormatKeywordResolver.FormatWith(m_strStatusTemplateText, StringFormatterErrorFormatter.Default, false, objCulture);
                 m_objProgressState.Update();
             }
         }
@@ -105,10 +104,10 @@ namespace Privivan.Ui.Forms
             // printing, since the event handlers read both fields while the controller prints.
             return ProgressDialog.Execute(
                 objOwner,
-                (objProgressState, objCancellationToken) =>
+                (objProgressState, objCancellationTokenSource) =>
                 {
                     m_objProgressState = objProgressState;
-                    m_objCancellationTokenSource = objCancellationToken;
+                    m_objCancellationTokenSource = objCancellationTokenSource;
                     m_objPrintController.Print(m_objPrintDocument);
                 },
                 intOptions,

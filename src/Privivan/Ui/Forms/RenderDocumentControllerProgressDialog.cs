@@ -90,14 +90,12 @@ namespace Privivan.Ui.Forms
                         m_intTotalPages.ToString(objCulture)
                     )
                 );
-                string strStatusText =
+                m_objProgressState.Description =
                     m_strStatusTemplateText.FormatWith
                     (
                         objFormatKeywordResolver,
                         new StringFormatterErrorFormatter()
                     );
-
-                m_objProgressState.Description = strStatusText;
                 m_objProgressState.Update();
             }
         }
@@ -126,26 +124,25 @@ namespace Privivan.Ui.Forms
         {
             // The lambda runs inside the dialog's execution. The state and token are stored first
             // so that the event handlers, which run during Render, can reach them.
-            bool bResult =
+            return
                 ProgressDialog.Execute
                 (
                     objOwner,
-                    (objProgressState, objCancellationToken) =>
+                    (objProgressState, objCancellationTokenSource) =>
                     {
                         m_objProgressState = objProgressState;
-                        m_objCancellationTokenSource = objCancellationToken;
+                        m_objCancellationTokenSource = objCancellationTokenSource;
 
                         m_objRenderController.Render(m_objRenderDocument);
                         // The extra callback runs only after a render that was not cancelled.
-                        if (objCallback != null && objCancellationToken.IsCancellationRequested == false)
+                        if (objCallback != null && objCancellationTokenSource.IsCancellationRequested == false)
                         {
-                            objCallback(objProgressState, objCancellationToken);
+                            objCallback(objProgressState, objCancellationTokenSource);
                         }
                     },
                     intOptions,
                     objOpenProgressDialogs
                 );
-            return bResult;
         }
 
         protected override void Dispose(bool bIsDisposing)

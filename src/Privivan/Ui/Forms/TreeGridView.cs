@@ -365,8 +365,7 @@ namespace Privivan.Ui.Forms
 		[Description("Returns the TreeGridViewNode for the given DataGridViewRow")]
 		public TreeGridViewNode GetNodeForRow(int index)
 		{
-			var objRow = Rows[index];
-			return GetNodeForRow(objRow);
+			return GetNodeForRow(Rows[index]);
 		}
 
 		protected override void OnRowsAdded(DataGridViewRowsAddedEventArgs e)
@@ -559,9 +558,9 @@ namespace Privivan.Ui.Forms
 								((IAsyncTaskProvider)LoadManager).BeginTask((objInvokes) => objBindingTreeView.EnsureLoadedAsync(objInvokes, objValue),
 									() =>
 									{
-										var e = AsyncTaskContext.Current;
-										var bIsAborted = e.IsAborted;
-										e.SendAlways((MethodInvoker)delegate()
+										var objContext = AsyncTaskContext.Current;
+										var bIsAborted = objContext.IsAborted;
+										objContext.SendAlways((MethodInvoker)delegate()
 										{
 											if (bIsAborted == false)
 												DoExpand(objBindingTreeView, objNode, objValue);

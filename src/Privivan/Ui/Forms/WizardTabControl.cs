@@ -39,13 +39,13 @@ namespace Privivan.Ui.Forms
 
 		private Color m_intSelectedBackGradientEndColor = WizardProgressControl.DefaultSelectedBackGradientEndColor;
 
-		private float m_fltOuterCircleDiameter = 44f;
+		private float m_fltOuterCircleDiameter = WizardProgressControl.DefaultOuterCircleDiameter;
 
-		private float m_fltOuterLineHeight = 20f;
+		private float m_fltOuterLineHeight = WizardProgressControl.DefaultOuterLineHeight;
 
-		private float m_fltInnerCircleDiameter = 30f;
+		private float m_fltInnerCircleDiameter = WizardProgressControl.DefaultInnerCircleDiameter;
 
-		private float m_fltInnerLineHeight = 6f;
+		private float m_fltInnerLineHeight = WizardProgressControl.DefaultInnerLineHeight;
 
 		private int m_intBorderHeight = DefaultBorderHeight;
 
@@ -389,14 +389,14 @@ namespace Privivan.Ui.Forms
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
 			base.OnPaintBackground(e);
-			Graphics Graphics = e.Graphics;
+			Graphics objGraphics = e.Graphics;
 			Rectangle rcControl = base.ClientRectangle;
 			if (rcControl.Width > 0 && rcControl.Height > 0)
 			{
 				Rectangle rcCanvas = this.GetCanvasRectangle(rcControl);
 				// The painter may replace the cached paths and clear the flags through the ref
 				// arguments, which is why they are fields and not locals.
-				WizardProgressControl.PaintContent<WizardTabControl>(this, this.TabPages, rcCanvas, Graphics, ref this.m_intIsLayoutUpdateNeeded, ref this.m_objOuterPath, ref this.m_objInnerPath);
+				WizardProgressControl.PaintContent<WizardTabControl>(this, this.TabPages, rcCanvas, objGraphics, ref this.m_intIsLayoutUpdateNeeded, ref this.m_objOuterPath, ref this.m_objInnerPath);
 			}
 		}
 
