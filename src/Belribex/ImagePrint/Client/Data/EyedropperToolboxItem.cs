@@ -61,32 +61,32 @@ namespace Belribex.ImagePrint.Client.Data
                     control.InvalidateCanvasInPixels(m_rcPreviewColorBoxInPixels.Value);
                 }
 
-                Rectangle _rc1 = control.GetCanvasRectangleInPixels(new GraphicsDpiProvider(objGraphics));
-                Point _pt1 = e.ControlLocation;
-                Point _pt2 = Point.Empty;
+                Rectangle rcCanvas = control.GetCanvasRectangleInPixels(new GraphicsDpiProvider(objGraphics));
+                Point pntMouse = e.ControlLocation;
+                Point pntPreviewBox = Point.Empty;
 
                 // Top Right corner
-                if (_pt1.X + PreviewBoxDistanceInPixels + PreviewBoxSizeInPixels <= _rc1.Right)
+                if (pntMouse.X + PreviewBoxDistanceInPixels + PreviewBoxSizeInPixels <= rcCanvas.Right)
                 {
-                    _pt2.X = _pt1.X + PreviewBoxDistanceInPixels;
+                    pntPreviewBox.X = pntMouse.X + PreviewBoxDistanceInPixels;
                 }
                 // Top Left corner
                 else
                 {
-                    _pt2.X = _pt1.X - PreviewBoxDistanceInPixels - PreviewBoxSizeInPixels;
+                    pntPreviewBox.X = pntMouse.X - PreviewBoxDistanceInPixels - PreviewBoxSizeInPixels;
                 }
                 // Top
-                if (_pt1.Y - PreviewBoxDistanceInPixels - PreviewBoxSizeInPixels >= _rc1.Top)
+                if (pntMouse.Y - PreviewBoxDistanceInPixels - PreviewBoxSizeInPixels >= rcCanvas.Top)
                 {
-                    _pt2.Y = _pt1.Y - PreviewBoxDistanceInPixels - PreviewBoxSizeInPixels;
+                    pntPreviewBox.Y = pntMouse.Y - PreviewBoxDistanceInPixels - PreviewBoxSizeInPixels;
                 }
                 // Bottom
                 else
                 {
-                    _pt2.Y = _pt1.Y + PreviewBoxDistanceInPixels;
+                    pntPreviewBox.Y = pntMouse.Y + PreviewBoxDistanceInPixels;
                 }
 
-                m_rcPreviewColorBoxInPixels = new Rectangle(_pt2, new Size(PreviewBoxSizeInPixels, PreviewBoxSizeInPixels));
+                m_rcPreviewColorBoxInPixels = new Rectangle(pntPreviewBox, new Size(PreviewBoxSizeInPixels, PreviewBoxSizeInPixels));
                 control.InvalidateCanvasInPixels(m_rcPreviewColorBoxInPixels.Value);
             }
             else
@@ -108,12 +108,11 @@ namespace Belribex.ImagePrint.Client.Data
         protected virtual bool TryGetColorAt(CanvasElementMouseEventArgs e, out Color intOutSelectedColor, out Color intOutDisplayColor)
         {
             var objGraphics = e.Graphics;
-            var _pt1 = e.ControlLocation;
-            IntPtr h = objGraphics.GetHdc();
-            uint c = NativeMethods.GetPixel(h, _pt1);
+            IntPtr hDC = objGraphics.GetHdc();
+            uint intRgb = NativeMethods.GetPixel(hDC, e.ControlLocation);
             // The HDC must be released before the Graphics is used again.
-            objGraphics.ReleaseHdc(h);
-            intOutSelectedColor = ColorUtility.FromRgb(c, 255);
+            objGraphics.ReleaseHdc(hDC);
+            intOutSelectedColor = ColorUtility.FromRgb(intRgb, 255);
             intOutDisplayColor = intOutSelectedColor;
             return true;
         }
@@ -144,19 +143,19 @@ namespace Belribex.ImagePrint.Client.Data
                 // Anti-aliasing is switched off so the box edges land on whole pixels, and the
                 // previous mode is restored afterwards.
                 objGraphics.SmoothingMode = SmoothingMode.None;
-                var _rc1 = m_rcPreviewColorBoxInPixels.Value;
-                objGraphics.FillRectangle(Brushes.White, _rc1);
+                var rcColor = m_rcPreviewColorBoxInPixels.Value;
+                objGraphics.FillRectangle(Brushes.White, rcColor);
                 // A 2-pixel white frame stays around the sample so dark colours remain visible
                 // against the canvas.
-                RectangleUtility.Deflate(ref _rc1, 2);
+                RectangleUtility.Deflate(ref rcColor, 2);
                 using (Brush objColorFillBrush = new SolidBrush(m_intDisplayColor))
                 {
-                    objGraphics.FillRectangle(objColorFillBrush, _rc1);
+                    objGraphics.FillRectangle(objColorFillBrush, rcColor);
                 }
-                var _rc2 = m_rcPreviewColorBoxInPixels.Value;
-                _rc2.Width -= 1; //to compensate we draw border on the right and bottom as well
-                _rc2.Height -= 1;
-                objGraphics.DrawRectangle(Pens.DarkGray, _rc2);
+                var rcBorder = m_rcPreviewColorBoxInPixels.Value;
+                rcBorder.Width -= 1; //to compensate we draw border on the right and bottom as well
+                rcBorder.Height -= 1;
+                objGraphics.DrawRectangle(Pens.DarkGray, rcBorder);
                 objGraphics.SmoothingMode = intOldSmoothingMode;
             }
         }
@@ -167,8 +166,8 @@ namespace Belribex.ImagePrint.Client.Data
                 if (e.KeyCode == Keys.Escape)
                 {
                     ShapePageView objShapePageView = (ShapePageView)e.PageView;
-                    Graphics g = e.Graphics;
-                    this.OnCancel(objShapePageView, g, true);
+                    Graphics objGraphics = e.Graphics;
+                    this.OnCancel(objShapePageView, objGraphics, true);
                     Privivan.Diagram.CanvasControl objCanvasControl = (Privivan.Diagram.CanvasControl)objShapePageView.CanvasControl;
                     e.Cursor = objCanvasControl.Cursor;
                     e.Handled = true;
@@ -190,8 +189,7 @@ namespace Belribex.ImagePrint.Client.Data
             if (m_rcPreviewColorBoxInPixels.HasValue)
             {
                 Privivan.Diagram.CanvasControl control = (Privivan.Diagram.CanvasControl)objPageView.CanvasControl;
-                var _rc1 = m_rcPreviewColorBoxInPixels.Value;
-                control.InvalidateCanvasInPixels(_rc1);
+                control.InvalidateCanvasInPixels(m_rcPreviewColorBoxInPixels.Value);
             }
         }
     }
@@ -224,27 +222,27 @@ namespace Belribex.ImagePrint.Client.Data
                 // pointer yields no colour.
                 if (objPageView.SelectedShapes.Contains(objShapeToken))
                 {
-                    if (CanvasUtility.TryGetClientToElementTransform(control, token, dpiProvider, ETransformOptions.ElementClient | ETransformOptions.ParentClient, out var m1))
+                    if (CanvasUtility.TryGetClientToElementTransform(control, token, dpiProvider, ETransformOptions.ElementClient | ETransformOptions.ParentClient, out var mxTransform))
                     {
                         RectangleF rcBounds = token.Bounds;
 
                         using (ControlDrawingContext objDrawingContext = control.CreateControlDrawingContext(e.Graphics))
                         {
-                            var arg = new Privivan.Diagram.Shapes.ShapePaintEventArgs(objDrawingContext, objPageView, ECanvasElementPaintOptions.FillBackground);
-                            Image image = token.GetRenderImage(arg, rcBounds);
-                            if (image != null)
+                            var objPaintEventArgs = new Privivan.Diagram.Shapes.ShapePaintEventArgs(objDrawingContext, objPageView, ECanvasElementPaintOptions.FillBackground);
+                            Image objImage = token.GetRenderImage(objPaintEventArgs, rcBounds);
+                            if (objImage != null)
                             {
-                                if (image is Bitmap bmp)
+                                if (objImage is Bitmap objBitmap)
                                 {
                                     // The render image is locked while read because GetPixel must
                                     // not run concurrently with other users of the same Bitmap.
-                                    lock (bmp)
+                                    lock (objBitmap)
                                     {
-                                        Size sz1 = bmp.Size;
+                                        Size szBitmap = objBitmap.Size;
                                         // The bitmap's pixel size is converted to page units so
                                         // the scale below maps the shape's bounds onto bitmap
                                         // pixels.
-                                        SizeF sz2 = ScaleUnitUtility.Convert(sz1.ToSizeF(), EScaleUnit.Pixel, page.Unit, dpiProvider);
+                                        SizeF szBitmapInPageUnits = ScaleUnitUtility.Convert(szBitmap.ToSizeF(), EScaleUnit.Pixel, page.Unit, dpiProvider);
                                         ElementTransform2D objElementTransform2D = token.HasFormat ? token.Format.Transform : null;
 
                                         if (objElementTransform2D != null)
@@ -253,40 +251,39 @@ namespace Belribex.ImagePrint.Client.Data
                                             // undo rotation or skew, then the format bounds'
                                             // signed size drives the flip before scaling to the
                                             // bitmap.
-                                            var m2 = objElementTransform2D.GetInverse();
-                                            m1.Multiply(ref m2, MatrixOrder.Append);
+                                            var mxInverseFormatTransform = objElementTransform2D.GetInverse();
+                                            mxTransform.Multiply(ref mxInverseFormatTransform, MatrixOrder.Append);
                                             var rcFormatBounds = objElementTransform2D.Bounds;
                                             var rcNormalizedFormatBounds = RectangleUtility.NormalizeRectangleF(rcFormatBounds);
-                                            var sz3 = rcFormatBounds.Size;
-                                            m1.Flip(ref sz3, MatrixOrder.Append);
+                                            var szFlip = rcFormatBounds.Size;
+                                            mxTransform.Flip(ref szFlip, MatrixOrder.Append);
                                             // Example: a 200-pixel bitmap shown over 100 page
                                             // units scales by 2, so a point 10 units in maps to
                                             // pixel 20 (after the unit conversion below).
-                                            m1.Scale(sz2.Width / rcNormalizedFormatBounds.Width, sz2.Height / rcNormalizedFormatBounds.Height, MatrixOrder.Append);
+                                            mxTransform.Scale(szBitmapInPageUnits.Width / rcNormalizedFormatBounds.Width, szBitmapInPageUnits.Height / rcNormalizedFormatBounds.Height, MatrixOrder.Append);
                                         }
                                         else
                                         {
-                                            var rc = RectangleUtility.NormalizeRectangleF(rcBounds);
-                                            var sz3 = rcBounds.Size;
-                                            m1.Flip(ref sz3, MatrixOrder.Append);
-                                            m1.Scale(sz2.Width / rc.Width, sz2.Height / rc.Height, MatrixOrder.Append);
+                                            var rcNormalizedBounds = RectangleUtility.NormalizeRectangleF(rcBounds);
+                                            var szFlip = rcBounds.Size;
+                                            mxTransform.Flip(ref szFlip, MatrixOrder.Append);
+                                            mxTransform.Scale(szBitmapInPageUnits.Width / rcNormalizedBounds.Width, szBitmapInPageUnits.Height / rcNormalizedBounds.Height, MatrixOrder.Append);
                                         }
 
-                                        if (ScaleUnitUtility.TryGetConversionRatio(dpiProvider, page.Unit, EScaleUnit.Pixel, out SizeF sz4))
+                                        if (ScaleUnitUtility.TryGetConversionRatio(dpiProvider, page.Unit, EScaleUnit.Pixel, out SizeF szPixelRatio))
                                         {
-                                            m1.ScaleAppend(ref sz4);
+                                            mxTransform.ScaleAppend(ref szPixelRatio);
                                         }
 
-                                        var pt1 = e.ControlLocation;
-                                        var pt2 = m1.TransformPointF(pt1);
+                                        var pntBitmapLocation = mxTransform.TransformPointF(e.ControlLocation);
                                         // Truncation to whole pixels can land just outside the
                                         // bitmap, hence the range check that follows.
-                                        var pt3 = pt2.ToPoint();
+                                        var pntPixel = pntBitmapLocation.ToPoint();
 
                                         //Omit returning color for image pixles outside the bounds of the image.
-                                        if (pt3.X >= 0 && pt3.X < sz1.Width && pt3.Y >= 0 && pt3.Y < sz1.Height)
+                                        if (pntPixel.X >= 0 && pntPixel.X < szBitmap.Width && pntPixel.Y >= 0 && pntPixel.Y < szBitmap.Height)
                                         {
-                                            intOutImageTransparentColor = bmp.GetPixel(pt3.X, pt3.Y);
+                                            intOutImageTransparentColor = objBitmap.GetPixel(pntPixel.X, pntPixel.Y);
                                             intOutDisplayTransparentColor = intOutImageTransparentColor;
                                             return true;
                                         }
@@ -311,7 +308,7 @@ namespace Belribex.ImagePrint.Client.Data
             {
                 // Picking Color.Transparent turns the transparent-colour option off; any other
                 // colour turns it on.
-                var bFlag = intSelectedColor != Color.Transparent;
+                var bUseTransparentColor = intSelectedColor != Color.Transparent;
                 // All selected images change inside one transaction so a single undo reverts them
                 // together; non-image shapes are skipped.
                 using (var objUITransaction = objPageView.GetRequiredUIManager().CreateTransaction("Transparent Color"))
@@ -326,7 +323,7 @@ namespace Belribex.ImagePrint.Client.Data
                         // change notification and undo recording done through descriptors apply.
                         var objPropertyDescriptorCollection = TypeDescriptor.GetProperties(objImageShape.Format);
                         objPropertyDescriptorCollection["TransparentColor"].SetValue(objImageShape.Format, intSelectedColor);
-                        objPropertyDescriptorCollection["UseTransparentColor"].SetValue(objImageShape.Format, bFlag);
+                        objPropertyDescriptorCollection["UseTransparentColor"].SetValue(objImageShape.Format, bUseTransparentColor);
                     }
                     objUITransaction.Commit();
                 }
