@@ -33,8 +33,8 @@ namespace Privivan.Calendar
 
             var days = (dtEndDate - dtStartDate).Days;
 
-            var totalWeekDays = CalendarUtility.CountDays(intWeekend);
-            var weekDays = CalendarUtility.DaysInWeek - totalWeekDays;
+            var intWeekendDays = CalendarUtility.CountDays(intWeekend);
+            var weekDays = CalendarUtility.DaysInWeek - intWeekendDays;
 
             var k = days / CalendarUtility.DaysInWeek;
             var x = days % CalendarUtility.DaysInWeek;
@@ -133,9 +133,9 @@ namespace Privivan.Calendar
             {
                 var sign = Math.Sign(intBusinessDays);
                 intBusinessDays = Math.Abs(intBusinessDays);
-                var totalWeekDays = CalendarUtility.CountDays(intWeekend);
+                var intWeekendDays = CalendarUtility.CountDays(intWeekend);
                 // If every day is in intWeekend this is 0, and the division below throws.
-                var weekDays = CalendarUtility.DaysInWeek - totalWeekDays;
+                var weekDays = CalendarUtility.DaysInWeek - intWeekendDays;
 
                 var n = intBusinessDays / weekDays;
                 var x = intBusinessDays % weekDays;
@@ -171,17 +171,17 @@ namespace Privivan.Calendar
         private static DateTime AddBusinessDaysSlow(this DateTime dtDate, ECalendarDaysOfTheWeek intWeekend,
             int intBusinessDays)
         {
-            var needed = Math.Sign(intBusinessDays);
+            var intSign = Math.Sign(intBusinessDays);
             intBusinessDays = Math.Abs(intBusinessDays);
             while (intBusinessDays > 0)
             {
-                var nextDayOfWeek = (((int)dtDate.DayOfWeek + needed) + CalendarUtility.DaysInWeek) %
+                var nextDayOfWeek = (((int)dtDate.DayOfWeek + intSign) + CalendarUtility.DaysInWeek) %
                                         CalendarUtility.DaysInWeek;
                 if (CalendarUtility.IsDayOfTheWeekSet(intWeekend, (ECalendarDayOfWeek)nextDayOfWeek) == false)
                 {
                     intBusinessDays--;
                 }
-                dtDate = dtDate.AddDays(needed);
+                dtDate = dtDate.AddDays(intSign);
             }
             return dtDate;
         }
