@@ -72,7 +72,7 @@ namespace Privivan.Calendar
 
 					// Only items earlier in sorted order have a FromColumn yet, so only they are
 					// compared.
-					var col = new List<int>( i );
+					var objOverlapColumns = new List<int>( i );
 
 					for ( int j = 0; j < i; j++ )
 					{
@@ -82,12 +82,12 @@ namespace Privivan.Calendar
 						{
 							ArrangedTimeItem objOtherArranedItem = objDict[objOtherItem];
 
-							col.Add( objOtherArranedItem.FromColumn );
+							objOverlapColumns.Add( objOtherArranedItem.FromColumn );
 						}
 					}
 
 					// Sort overlap list -> lowest colmn is first!				
-					col.Sort();
+					objOverlapColumns.Sort();
 
 					// Find Empty column
 					objArrangedItem.FromColumn = 0;
@@ -95,18 +95,18 @@ namespace Privivan.Calendar
 
 					// Walk the sorted columns of overlapping earlier items and take the first free
 					// one. Example: overlaps at 0, 1, 3 give FromColumn 2, and overlaps at 1, 2
-					// give 0. A repeated column changes nothing, since t + 1 equals the current
+					// give 0. A repeated column changes nothing, since intColumn + 1 equals the current
 					// value.
-					for ( int j = 0; j < col.Count; j++ )
+					for ( int j = 0; j < objOverlapColumns.Count; j++ )
 					{
-						int t = col[j];
+						int intColumn = objOverlapColumns[j];
 
-						if ( objArrangedItem.FromColumn < t )
+						if ( objArrangedItem.FromColumn < intColumn )
 						{
 							break;
 						}
 
-						objArrangedItem.FromColumn = t + 1;
+						objArrangedItem.FromColumn = intColumn + 1;
 						objArrangedItem.ToColumn = objArrangedItem.FromColumn;
 					}
 				}// phase I
@@ -245,7 +245,7 @@ namespace Privivan.Calendar
 
 					// Unlike phase I, overlaps on both sides count here, because every FromColumn
 					// is final by now.
-					var col = new List<int>( 3 );
+					var objOverlapColumns = new List<int>( 3 );
 
 					for ( int j = 0; j < objSortedItems.Count; j++ )
 					{
@@ -258,12 +258,12 @@ namespace Privivan.Calendar
 						{
 							ArrangedTimeItem objOtherArrangedItem = objDict[objOtherItem];
 
-							col.Add( objOtherArrangedItem.FromColumn );
+							objOverlapColumns.Add( objOtherArrangedItem.FromColumn );
 						}
 					}
 
 					// Sort overlap list -> lowest column is first!				
-					col.Sort();
+					objOverlapColumns.Sort();
 
 					// Find empty column, no events are bigger than this total anyway
 					objArrangedItem.ToColumn = objArrangedItem.TotalColumns - 1;
@@ -271,20 +271,20 @@ namespace Privivan.Calendar
 					// ToColumn starts at the last column and is pulled left to just before the
 					// nearest overlapping item at or right of FromColumn. Example: TotalColumns 4,
 					// FromColumn 1, overlaps at 0 and 3 give ToColumn 2.
-					for ( int j = col.Count - 1; j >= 0; j-- )
+					for ( int j = objOverlapColumns.Count - 1; j >= 0; j-- )
 					{
-						int t = col[j];
+						int intColumn = objOverlapColumns[j];
 
 						// The list is sorted, so once one column lies left of FromColumn, all
 						// remaining ones do too, and none of them limits the span.
-						if ( t < objArrangedItem.FromColumn )
+						if ( intColumn < objArrangedItem.FromColumn )
 						{
 							break;
 						}
 
-						if ( t <= objArrangedItem.ToColumn )
+						if ( intColumn <= objArrangedItem.ToColumn )
 						{
-							objArrangedItem.ToColumn = t - 1;
+							objArrangedItem.ToColumn = intColumn - 1;
 						}
 					}
 				}// phase III
@@ -297,12 +297,12 @@ namespace Privivan.Calendar
 				// The overall count is the largest TotalColumns. It stays 0 for an empty list.
 				int intMaxCol = 0;
 				// Items are added in dictionary order, not in the sorted order.
-				foreach ( ArrangedTimeItem o in objDict.Values )
+				foreach ( ArrangedTimeItem objArrangedItem in objDict.Values )
 				{
-					if ( o.TotalColumns > intMaxCol )
-						intMaxCol = o.TotalColumns;
+					if ( objArrangedItem.TotalColumns > intMaxCol )
+						intMaxCol = objArrangedItem.TotalColumns;
 
-					objInfo.Items.Add( o );
+					objInfo.Items.Add( objArrangedItem );
 				}
 
 				objInfo.TotalColumns = intMaxCol;
