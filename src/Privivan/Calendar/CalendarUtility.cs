@@ -99,8 +99,7 @@ namespace Privivan.Calendar
         {
             var months = dtToDateTime.Month - dtFromDateTime.Month;
             var years = dtToDateTime.Year - dtFromDateTime.Year;
-            var value = months + MonthsInYear * years;
-            return value;
+            return months + MonthsInYear * years;
         }
 
         public static DateTime GetFirstDayOfMonth(int intYear, int intMonth)
@@ -341,8 +340,7 @@ namespace Privivan.Calendar
         /// </summary>
         public static int DayOfWeekOffset(DayOfWeek intDayOfWeek, DayOfWeek intFirstDayOfWeek)
         {
-            var offset = ((int)intDayOfWeek - (int)intFirstDayOfWeek + DaysInWeek) % DaysInWeek;
-            return offset;
+            return ((int)intDayOfWeek - (int)intFirstDayOfWeek + DaysInWeek) % DaysInWeek;
         }
 
         public static DateTime GetFirstDateOfWeek(DateTime dtCurrentDate, DayOfWeek intFirstDayOfWeek)
@@ -718,8 +716,7 @@ namespace Privivan.Calendar
         /// </summary>
         public static int GetQuarter(int intMonth)
         {
-            var quarter = (intMonth - 1) / MonthsInQuarter + 1;
-            return quarter;
+            return (intMonth - 1) / MonthsInQuarter + 1;
         }
 
         public static int GetQuarter(DateTime dtDateTime)
@@ -742,8 +739,7 @@ namespace Privivan.Calendar
 
         public static int GetFirstMonthInQuarter(int intQuarter)
         {
-            var result = (intQuarter - 1) * MonthsInQuarter + 1;
-            return result;
+            return (intQuarter - 1) * MonthsInQuarter + 1;
         }
 
         /// <summary>
@@ -769,28 +765,22 @@ namespace Privivan.Calendar
 
         public static int GetDaysInYear(CultureInfo objCulture, int intYear)
         {
-            var calendar = objCulture.Calendar;
-            var result = calendar.GetDaysInYear(intYear);
-            return result;
+            return objCulture.Calendar.GetDaysInYear(intYear);
         }
 
         public static int GetDayOfYear(CultureInfo objCulture, DateTime dtDateTime)
         {
-            var calendar = objCulture.Calendar;
-            var dayOfYear = calendar.GetDayOfYear(dtDateTime);
-            return dayOfYear;
+            return objCulture.Calendar.GetDayOfYear(dtDateTime);
         }
 
         public static DateTime GetFirstDayOfYear(int intYear)
         {
-            var result = new DateTime(intYear, January, 1);
-            return result;
+            return new DateTime(intYear, January, 1);
         }
 
         public static DateTime GetLastDayOfYear(int intYear)
         {
-            var result = new DateTime(intYear, December, 31);
-            return result;
+            return new DateTime(intYear, December, 31);
         }
 
         /// <summary>
