@@ -66,7 +66,7 @@ public sealed class MonthlyMovableDayOfWeekRecurrenceCalculator : MonthlyMovable
                 throw new RecurrencePatternException("This could never happen!");
             }
 
-            dtWeekdayUtc = dtWeekdayUtc.AddDays(-7);
+            dtWeekdayUtc = dtWeekdayUtc.AddDays(-CalendarUtility.DaysInWeek);
         }
 
         bOutMovableStartDateLocal = objRange.TimeZone.ToLocalTime(dtWeekdayUtc);

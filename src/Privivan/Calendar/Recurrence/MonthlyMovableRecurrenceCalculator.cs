@@ -123,7 +123,7 @@ public abstract class MonthlyMovableRecurrenceCalculator : MovableRecurrenceCalc
         // Months are counted between the base days, before DayOffset, as the occurrences are.
         dtOccurenceStartDateLocal = dtOccurenceStartDateLocal.AddDays(-objMonthlyMovableRecurrencePattern.DayOffset);
         dtStartDateLocal = dtStartDateLocal.AddDays(-objMonthlyMovableRecurrencePattern.DayOffset);
-        int intMonthDiff = (dtOccurenceStartDateLocal.Year * 12 + dtOccurenceStartDateLocal.Month) - (dtStartDateLocal.Year * 12 + dtStartDateLocal.Month);
+        int intMonthDiff = (dtOccurenceStartDateLocal.Year * CalendarUtility.MonthsInYear + dtOccurenceStartDateLocal.Month) - (dtStartDateLocal.Year * CalendarUtility.MonthsInYear + dtStartDateLocal.Month);
 
         if ((intMonthDiff % objMonthlyMovableRecurrencePattern.Interval) != 0)
         {

@@ -56,7 +56,7 @@ public sealed class MonthlyRecurrenceCalculator : IntervalRecurrenceCalculator
         if (dtStartDateLocal.Day > objRecurrencePattern.DayOfMonth)
         {
             intMonth++;
-            if (intMonth > 12)
+            if (intMonth > CalendarUtility.MonthsInYear)
             {
                 intYear++;
                 intMonth = 1;
@@ -95,8 +95,8 @@ public sealed class MonthlyRecurrenceCalculator : IntervalRecurrenceCalculator
         // Snapping the occurrence to the pattern day means a date after that day counts toward the
         // following month.
         AdjustStartDateLocal(objMonthlyRecurrencePattern, ref dtOccurenceStartDateLocal);
-        int intMonthDiff = (dtOccurenceStartDateLocal.Year * 12 + dtOccurenceStartDateLocal.Month) -
-            (dtStartDateLocal.Year * 12 + dtStartDateLocal.Month);
+        int intMonthDiff = (dtOccurenceStartDateLocal.Year * CalendarUtility.MonthsInYear + dtOccurenceStartDateLocal.Month) -
+            (dtStartDateLocal.Year * CalendarUtility.MonthsInYear + dtStartDateLocal.Month);
 
         if ((intMonthDiff % objMonthlyRecurrencePattern.Interval) != 0)
         {

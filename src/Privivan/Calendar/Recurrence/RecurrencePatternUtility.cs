@@ -27,7 +27,7 @@ public static class RecurrencePatternUtility
     }
 
     public static ECalendarWeekIndex GetWeekIndex(DateTime dtDate) =>
-        (ECalendarWeekIndex)(byte)((dtDate.Day - 1) / 7);
+        (ECalendarWeekIndex)(byte)((dtDate.Day - 1) / CalendarUtility.DaysInWeek);
 
     /// <summary>
     /// The result is always in Sunday-to-Saturday order, whatever flags are set. None, or a value
@@ -160,12 +160,12 @@ public static class RecurrencePatternUtility
     public static MonthInfo[] GetMonths()
     {
         System.Globalization.CultureInfo objCulture = CalendarUtility.DefaultCalendarCulture;
-        MonthInfo[] objMonthInfos = new MonthInfo[12];
+        MonthInfo[] objMonthInfos = new MonthInfo[CalendarUtility.MonthsInYear];
 
         // A fixed year and day 1 are used only to format month names. Day 1 keeps AddMonths from
         // ever clamping the day.
         DateTime dt = new DateTime(1979, 1, 1);
-        for (int i = 0; i < 12; i++)
+        for (int i = 0; i < CalendarUtility.MonthsInYear; i++)
         {
             objMonthInfos[i] = new MonthInfo((ECalendarMonth)(byte)(i + 1), dt.ToString("MMMM", objCulture));
             dt = dt.AddMonths(1);

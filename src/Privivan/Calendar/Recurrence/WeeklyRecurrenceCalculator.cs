@@ -55,13 +55,13 @@ namespace Privivan.Calendar.Recurrence
 			int intDaysToAdd = (int)arrCurrentRecurrencyDays[intNextRecurrencyDayIndex] - (int)arrCurrentRecurrencyDays[intCurrentRecurrencyDayIndex];
 
 			// The days to the occurrence if the pattern occurred every week.
-			intDaysToAdd += 7 * intWeekNumber;
+			intDaysToAdd += CalendarUtility.DaysInWeek * intWeekNumber;
 
 			// Each week boundary crossed on the way, counted with the range's first day of the
 			// week, skips Interval - 1 weeks. Example: Monday weeks, Interval 2, Sunday and Monday
 			// from Sunday 8 March: Monday 9 March is in the next week, so it moves to 16 March.
-			int intWeeksCrossed = (CalendarUtility.DayOfWeekOffset(dtCurrentOccurenceDateTimeLocal.DayOfWeek, CalendarUtility.ToDayOfWeek(objRange.FirstDayOfWeek)) + intDaysToAdd) / 7;
-			intDaysToAdd += 7 * intWeeksCrossed * (objWeeklyRecurrencePattern.Interval - 1);
+			int intWeeksCrossed = (CalendarUtility.DayOfWeekOffset(dtCurrentOccurenceDateTimeLocal.DayOfWeek, CalendarUtility.ToDayOfWeek(objRange.FirstDayOfWeek)) + intDaysToAdd) / CalendarUtility.DaysInWeek;
+			intDaysToAdd += CalendarUtility.DaysInWeek * intWeeksCrossed * (objWeeklyRecurrencePattern.Interval - 1);
 
 			dtCurrentOccurenceDateTimeLocal = dtCurrentOccurenceDateTimeLocal.AddDays(intDaysToAdd);
 
@@ -78,7 +78,7 @@ namespace Privivan.Calendar.Recurrence
 				intRecurrencyDayIndex = 0;
 				// The day arithmetic assumes ECalendarDayOfWeek values line up numerically with
 				// DayOfWeek.
-				int intDaysToAdd = 7 - (int)dtStartDateLocal.DayOfWeek + (int)arrRecurrencyDays[intRecurrencyDayIndex];
+				int intDaysToAdd = CalendarUtility.DaysInWeek - (int)dtStartDateLocal.DayOfWeek + (int)arrRecurrencyDays[intRecurrencyDayIndex];
 				dtStartDateLocal = dtStartDateLocal.AddDays(intDaysToAdd);
 			}
 			else
