@@ -43,11 +43,11 @@ namespace Privivan.Undo
 						var intChangesStartIndex = GetChangesStartIndex(intCurrentIndex, objSavedUndoUnits, objUndoUnits);
 						// Live units after the common prefix are undos away from the saved state;
 						// saved units after it are redos back toward it.
-						var blnHackUndos = intCurrentIndex > intChangesStartIndex;
-						var blnHackRedos = intChangesStartIndex + 1 < objSavedUndoUnits.Count;
+						var bHasUndos = intCurrentIndex > intChangesStartIndex;
+						var bHasRedos = intChangesStartIndex + 1 < objSavedUndoUnits.Count;
 						// HasChanges was true, so at least one side must differ; otherwise the two
 						// lists are inconsistent.
-						if(!blnHackUndos && !blnHackRedos && !blnHackUndos)
+						if(!bHasUndos && !bHasRedos && !bHasUndos)
 							throw new ApplicationException("No changes...");
 						// undos
 						for(int intIndex = intCurrentIndex; intIndex > intChangesStartIndex; intIndex--)
