@@ -69,8 +69,7 @@ namespace Privivan.Calendar.Recurrence
 					DateTime dtOccurenceStartDate = DateTimeUtcUtility.MinValue;
 					for (int i = intOccurenceIndex; this.TryGetOccurenceStartDateUtc(objRecurrencePattern, objContext, objRange, i, out dtOccurenceStartDate) && dtOccurenceStartDate <= dtIntervalEndDateUtc; i++)
 					{
-						RecurrencePatternOccurenceDescriptor res = new RecurrencePatternOccurenceDescriptor(i, objRange.DateTimeProvider.CreateDateTimeUtc(dtOccurenceStartDate));
-						yield return res;
+						yield return new RecurrencePatternOccurenceDescriptor(i, objRange.DateTimeProvider.CreateDateTimeUtc(dtOccurenceStartDate));
 					}
 				}
 			}
