@@ -410,7 +410,7 @@ namespace Belribex.ImagePrint.Client.Data
                                         {
                                             Int32 intOldZOrder = objChildView.IndexOf(objShape);
 
-                                            IList<IUIElement> list = objOwner.Children;
+                                            IList<IUIElement> objChildren = objOwner.Children;
 
                                             Int32 intNewZOrder = intIndex;
 
@@ -424,7 +424,7 @@ namespace Belribex.ImagePrint.Client.Data
 
                                             // Keeps the index in range when the slot was Count or
                                             // -1.
-                                            intNewZOrder.Clamp(0, list.Count - 1);
+                                            intNewZOrder.Clamp(0, objChildren.Count - 1);
 
                                             if (intOldZOrder != intNewZOrder)
                                             {
