@@ -55,18 +55,18 @@ namespace Privivan.ComponentModel
 
 				if (objItem.Failed)
 				{
-					StringBuilder s = new StringBuilder();
+					StringBuilder objPathBuilder = new StringBuilder();
 
 					if (!string.IsNullOrEmpty(strPath))
-						s.Append(strPath);
+						objPathBuilder.Append(strPath);
 
 					// The path segment uses the list's runtime type name plus the loop index, e.g.
 					// "List`1[2]." for the third item; the index is the position in Items, not in
 					// List.
-					s.Append(this.List.GetType().Name);
-					s.AppendFormat("[{0}].", iItem);
+					objPathBuilder.Append(this.List.GetType().Name);
+					objPathBuilder.AppendFormat("[{0}].", iItem);
 
-					bAppended |= objItem.AppendExceptions(objResult, s.ToString());
+					bAppended |= objItem.AppendExceptions(objResult, objPathBuilder.ToString());
 				}
 
 			}

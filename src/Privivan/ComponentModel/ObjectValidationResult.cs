@@ -66,17 +66,17 @@ namespace Privivan.ComponentModel
 
 					if (objProperty.Failed)
 					{
-						StringBuilder s = new StringBuilder();
+						StringBuilder objPathBuilder = new StringBuilder();
 
 						if (!string.IsNullOrEmpty(strPath))
-							s.Append(strPath);
+							objPathBuilder.Append(strPath);
 
 						// Path segment example: "(type: 'Customer')." appended after the incoming
 						// path.
-						s.AppendFormat("(type: '{0}')", strType);
-						s.Append(".");
+						objPathBuilder.AppendFormat("(type: '{0}')", strType);
+						objPathBuilder.Append(".");
 
-						bAppended |= objProperty.AppendExceptions(objResult, s.ToString());
+						bAppended |= objProperty.AppendExceptions(objResult, objPathBuilder.ToString());
 					}
 				}
 			}

@@ -98,18 +98,18 @@ namespace Privivan.ComponentModel
 
 					if (objValidator.Failed)
 					{
-						StringBuilder s = new StringBuilder();
+						StringBuilder objPathBuilder = new StringBuilder();
 
 						if (!string.IsNullOrEmpty(strPath))
-							s.Append(strPath);
+							objPathBuilder.Append(strPath);
 
-						s.Append(strPropertyName);
+						objPathBuilder.Append(strPropertyName);
 						// Example segment: "Name (value='(null)', type='String') >> " before the
 						// validator's own text.
-						s.AppendFormat(" (value='{0}', type='{1}')", (strValue ?? "(null)"), objPropertyType.Name);
-						s.Append(" >> ");
+						objPathBuilder.AppendFormat(" (value='{0}', type='{1}')", (strValue ?? "(null)"), objPropertyType.Name);
+						objPathBuilder.Append(" >> ");
 
-						bAppended |= objValidator.AppendExceptions(objResult, s.ToString());
+						bAppended |= objValidator.AppendExceptions(objResult, objPathBuilder.ToString());
 					}
 				}
 
@@ -117,16 +117,16 @@ namespace Privivan.ComponentModel
 				// here.
 				if (this.ValueResult != null && this.ValueResult.Failed)
 				{
-					StringBuilder s = new StringBuilder();
+					StringBuilder objPathBuilder = new StringBuilder();
 
 					if (!string.IsNullOrEmpty(strPath))
-						s.Append(strPath);
+						objPathBuilder.Append(strPath);
 
-					s.Append(strPropertyName);
-					s.AppendFormat(" (value='{0}', type='{1}')", (strValue ?? "(null)"), objPropertyType.Name);
-					s.Append(".");
+					objPathBuilder.Append(strPropertyName);
+					objPathBuilder.AppendFormat(" (value='{0}', type='{1}')", (strValue ?? "(null)"), objPropertyType.Name);
+					objPathBuilder.Append(".");
 
-					bAppended |= this.ValueResult.AppendExceptions(objResult, s.ToString());
+					bAppended |= this.ValueResult.AppendExceptions(objResult, objPathBuilder.ToString());
 				}
 			}
 
