@@ -46,10 +46,10 @@ namespace Belribex.ImagePrint.Client.Data
             using (OpenFileDialog objOpenFileDialog = new OpenFileDialog())
             {
                 objOpenFileDialog.AddExtension = true;
-                objOpenFileDialog.DefaultExt = ".cipx";
-                objOpenFileDialog.Filter = string.Format("Brirazo XML (*{0})|*{0}", ".cipx");
+                objOpenFileDialog.DefaultExt = BritetecFileDocument.FILE_EXTENSION;
+                objOpenFileDialog.Filter = string.Format("Brirazo XML (*{0})|*{0}", BritetecFileDocument.FILE_EXTENSION);
                 objOpenFileDialog.FilterIndex = 0;
-                objOpenFileDialog.FileName = string.Format("*{0}", ".cipx");
+                objOpenFileDialog.FileName = string.Format("*{0}", BritetecFileDocument.FILE_EXTENSION);
                 objOpenFileDialog.AutoUpgradeEnabled = true;
 
                 if (objOpenFileDialog.ShowDialog(objOwner) != DialogResult.OK)
@@ -334,8 +334,8 @@ namespace Belribex.ImagePrint.Client.Data
                     OverwritePrompt = true,
                     Title = bIsSaveAs ? "Save As" : "Save",
                     AddExtension = true,
-                    DefaultExt = ".cipx",
-                    Filter = string.Format("ImagePrint Document (*{0})|*{0}", ".cipx"),
+                    DefaultExt = BritetecFileDocument.FILE_EXTENSION,
+                    Filter = string.Format("ImagePrint Document (*{0})|*{0}", BritetecFileDocument.FILE_EXTENSION),
                     FilterIndex = 0,
                     AutoUpgradeEnabled = true,
                 })
@@ -349,7 +349,7 @@ namespace Belribex.ImagePrint.Client.Data
                     }
                     else
                     {
-                        objSaveFileDialog.FileName = string.Format("*{0}", ".cipx");
+                        objSaveFileDialog.FileName = string.Format("*{0}", BritetecFileDocument.FILE_EXTENSION);
                     }
 
                     if (objSaveFileDialog.ShowDialog(objOwner) != DialogResult.OK)
