@@ -399,13 +399,13 @@ namespace Privivan.Collections
 			ValidateLoaded(objNode);
 
 			// CanRemove
-			ITreeViewNode objDataState = objNode as ITreeViewNode;
-			if ((objDataState != null) && (!objDataState.CanRemove))
+			ITreeViewNode objTreeViewNode = objNode as ITreeViewNode;
+			if ((objTreeViewNode != null) && (!objTreeViewNode.CanRemove))
 				return false;
 
 			// Parent's CanRemoveChildNode
-			ITreeViewNode objParentDataState = this.GetParent(objNode) as ITreeViewNode;
-			if ((objParentDataState != null) && (!objParentDataState.CanRemoveChildNode(objNode)))
+			ITreeViewNode objParentTreeViewNode = this.GetParent(objNode) as ITreeViewNode;
+			if ((objParentTreeViewNode != null) && (!objParentTreeViewNode.CanRemoveChildNode(objNode)))
 				return false;
 
 			return true;
@@ -772,9 +772,9 @@ namespace Privivan.Collections
 					}
 
 					// Reset node
-					ITreeViewNode objdataState = objNode as ITreeViewNode;
-					if (objdataState != null)
-						objdataState.Reset();
+					ITreeViewNode objTreeViewNode = objNode as ITreeViewNode;
+					if (objTreeViewNode != null)
+						objTreeViewNode.Reset();
 				}
 			}
 		}
