@@ -39,8 +39,8 @@ namespace Privivan.Ui
         /// </summary>
         protected static IDisposable BeginCore(ObjectUndoBlockBase<TObject> objUndoBlock)
         {
-            ObjectChangedCommand<TObject> objCommand1 = new ObjectChangedCommand<TObject>(objUndoBlock.ServiceProvider, objUndoBlock.Component, objUndoBlock.BeforeCallback, objUndoBlock.AfterCallback, objUndoBlock.Description);
-            objCommand1.Execute();
+            ObjectChangedCommand<TObject> objBeginCommand = new ObjectChangedCommand<TObject>(objUndoBlock.ServiceProvider, objUndoBlock.Component, objUndoBlock.BeforeCallback, objUndoBlock.AfterCallback, objUndoBlock.Description);
+            objBeginCommand.Execute();
             return objUndoBlock;
         }
         public abstract ObjectChangedCommand<TObject>.ObjectChangedCallback BeforeCallback { get; }
@@ -57,8 +57,8 @@ namespace Privivan.Ui
             {
                 // Callbacks are swapped compared with the first command: execute runs After, and
                 // rollback runs Before.
-                ObjectChangedCommand<TObject> objCommand2 = new ObjectChangedCommand<TObject>(m_objServiceProvider, m_objComponent, AfterCallback, BeforeCallback, m_strDescription);
-                objCommand2.Execute();
+                ObjectChangedCommand<TObject> objEndCommand = new ObjectChangedCommand<TObject>(m_objServiceProvider, m_objComponent, AfterCallback, BeforeCallback, m_strDescription);
+                objEndCommand.Execute();
             }
 
             m_bIsEndExecuted = true;
