@@ -23,7 +23,7 @@ namespace Privivan.Ui
             PropertyDescriptor objProperty = objItem.GetProperty(strPropertyName, false);
             object objOldValue = objProperty.GetValue(objItem);
             UIManager objUIManager = objServiceProvider.GetRequiredUIManager();
-            string strDescription = objUIManager.UndoController.UndoEngine.GetChangeItemDescription(objItem, objProperty, (ICultureManager)objUIManager.CultureManager);
+            string strDescription = objUIManager.UndoController.UndoEngine.GetChangeItemDescription(objItem, objProperty, objUIManager.CultureManager);
             ObjectPropertyNameChangedCommand<object, TValue> objCommand = new ObjectPropertyNameChangedCommand<object, TValue>(objUIManager, objItem, strPropertyName, (TValue)objOldValue, objValue, strDescription);
 			objCommand.Execute();
         }

@@ -77,7 +77,7 @@ namespace Privivan.Ui
       m_intMode = EUISerializationMode.Properties;
       // A property marked to refresh all properties snapshots every property, since changing it
       // can affect the others.
-      if( ( (AttributeCollection)objProperty.Attributes ).Contains( RefreshPropertiesAttribute.All ) )
+      if( objProperty.Attributes.Contains( RefreshPropertiesAttribute.All ) )
       {
         SerializeAllMembersInternal( objComponent );
       }
