@@ -82,8 +82,7 @@ namespace Privivan.Ui
 
     public void AddByUser( IUIObject objItem, EUndoRedoMode intUndoState )
     {
-      int intIndex = Count;
-      InsertByUser( intIndex, objItem, intUndoState );
+      InsertByUser( Count, objItem, intUndoState );
     }
 
     /// <summary>

@@ -278,8 +278,7 @@ namespace Privivan.Ui
     /// </summary>
     protected override UIObject.IChildCollectionView CloneCore( UIObject.EChildCollectionViewMode intMode )
     {
-      UIObjectChildCollectionView<T> objView = new UIObjectChildCollectionView<T>( Owner, intMode, Properties );
-      return objView;
+      return new UIObjectChildCollectionView<T>( Owner, intMode, Properties );
     }
   }
 }
