@@ -87,10 +87,10 @@ namespace Privivan.Ui
 		{
 			if(objValue != null)
 			{
-				var objObj = objValue as T;
+				var objTypedValue = objValue as T;
 
-				if(objObj != null)
-					return objObj;
+				if(objTypedValue != null)
+					return objTypedValue;
 
 				// When the value is a multi-edit manager, the object it wraps is returned if it is
 				// of the requested type.
