@@ -1502,8 +1502,7 @@ namespace Privivan.Ui
 
             public virtual object[] ToArray()
             {
-                object[] arrItems = this.Items.ToArray();
-                return arrItems;
+                return this.Items.ToArray();
             }
             #endregion Items
 
@@ -3866,9 +3865,7 @@ namespace Privivan.Ui
                 // The source position is found by identity; -1 when the source no longer has the
                 // item.
                 object item = this.Items[intIndex];
-                int intSourceIndex = this.SourceView.IndexOf(item);
-
-                return intSourceIndex;
+                return this.SourceView.IndexOf(item);
             }
 
             public override bool SupportsChangeNotification
@@ -6476,9 +6473,7 @@ namespace Privivan.Ui
                 // can be looked up right after.
                 object objItem = SourceView.AddNew();
 
-                TWrapper objWrapper = this.GetWrapperByItemInternal(objItem);
-
-                return objWrapper;
+                return this.GetWrapperByItemInternal(objItem);
             }
 
             protected override bool CanInsertCore(int intIndex, TWrapper objWrapper)

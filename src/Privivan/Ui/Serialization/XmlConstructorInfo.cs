@@ -288,8 +288,7 @@ namespace Privivan.Ui.Serialization
 
                 try
                 {
-                    object objResult = System.Runtime.InteropServices.Marshal.PtrToStructure(objGCHandle.AddrOfPinnedObject(), objInstanceType);
-                    return objResult;
+                    return System.Runtime.InteropServices.Marshal.PtrToStructure(objGCHandle.AddrOfPinnedObject(), objInstanceType);
                 }
                 finally
                 {

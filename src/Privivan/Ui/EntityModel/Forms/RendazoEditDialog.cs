@@ -342,9 +342,8 @@ namespace Privivan.Ui.EntityModel.Forms
 
 		protected override bool ValidateValues(CultureInfo objCulture)
 		{
-			bool bValid = base.ValidateValues (objCulture) && 
+			return base.ValidateValues (objCulture) && 
 				PropertyEditor.ValidateValues(objCulture);
-			return bValid;
 		}
 
 		public override bool IsLoading

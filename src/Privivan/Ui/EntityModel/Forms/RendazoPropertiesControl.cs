@@ -706,8 +706,7 @@ namespace Privivan.Ui.EntityModel.Forms
             else
             {
                 Object objValue = this[objSelectedObject, strPropertyName];
-                T[] arrValue = new T[] { (T)objValue };
-                return arrValue;
+                return new T[] { (T)objValue };
             }
         }
 
