@@ -439,9 +439,7 @@ namespace Privivan.Ui
                 {
                     // Each descriptor is wrapped so that sets go through
                     // UIObjectPropertyDescriptor and raise its change events.
-                    UIObjectPropertyDescriptor x = new UIObjectPropertyDescriptor(objSource[i]);
-
-                    arrProperties[i] = x;
+                    arrProperties[i] = new UIObjectPropertyDescriptor(objSource[i]);
                 }
                 return new PropertyDescriptorCollection(arrProperties, bReadOnly);
             }
@@ -4643,7 +4641,7 @@ namespace Privivan.Ui
                     // is new, so an exception is thrown.
                     if (this.AddNewIndex == intItemIndex)
                     {
-                        T t = this[intItemIndex];
+                        T objNewItem = this[intItemIndex];
                         // AddNewIndex is cleared before the rollback, so the view no longer treats
                         // the row as new while the undo removes it.
                         this.AddNewIndex = -1;
@@ -5568,10 +5566,10 @@ namespace Privivan.Ui
                 object objComponent = objContext.Instance;
                 // The real property is looked up by name on each component every time, because the
                 // merged properties belong to different types.
-                PropertyDescriptor p = GetComponentProperty(objComponent, this.Name);
-                if (p != null)
+                PropertyDescriptor objChildProperty = GetComponentProperty(objComponent, this.Name);
+                if (objChildProperty != null)
                 {
-                    DynamicTypeDescriptorContext objRealContext = new DynamicTypeDescriptorContext(objComponent, p);
+                    DynamicTypeDescriptorContext objRealContext = new DynamicTypeDescriptorContext(objComponent, objChildProperty);
                     
                     objValidate.ValidateCurrentValue(objRealContext, objCulture);
                 }
@@ -6522,8 +6520,8 @@ namespace Privivan.Ui
                 // Indexes outside this view are ignored instead of being passed to the source.
                 if (intItemIndex >= 0 && intItemIndex < this.Count)
                 {
-                    int intItemIndexTemp = this.GetItemIndexFromWrapperIndex(intItemIndex);
-                    this.SourceView.CancelNew(intItemIndexTemp, intUndoState);
+                    int intSourceItemIndex = this.GetItemIndexFromWrapperIndex(intItemIndex);
+                    this.SourceView.CancelNew(intSourceItemIndex, intUndoState);
                 }
             }
 
@@ -6531,8 +6529,8 @@ namespace Privivan.Ui
             {
                 if (intItemIndex >= 0 && intItemIndex < this.Count)
                 {
-                    int intItemIndexTemp = this.GetItemIndexFromWrapperIndex(intItemIndex);
-                    this.SourceView.EndNew(intItemIndexTemp, intUndoState);
+                    int intSourceItemIndex = this.GetItemIndexFromWrapperIndex(intItemIndex);
+                    this.SourceView.EndNew(intSourceItemIndex, intUndoState);
                 }
             }
 
