@@ -42,8 +42,8 @@ namespace Privivan.Ui.EntityModel
             EntityRelationManagerCollection objManagers = new EntityRelationManagerCollection();
             for (int i = 0; i < arrComponents.Length; i++)
             {
-                object o = arrComponents[i];
-                Entity objEntity = o as Entity;
+                object objComponent = arrComponents[i];
+                Entity objEntity = objComponent as Entity;
                 if (objEntity != null)
                 {
                     EntityRelationManager objManager = GetRelationManager(objEntity, arrProperties[i]);
@@ -51,7 +51,7 @@ namespace Privivan.Ui.EntityModel
                 }
                 else
                 {
-                    EntityWrapper objTargetEntityWrapper = o as EntityWrapper;
+                    EntityWrapper objTargetEntityWrapper = objComponent as EntityWrapper;
                     if (objTargetEntityWrapper != null)
                     {
                         // A wrapper's property descriptor must be an

@@ -318,7 +318,7 @@ namespace Privivan.Ui.EntityModel.Forms
                     this.LoadResults.Add(objLoadResult);
                     this.SelectedObjectLoadManager.BeginTask(delegate (IAsyncInvokeProvider objInvokes)
                     {
-                        AsyncTaskContext m = AsyncTaskContext.Current;
+                        AsyncTaskContext objTaskContext = AsyncTaskContext.Current;
                         // A null selection skips the load step but still goes through the
                         // completion step, which clears the selection.
                         if (objSelectedObject != null)
@@ -328,12 +328,12 @@ namespace Privivan.Ui.EntityModel.Forms
                         return;
                     }, delegate ()
                     {
-                        AsyncTaskContext m = AsyncTaskContext.Current;
+                        AsyncTaskContext objTaskContext = AsyncTaskContext.Current;
                         // Read on the worker before posting, because the posted delegate runs
                         // later on the UI thread.
-                        bool bIsAborted = m.IsAborted;
+                        bool bIsAborted = objTaskContext.IsAborted;
                         bool bIsValid = false;
-                        m.PostAlways(delegate
+                        objTaskContext.PostAlways(delegate
                         {
                             // Makes sure the counter is decremented exactly once, whether the bind
                             // succeeds or throws.
