@@ -8,7 +8,6 @@ using Privivan.Drawing;
 using Privivan.Resource;
 using Privivan.Runtime;
 using Privivan.Ui.Forms;
-using ProfessionalColorTable = Privivan.Ui.Forms.UiProfessionalColorTable;
 using Privivan.Undo;
 using Privivan.Net;
 using System.Reflection;
@@ -28,7 +27,7 @@ namespace Privivan.Ui.EntityModel.Forms
         private ClipboardService m_objClipboardService;
         private PrintingService m_objPrintingService;
 
-        private ProfessionalColorTable m_objColorTable;
+        private UiProfessionalColorTable m_objColorTable;
         private ToolStripRenderer m_objToolStripRenderer;
         private ToolStripTransparentRenderer m_objToolStripTransparentRenderer;
 
@@ -250,7 +249,7 @@ namespace Privivan.Ui.EntityModel.Forms
                 if (m_objToolStripRenderer == null) {
                     // Both renderers are built from the colour table as it is when first
                     // requested; a later table is not picked up.
-                    m_objToolStripRenderer = new ToolStripProfessionalRenderer((ProfessionalColorTable)ColorTable);
+                    m_objToolStripRenderer = new ToolStripProfessionalRenderer(ColorTable);
                 }
                 return m_objToolStripRenderer;
             }
@@ -259,7 +258,7 @@ namespace Privivan.Ui.EntityModel.Forms
         public ToolStripRenderer ToolStripTransparentRenderer {
             get {
                 if (m_objToolStripTransparentRenderer == null) {
-                    m_objToolStripTransparentRenderer = new ToolStripTransparentRenderer((ProfessionalColorTable)ColorTable);
+                    m_objToolStripTransparentRenderer = new ToolStripTransparentRenderer(ColorTable);
                 }
                 return m_objToolStripTransparentRenderer;
             }
