@@ -356,8 +356,7 @@ namespace Privivan.Ui.EntityModel.Forms
                 using (UITransaction objTransaction=UIManager.CreateTransaction("Edit properties")) {
                     objDialog.LoadDataAsync();
                     DialogResult intResult = objDialog.ShowDialog(objOwnerForm);
-                    bool bApply=intResult == DialogResult.OK;
-                    objTransaction.Apply(bApply);
+                    objTransaction.Apply(intResult == DialogResult.OK);
                     return intResult;
                 }
             }
