@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using S = System;
 using System.Windows.Forms;
 using System.ComponentModel;
 
