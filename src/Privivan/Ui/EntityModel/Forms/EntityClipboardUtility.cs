@@ -41,7 +41,7 @@ namespace Privivan.Ui.EntityModel.Forms
 				ApplicationUniqueId = ApplicationUtility.ApplicationId,
 				ProcessId = Process.GetCurrentProcess().Id
 			};
-			IList objTableItems = (IList)objTable.Items;
+			IList objTableItems = objTable.Items;
 			foreach (object objItem in (IList)objView)
 			{
 				int intIndex = objTableItems.IndexOf(objItem);
