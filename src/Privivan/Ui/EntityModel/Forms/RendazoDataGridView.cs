@@ -73,8 +73,7 @@ namespace Privivan.Ui.EntityModel.Forms
 						// the handler is never called for a menu with nothing to do.
 						if (options != EContextMenuOptions.None) {
 							 DataGridViewRow row = this.Rows[e.RowIndex];
-							 ContextMenuStrip contextMenuStripInternal = this.GetItemContextMenu.Invoke(this, new RendazoDataGridViewGetItemContextMenuEventArgs(row, options));
-							 e.ContextMenuStrip = contextMenuStripInternal;
+							 e.ContextMenuStrip = this.GetItemContextMenu.Invoke(this, new RendazoDataGridViewGetItemContextMenuEventArgs(row, options));
 						}
          }
       }
