@@ -159,15 +159,15 @@ namespace Privivan.Ui.EntityModel.Forms {
         /// </summary>
         /// <typeparam name="T">Type of add dialog to create.</typeparam>
         /// <param name="objOwner">Parent window of displayed dialog.</param>
-        /// <param name="objRendazoService">Service object to use.</param>
+        /// <param name="objUiService">Service object to use.</param>
         /// <param name="objAllItemsCallback">Callback to get the ChildCollectionView for all items.</param>
         /// <param name="objExcludeItemsCallback">Callback to get the ChildCollectionView for items to exclude.</param>
-        public static void ShowAddItemsDialog<T>(Control objOwner, UiService objRendazoService,
+        public static void ShowAddItemsDialog<T>(Control objOwner, UiService objUiService,
                 CallbackHandler objAllItemsCallback, CallbackHandler objExcludeItemsCallback)
                 where T : AddItemsBaseDialog, new() {
             // Created through the service so the dialog receives its UiService; disposing the form
             // also disposes the loaded collections.
-            using (AddItemsBaseDialog objForm = (AddItemsBaseDialog)objRendazoService.CreateInstance<T>()) {
+            using (AddItemsBaseDialog objForm = (AddItemsBaseDialog)objUiService.CreateInstance<T>()) {
                 objForm.Initialize(objAllItemsCallback, objExcludeItemsCallback);
                 // Loading starts before ShowDialog so the lists fill while the dialog is opening.
                 objForm.LoadDataAsync();
@@ -175,7 +175,7 @@ namespace Privivan.Ui.EntityModel.Forms {
                 if (DialogResult.OK == objForm.ShowDialog(objOwner)) {
                     List<CircularReferenceException> arrCircularReferenceExceptions = new List<CircularReferenceException>();
 
-                    using (UITransaction objTran = objRendazoService.UIManager.CreateTransaction("Add items", EUITransactionOptions.Required)) {
+                    using (UITransaction objTran = objUiService.UIManager.CreateTransaction("Add items", EUITransactionOptions.Required)) {
                         using (WaitCursor.Show(objOwner)) {
                             try {
                                 // A circular reference aborts this single AddRange call; the

@@ -44,19 +44,19 @@ namespace Privivan.Ui.EntityModel.Forms
 		/// <returns>The result of this Popup Dialog</returns>
 		public static DialogResult Show(UiService objUiService, LightBoxControl objLightbox, string strText, MessageBoxButtons intButtons, MessageBoxIcon intIcon)
 		{
-            using (RendazoMessageBoxDisplayControl objSMDC = objUiService.CreateInstance<RendazoMessageBoxDisplayControl>())
+            using (RendazoMessageBoxDisplayControl objMessageBoxControl = objUiService.CreateInstance<RendazoMessageBoxDisplayControl>())
             {
                 try
                 {
-                    return objSMDC.ShowDialogInternal(objLightbox, strText, intButtons, intIcon);
+                    return objMessageBoxControl.ShowDialogInternal(objLightbox, strText, intButtons, intIcon);
                 }
                 finally
                 {
                     // Runs before the using block disposes the control, so a finished or failed
                     // dialog never leaves a disposed child in the light box's Controls collection.
-                    if (objLightbox.Controls.Contains(objSMDC))
+                    if (objLightbox.Controls.Contains(objMessageBoxControl))
                     {
-                        objLightbox.Controls.Remove(objSMDC);
+                        objLightbox.Controls.Remove(objMessageBoxControl);
                     }
                 }
             }
