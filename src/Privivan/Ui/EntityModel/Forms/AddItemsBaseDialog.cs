@@ -167,7 +167,7 @@ namespace Privivan.Ui.EntityModel.Forms {
                 where T : AddItemsBaseDialog, new() {
             // Created through the service so the dialog receives its UiService; disposing the form
             // also disposes the loaded collections.
-            using (AddItemsBaseDialog objForm = (AddItemsBaseDialog)objUiService.CreateInstance<T>()) {
+            using (AddItemsBaseDialog objForm = objUiService.CreateInstance<T>()) {
                 objForm.Initialize(objAllItemsCallback, objExcludeItemsCallback);
                 // Loading starts before ShowDialog so the lists fill while the dialog is opening.
                 objForm.LoadDataAsync();
