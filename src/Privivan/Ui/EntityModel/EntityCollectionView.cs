@@ -70,7 +70,7 @@ namespace Privivan.Ui.EntityModel
 		protected virtual void EntityCollectionChangedCore(ListBaseChangedEventArgs e)
 		{
 			// Changes that come from the source collection are raised with undo state 0.
-			EUndoRedoMode intUndoState = 0;
+			EUndoRedoMode intUndoState = EUndoRedoMode.None;
 			EListBaseChangedType intChangeType = e.ListChangedType;
 			switch (intChangeType)
 			{
