@@ -40,9 +40,9 @@ namespace Privivan.Ui.EntityModel
 
             // Extra cycle checking is needed only when the relation's parent and child tables are
             // the same entity table, since only then can a child reach its own parent.
-            object id1 = RelationDocument.RelationManager.ParentEntity.EntityTable.EntityId;
-            object id2 = RelationDocument.EntityTable.EntityId;
-            if (object.Equals(id1, id2))
+            object objParentTableId = RelationDocument.RelationManager.ParentEntity.EntityTable.EntityId;
+            object objChildTableId = RelationDocument.EntityTable.EntityId;
+            if (object.Equals(objParentTableId, objChildTableId))
             {
                 Entity objParent = RelationDocument.RelationManager.ParentEntity;
                 EntityProperty objProperty = RelationDocument.RelationManager.Relation.RelationProperty;
