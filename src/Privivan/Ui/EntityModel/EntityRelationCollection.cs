@@ -72,13 +72,13 @@ namespace Privivan.Ui.EntityModel
 			//loop through all relations and find a objId which matches
 			for (int i = 0; i < Count; ++i)
 			{
-				EntityRelation objEntity = this[i];
+				EntityRelation objRelation = this[i];
 				// Object.Equals compares ids by value, so boxed ids of equal value match. A null
 				// objId matches a relation whose id is null.
-				if(Object.Equals(objEntity.RelationId, objId))
+				if(Object.Equals(objRelation.RelationId, objId))
 				{
 					//found the relation
-					return objEntity;
+					return objRelation;
 				}	
 			}
 
