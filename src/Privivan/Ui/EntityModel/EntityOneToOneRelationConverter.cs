@@ -85,12 +85,12 @@ namespace Privivan.Ui.EntityModel
         {
             // The leading null entry lets the user clear the relation from the drop-down.
             objStandardValues.Add(null);
-            IList<Entity> list = this.GetStandardValuesInternal(objContext);
-            if (list != null)
+            IList<Entity> objEntities = this.GetStandardValuesInternal(objContext);
+            if (objEntities != null)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < objEntities.Count; i++)
                 {
-                    Entity objEntity = list[i];
+                    Entity objEntity = objEntities[i];
                     objStandardValues.Add(objEntity);
                 }
             }
@@ -110,14 +110,14 @@ namespace Privivan.Ui.EntityModel
                 {
                     IEntityService objEntityService = GetEntityService(objContext);
                     Privivan.Ui.UIManager objUIManager = GetUIManager(objContext);
-                    IList<Entity> list = objRelation.ParentEntityProperty.GetStandardValues(objUIManager, objEntityService);
+                    IList<Entity> objEntities = objRelation.ParentEntityProperty.GetStandardValues(objUIManager, objEntityService);
                     // With a multi-selection the candidates are the intersection: an entity from
                     // the first relation's list is kept only if every other selected relation also
                     // uses standard values and lists it.
-                    List<Entity> listTarget = new List<Entity>(list.Count);
-                    for (int i = 0; i < list.Count; i++)
+                    List<Entity> objTargetEntities = new List<Entity>(objEntities.Count);
+                    for (int i = 0; i < objEntities.Count; i++)
                     {
-                        Entity objEntity = list[i];
+                        Entity objEntity = objEntities[i];
                         bool bAdd = true;
 
                         for (int iManager = 1; iManager < objManagers.Count; iManager++)
@@ -145,11 +145,11 @@ namespace Privivan.Ui.EntityModel
 
                         if (bAdd)
                         {
-                            listTarget.Add(objEntity);
+                            objTargetEntities.Add(objEntity);
                         }
                     }
 
-                    return listTarget;
+                    return objTargetEntities;
                 }
             }
             return null;
