@@ -58,7 +58,7 @@ namespace Privivan.Ui.EntityModel
 
 				for (int i = 0; i < objChildEntityTable.Items.Count; i++)
 				{
-					Entity objChild = (Entity)objChildEntityTable.Items[i];
+					Entity objChild = objChildEntityTable.Items[i];
 					if (Object.Equals(objKey, objChildProperty.GetValue(objChild)) && (objChildren.Contains(objChild) == false))
 					{
 						objChildren.Add(objChild);

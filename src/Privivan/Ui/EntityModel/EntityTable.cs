@@ -372,7 +372,7 @@ namespace Privivan.Ui.EntityModel
 
                 for (int i = 0; i < this.Items.Count; i++)
                 {
-                    Entity objItem = (Entity)this.Items[i];
+                    Entity objItem = this.Items[i];
                     if (objEvaluator.EvaluateBool(objItem))
                     {
                         objItems.Add(objItem);
@@ -409,7 +409,7 @@ namespace Privivan.Ui.EntityModel
             {
                 for (int i = 0; i < this.Items.Count; i++)
                 {
-                    Entity objEntity = (Entity)this.Items[i];
+                    Entity objEntity = this.Items[i];
                     if (objPredicate.FullScanEvaluate(objEntity))
                     {
                         objItems.Add(objEntity);
