@@ -54,7 +54,7 @@ namespace Privivan.Ui.EntityModel
 			{
 				EntityTable objChildEntityTable = GetChildEntityTable();
 				EntityProperty objChildProperty = GetChildEntityProperty(objChildEntityTable);
-				IList objChildren = (IList)this.Items.Children;
+				IList objChildren = this.Items.Children;
 
 				for (int i = 0; i < objChildEntityTable.Items.Count; i++)
 				{

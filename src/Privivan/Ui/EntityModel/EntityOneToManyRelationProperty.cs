@@ -79,7 +79,7 @@ namespace Privivan.Ui.EntityModel
             if (objRelationDocument.EntityTable.IsProxy)
                 {
                 var objRelationProxyDocument = new EntityOneToManyRelationProxyDocumentView(objDefaultResultView, UIObject.EChildCollectionViewMode.Default, objRelationManager.Relation);
-                objRelationProxyDocument.EnsureLoaded((IAsyncInvokeProvider) objRelationManager.EntityService.AsyncInvokePool);
+                objRelationProxyDocument.EnsureLoaded(objRelationManager.EntityService.AsyncInvokePool);
                 return objRelationProxyDocument;
                 }
             else

@@ -38,7 +38,7 @@ namespace Privivan.Ui.EntityModel
 			}
 			m_objSourceView = objSourceView;
 			m_objRelation = objRelation;
-			((IBindingList)m_objSourceView).ListChanged += SourceView_ListChanged;
+			m_objSourceView.ListChanged += SourceView_ListChanged;
 		}
 
 		#endregion
@@ -78,7 +78,7 @@ namespace Privivan.Ui.EntityModel
 
 			for (int i = 0; i < m_objSourceView.Count; i++)
 			{
-				Entity objLink = (Entity)m_objSourceView[i];
+				Entity objLink = m_objSourceView[i];
 				Entity objLinked = (Entity)objLinkProperty.GetValue(objLink);
 
 				if ((objLinked != null) && EvaluateFilter(objLinked))
@@ -198,7 +198,7 @@ namespace Privivan.Ui.EntityModel
 				{
 					if (m_objSourceView != null)
 					{
-						((IBindingList)m_objSourceView).ListChanged -= SourceView_ListChanged;
+						m_objSourceView.ListChanged -= SourceView_ListChanged;
 						m_objSourceView.Dispose();
 						m_objSourceView = null;
 					}

@@ -25,7 +25,7 @@ namespace Privivan.Ui.EntityModel
 			{
 				// Returns the wrapped item cast to Entity; a non-Entity item throws
 				// InvalidCastException.
-				return (Entity) UIObject.ChildWrapper.GetItem((UIObject.IChildWrapper) this);
+				return (Entity) UIObject.ChildWrapper.GetItem(this);
 			}
 		}
 
