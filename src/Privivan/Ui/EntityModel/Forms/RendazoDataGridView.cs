@@ -257,7 +257,7 @@ namespace Privivan.Ui.EntityModel.Forms
 
             // The snapshot view wraps a clone of the view and is disposed once the
             // data is copied into the object.
-            using (EntitySelectionCollectionView objEntitySelectionCollectionView = new EntitySelectionCollectionView(((IEntityCollectionView) ((IChildCollectionView) objEntityCollectionView).Clone(EChildCollectionViewMode.Default)), EChildCollectionViewMode.Default, entities)) {
+            using (EntitySelectionCollectionView objEntitySelectionCollectionView = new EntitySelectionCollectionView(((IEntityCollectionView) objEntityCollectionView.Clone(EChildCollectionViewMode.Default)), EChildCollectionViewMode.Default, entities)) {
               EntityClipboardUtility.CopyTo(objDataObject, objService.ApplicationName, objEntitySelectionCollectionView);
             }
           }

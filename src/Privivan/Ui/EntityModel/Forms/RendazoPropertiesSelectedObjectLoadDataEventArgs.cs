@@ -35,7 +35,7 @@ namespace Privivan.Ui.EntityModel.Forms
                             objCompletedCallback(objView);
                         else if (objView != null)
                         {
-                            IDisposable objStaleView = (IDisposable)objView;
+                            IDisposable objStaleView = objView;
                             objView = null;
                             objStaleView.Dispose();
                         }
@@ -53,7 +53,7 @@ namespace Privivan.Ui.EntityModel.Forms
                         // the completion callback throwing; a view handed on is never disposed.
                         if (bExceptionOccured && objView != null)
                         {
-                            ((IDisposable)objView).Dispose();
+                            objView.Dispose();
                             objView = null;
                         }
                     }

@@ -34,7 +34,7 @@ namespace Privivan.Ui.EntityModel.Forms {
             if (IsDisposed == false) {
                 if (bIsDisposing) {
                     if (m_objData != null) {
-                        ((IDisposable)m_objData).Dispose();
+                        m_objData.Dispose();
                         m_objData = null;
                     }
                 }

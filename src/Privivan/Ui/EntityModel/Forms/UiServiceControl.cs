@@ -32,7 +32,7 @@ namespace Privivan.Ui.EntityModel.Forms
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            ((ToolStripChildManager)base.ToolStripManager).Enabled = false;
+            base.ToolStripManager.Enabled = false;
         }
         protected override void Dispose(bool bIsDisposing)
         {
