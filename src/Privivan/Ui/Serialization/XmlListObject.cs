@@ -106,7 +106,7 @@ namespace Privivan.Ui.Serialization
 					{
 						for (int i = 0; i < Items.Count; i++)
 						{
-							((IList) objChildCollectionView).Add (Items [i].Deserialize (objDocument, objContext, intListItemMode));
+							objChildCollectionView.Add (Items [i].Deserialize (objDocument, objContext, intListItemMode));
 						}
 					}
 				}

@@ -205,8 +205,7 @@ namespace Privivan.Ui.Serialization
 			if (objUIObjectWithId != null)
 			{
 				IUniqueIdProvider objUniqueIdProvider = objContext.GetUniqueIdProvider ();
-				Privivan.Ui.IUIObjectWithId<Int32> objUIObjectWithIdForProperties = (Privivan.Ui.IUIObjectWithId<Int32>) objUIObjectWithId;
-				objUIObjectWithIdForProperties.Id = objUniqueIdProvider.CreateUniqueId ();
+				objUIObjectWithId.Id = objUniqueIdProvider.CreateUniqueId ();
 			}
 
 			if (objSerializable != null)
@@ -241,7 +240,7 @@ namespace Privivan.Ui.Serialization
 				{
 					using (UIObject.IChildCollectionView objView = objViewProvider.CreateDefaultView (UIObject.EChildCollectionViewMode.All))
 					{
-						((IList) objView).Add (objValue);
+						objView.Add (objValue);
 					}
 				}
 				else
@@ -371,8 +370,7 @@ namespace Privivan.Ui.Serialization
 			IUIObjectWithId<Int32> objUIObjectWithId = objItem as IUIObjectWithId<Int32>;
 			if (objUIObjectWithId != null)
 			{
-				Privivan.Ui.IUIObjectWithId<Int32> objUIObjectWithIdForProperties = (Privivan.Ui.IUIObjectWithId<Int32>) objUIObjectWithId;
-				objOutItemId = objUIObjectWithIdForProperties.Id;
+				objOutItemId = objUIObjectWithId.Id;
 				return true;
 			}
 

@@ -537,7 +537,7 @@ namespace Privivan.Ui.Serialization
 							this,
 							objPropertyInfo,
 							objPropertyInfo.GetIndexParameters (),
-							(object[])CollectionUtility.ToArray (objInstanceDescriptor.Arguments)
+							CollectionUtility.ToArray (objInstanceDescriptor.Arguments)
 						);
 						return true;
 						#endregion
@@ -548,7 +548,7 @@ namespace Privivan.Ui.Serialization
 							this,
 							objMethodInfo,
 							objMethodInfo.GetParameters (),
-							(object[])CollectionUtility.ToArray (objInstanceDescriptor.Arguments)
+							CollectionUtility.ToArray (objInstanceDescriptor.Arguments)
 						);
 						return true;
 						#endregion
@@ -558,7 +558,7 @@ namespace Privivan.Ui.Serialization
 							objContext,
 							this,
 							objConstructorInfo.GetParameters (),
-							(object[])CollectionUtility.ToArray (objInstanceDescriptor.Arguments)
+							CollectionUtility.ToArray (objInstanceDescriptor.Arguments)
 						);
 						return true;
 						#endregion
