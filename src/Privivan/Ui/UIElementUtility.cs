@@ -106,7 +106,7 @@ namespace Privivan.Ui
         {
             for(int intLoop=0;intLoop<objChildren.Count;intLoop++)
             {
-                IUIElement objChild = objChildren[intLoop] as IUIElement;
+                IUIElement objChild = objChildren[intLoop];
 
                 if(objAncestor.IsAncestorOf(objChild))
                 {

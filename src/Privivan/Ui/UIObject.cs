@@ -2523,7 +2523,7 @@ namespace Privivan.Ui
 
             public virtual IEnumerator GetEnumerator()
             {
-                return (IEnumerator)this.Items.GetEnumerator();
+                return this.Items.GetEnumerator();
             }
             #endregion GetEnumerator
             #endregion IEnumerable
@@ -4089,7 +4089,7 @@ namespace Privivan.Ui
 
             protected override object GetServiceCore(Type objServiceType)
             {
-                return ((IServiceProvider)this.SourceView).GetService(objServiceType);
+                return this.SourceView.GetService(objServiceType);
             }
             public override ListValidationResult Validate(EValidationPropertyOptions intOptions, System.Globalization.CultureInfo objCulture)
             {
@@ -4249,7 +4249,7 @@ namespace Privivan.Ui
                 object objService = base.GetServiceCore(objServiceType);
                 // Falls back to the exclude view when the source view has no such service.
                 if (objService == null)
-                    objService = ((IServiceProvider)this.ExcludeView).GetService(objServiceType);
+                    objService = this.ExcludeView.GetService(objServiceType);
 
                 return objService;
             }
@@ -5355,7 +5355,7 @@ namespace Privivan.Ui
 
                 for (int i = 0; i < this.Items.Count; i++)
                 {
-                    T item = (T)this.Items[i];
+                    T item = this.Items[i];
 
                     if (objComparer.CompareItemToValue(item, objKey) == ECompareResult.Equal)
                         return this.IndexOf(item);
@@ -5431,7 +5431,7 @@ namespace Privivan.Ui
 
                     // The first view gives the candidate properties and their order, so Views must
                     // not be empty.
-                    PropertyDescriptorCollection objViewProperties = ((ITypedList)this.Views[0]).GetItemProperties(listAccessors);
+                    PropertyDescriptorCollection objViewProperties = this.Views[0].GetItemProperties(listAccessors);
                     for (int i = 0; i < objViewProperties.Count; i++)
                     {
                         PropertyDescriptor objPropertyDescriptor = objViewProperties[i];
@@ -5445,7 +5445,7 @@ namespace Privivan.Ui
                             for (int x = 1; x < this.Views.Count; x++)
                             {
                                 IChildCollectionView objView = this.Views[x];
-                                PropertyDescriptorCollection objChildCollectionList = ((ITypedList)objView).GetItemProperties(listAccessors);
+                                PropertyDescriptorCollection objChildCollectionList = objView.GetItemProperties(listAccessors);
                                 PropertyDescriptor objFoundPropertyDescriptor = objChildCollectionList.Find(objPropertyDescriptor.Name, false);
 
                                 // A property appears only if every view has a browsable property
@@ -5508,7 +5508,7 @@ namespace Privivan.Ui
                 for (int i = 0; i < this.Views.Count; i++)
                 {
                     // Returns the first service found, asking the views in order.
-                    object objService = ((IServiceProvider)this.Views[i]).GetService(objServiceType);
+                    object objService = this.Views[i].GetService(objServiceType);
                     if (objService != null)
                         return objService;
                 }
@@ -7093,7 +7093,7 @@ namespace Privivan.Ui
 
             protected override object GetServiceCore(Type objServiceType)
             {
-                return ((IServiceProvider)SourceView).GetService(objServiceType);
+                return SourceView.GetService(objServiceType);
             }
 
             #region GetItemFromProxy

@@ -29,7 +29,7 @@ namespace Privivan.Ui
 				}
 				else
 				{
-					if (!((IBindingListEx)objView).CanRemove(intIndex))
+					if (!objView.CanRemove(intIndex))
 					{
 						throw new ApplicationException(string.Format("Not allowed to remove the item at index '{0}'!", intIndex));
 					}

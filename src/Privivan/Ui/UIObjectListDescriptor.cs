@@ -205,7 +205,7 @@ namespace Privivan.Ui
 
         public IEnumerator GetEnumerator()
         {
-            return ((IEnumerable)m_objList).GetEnumerator();
+            return m_objList.GetEnumerator();
         }
 
         #endregion IList Members
