@@ -39,11 +39,11 @@ namespace Privivan.Ui.Serialization
 		{
 			// This is the array type itself, such as byte[,], not its element type; it is what the
 			// constructor rebuilds.
-			Type objElementType = objArray.GetType ();
+			Type objArrayType = objArray.GetType ();
 
 			XmlArrayObject objResult = new XmlArrayObject ();
 
-			objResult.DataTypeIndex = objDocument.EnsureTypeExists (objElementType);
+			objResult.DataTypeIndex = objDocument.EnsureTypeExists (objArrayType);
 
 			XmlConstructorInfo objMethod = new XmlConstructorInfo ();
 
@@ -61,7 +61,7 @@ namespace Privivan.Ui.Serialization
 			objResult.Constructor = objMethod;
 
 			// special handling for byte array
-			if (objElementType.GetElementType () == typeof (byte))
+			if (objArrayType.GetElementType () == typeof (byte))
 			{
 				byte[] objBufferedArray = new byte[objArray.Length];
 
