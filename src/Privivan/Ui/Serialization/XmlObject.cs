@@ -335,10 +335,10 @@ namespace Privivan.Ui.Serialization
 			}
 			finally
 			{
-				IUIObject objUIObject2 = (objItem as IUIObject);
-				if (objUIObject2 != null)
+				IUIObject objResumeUIObject = (objItem as IUIObject);
+				if (objResumeUIObject != null)
 				{
-					objUIObject2.ResumeTrackChanges ();
+					objResumeUIObject.ResumeTrackChanges ();
 				}
 			}
 		}

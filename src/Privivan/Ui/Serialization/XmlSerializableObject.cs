@@ -107,9 +107,9 @@ namespace Privivan.Ui.Serialization
 				StreamingContextStates.File |
 				StreamingContextStates.Persistence |
 				StreamingContextStates.Clone);
-			object objObject = objConstructorInfo.Invoke (new object [] { objSerializationInfo, objStreamingContext });
-			SourceObject = objObject;
-			return objObject;
+			object objInstance = objConstructorInfo.Invoke (new object [] { objSerializationInfo, objStreamingContext });
+			SourceObject = objInstance;
+			return objInstance;
 		}
 
 		#endregion
