@@ -4529,15 +4529,15 @@ namespace Privivan.Ui
                     QuickSortSwapIfGreaterInternal(index, j, objComparer, intUndoState);
                     // The pivot is held as an object rather than as a position, because MoveSwap
                     // may move it to another index during partitioning.
-                    object obj2 = this[index];
+                    object objPivot = this[index];
                     do
                     {
                         try
                         {
-                            while (CompareUtility.IsLessThan(objComparer, this[i], obj2))
+                            while (CompareUtility.IsLessThan(objComparer, this[i], objPivot))
                                 i++;
 
-                            while (CompareUtility.IsLessThan(objComparer, obj2, this[j]))
+                            while (CompareUtility.IsLessThan(objComparer, objPivot, this[j]))
                                 j--;
                         }
                         catch (Exception e)
