@@ -332,8 +332,7 @@ namespace Privivan.Ui.EntityModel
                 // reload.
                 if (HasStandardValuesChanged(objEntityService))
                     {
-                    IStandardValuesQuery objStandardValuesQuery = StandardValuesQuery;
-                    StandardValuesInternal = objEntityService.QueryStandardValues(objUIManager, objStandardValuesQuery);
+                    StandardValuesInternal = objEntityService.QueryStandardValues(objUIManager, StandardValuesQuery);
                     m_objStandardValuesDisplayProperty = StandardValuesInternal.EntityTable.ChildProperties[StandardValuesQuery.DisplayField];
                     // Sorted ascending by the display field so lists show in display order.
                     StandardValuesInternal.Sort(new DynamicObjectSinglePropertyComparer<Entity>(m_objStandardValuesDisplayProperty.GetPropertyDescriptor(), ListSortDirection.Ascending));

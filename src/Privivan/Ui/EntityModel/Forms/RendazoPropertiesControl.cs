@@ -266,8 +266,7 @@ namespace Privivan.Ui.EntityModel.Forms
                 {
                     value = null;
                 }
-                UIObject objSelectedObject = (UIObject)value;
-                this.BeginSelectObject(objSelectedObject, null);
+                this.BeginSelectObject((UIObject)value, null);
             }
         }
 
@@ -764,8 +763,7 @@ namespace Privivan.Ui.EntityModel.Forms
 
         protected Boolean IsMultiEdit()
         {
-            Object objSelectedObject = this.SelectedObject;
-            return this.IsMultiEdit(objSelectedObject);
+            return this.IsMultiEdit(this.SelectedObject);
         }
 
         protected Boolean IsMultiEdit(Object objSelectedObject)

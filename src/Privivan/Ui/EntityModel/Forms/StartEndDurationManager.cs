@@ -289,8 +289,7 @@ namespace Privivan.Ui.EntityModel.Forms
 
 						// End is always start plus the entered duration; the start is never moved
 						// here.
-						DateTime objEnd = this.m_objStartControl.DateTimeValue.Add(objDurationInfo.TimeSpan);
-						this.EndValue = objEnd;
+						this.EndValue = this.m_objStartControl.DateTimeValue.Add(objDurationInfo.TimeSpan);
 					}
 				}
 			}
