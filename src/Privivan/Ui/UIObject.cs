@@ -710,7 +710,7 @@ namespace Privivan.Ui
         {
             #region Members
 
-            private static readonly object m_objSetValueLock = new object();
+            private static readonly object s_objSetValueLock = new object();
 
             private bool? m_bAllowTrackChanges;
             private bool? m_bAllowUndo;
@@ -874,7 +874,7 @@ namespace Privivan.Ui
                     // UIObjectPropertyDescriptor is serialized. This includes the change events
                     // raised inside the lock, and any handler that blocks on another thread holds
                     // up all other sets.
-                    lock (m_objSetValueLock)
+                    lock (s_objSetValueLock)
                     {
                         // The old value is read inside the lock, before Changing is raised, so the
                         // Changed event can report it.
