@@ -2319,10 +2319,10 @@ namespace Privivan.Ui
             {
                 // The item is read first, so an invalid old index throws even when both indexes
                 // are equal.
-                T objType = (T)this[intOldIndex];
+                T objItem = (T)this[intOldIndex];
 
                 if (intOldIndex != intNewIndex)
-                    this.MoveCore(intOldIndex, intNewIndex, objType, intUndoState);
+                    this.MoveCore(intOldIndex, intNewIndex, objItem, intUndoState);
             }
 
             protected abstract void MoveCore(int intOldIndex, int intNewIndex, T objItem, EUndoRedoMode intUndoState);
