@@ -5249,8 +5249,8 @@ namespace Privivan.Ui
                     // view blocks it.
                     for (int i = 0; i < this.Views.Count; i++)
                     {
-                        IChildCollectionView objItem = this.Views[i];
-                        if (!objItem.AllowInsert)
+                        IChildCollectionView objView = this.Views[i];
+                        if (!objView.AllowInsert)
                             return false;
                     }
                     return true;
