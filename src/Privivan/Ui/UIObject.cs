@@ -439,9 +439,7 @@ namespace Privivan.Ui
                 {
                     // Each descriptor is wrapped so that sets go through
                     // UIObjectPropertyDescriptor and raise its change events.
-                    UIObjectPropertyDescriptor x = new UIObjectPropertyDescriptor(objSource[i]);
-
-                    arrProperties[i] = x;
+                    arrProperties[i] = new UIObjectPropertyDescriptor(objSource[i]);
                 }
                 return new PropertyDescriptorCollection(arrProperties, bReadOnly);
             }
@@ -712,7 +710,7 @@ namespace Privivan.Ui
         {
             #region Members
 
-            private static readonly object m_objSetValueLock = new object();
+            private static readonly object s_objSetValueLock = new object();
 
             private bool? m_bAllowTrackChanges;
             private bool? m_bAllowUndo;
@@ -876,7 +874,7 @@ namespace Privivan.Ui
                     // UIObjectPropertyDescriptor is serialized. This includes the change events
                     // raised inside the lock, and any handler that blocks on another thread holds
                     // up all other sets.
-                    lock (m_objSetValueLock)
+                    lock (s_objSetValueLock)
                     {
                         // The old value is read inside the lock, before Changing is raised, so the
                         // Changed event can report it.
@@ -1502,8 +1500,7 @@ namespace Privivan.Ui
 
             public virtual object[] ToArray()
             {
-                object[] arrItems = this.Items.ToArray();
-                return arrItems;
+                return this.Items.ToArray();
             }
             #endregion Items
 
@@ -2322,10 +2319,10 @@ namespace Privivan.Ui
             {
                 // The item is read first, so an invalid old index throws even when both indexes
                 // are equal.
-                T objType = (T)this[intOldIndex];
+                T objItem = (T)this[intOldIndex];
 
                 if (intOldIndex != intNewIndex)
-                    this.MoveCore(intOldIndex, intNewIndex, objType, intUndoState);
+                    this.MoveCore(intOldIndex, intNewIndex, objItem, intUndoState);
             }
 
             protected abstract void MoveCore(int intOldIndex, int intNewIndex, T objItem, EUndoRedoMode intUndoState);
@@ -2526,7 +2523,7 @@ namespace Privivan.Ui
 
             public virtual IEnumerator GetEnumerator()
             {
-                return (IEnumerator)this.Items.GetEnumerator();
+                return this.Items.GetEnumerator();
             }
             #endregion GetEnumerator
             #endregion IEnumerable
@@ -3866,9 +3863,7 @@ namespace Privivan.Ui
                 // The source position is found by identity; -1 when the source no longer has the
                 // item.
                 object item = this.Items[intIndex];
-                int intSourceIndex = this.SourceView.IndexOf(item);
-
-                return intSourceIndex;
+                return this.SourceView.IndexOf(item);
             }
 
             public override bool SupportsChangeNotification
@@ -4094,7 +4089,7 @@ namespace Privivan.Ui
 
             protected override object GetServiceCore(Type objServiceType)
             {
-                return ((IServiceProvider)this.SourceView).GetService(objServiceType);
+                return this.SourceView.GetService(objServiceType);
             }
             public override ListValidationResult Validate(EValidationPropertyOptions intOptions, System.Globalization.CultureInfo objCulture)
             {
@@ -4254,7 +4249,7 @@ namespace Privivan.Ui
                 object objService = base.GetServiceCore(objServiceType);
                 // Falls back to the exclude view when the source view has no such service.
                 if (objService == null)
-                    objService = ((IServiceProvider)this.ExcludeView).GetService(objServiceType);
+                    objService = this.ExcludeView.GetService(objServiceType);
 
                 return objService;
             }
@@ -4534,15 +4529,15 @@ namespace Privivan.Ui
                     QuickSortSwapIfGreaterInternal(index, j, objComparer, intUndoState);
                     // The pivot is held as an object rather than as a position, because MoveSwap
                     // may move it to another index during partitioning.
-                    object obj2 = this[index];
+                    object objPivot = this[index];
                     do
                     {
                         try
                         {
-                            while (CompareUtility.IsLessThan(objComparer, this[i], obj2))
+                            while (CompareUtility.IsLessThan(objComparer, this[i], objPivot))
                                 i++;
 
-                            while (CompareUtility.IsLessThan(objComparer, obj2, this[j]))
+                            while (CompareUtility.IsLessThan(objComparer, objPivot, this[j]))
                                 j--;
                         }
                         catch (Exception e)
@@ -4646,7 +4641,7 @@ namespace Privivan.Ui
                     // is new, so an exception is thrown.
                     if (this.AddNewIndex == intItemIndex)
                     {
-                        T t = this[intItemIndex];
+                        T objNewItem = this[intItemIndex];
                         // AddNewIndex is cleared before the rollback, so the view no longer treats
                         // the row as new while the undo removes it.
                         this.AddNewIndex = -1;
@@ -5254,8 +5249,8 @@ namespace Privivan.Ui
                     // view blocks it.
                     for (int i = 0; i < this.Views.Count; i++)
                     {
-                        IChildCollectionView objItem = this.Views[i];
-                        if (!objItem.AllowInsert)
+                        IChildCollectionView objView = this.Views[i];
+                        if (!objView.AllowInsert)
                             return false;
                     }
                     return true;
@@ -5360,7 +5355,7 @@ namespace Privivan.Ui
 
                 for (int i = 0; i < this.Items.Count; i++)
                 {
-                    T item = (T)this.Items[i];
+                    T item = this.Items[i];
 
                     if (objComparer.CompareItemToValue(item, objKey) == ECompareResult.Equal)
                         return this.IndexOf(item);
@@ -5436,7 +5431,7 @@ namespace Privivan.Ui
 
                     // The first view gives the candidate properties and their order, so Views must
                     // not be empty.
-                    PropertyDescriptorCollection objViewProperties = ((ITypedList)this.Views[0]).GetItemProperties(listAccessors);
+                    PropertyDescriptorCollection objViewProperties = this.Views[0].GetItemProperties(listAccessors);
                     for (int i = 0; i < objViewProperties.Count; i++)
                     {
                         PropertyDescriptor objPropertyDescriptor = objViewProperties[i];
@@ -5450,7 +5445,7 @@ namespace Privivan.Ui
                             for (int x = 1; x < this.Views.Count; x++)
                             {
                                 IChildCollectionView objView = this.Views[x];
-                                PropertyDescriptorCollection objChildCollectionList = ((ITypedList)objView).GetItemProperties(listAccessors);
+                                PropertyDescriptorCollection objChildCollectionList = objView.GetItemProperties(listAccessors);
                                 PropertyDescriptor objFoundPropertyDescriptor = objChildCollectionList.Find(objPropertyDescriptor.Name, false);
 
                                 // A property appears only if every view has a browsable property
@@ -5513,7 +5508,7 @@ namespace Privivan.Ui
                 for (int i = 0; i < this.Views.Count; i++)
                 {
                     // Returns the first service found, asking the views in order.
-                    object objService = ((IServiceProvider)this.Views[i]).GetService(objServiceType);
+                    object objService = this.Views[i].GetService(objServiceType);
                     if (objService != null)
                         return objService;
                 }
@@ -5571,10 +5566,10 @@ namespace Privivan.Ui
                 object objComponent = objContext.Instance;
                 // The real property is looked up by name on each component every time, because the
                 // merged properties belong to different types.
-                PropertyDescriptor p = GetComponentProperty(objComponent, this.Name);
-                if (p != null)
+                PropertyDescriptor objChildProperty = GetComponentProperty(objComponent, this.Name);
+                if (objChildProperty != null)
                 {
-                    DynamicTypeDescriptorContext objRealContext = new DynamicTypeDescriptorContext(objComponent, p);
+                    DynamicTypeDescriptorContext objRealContext = new DynamicTypeDescriptorContext(objComponent, objChildProperty);
                     
                     objValidate.ValidateCurrentValue(objRealContext, objCulture);
                 }
@@ -6476,9 +6471,7 @@ namespace Privivan.Ui
                 // can be looked up right after.
                 object objItem = SourceView.AddNew();
 
-                TWrapper objWrapper = this.GetWrapperByItemInternal(objItem);
-
-                return objWrapper;
+                return this.GetWrapperByItemInternal(objItem);
             }
 
             protected override bool CanInsertCore(int intIndex, TWrapper objWrapper)
@@ -6527,8 +6520,8 @@ namespace Privivan.Ui
                 // Indexes outside this view are ignored instead of being passed to the source.
                 if (intItemIndex >= 0 && intItemIndex < this.Count)
                 {
-                    int intItemIndexTemp = this.GetItemIndexFromWrapperIndex(intItemIndex);
-                    this.SourceView.CancelNew(intItemIndexTemp, intUndoState);
+                    int intSourceItemIndex = this.GetItemIndexFromWrapperIndex(intItemIndex);
+                    this.SourceView.CancelNew(intSourceItemIndex, intUndoState);
                 }
             }
 
@@ -6536,8 +6529,8 @@ namespace Privivan.Ui
             {
                 if (intItemIndex >= 0 && intItemIndex < this.Count)
                 {
-                    int intItemIndexTemp = this.GetItemIndexFromWrapperIndex(intItemIndex);
-                    this.SourceView.EndNew(intItemIndexTemp, intUndoState);
+                    int intSourceItemIndex = this.GetItemIndexFromWrapperIndex(intItemIndex);
+                    this.SourceView.EndNew(intSourceItemIndex, intUndoState);
                 }
             }
 
@@ -7100,7 +7093,7 @@ namespace Privivan.Ui
 
             protected override object GetServiceCore(Type objServiceType)
             {
-                return ((IServiceProvider)SourceView).GetService(objServiceType);
+                return SourceView.GetService(objServiceType);
             }
 
             #region GetItemFromProxy

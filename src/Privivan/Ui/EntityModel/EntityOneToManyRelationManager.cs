@@ -54,11 +54,11 @@ namespace Privivan.Ui.EntityModel
 			{
 				EntityTable objChildEntityTable = GetChildEntityTable();
 				EntityProperty objChildProperty = GetChildEntityProperty(objChildEntityTable);
-				IList objChildren = (IList)this.Items.Children;
+				IList objChildren = this.Items.Children;
 
 				for (int i = 0; i < objChildEntityTable.Items.Count; i++)
 				{
-					Entity objChild = (Entity)objChildEntityTable.Items[i];
+					Entity objChild = objChildEntityTable.Items[i];
 					if (Object.Equals(objKey, objChildProperty.GetValue(objChild)) && (objChildren.Contains(objChild) == false))
 					{
 						objChildren.Add(objChild);

@@ -73,8 +73,7 @@ namespace Privivan.Ui.EntityModel.Forms
 						// the handler is never called for a menu with nothing to do.
 						if (options != EContextMenuOptions.None) {
 							 DataGridViewRow row = this.Rows[e.RowIndex];
-							 ContextMenuStrip contextMenuStripInternal = this.GetItemContextMenu.Invoke(this, new RendazoDataGridViewGetItemContextMenuEventArgs(row, options));
-							 e.ContextMenuStrip = contextMenuStripInternal;
+							 e.ContextMenuStrip = this.GetItemContextMenu.Invoke(this, new RendazoDataGridViewGetItemContextMenuEventArgs(row, options));
 						}
          }
       }
@@ -258,7 +257,7 @@ namespace Privivan.Ui.EntityModel.Forms
 
             // The snapshot view wraps a clone of the view and is disposed once the
             // data is copied into the object.
-            using (EntitySelectionCollectionView objEntitySelectionCollectionView = new EntitySelectionCollectionView(((IEntityCollectionView) ((IChildCollectionView) objEntityCollectionView).Clone(EChildCollectionViewMode.Default)), EChildCollectionViewMode.Default, entities)) {
+            using (EntitySelectionCollectionView objEntitySelectionCollectionView = new EntitySelectionCollectionView(((IEntityCollectionView) objEntityCollectionView.Clone(EChildCollectionViewMode.Default)), EChildCollectionViewMode.Default, entities)) {
               EntityClipboardUtility.CopyTo(objDataObject, objService.ApplicationName, objEntitySelectionCollectionView);
             }
           }

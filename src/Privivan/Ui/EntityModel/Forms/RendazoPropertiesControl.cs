@@ -266,8 +266,7 @@ namespace Privivan.Ui.EntityModel.Forms
                 {
                     value = null;
                 }
-                UIObject objSelectedObject = (UIObject)value;
-                this.BeginSelectObject(objSelectedObject, null);
+                this.BeginSelectObject((UIObject)value, null);
             }
         }
 
@@ -318,7 +317,7 @@ namespace Privivan.Ui.EntityModel.Forms
                     this.LoadResults.Add(objLoadResult);
                     this.SelectedObjectLoadManager.BeginTask(delegate (IAsyncInvokeProvider objInvokes)
                     {
-                        AsyncTaskContext m = AsyncTaskContext.Current;
+                        AsyncTaskContext objTaskContext = AsyncTaskContext.Current;
                         // A null selection skips the load step but still goes through the
                         // completion step, which clears the selection.
                         if (objSelectedObject != null)
@@ -328,12 +327,12 @@ namespace Privivan.Ui.EntityModel.Forms
                         return;
                     }, delegate ()
                     {
-                        AsyncTaskContext m = AsyncTaskContext.Current;
+                        AsyncTaskContext objTaskContext = AsyncTaskContext.Current;
                         // Read on the worker before posting, because the posted delegate runs
                         // later on the UI thread.
-                        bool bIsAborted = m.IsAborted;
+                        bool bIsAborted = objTaskContext.IsAborted;
                         bool bIsValid = false;
-                        m.PostAlways(delegate
+                        objTaskContext.PostAlways(delegate
                         {
                             // Makes sure the counter is decremented exactly once, whether the bind
                             // succeeds or throws.
@@ -706,8 +705,7 @@ namespace Privivan.Ui.EntityModel.Forms
             else
             {
                 Object objValue = this[objSelectedObject, strPropertyName];
-                T[] arrValue = new T[] { (T)objValue };
-                return arrValue;
+                return new T[] { (T)objValue };
             }
         }
 
@@ -765,8 +763,7 @@ namespace Privivan.Ui.EntityModel.Forms
 
         protected Boolean IsMultiEdit()
         {
-            Object objSelectedObject = this.SelectedObject;
-            return this.IsMultiEdit(objSelectedObject);
+            return this.IsMultiEdit(this.SelectedObject);
         }
 
         protected Boolean IsMultiEdit(Object objSelectedObject)
