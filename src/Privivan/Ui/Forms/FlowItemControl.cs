@@ -122,7 +122,7 @@ namespace Privivan.Ui.Forms
                     RectangleF rcCanvas = this.CanvasRectangle;
                     // The args own the fonts and brushes, so they are disposed when painting
                     // finishes.
-                    using (IFlowItemPaintEventArgs item = CreatePaintEventArgs(e, m_objHoverItem)) {
+                    using (IFlowItemPaintEventArgs objPaintArgs = CreatePaintEventArgs(e, m_objHoverItem)) {
 
                         //translate to the clip area
                         objGraphics.TranslateTransform(rcCanvas.X, rcCanvas.Y);
@@ -133,7 +133,7 @@ namespace Privivan.Ui.Forms
                             IFlowItem objItem = (IFlowItem )Items[i] ;
                             PointF loc = objItem.Location;
                             objGraphics.TranslateTransform(loc.X, loc.Y);
-                            DrawItem(objItem, item);
+                            DrawItem(objItem, objPaintArgs);
                             //remove the translation again!
                             objGraphics.TranslateTransform(-loc.X, -loc.Y);
                         }
@@ -214,12 +214,12 @@ namespace Privivan.Ui.Forms
                         InitializeGraphics(objGraphics);
 
                         int intSpace = this.Space;
-                        using (IFlowItemMeasureEventArgs item = CreateMeasureArgs(objGraphics, m_objHoverItem)) {
+                        using (IFlowItemMeasureEventArgs objMeasureArgs = CreateMeasureArgs(objGraphics, m_objHoverItem)) {
                             m_objDescriptors = new Dictionary<IFlowItem, FlowItemDescriptor>(intCount);
                             for (int i = 0; i < intCount; i++) {
 
                                 IFlowItem objItem = (IFlowItem)Items[i];
-                                SizeF sz = MeasureItem(objItem, item, rcCanvas.Width);
+                                SizeF sz = MeasureItem(objItem, objMeasureArgs, rcCanvas.Width);
                                 // fltMaxLineAscent is raised before the wrap check, so the line
                                 // just ended advances Y by its tallest item, counting the item now
                                 // being placed.
@@ -356,12 +356,12 @@ namespace Privivan.Ui.Forms
                     objCursor = objItemCursor;
                 }
 
-                IVisualItem mevents = objHoverItem as IVisualItem;
-                if (mevents != null) {
-                    VisualItemMouseEventArgs ee = new VisualItemMouseEventArgs(e.Button, e.Clicks, e.Location, pntItemLocation,  e.Delta, this.Cursor, false);
-                    mevents.OnMouseMove(ee);
-                    if (this.Cursor != ee.Cursor) {
-                        this.Cursor = ee.Cursor;
+                IVisualItem objVisualItem = objHoverItem as IVisualItem;
+                if (objVisualItem != null) {
+                    VisualItemMouseEventArgs objItemMouseArgs = new VisualItemMouseEventArgs(e.Button, e.Clicks, e.Location, pntItemLocation,  e.Delta, this.Cursor, false);
+                    objVisualItem.OnMouseMove(objItemMouseArgs);
+                    if (this.Cursor != objItemMouseArgs.Cursor) {
+                        this.Cursor = objItemMouseArgs.Cursor;
                     }
                 }
             }
