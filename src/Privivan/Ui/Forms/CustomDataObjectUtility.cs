@@ -852,8 +852,7 @@ namespace Privivan.Ui.Forms
             var objData = objDataObject.GetData(objFormat);
             if (objData is T)
             {
-                var objResult = (T)objData;
-                return objResult;
+                return (T)objData;
             }
             throw new ApplicationException("Unable to get the " + typeof(T).FullName + "!");
         }

@@ -29,9 +29,7 @@ namespace Privivan.Ui.Forms
                     // All first-row, first-column and single-border adjustments are off, so the
                     // widths are those of an interior cell.
                     var objCellAdvancedBorderStyle = AdjustCellBorderStyle(objDataGridView.AdvancedCellBorderStyle, objDefaultCellBorderStyle, singleVerticalBorderAdded: false, singleHorizontalBorderAdded: false, isFirstDisplayedColumn: false, isFirstDisplayedRow: false);
-                    var objCellStandardBorderWidths = BorderWidths(objCellAdvancedBorderStyle);
-
-                    return objCellStandardBorderWidths;
+                    return BorderWidths(objCellAdvancedBorderStyle);
                 }
 
                 // A cell not in a grid has no border widths; an empty Rectangle is returned.

@@ -227,9 +227,7 @@ namespace Privivan.Ui.Forms
             {
                 get
                 {
-                    CreateParams objValue = base.CreateParams;
-
-                    return objValue;
+                    return base.CreateParams;
                 }
             }
 

@@ -909,7 +909,7 @@ namespace Privivan.Ui.Forms
 		/// </summary>
 		protected ObjectDescriptor CreateObjectDescriptor(Size szImageSize)
 		{
-			var descr = new ObjectDescriptor()
+			return new ObjectDescriptor()
 			{
 				FullUserTypeName = ObjectDescriptor.DefaultFullUserTypeName,
 				SourceName = "Image",
@@ -918,7 +918,6 @@ namespace Privivan.Ui.Forms
 				Size = new ScaleUnitSizeF((SizeF)szImageSize, EScaleUnit.Pixel),
 				Location = null
 			};
-			return descr;
 		}
 
 		/// <summary>
