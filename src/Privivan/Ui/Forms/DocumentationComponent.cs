@@ -189,7 +189,7 @@ namespace Privivan.Ui.Forms
     {
       // A ToolStripControlHost is also a ToolStripItem. It therefore gets this hook on the hosted
       // control plus the owner and item hooks below.
-      ToolStripControlHost tsCtlHost = (object)objComponent as ToolStripControlHost;
+      ToolStripControlHost tsCtlHost = objComponent as ToolStripControlHost;
       if( tsCtlHost != null )
       {
         tsCtlHost.Control.HelpRequested += Control_HelpRequested;

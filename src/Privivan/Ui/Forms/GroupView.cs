@@ -174,7 +174,7 @@ namespace Privivan.Ui.Forms
         private SizeF MeasureContentLayout(ContentLayoutEventArgs e, bool bSetValues)
         {
             var gDraw = e.Drawing.Graphics;
-            var rcCanvas = (RectangleF)this.GetCanvasRectangleInPixels((IDpiProvider)new GraphicsDpiProvider(gDraw));
+            var rcCanvas = (RectangleF)this.GetCanvasRectangleInPixels(new GraphicsDpiProvider(gDraw));
             var colItems = this.Control.Items;
 
             int intMaxItemsInCategory = this.GetMaxItemsInCategories();
