@@ -2161,12 +2161,12 @@ namespace Privivan.Ui.Forms
             /// <summary>
             /// 18 leaves room for a 16-pixel image plus 2 pixels.
             /// </summary>
-            private int m_intLeftPadding = 18;
+            private int m_intLeftPadding = DefaultLeftPadding;
 
             /// <summary>
             /// Left padding
             /// </summary>
-            [DefaultValue( 18 )]
+            [DefaultValue( DefaultLeftPadding )]
             public int LeftPadding
             {
                 get
@@ -2179,12 +2179,12 @@ namespace Privivan.Ui.Forms
                 }
             }
 
-            private int m_intToolTipDuration = 300;
+            private int m_intToolTipDuration = DefaultToolTipDuration;
 
             /// <summary>
             /// Tooltip display duration.
             /// </summary>
-            [DefaultValue( 300 )]
+            [DefaultValue( DefaultToolTipDuration )]
             public int ToolTipDuration
             {
                 get
@@ -2479,7 +2479,7 @@ namespace Privivan.Ui.Forms
             /// <summary>
             /// <see cref="IAutoCompleteListControl.SelectedIndex"/> property
             /// </summary>
-            [DefaultValue( -1 )]
+            [DefaultValue( INVALID_INDEX )]
             public int SelectedIndex
             {
                 get

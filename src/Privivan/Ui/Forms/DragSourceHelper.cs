@@ -26,7 +26,7 @@ public static class DragSourceHelper
     /// Both the size and its width and height constants must stay equal, since the eager path sizes
     /// its bitmap by the constants while callbacks and CreateDragBitmap read the size.
     /// </summary>
-    public static readonly Size DefaultBitmapSize = new(72, 72);
+    public static readonly Size DefaultBitmapSize = new(DefaultBitmapWidth, DefaultBitmapHeight);
     public const int DefaultBitmapWidth = 72;
     public const int DefaultBitmapHeight = 72;
 

@@ -194,12 +194,12 @@ namespace Privivan.Ui.Forms
 
             // Spare width is shared out evenly as extra text width; with 900 wide and 3 per line,
             // 200 + (900 - 25 - 858) / 3 ≈ 205.7.
-            float fltTextWidth = 200 + (rcCanvas.Width - ITEM_BORDER_WIDTH - 286 * intMaxItemsEachLine) / intMaxItemsEachLine;
+            float fltTextWidth = ITEM_TEXT_MIN_WIDTH + (rcCanvas.Width - ITEM_BORDER_WIDTH - 286 * intMaxItemsEachLine) / intMaxItemsEachLine;
 
             // Adjust again
-            if (fltTextWidth < 200)
+            if (fltTextWidth < ITEM_TEXT_MIN_WIDTH)
             {
-                fltTextWidth = 200;
+                fltTextWidth = ITEM_TEXT_MIN_WIDTH;
             }
             else if (fltTextWidth > ITEM_TEXT_MAX_WIDTH)
             {
