@@ -280,7 +280,7 @@ namespace Privivan.Ui.Forms
             return false;
         }
 
-        public static bool TrGetImageSerializer(string strFormat, out DataObjectFormatSerializer objOutSerializer)
+        public static bool TryGetImageSerializer(string strFormat, out DataObjectFormatSerializer objOutSerializer)
             => TryGetFormatSerializer(ImageSerializers, strFormat, out objOutSerializer);
 
 		/// <summary>
