@@ -272,11 +272,11 @@ namespace Privivan.Ui.Forms
 			// here lets the button's own toggle close it.
 			if (e.CloseReason == ToolStripDropDownCloseReason.AppClicked && m_cmdButton != null && m_cmdButton.Visible)
 			{
-				Point pnt = Control.MousePosition;
-				Point pnt2 = m_cmdButton.PointToClient(pnt);
+				Point pntMouse = Control.MousePosition;
+				Point pntMouseOnButton = m_cmdButton.PointToClient(pntMouse);
 				// The bounds check includes Width and Height, so a click exactly on the right or
 				// bottom edge still counts as on the button.
-				if (pnt2.X >= 0 && pnt2.X <= m_cmdButton.Width && pnt2.Y >= 0 && pnt2.Y <= m_cmdButton.Height)
+				if (pntMouseOnButton.X >= 0 && pntMouseOnButton.X <= m_cmdButton.Width && pntMouseOnButton.Y >= 0 && pntMouseOnButton.Y <= m_cmdButton.Height)
 				{
 					e.Cancel = true;
 				}
@@ -623,10 +623,10 @@ namespace Privivan.Ui.Forms
 						Size szDrag = SystemInformation.DragSize;
 						// A rectangle of the system drag size centred on the press point; the drag
 						// starts only once the mouse leaves it, so a plain click never starts one.
-						var x = new Rectangle((int)m_pntDragMouseDown.Value.X - (szDrag.Width / 2), (int)m_pntDragMouseDown.Value.Y - (szDrag.Height / 2), szDrag.Width, szDrag.Height);
+						var rcDrag = new Rectangle(m_pntDragMouseDown.Value.X - (szDrag.Width / 2), m_pntDragMouseDown.Value.Y - (szDrag.Height / 2), szDrag.Width, szDrag.Height);
 
 						// If we have dragged the cursor out of the 'drag' rectangle
-						if (!x.Contains(e.Location))
+						if (!rcDrag.Contains(e.Location))
 						{
 							// Get drag data
 							using (CustomDataObject objDataObject = GetDragDataObject())
