@@ -160,7 +160,7 @@ namespace Privivan.Ui.Forms
                 }
 
                 EFixedSizeLayoutOptions layoutUpdated;
-                Size s = GetControlSize(new Size(intWidth, intHeight), intSpecified, out layoutUpdated);
+                Size szControl = GetControlSize(new Size(intWidth, intHeight), intSpecified, out layoutUpdated);
                 // Dimensions that were recalculated are marked as specified, so the base class
                 // applies them.
                 if ((layoutUpdated & EFixedSizeLayoutOptions.Height) == EFixedSizeLayoutOptions.Height) {
@@ -171,7 +171,7 @@ namespace Privivan.Ui.Forms
                     intSpecified |= BoundsSpecified.Width;
                 }
 
-                base.SetBoundsCore(x, y, s.Width, s.Height, intSpecified);
+                base.SetBoundsCore(x, y, szControl.Width, szControl.Height, intSpecified);
             } else {
                 base.SetBoundsCore(x, y, intWidth, intHeight, intSpecified);
             }
