@@ -21,9 +21,9 @@ namespace Privivan.Ui.Forms
     {
       DoEvents();
 
-      // After pumping, waits until new input is queued or the INFINITE timeout passes, so repeated
-      // calls do not spin the CPU.
-      NativeMethods.MsgWaitForMultipleObjectsEx( INFINITE, NativeMethods.QS.QS_ALLINPUT, NativeMethods.MWMO.MWMO_INPUTAVAILABLE );
+      // After pumping, waits until new input is queued or the MAX_WAIT_IN_MILLISECONDS timeout
+      // passes, so repeated calls do not spin the CPU.
+      NativeMethods.MsgWaitForMultipleObjectsEx( MAX_WAIT_IN_MILLISECONDS, NativeMethods.QS.QS_ALLINPUT, NativeMethods.MWMO.MWMO_INPUTAVAILABLE );
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ namespace Privivan.Ui.Forms
 
     #region Constanten
 
-    private const UInt32 INFINITE = 250;
+    private const UInt32 MAX_WAIT_IN_MILLISECONDS = 250;
 
     #endregion
 
