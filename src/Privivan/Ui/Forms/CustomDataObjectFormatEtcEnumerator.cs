@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices.ComTypes;
+using Privivan.Windows.Win32;
 
 namespace Privivan.Ui.Forms
 {
@@ -46,9 +47,9 @@ namespace Privivan.Ui.Forms
             }
             if (intFetched != celt)
             {
-                return 1; // S_FALSE
+                return NativeMethods.S_FALSE;
             }
-            return 0; // S_OK;
+            return NativeMethods.S_OK;
         }
 
         public int Skip(int celt)
@@ -58,15 +59,15 @@ namespace Privivan.Ui.Forms
             m_intCurrent += Math.Min(celt, (int.MaxValue - m_intCurrent));
             if (m_intCurrent >= m_arrFormats.Length)
             {
-                return 1; //S_FALSE
+                return NativeMethods.S_FALSE;
             }
-            return 0; // S_OK
+            return NativeMethods.S_OK;
         }
 
         public int Reset()
         {
             m_intCurrent = 0;
-            return 0; // S_OK
+            return NativeMethods.S_OK;
         }
 
         public void Clone(out IEnumFORMATETC ppenum)
