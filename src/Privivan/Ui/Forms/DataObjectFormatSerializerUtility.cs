@@ -56,7 +56,7 @@ namespace Privivan.Ui.Forms
         /// </summary>
         public static IList<FORMATETC> GetRemoteFormats(System.Runtime.InteropServices.ComTypes.IDataObject objComDataObject)
         {
-			List<FORMATETC> objTemp = new List<FORMATETC>();
+			List<FORMATETC> objFormats = new List<FORMATETC>();
 			IEnumFORMATETC objFormatEnum = null;
 			try
 			{
@@ -70,18 +70,18 @@ namespace Privivan.Ui.Forms
 				try
 				{
 					objFormatEnum.Reset();
-					FORMATETC[] formats = new FORMATETC[1];
+					FORMATETC[] arrFormats = new FORMATETC[1];
 					// Starts at 1 so the loop runs at least once; each pass resets it before
 					// asking for the next format.
-					int[] numFetched = new int[] { 1 };
+					int[] arrFetched = new int[] { 1 };
 
-					while (numFetched[0] > 0)
+					while (arrFetched[0] > 0)
 					{
-						numFetched[0] = 0;
-						int intResult = 1;
+						arrFetched[0] = 0;
+						int intResult = NativeMethods.S_FALSE;
 						try
 						{
-							intResult = objFormatEnum.Next(1, formats, numFetched);
+							intResult = objFormatEnum.Next(1, arrFormats, arrFetched);
 						}
 						catch
 						{
@@ -89,18 +89,18 @@ namespace Privivan.Ui.Forms
 						}
 						// S_OK adds the fetched entry; S_FALSE (1) means the list is done, and any
 						// other result also ends it.
-						if (intResult == 0)
+						if (intResult == NativeMethods.S_OK)
 						{
-							int intFetched = numFetched[0];
+							int intFetched = arrFetched[0];
 							if (intFetched > 0)
 							{
 								for (int i = 0; i < intFetched; i++)
 								{
-									objTemp.Add(formats[i]);
+									objFormats.Add(arrFormats[i]);
 								}
 							}
 						}
-						else if (intResult == 1)
+						else if (intResult == NativeMethods.S_FALSE)
 						{
 							break;
 						}
@@ -121,7 +121,7 @@ namespace Privivan.Ui.Forms
 					objFormatEnum = null;
 				}
             }
-			return objTemp;
+			return objFormats;
         }
         /// <summary>
         /// Frees the fetched FORMATETC entries after the names are read, also when reading throws.
