@@ -213,11 +213,11 @@ namespace Privivan.Ui.Forms
                     {
                         if (TryWriteVirtualFileContentToStream(objArgs))
                         {
-                            System.IO.Stream objTemp = objArgs.Stream;
+                            System.IO.Stream objStream = objArgs.Stream;
                             // Rewinds because the writer leaves the position at the end of what it
                             // wrote.
-                            objTemp.Position = 0;
-                            objInOutData = objTemp;
+                            objStream.Position = 0;
+                            objInOutData = objStream;
                         }
                     }
                     catch (Exception)
