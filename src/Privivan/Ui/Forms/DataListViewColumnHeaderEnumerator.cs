@@ -84,11 +84,11 @@ namespace Privivan.Ui.Forms
             // Count is read on every call, so items appended during enumeration are still reached.
             // Once the end is hit, the index stays on the last item and Current keeps returning
             // it.
-            int e = Index + 1;
+            int intNextIndex = Index + 1;
 
-            if (e < Owner.Count)
+            if (intNextIndex < Owner.Count)
             {
-                Index = e;
+                Index = intNextIndex;
                 return true;
             }
 
