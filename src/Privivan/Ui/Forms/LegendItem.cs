@@ -145,9 +145,9 @@ namespace Privivan.Ui.Forms
 			{
 				// Grown by 2 on each side so the swatch border, drawn on the bound's edge, is
 				// repainted too.
-				RectangleF fltBounds = this.GetBounds();
-				RectangleUtility.InflateF(ref fltBounds, 2, 2);
-				return fltBounds;
+				RectangleF rcBounds = this.GetBounds();
+				RectangleUtility.InflateF(ref rcBounds, 2, 2);
+				return rcBounds;
 			}
 		}
 
