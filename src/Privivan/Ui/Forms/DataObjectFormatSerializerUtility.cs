@@ -42,10 +42,10 @@ namespace Privivan.Ui.Forms
             {
                 for (int i = 0; i < arrAllowedMediumTypes.Length; i++)
                 {
-                    TYMED e = arrAllowedMediumTypes[i];
-                    if ((intSupportedMediumTypes & e) == e)
+                    TYMED intMediumType = arrAllowedMediumTypes[i];
+                    if ((intSupportedMediumTypes & intMediumType) == intMediumType)
                     {
-                        yield return e;
+                        yield return intMediumType;
                     }
                 }
             }
@@ -255,7 +255,7 @@ namespace Privivan.Ui.Forms
                 tymed = intStorageMediumType,
                 ptd = System.IntPtr.Zero
             };
-            if (objComDataObject.QueryGetData(ref objFormatEtc) == 0)
+            if (objComDataObject.QueryGetData(ref objFormatEtc) == NativeMethods.S_OK)
             {
                 try
                 {
