@@ -356,7 +356,7 @@ namespace Privivan.Ui.Forms
 			if((intAdviseFlags & ~(ADVF.ADVF_NODATA | ADVF.ADVF_PRIMEFIRST | ADVF.ADVF_ONLYONCE)) != 0)
 			{
 				intOutConnectionId = 0;
-				intOutHResult = unchecked((int)0x80040003);
+				intOutHResult = NativeMethods.OLE_E_ADVISENOTSUPPORTED;
 				return true;
 			}
 			string strFormat = DataFormats.GetFormat(objInFormatEtc.cfFormat).Name;
@@ -374,7 +374,7 @@ namespace Privivan.Ui.Forms
 					intOutConnectionId
 				});
 			}
-			intOutHResult = 0;
+			intOutHResult = NativeMethods.S_OK;
 			return true;
 		}
 
@@ -416,7 +416,7 @@ namespace Privivan.Ui.Forms
 			// and no entry lookup is done.
 			if(objInFormatEtc.cfFormat == (short)0)
 			{
-				intOutHResult = 1;
+				intOutHResult = NativeMethods.S_FALSE;
 				return true;
 			}
 			string strFormat = DataFormats.GetFormat(objInFormatEtc.cfFormat).Name;
@@ -433,10 +433,10 @@ namespace Privivan.Ui.Forms
 				if(!SupportsMediumTypeInternal(objDataObject, strFormat, objInFormatEtc.lindex, objInFormatEtc.tymed,
 					EDataObjectFormatSerializerMode.WriteComData))
 				{
-					intOutHResult = unchecked((int)0x80040069);
+					intOutHResult = NativeMethods.DV_E_TYMED;
 					return true;
 				}
-				intOutHResult = 0;
+				intOutHResult = NativeMethods.S_OK;
 				return true;
 			}
 			intOutHResult = unchecked((int)0x8004006B);
