@@ -192,7 +192,7 @@ namespace Privivan.Ui.Forms
 
 				// Delta since the last move, not since mouse down. Example: times of 10:00 then
 				// 10:30 give a 30 minute step for every selected appointment.
-				TimeSpan shtTimeMove = dtCurDate - m_dtOldDate;
+				TimeSpan tsTimeMove = dtCurDate - m_dtOldDate;
 				m_dtOldDate = dtCurDate;
 				switch (m_intMode)
 				{
@@ -211,8 +211,8 @@ namespace Privivan.Ui.Forms
 						{
 							foreach (Appointment objAppoint in DayView.SelectedItems)
 							{
-								DateTime dtStart = objAppoint.StartDateTime.Add(shtTimeMove);
-								DateTime dtEnd = objAppoint.EndDateTime.Add(shtTimeMove);
+								DateTime dtStart = objAppoint.StartDateTime.Add(tsTimeMove);
+								DateTime dtEnd = objAppoint.EndDateTime.Add(tsTimeMove);
 
 								DateTime dtOldStart = objAppoint.StartDateTime;
 								DateTime dtOldEnd = objAppoint.EndDateTime;
@@ -285,7 +285,7 @@ namespace Privivan.Ui.Forms
 							foreach (Appointment objAppoint in DayView.SelectedItems)
 							{
 								DateTime dt = objAppoint.EndDateTime;
-								DateTime dtCur = objAppoint.EndDateTime.Add(shtTimeMove);
+								DateTime dtCur = objAppoint.EndDateTime.Add(tsTimeMove);
 								if (dtCur != dt)
 								{
 									DateTime dateEnd = objAppoint.StartDateTime.Date.AddDays(1);
@@ -325,7 +325,7 @@ namespace Privivan.Ui.Forms
 							{
 								DateTime dt = objAppoint.StartDateTime;
 								
-								DateTime dtCur = objAppoint.StartDateTime.Add(shtTimeMove);
+								DateTime dtCur = objAppoint.StartDateTime.Add(tsTimeMove);
 
 								if (dtCur != dt)
 								{
