@@ -479,7 +479,7 @@ namespace Privivan.Ui.Forms
 				{
 					objDialog.StartPosition = FormStartPosition.CenterParent; // hack
 
-					using (new ShadowForm((Form) objDialog))
+					using (new ShadowForm(objDialog))
 					{
 						objDialog.PrintAsyncInternal(objPrintDocument, objPrintController, strStatusTemplateText, CancellationToken.None);
 
