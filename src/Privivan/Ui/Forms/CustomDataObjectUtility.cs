@@ -974,22 +974,22 @@ namespace Privivan.Ui.Forms
             return objDataObject.GetDataPresent(DataObjectFormat.FileDropFormats);
         }
 
-        public static bool TryGetFileDrop(this ICustomDataObject objDataObject, out IList<string> objOutOutFilenames)
+        public static bool TryGetFileDrop(this ICustomDataObject objDataObject, out IList<string> objOutFilenames)
         {
-            return objDataObject.TryGetData(DataObjectFormat.FileDropFormats, out objOutOutFilenames);
+            return objDataObject.TryGetData(DataObjectFormat.FileDropFormats, out objOutFilenames);
         }
 
         /// <summary>
         /// Formats outside the file-drop group are refused without asking the data object.
         /// </summary>
         public static bool TryGetFileDrop(this ICustomDataObject objDataObject, DataObjectFormat objFormat,
-            out IList<string> objOutOutFilenames)
+            out IList<string> objOutFilenames)
         {
             if (DataObjectFormat.Contains(DataObjectFormat.FileDropFormats, objFormat))
             {
-                return objDataObject.TryGetData(objFormat, out objOutOutFilenames);
+                return objDataObject.TryGetData(objFormat, out objOutFilenames);
             }
-            objOutOutFilenames = null;
+            objOutFilenames = null;
             return false;
         }
 
@@ -1035,8 +1035,8 @@ namespace Privivan.Ui.Forms
                     var objFile = new System.IO.FileInfo(strFilename);
                     if ((objFile.Attributes & System.IO.FileAttributes.Directory) != System.IO.FileAttributes.Directory)
                     {
-                        var objFileStream = new FileDrop(objFile);
-                        arrFiles.Add(objFileStream);
+                        var objFileDrop = new FileDrop(objFile);
+                        arrFiles.Add(objFileDrop);
                     }
                 }
             }
