@@ -145,9 +145,9 @@ namespace Privivan.Ui.Forms
             // bold, the rest keep the base size.
             Font objBaseFont = SystemFonts.DefaultFont;
 
-            ActiveMenuStringStyle objCaptionStyle = null;
-            ActiveMenuStringStyle objSubCaptionStyle = null;
+            ActiveMenuStringStyle objTextStyle = null;
             ActiveMenuStringStyle objDescriptionStyle = null;
+            ActiveMenuStringStyle objProgressStyle = null;
             ImageAttributes objIconImageAttributes = null;
             Color clrLineStart = Color.Empty;
 
@@ -156,9 +156,9 @@ namespace Privivan.Ui.Forms
             switch (intDrawState)
             {
                 case EActiveMenuItemDrawState.Normal:
-                    objCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(RED_COLOR), this.CreateDefaultStringFormat());
-                    objSubCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateDefaultStringFormat());
-                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
+                    objTextStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(RED_COLOR), this.CreateDefaultStringFormat());
+                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateDefaultStringFormat());
+                    objProgressStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
                     // Icons are drawn partly transparent (opacity 180 of 255) in the resting,
                     // progress and disabled states, and fully opaque in the interactive and
                     // selected states.
@@ -167,41 +167,41 @@ namespace Privivan.Ui.Forms
                     break;
 
                 case EActiveMenuItemDrawState.Hover:
-                    objCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(Color.Blue), this.CreateDefaultStringFormat());
-                    objSubCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Blue), this.CreateDefaultStringFormat());
-                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
+                    objTextStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(Color.Blue), this.CreateDefaultStringFormat());
+                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Blue), this.CreateDefaultStringFormat());
+                    objProgressStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
                     objIconImageAttributes = BitmapFactory.CreateTransparentImageAttributesFromOpacity(255);
                     clrLineStart = Color.Blue;
                     break;
 
                 case EActiveMenuItemDrawState.Pressed:
-                    objCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(Color.Purple), this.CreateDefaultStringFormat());
-                    objSubCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Purple), this.CreateDefaultStringFormat());
-                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
+                    objTextStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(Color.Purple), this.CreateDefaultStringFormat());
+                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Purple), this.CreateDefaultStringFormat());
+                    objProgressStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
                     objIconImageAttributes = BitmapFactory.CreateTransparentImageAttributesFromOpacity(255);
                     clrLineStart = Color.Purple;
                     break;
 
                 case EActiveMenuItemDrawState.Selected:
-                    objCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(RED_COLOR), this.CreateDefaultStringFormat());
-                    objSubCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateDefaultStringFormat());
-                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
+                    objTextStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(RED_COLOR), this.CreateDefaultStringFormat());
+                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateDefaultStringFormat());
+                    objProgressStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
                     objIconImageAttributes = BitmapFactory.CreateTransparentImageAttributesFromOpacity(255);
                     clrLineStart = Color.LightGray;
                     break;
 
                 case EActiveMenuItemDrawState.Progress:
-                    objCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(Color.DarkGray), this.CreateDefaultStringFormat());
-                    objSubCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.DarkGray), this.CreateDefaultStringFormat());
-                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
+                    objTextStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(Color.DarkGray), this.CreateDefaultStringFormat());
+                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.DarkGray), this.CreateDefaultStringFormat());
+                    objProgressStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
                     objIconImageAttributes = BitmapFactory.CreateTransparentImageAttributesFromOpacity(180);
                     clrLineStart = Color.DarkGray;
                     break;
 
                 case EActiveMenuItemDrawState.Disabled:
-                    objCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(Color.DarkGray), this.CreateDefaultStringFormat());
-                    objSubCaptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.DarkGray), this.CreateDefaultStringFormat());
-                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
+                    objTextStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size + 1f, FontStyle.Bold), new SolidBrush(Color.DarkGray), this.CreateDefaultStringFormat());
+                    objDescriptionStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.DarkGray), this.CreateDefaultStringFormat());
+                    objProgressStyle = new ActiveMenuStringStyle(new Font(objBaseFont.FontFamily, objBaseFont.Size, FontStyle.Regular), new SolidBrush(Color.Black), this.CreateProgressStringFormat());
                     objIconImageAttributes = BitmapFactory.CreateTransparentImageAttributesFromOpacity(180);
                     clrLineStart = Color.DarkGray;
                     break;
@@ -211,7 +211,7 @@ namespace Privivan.Ui.Forms
                     throw new ArgumentException("Unknown DrawState!");
             }
 
-            return new ActiveMenuItemDrawStateStyle(objCaptionStyle, objSubCaptionStyle, objDescriptionStyle, objIconImageAttributes, clrLineStart);
+            return new ActiveMenuItemDrawStateStyle(objTextStyle, objDescriptionStyle, objProgressStyle, objIconImageAttributes, clrLineStart);
         }
 
         /// <summary>
