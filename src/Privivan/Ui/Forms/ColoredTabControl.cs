@@ -215,9 +215,9 @@ namespace Privivan.Ui.Forms
 				ColoredTabPage objSelectedTab = this.SelectedTab as ColoredTabPage;
 				// A selected tab that is not a ColoredTabPage fills the strip with HotPink
 				// instead.
-				System.Drawing.Brush objTempBrush = new System.Drawing.SolidBrush(objSelectedTab != null ? objSelectedTab.TabBackColor : System.Drawing.Color.HotPink);
-				objGraphics.FillRectangle(objTempBrush, drSelectedTabPage);
-				objTempBrush.Dispose();
+				System.Drawing.Brush objSelectedTabBrush = new System.Drawing.SolidBrush(objSelectedTab != null ? objSelectedTab.TabBackColor : System.Drawing.Color.HotPink);
+				objGraphics.FillRectangle(objSelectedTabBrush, drSelectedTabPage);
+				objSelectedTabBrush.Dispose();
 			}
 
 			// The shadow goes around the page area but not across its top middle, where the
@@ -304,7 +304,7 @@ namespace Privivan.Ui.Forms
 
 			using ( System.Drawing.StringFormat objSP = StringFormatUtility.CreateTypographic() )
 			{
-				System.Drawing.Color clrButtonPressed;
+				System.Drawing.Color clrTabText;
 				System.Drawing.FontStyle eFontStyle;
 				System.Drawing.Brush objTextBrush;
 
@@ -312,10 +312,10 @@ namespace Privivan.Ui.Forms
 				objSP.LineAlignment = System.Drawing.StringAlignment.Center;
 
 				// Unselected tabs always use black text and a regular font.
-				clrButtonPressed = (bSelected && objColoredTage != null) ? objColoredTage.TabForeColor : System.Drawing.Color.Black;
+				clrTabText = (bSelected && objColoredTage != null) ? objColoredTage.TabForeColor : System.Drawing.Color.Black;
 				eFontStyle = bSelected ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular;
 
-				objTextBrush = new System.Drawing.SolidBrush(clrButtonPressed);
+				objTextBrush = new System.Drawing.SolidBrush(clrTabText);
 				using ( System.Drawing.Font objNewFont = new System.Drawing.Font(this.Font, eFontStyle) )
 				{
 					objGraphics.DrawString(currentTabPage.Text, objNewFont, objTextBrush, drLabel, objSP);
