@@ -63,8 +63,8 @@ namespace Privivan.Ui.Forms
         {
             // The Win32 call returns the thread id and writes the process id to the out value,
             // which is not used.
-            Int32 intValue;
-            return NativeMethods.GetWindowThreadProcessId(objControl.GetSafeHandle(), out intValue);
+            Int32 intProcessId;
+            return NativeMethods.GetWindowThreadProcessId(objControl.GetSafeHandle(), out intProcessId);
         }
 
         [Conditional("DEBUG")]
@@ -74,8 +74,8 @@ namespace Privivan.Ui.Forms
             // one.
             if (objControl.IsHandleCreated)
             {
-                Int32 intThreadA = objControl.GetThreadId();
-                Int32 intThreadB = NativeMethods.GetCurrentThreadId();
+                Int32 intControlThreadId = objControl.GetThreadId();
+                Int32 intCurrentThreadId = NativeMethods.GetCurrentThreadId();
                 for (Control objParentControl = objControl; objParentControl != null; objParentControl = objParentControl.Parent)
                 {
                     if (objParentControl.IsHandleCreated)
@@ -376,8 +376,8 @@ namespace Privivan.Ui.Forms
                         // grandchildren are not touched individually.
                         for (Int32 intIndex = 0; intIndex < Control.Controls.Count; intIndex++)
                         {
-                            var objControlA = Control.Controls[intIndex];
-                            Children.Add(new ControlEnabledState(objControlA, NewEnabledState, true));
+                            var objChildControl = Control.Controls[intIndex];
+                            Children.Add(new ControlEnabledState(objChildControl, NewEnabledState, true));
                         }
                     }
                     finally
