@@ -313,16 +313,16 @@ namespace Privivan.Ui.Forms
 				// Scales the image to fit a 48 by 48 box without distortion and centres it there.
 				// A 96 by 64 image gives factors 0.5 and 0.75; the smaller, 0.5, yields 48 by 32
 				// placed at (0, 8).
-				float fltAspectX = 48 / (float) objImage.Width;
-				float fltAspectY = 48 / (float) objImage.Height;
+				float fltAspectX = GroupView.ITEM_IMAGE_SIZE / (float) objImage.Width;
+				float fltAspectY = GroupView.ITEM_IMAGE_SIZE / (float) objImage.Height;
 				float fltAspect = Math.Min(fltAspectX, fltAspectY);
 
 				SizeF szImage = new SizeF(objImage.Width * fltAspect, objImage.Height * fltAspect);
-				m_rcImageBounds = new RectangleF((48 - szImage.Width) / 2, (48 - szImage.Height) / 2, szImage.Width, szImage.Height);
+				m_rcImageBounds = new RectangleF((GroupView.ITEM_IMAGE_SIZE - szImage.Width) / 2, (GroupView.ITEM_IMAGE_SIZE - szImage.Height) / 2, szImage.Width, szImage.Height);
 			}
 
 			// Text layout
-			m_rcTextBounds = new RectangleF(61, 0, fltTextWidth, 100);
+			m_rcTextBounds = new RectangleF(61, 0, fltTextWidth, GroupView.ITEM_TITLE_MAX_HEIGHT);
 			// The title wraps within fltTextWidth inside a box at most 100 high. The measured size
 			// then replaces that box.
 			SizeF szText = objGraphics.MeasureString(
@@ -343,13 +343,13 @@ namespace Privivan.Ui.Forms
 			// Starts below the largest title height passed in rather than this item's own, so
 			// items measured with the same maximum draw their line at the same offset.
 			szCumulativeSize.Height = fltMaxTitleHeight;
-			szCumulativeSize.Height += 2;	// Extra margin.
+			szCumulativeSize.Height += GroupView.ITEM_TITLE_LINE_SPACE;	// Extra margin.
 
-			m_rcLineBounds = new RectangleF(61, szCumulativeSize.Height, fltTextWidth, 1);
+			m_rcLineBounds = new RectangleF(61, szCumulativeSize.Height, fltTextWidth, GroupView.ITEM_LINE_HEIGHT);
 			szCumulativeSize.Height += 6;
 
 			// Description layout.
-			m_rcDescriptionBounds = new RectangleF(61, szCumulativeSize.Height, fltTextWidth, 200);
+			m_rcDescriptionBounds = new RectangleF(61, szCumulativeSize.Height, fltTextWidth, GroupView.ITEM_DESCRIPTION_MAX_HEIGHT);
 			SizeF szDescription = objGraphics.MeasureString(
 				Description,
 				objDrawStateStyle.Description.Font,
@@ -360,7 +360,7 @@ namespace Privivan.Ui.Forms
 			if (intOptions == EActiveMenuItemMeasureOptions.TitleAndDescriptionOnly)
 			{
 				szCumulativeSize.Height += m_rcDescriptionBounds.Height;
-				szCumulativeSize.Height = Math.Max(szCumulativeSize.Height, 48);
+				szCumulativeSize.Height = Math.Max(szCumulativeSize.Height, GroupView.ITEM_IMAGE_SIZE);
 				return szCumulativeSize;
 			}
 
@@ -374,16 +374,16 @@ namespace Privivan.Ui.Forms
 				// With a text width of 250 the bar is 100 wide at x 211, and the status text gets
 				// 145. With a text width of 80 the bar takes all 80 and the text width clamps to
 				// 0.
-				szCumulativeSize.Height += 15;
-				float fltProgressBarWidth = Math.Min(100, fltTextWidth);
+				szCumulativeSize.Height += GroupView.ITEM_PROGRESSBAR_SPACE;
+				float fltProgressBarWidth = Math.Min(GroupView.ITEM_PROGRESSBAR_WIDTH, fltTextWidth);
 				float fltProgressTextWidth = Math.Max(0, fltTextWidth - fltProgressBarWidth - 5);
-				m_rcProgressBarTextBounds = new RectangleF(61, szCumulativeSize.Height, fltProgressTextWidth, 35);
-				m_rcProgressBarBounds = new RectangleF(61 + (fltTextWidth - fltProgressBarWidth), szCumulativeSize.Height + 10, fltProgressBarWidth, 15);
-				szCumulativeSize.Height += 35;
+				m_rcProgressBarTextBounds = new RectangleF(61, szCumulativeSize.Height, fltProgressTextWidth, GroupView.ITEM_PROGRESSBAR_AREA_HEIGHT);
+				m_rcProgressBarBounds = new RectangleF(61 + (fltTextWidth - fltProgressBarWidth), szCumulativeSize.Height + 10, fltProgressBarWidth, GroupView.ITEM_PROGRESSBAR_HEIGHT);
+				szCumulativeSize.Height += GroupView.ITEM_PROGRESSBAR_AREA_HEIGHT;
 			}
 
 			// Every full item is at least 48 high, so the 48-pixel image always fits.
-			szCumulativeSize.Height = Math.Max(szCumulativeSize.Height, 48);
+			szCumulativeSize.Height = Math.Max(szCumulativeSize.Height, GroupView.ITEM_IMAGE_SIZE);
 			return szCumulativeSize;
 		}
 
