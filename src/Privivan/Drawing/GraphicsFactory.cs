@@ -225,7 +225,7 @@ namespace Privivan.Drawing {
 					// on each side, so partial dots cover the edges. Dots are placed from (0, 0),
 					// not from rcRect.Location.
 					for (int i = -1; i <= intCountY; i ++) {
-						int intOffsetX = (int) ((i & 1) * 1 * szStepSize.Width);
+						int intOffsetX = (i & 1) * 1 * szStepSize.Width;
 						for (int j = -1; j <= intCountX; j ++) {
 							Rectangle rcDotRectangle = new Rectangle(j * szStepSize.Width * 2 + intOffsetX, i * szStepSize.Height / 2, szDotSize.Width, szDotSize.Height);
 							objGraphics.FillEllipse(objBrush, rcDotRectangle);

@@ -43,7 +43,7 @@ namespace Privivan.Drawing
         {
             // The enum is first converted to its base type and then unboxed as int, which only
             // works if the enum's base type is int; this is the case for TrackBarThumbState.
-            int intIntState = (int)(object) EnumUtility.ConvertToBase(intState);
+            int intIntState = (int) EnumUtility.ConvertToBase(intState);
             return GetRendererInternal(objElement, intIntState);
         }
 

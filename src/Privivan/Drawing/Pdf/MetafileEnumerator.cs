@@ -61,7 +61,7 @@ namespace Privivan.Drawing.Pdf
 		private void ProcessRecord_SetClipPath(int intFlags, BinaryReader objReader)
 		{
 			var intCombineMode = (CombineMode)((intFlags >> 8) & 0xF);
-			var dwPathIndex = (int)(intFlags & 0xFF);
+			var dwPathIndex = intFlags & 0xFF;
 			var pathClip = GetObject<EmfPlusPath>(dwPathIndex);
 			OnSetClipPath(intCombineMode, pathClip);
 		}

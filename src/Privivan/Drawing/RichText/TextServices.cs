@@ -737,7 +737,7 @@ namespace Privivan.Drawing.RichText
 			// Both buffers are allocated uninitialised. The message must fill them, because their
 			// contents are read back whatever the reply was.
 			int intWparamByteSize=Marshal.SizeOf(typeof(TWparam)), intLparamByteSize=Marshal.SizeOf(typeof(TLparam));
-			IntPtr pWparam=Marshal.AllocHGlobal((int)intWparamByteSize), pLparam=Marshal.AllocHGlobal((int)intLparamByteSize);
+			IntPtr pWparam=Marshal.AllocHGlobal(intWparamByteSize), pLparam=Marshal.AllocHGlobal(intLparamByteSize);
 			try
 			{
 				IntPtr pResult=SendMessage(msg, pWparam, pLparam);
