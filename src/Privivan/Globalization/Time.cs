@@ -264,7 +264,7 @@ namespace Privivan.Globalization
         {
             // The result is always in the range 0 to 999. Any remaining sub-millisecond ticks are
             // discarded.
-            return (int)((lngTicks / (long)TicksPerMillisecond) % 1000);
+            return (int)((lngTicks / TicksPerMillisecond) % 1000);
         }
 
         /// <summary>

@@ -367,9 +367,9 @@ namespace Privivan.Globalization
 				{
 					// Only a "#" in the first field position makes the rest a comment item; a "#"
 					// after other fields ends the line and discards the rest.
-					if(((List<string>)objFields).Count==0)
+					if(objFields.Count==0)
 					{
-						((List<string>)objFields).Add("#");
+						objFields.Add("#");
 						// The comment item starts after the "#" and runs to the end, so it is
 						// added by the check after the loop. Example: "# abc" yields "#" and "
 						// abc".
@@ -411,7 +411,7 @@ namespace Privivan.Globalization
 
 				string					strItem=new string(arrCharacters,intFieldStart,intLineIndex-intFieldStart);
 
-				((List<string>)objFields).Add(strItem);
+				objFields.Add(strItem);
 			}
 
 			// Only true when a comment item was started; normal fields were already added inside
@@ -420,10 +420,10 @@ namespace Privivan.Globalization
 			{
 				string					strItem=new string(arrCharacters,intFieldStart,intLineIndex-intFieldStart);
 
-				((List<string>)objFields).Add(strItem);
+				objFields.Add(strItem);
 			}
 
-			return(((List<string>)objFields).ToArray());
+			return(objFields.ToArray());
 		}
 
 

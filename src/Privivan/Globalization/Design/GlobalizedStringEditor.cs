@@ -77,7 +77,7 @@ public class GlobalizedStringEditor : UITypeEditor
         // leaves the original untouched.
         var objGlobString = objGlobalizedString is null ? new GlobalizedString() : objGlobalizedString.Clone();
         var objUIManager = UIManagerUtility.GetRequiredUIManager(TypeDescriptorContextUtility.GetRequiredUIServiceProvider(objContext));
-        using (var objDlg = new GlobalizedStringEditorDialog((GlobalizedString)objGlobString, objUIManager.CultureManager))
+        using (var objDlg = new GlobalizedStringEditorDialog(objGlobString, objUIManager.CultureManager))
         {
             // The clone is returned only on OK; otherwise the original instance comes back.
             return objEditorService.ShowDialog(objDlg) != DialogResult.OK ? objGlobalizedString : (object)objGlobString;
