@@ -226,8 +226,7 @@ namespace Privivan.Drawing
 			// never raised.
 			if (fltOpacity < 1.0f)
 			{
-				Color intColor2 = Color.FromArgb((int)(intColor.A * fltOpacity), intColor);
-				return intColor2;
+				return Color.FromArgb((int)(intColor.A * fltOpacity), intColor);
 			}
 			return(intColor);
 		}

@@ -556,8 +556,7 @@ namespace Privivan.Drawing.Pdf
 
 			if( objNewRegion != null && !objNewRegion.IsInfinite )
 			{
-				EmfPlusRegion objRegion = objNewRegion.Clone();
-				return objRegion;
+				return objNewRegion.Clone();
 			}
 
 			return null;
