@@ -128,48 +128,48 @@ namespace Privivan.Drawing
 		{
 			// Lightness sets the largest channel and (1 - Saturation) scales it down to the
 			// smallest one. For example, L = 1 and S = 0.5 give 255 and 128.
-			var red = (int)Math.Round(this.Lightness * 255.0f);
-			var green = (int)Math.Round( (1.0f-this.Saturation) * (this.Lightness/1.0f) * 255.0f);
+			var max = (int)Math.Round(this.Lightness * 255.0f);
+			var min = (int)Math.Round( (1.0f-this.Saturation) * (this.Lightness/1.0f) * 255.0f);
 			// The spread between the largest and smallest channel, as a fraction of 255.
-			var blue = (red - green)/255.0f;
+			var spread = (max - min)/255.0f;
 
 			// Each sixth of the hue circle picks which channel is largest, which is smallest, and
 			// which one ramps between them. 1530 is 6 * 255, so one full sixth of hue moves the
 			// ramping channel across the whole spread.
 			if (this.Hue >= 0 && this.Hue <= (1.0f/6.0f))
 			{
-				// With L = 1, S = 1 and Hue = 0, this gives red 255, ramp 0 and green 0, so the
+				// With L = 1, S = 1 and Hue = 0, this gives max 255, ramp 0 and min 0, so the
 				// result is pure red.
-				var redValue = (int)Math.Round((this.Hue * blue * 1530.0f + green));
-				return System.Drawing.Color.FromArgb(red, redValue, green);
+				var ramp = (int)Math.Round((this.Hue * spread * 1530.0f + min));
+				return System.Drawing.Color.FromArgb(max, ramp, min);
 			}
 
 			else if ( this.Hue <= (2.0f/6.0f) )
 			{
 				// In the falling sixths the ramping channel starts at the largest value and drops
 				// by the spread over the sixth.
-				var blueValue = (int)Math.Round(-((this.Hue - 1.0f/6.0f) * blue) * 1530.0f + red);
-				return System.Drawing.Color.FromArgb(blueValue, red, green);
+				var ramp = (int)Math.Round(-((this.Hue - 1.0f/6.0f) * spread) * 1530.0f + max);
+				return System.Drawing.Color.FromArgb(ramp, max, min);
 			}
 			else if ( this.Hue <= (3.0f/6.0f) )
 			{
-				var blueValue = (int)Math.Round((this.Hue - 2.0f/6.0f) * blue * 1530.0f + green);
-				return System.Drawing.Color.FromArgb(green, red, blueValue);
+				var ramp = (int)Math.Round((this.Hue - 2.0f/6.0f) * spread * 1530.0f + min);
+				return System.Drawing.Color.FromArgb(min, max, ramp);
 			}
 			else if ( this.Hue <= (4.0f/6.0f) )
 			{
-				var redValue = (int)Math.Round(-((this.Hue - 3.0f/6.0f) * blue) * 1530.0f + red);
-				return System.Drawing.Color.FromArgb(green, redValue, red);
+				var ramp = (int)Math.Round(-((this.Hue - 3.0f/6.0f) * spread) * 1530.0f + max);
+				return System.Drawing.Color.FromArgb(min, ramp, max);
 			}
 			else if ( this.Hue <= (5.0f/6.0f) )
 			{
-				var redValue = (int)Math.Round((this.Hue - 4.0f/6.0f) * blue * 1530.0f + green);
-				return System.Drawing.Color.FromArgb(redValue, green, red);
+				var ramp = (int)Math.Round((this.Hue - 4.0f/6.0f) * spread * 1530.0f + min);
+				return System.Drawing.Color.FromArgb(ramp, min, max);
 			}
 			else if ( this.Hue <= 1.0f)
 			{
-				var greenValue = (int)Math.Round(-((this.Hue - 5.0f/6.0f) * blue) * 1530.0f + red);
-				return System.Drawing.Color.FromArgb(red, green, greenValue);
+				var ramp = (int)Math.Round(-((this.Hue - 5.0f/6.0f) * spread) * 1530.0f + max);
+				return System.Drawing.Color.FromArgb(max, min, ramp);
 			}
 			return System.Drawing.Color.Black;
 		}
