@@ -347,12 +347,12 @@ namespace Privivan.Drawing
             // The edges are snapped instead of the location and size, so both sides land on grid
             // lines. Width and height are then recomputed from the snapped edges.
             float l = rcInOutValue.Left;
-            float x = rcInOutValue.Right;
+            float r = rcInOutValue.Right;
             float t = rcInOutValue.Top;
             float b = rcInOutValue.Bottom;
 
             float nl = SnapToGridF(l, szGridSize.Width, intSnapMode);
-            float nr = SnapToGridF(x, szGridSize.Width, intSnapMode);
+            float nr = SnapToGridF(r, szGridSize.Width, intSnapMode);
             float nt = SnapToGridF(t, szGridSize.Height, intSnapMode);
             float nb = SnapToGridF(b, szGridSize.Height, intSnapMode);
             float nw = nr - nl;
@@ -393,7 +393,7 @@ namespace Privivan.Drawing
         public static void SnapToGridRoundDownF(this ref RectangleF rcInOutValue, in SizeF szGridSize)
         {
             float l = rcInOutValue.Left;
-            float x = rcInOutValue.Right;
+            float r = rcInOutValue.Right;
             float t = rcInOutValue.Top;
             float b = rcInOutValue.Bottom;
 
@@ -401,7 +401,7 @@ namespace Privivan.Drawing
             // for non-negative coordinates the rectangle shrinks onto the grid lines inside it.
             // With grid 10, edges 12 and 38 become 20 and 30, giving width 10.
             float nl = SnapToGridF(l, szGridSize.Width, ESnapToGridMode.Ceiling);
-            float nr = SnapToGridF(x, szGridSize.Width, ESnapToGridMode.Floor);
+            float nr = SnapToGridF(r, szGridSize.Width, ESnapToGridMode.Floor);
             float nt = SnapToGridF(t, szGridSize.Height, ESnapToGridMode.Ceiling);
             float nb = SnapToGridF(b, szGridSize.Height, ESnapToGridMode.Floor);
             float nw = nr - nl;
@@ -437,7 +437,7 @@ namespace Privivan.Drawing
         public static void SnapToGridRoundUpF(this ref RectangleF rcInOutValue, in SizeF szGridSize)
         {
             float l = rcInOutValue.Left;
-            float x = rcInOutValue.Right;
+            float r = rcInOutValue.Right;
             float t = rcInOutValue.Top;
             float b = rcInOutValue.Bottom;
 
@@ -445,7 +445,7 @@ namespace Privivan.Drawing
             // for non-negative coordinates the rectangle grows to the enclosing grid lines. With
             // grid 10, edges 12 and 38 become 10 and 40, giving width 30.
             float nl = SnapToGridF(l, szGridSize.Width, ESnapToGridMode.Floor);
-            float nr = SnapToGridF(x, szGridSize.Width, ESnapToGridMode.Ceiling);
+            float nr = SnapToGridF(r, szGridSize.Width, ESnapToGridMode.Ceiling);
             float nt = SnapToGridF(t, szGridSize.Height, ESnapToGridMode.Floor);
             float nb = SnapToGridF(b, szGridSize.Height, ESnapToGridMode.Ceiling);
             float nw = nr - nl;
