@@ -1092,7 +1092,7 @@ namespace Privivan.Drawing.Printing
                             PRINTER_ACCESS.USE);
                         try
                         {
-                            int x = 0;
+                            int intCount = 0;
                             // Forms are added one at a time. The loop stops at the first spooler
                             // failure, so the return value is the count added before that failure,
                             // and forms after it are never tried. Null entries are skipped and not
@@ -1123,18 +1123,18 @@ namespace Privivan.Drawing.Printing
                                         objForm
                                         );
 
-                                    x++;
+                                    intCount++;
                                 }
                             }
 
                             // Paper sizes are derived from the printer's forms, so the cached list
                             // is dropped only when at least one form changed. The next PaperSizes
                             // read then reloads it.
-                            if (x > 0)
+                            if (intCount > 0)
                             {
                                 RefreshPaperSizesInternal();
                             }
-                            return x;
+                            return intCount;
                         }
                         finally
                         {
@@ -1175,7 +1175,7 @@ namespace Privivan.Drawing.Printing
                             PRINTER_ACCESS.USE);
                         try
                         {
-                            int x = 0;
+                            int intCount = 0;
                             // Deletion stops at the first spooler failure. Names deleted before it
                             // stay deleted, and only those are counted. Null or empty names are
                             // skipped without counting.
@@ -1200,15 +1200,15 @@ namespace Privivan.Drawing.Printing
                                         Forms.RemoveAtReadOnly(intIndex);
                                     }
 
-                                    x++;
+                                    intCount++;
                                 }
                             }
 
-                            if (x > 0)
+                            if (intCount > 0)
                             {
                                 RefreshPaperSizesInternal();
                             }
-                            return x;
+                            return intCount;
                         }
                         finally
                         {
@@ -1246,7 +1246,7 @@ namespace Privivan.Drawing.Printing
                             PRINTER_ACCESS.USE);
                         try
                         {
-                            int x = 0;
+                            int intCount = 0;
                             // Updates stop at the first failure. The count covers only forms the
                             // spooler accepted.
                             for (int i = 0; i < objForms.Count; i++)
@@ -1277,15 +1277,15 @@ namespace Privivan.Drawing.Printing
                                         objOwningForm.Apply(objForm);
                                     }
 
-                                    x++;
+                                    intCount++;
                                 }
                             }
 
-                            if (x > 0)
+                            if (intCount > 0)
                             {
                                 RefreshPaperSizesInternal();
                             }
-                            return x;
+                            return intCount;
                         }
                         finally
                         {
