@@ -408,7 +408,7 @@ namespace Privivan.Drawing
             while (intOutEnd < arrTypes.Length)
             {
                 // The low three bits hold the segment type; any other type ends the run.
-                if ((arrTypes[intOutEnd] & 7) != (int)intExpectedType)
+                if ((arrTypes[intOutEnd] & (byte)PathPointType.PathTypeMask) != (int)intExpectedType)
                 {
                     break;
                 }
