@@ -858,7 +858,7 @@ namespace Privivan.Drawing
         /// <summary>
         /// This is one pixel at the default 96 DPI, expressed in inches.
         /// </summary>
-        public const float ThinLineInInches = 1.0f / 96f;
+        public const float ThinLineInInches = 1.0f / DefaultDpi;
 
         #endregion
 
