@@ -22,13 +22,13 @@ namespace Privivan.Drawing
 
         /// <summary>Creates a canvas of the size with the resolution of the target graphics.</summary>
         public GraphicsCanvas(Graphics objTarget, Size szSize)
-            : this(szSize, objTarget != null ? objTarget.DpiX : 96f, objTarget != null ? objTarget.DpiY : 96f)
+            : this(szSize, objTarget != null ? objTarget.DpiX : GraphicsExtension.DefaultDpi, objTarget != null ? objTarget.DpiY : GraphicsExtension.DefaultDpi)
         {
         }
 
         /// <summary>Creates a canvas of the size with the resolution of the target device context.</summary>
         public GraphicsCanvas(IntPtr hTargetDC, Size szSize)
-            : this(szSize, hTargetDC != IntPtr.Zero ? NativeMethods.GetDpiX(hTargetDC) : 96f, hTargetDC != IntPtr.Zero ? NativeMethods.GetDpiY(hTargetDC) : 96f)
+            : this(szSize, hTargetDC != IntPtr.Zero ? NativeMethods.GetDpiX(hTargetDC) : GraphicsExtension.DefaultDpi, hTargetDC != IntPtr.Zero ? NativeMethods.GetDpiY(hTargetDC) : GraphicsExtension.DefaultDpi)
         {
         }
 
