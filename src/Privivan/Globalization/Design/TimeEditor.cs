@@ -26,7 +26,7 @@ public sealed class TimeEditor : StandardValuesEditor
     [SuppressMessage("Performance", "CA1802:Utilizzare costanti letterali dove appropriato", Justification = "Sync object")]
     private static readonly object s_objTimeImagesLock = new object();
 
-    [SuppressMessage("Globalization", "CA1303:Non passare valori letterali come parametri localizzati", Justification = "Please refer to the Task #000003256.")]
+    [SuppressMessage("Globalization", "CA1303:Non passare valori letterali come parametri localizzati")]
     public TimeEditor() 
     {
     }
