@@ -6,7 +6,7 @@ namespace Privivan.Net;
 public static class SipUtility
 {
     private const string SipProtocol = "sip";
-    private const string SipProtocolSemicolon = SipProtocol + ":";
+    private const string SipProtocolColon = SipProtocol + ":";
     /// <summary>
     /// Per-thread cache, the same as in HttpProtocolUtility.
     /// </summary>
@@ -36,9 +36,9 @@ public static class SipUtility
     /// </summary>
     public static void AppendSip(StringBuilder objText, string strUser)
     {
-        if (!strUser.StartsWith(SipProtocolSemicolon))
+        if (!strUser.StartsWith(SipProtocolColon))
         {
-            objText.Append(SipProtocolSemicolon);
+            objText.Append(SipProtocolColon);
         }
 
         objText.Append(strUser);
