@@ -10,8 +10,7 @@ namespace Privivan.Diagnostics
 		{
 			// Cuts to at most 32766 characters, then trims trailing white space, so the result may
 			// be shorter; null and empty pass through unchanged.
-			strMessage = StringUtility.Truncate(strMessage, 32766);
-			return strMessage;
+			return StringUtility.Truncate(strMessage, 32766);
 		}
 
 		public static void WriteTruncated(this EventLog objEventLog, string strMessage,
