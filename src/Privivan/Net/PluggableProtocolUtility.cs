@@ -19,8 +19,7 @@ public static class PluggableProtocolUtility
     /// </summary>
     public static bool IsRegistered(string strProtocol)
     {
-        string keyName = strProtocol;
-        using (RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(keyName))
+        using (RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(strProtocol))
         {
             if (registryKey != null)
             {
