@@ -67,11 +67,11 @@ public static class PluggableProtocolUtility
                             {
                                 // The first parsed argument is the executable. Quotes around a
                                 // path with spaces are handled by the parser, not here.
-                                string exeTmp = arrArguments[0];
-                                exeTmp = exeTmp?.Trim();
-                                if (!string.IsNullOrEmpty(exeTmp) && File.Exists(exeTmp))
+                                string strExe = arrArguments[0];
+                                strExe = strExe?.Trim();
+                                if (!string.IsNullOrEmpty(strExe) && File.Exists(strExe))
                                 {
-                                    objOutDefaultIcon = System.Drawing.Icon.ExtractAssociatedIcon(exeTmp);
+                                    objOutDefaultIcon = System.Drawing.Icon.ExtractAssociatedIcon(strExe);
                                     if (objOutDefaultIcon is not null)
                                     {
                                         return true;
@@ -91,28 +91,28 @@ public static class PluggableProtocolUtility
             if (registryKeyProtocol is not null
                 && registryKeyProtocol.GetValue(UrlProtocolKeyName) != null)
             {
-                using RegistryKey registryKeyCommand = registryKeyProtocol.OpenSubKey("DefaultIcon");
-                if (registryKeyCommand is not null)
+                using RegistryKey registryKeyDefaultIcon = registryKeyProtocol.OpenSubKey("DefaultIcon");
+                if (registryKeyDefaultIcon is not null)
                 {
-                    string command = (string)registryKeyCommand.GetValue(null);
-                    if (!string.IsNullOrEmpty(command))
+                    string strIconLocation = (string)registryKeyDefaultIcon.GetValue(null);
+                    if (!string.IsNullOrEmpty(strIconLocation))
                     {
                         // Stays -1 when no index follows the comma, e.g. "app.exe," or a value
                         // with no comma at all.
                         int intIconIndex = -1;
-                        string strExe = command;
-                        int intLastComma = command.LastIndexOf(',');
+                        string strExe = strIconLocation;
+                        int intLastComma = strIconLocation.LastIndexOf(',');
                         // A comma at index 0 leaves the whole value as the path. For "x.exe,3"
                         // this gives path "x.exe" and index 3. A non-numeric index makes
                         // Convert.ToInt32 throw.
                         if (intLastComma > 0)
                         {
-                            // String command = <Exe>,<Icon Index>
+                            // String strIconLocation = <Exe>,<Icon Index>
                             // eg. "D:\\FirefoxPortable\\FirefoxPortable.exe,0"
-                            strExe = command.Substring(0, intLastComma);
-                            if (intLastComma < command.Length - 1)
+                            strExe = strIconLocation.Substring(0, intLastComma);
+                            if (intLastComma < strIconLocation.Length - 1)
                             {
-                                intIconIndex = Convert.ToInt32(command.Substring(intLastComma + 1));
+                                intIconIndex = Convert.ToInt32(strIconLocation.Substring(intLastComma + 1));
                             }
                         }
 
