@@ -56,9 +56,9 @@ public class ModuleMenuItem
     /// <summary>
     /// The values are stored as given, with no checks, so any of the three may be null.
     /// </summary>
-    public ModuleMenuItem(string strTile, string strDescription, Image imgImage)
+    public ModuleMenuItem(string strTitle, string strDescription, Image imgImage)
     {
-        m_strTitle = strTile;
+        m_strTitle = strTitle;
         m_strDescription = strDescription;
         m_imgImage = imgImage;
     }
