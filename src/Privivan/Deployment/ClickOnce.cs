@@ -708,9 +708,7 @@ namespace Privivan.Deployment
 			if (string.IsNullOrEmpty(strAssemblyName)) throw new ArgumentNullException("strAssemblyName");
 
 			// format string
-			strAssemblyName = strAssemblyName.ToLower();
-
-			return strAssemblyName;
+			return strAssemblyName.ToLower();
 		}
 
 		public static bool FileGroupExists(string strGroupName)
