@@ -86,9 +86,9 @@ namespace Privivan.Drawing
 		{
 			// Matrix.TransformPoints works only on arrays, so a one-element array carries the
 			// single point in and out.
-			PointF[] intValues = { pntInOutValue };
-			objMatrix.TransformPoints(intValues);
-			pntInOutValue = intValues[0];
+			PointF[] arrPoints = { pntInOutValue };
+			objMatrix.TransformPoints(arrPoints);
+			pntInOutValue = arrPoints[0];
 		}
 
 		/// <summary>
@@ -139,10 +139,10 @@ namespace Privivan.Drawing
 		{
 			// Matrix.TransformVectors ignores the translation part of the matrix, unlike
 			// TransformPoints, so vectors are only scaled, rotated or sheared.
-			PointF[] intValues = {(PointF)objVector};
-			objMatrix.TransformVectors(intValues);
-			objVector.X = intValues[0].X;
-			objVector.Y = intValues[0].Y;
+			PointF[] arrPoints = {(PointF)objVector};
+			objMatrix.TransformVectors(arrPoints);
+			objVector.X = arrPoints[0].X;
+			objVector.Y = arrPoints[0].Y;
 		}
 
 		/// <summary>
