@@ -56,9 +56,9 @@ namespace Privivan.Drawing.Geometry
             System.Drawing.PointF pntStart = this.StartPoint;
             objCopy.StartPoint = mxTransform.TransformPointF(pntStart);
 
-            int dblStep = Segments.Count;
+            int intSegmentCount = Segments.Count;
 
-            for (int i = 0; i < dblStep; i++)
+            for (int i = 0; i < intSegmentCount; i++)
             {
                 Segments[i].AddToFigure(mxTransform, objCopy, ref pntStart);
             }
@@ -70,9 +70,9 @@ namespace Privivan.Drawing.Geometry
         /// </summary>
         public bool MayHaveCurves()
         {
-            int dblStep = Segments.Count;
+            int intSegmentCount = Segments.Count;
 
-            for (int i = 0; i < dblStep; i++)
+            for (int i = 0; i < intSegmentCount; i++)
             {
                 if (Segments[i].IsCurved)
                     return true;
