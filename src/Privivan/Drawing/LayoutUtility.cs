@@ -169,10 +169,10 @@ namespace Privivan.Drawing
 		/// Gets the offset to align a first item into a second one.
 		/// </summary>
 		/// <param name="szItemSize">The item size.</param>
-		/// <param name="rcCanvasSize">The containing canvas size.</param>
+		/// <param name="szCanvasSize">The containing canvas size.</param>
 		/// <param name="intAlignment">The item to canvas alignment.</param>
 		/// <returns>The offset to add to the item location to have the item aligned inside the canvas.</returns>
-		public static PointF GetAlignmentOffset(in SizeF szItemSize, in SizeF rcCanvasSize, EItemAlignment intAlignment)
+		public static PointF GetAlignmentOffset(in SizeF szItemSize, in SizeF szCanvasSize, EItemAlignment intAlignment)
 		{
 			// Both axes default to 0, which leaves the item at the canvas top-left when no
 			// matching flag is set.
@@ -183,26 +183,26 @@ namespace Privivan.Drawing
 			{
 				// Center is checked before Right, so it wins when both bits are present. Example:
 				// canvas width 100, item width 40 gives 30. A wider item gives a negative offset.
-				fltX = (rcCanvasSize.Width - szItemSize.Width) / 2;
+				fltX = (szCanvasSize.Width - szItemSize.Width) / 2;
 			}
 			else if (((intAlignment & EItemAlignment.Right) == EItemAlignment.Right) != ((intAlignment & EItemAlignment.RightToLeft) == EItemAlignment.RightToLeft))
 			{
 				// With RightToLeft set, Right is mirrored to the left edge and any other
 				// non-centered horizontal alignment lands on the right edge here. Example:
 				// canvas 100, item 40 gives 60.
-				fltX = rcCanvasSize.Width - szItemSize.Width;
+				fltX = szCanvasSize.Width - szItemSize.Width;
 			}
 
 			// Vertical
 			if ((intAlignment & EItemAlignment.CenterVertically) == EItemAlignment.CenterVertically)
 			{
-				fltY = (rcCanvasSize.Height - szItemSize.Height) / 2;
+				fltY = (szCanvasSize.Height - szItemSize.Height) / 2;
 			}
 			else if ((intAlignment & EItemAlignment.Bottom) == EItemAlignment.Bottom)
 			{
 				// Top needs no branch because the default offset of 0 already puts the item at the
 				// top edge.
-				fltY = rcCanvasSize.Height - szItemSize.Height;
+				fltY = szCanvasSize.Height - szItemSize.Height;
 			}
 
 			return new PointF(fltX, fltY);
