@@ -40,11 +40,11 @@ public static class TimeRenderer
             using (var objWhitePen = new Pen(Color.White, 1F))
             using (var objCenteredLocalTransform = objGraphics.Transform)
             {
-                for (float intCircleSection = 0; intCircleSection < 12; ++intCircleSection)
+                for (float fltCircleSection = 0; fltCircleSection < 12; ++fltCircleSection)
                 {
                     // Twelve ticks 30 degrees apart, each drawn one unit long at the rim.
-                    var dblCurAngle = intCircleSection * 30F;
-                    objGraphics.RotateTransform(dblCurAngle);
+                    var fltCurAngle = fltCircleSection * 30F;
+                    objGraphics.RotateTransform(fltCurAngle);
                     objGraphics.TranslateTransform(0, flRadius);
 
                     if (bIsSelected)
