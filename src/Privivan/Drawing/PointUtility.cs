@@ -180,8 +180,8 @@ namespace Privivan.Drawing
         /// </summary>
         public static float AngleBetweenF(this in PointF pntPoint1, in PointF pntPoint2)
         {
-            var vecMouseToPlayer = new Vector2D(pntPoint1, pntPoint2);
-            return (float)MathUtility.ConvertRadiansToDegrees(Math.Atan2(vecMouseToPlayer.Y, vecMouseToPlayer.X));
+            var vecPoint1ToPoint2 = new Vector2D(pntPoint1, pntPoint2);
+            return (float)MathUtility.ConvertRadiansToDegrees(Math.Atan2(vecPoint1ToPoint2.Y, vecPoint1ToPoint2.X));
         }
 
         public static bool EqualsF(this in PointF pntValue1, in PointF pntValue2)
