@@ -78,7 +78,7 @@ namespace Privivan.Drawing
         /// <summary>
         /// 預設值
         /// </summary>
-        public const EPrintRange DefaultPrintRage = EPrintRange.AllPages;
+        public const EPrintRange DefaultPrintRange = EPrintRange.AllPages;
 
         /// <summary>
         /// Refers to the same instance as AllPages, so a reference comparison with either one
