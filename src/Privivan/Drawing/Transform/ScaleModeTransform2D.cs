@@ -54,9 +54,9 @@ namespace Privivan.Drawing.Transform
 		}
 		public Matrix2D GetInverse(IDpiProvider objDpiProvider)
 		{
-			Matrix2D v = GetValue(objDpiProvider);
-			v.Invert();
-			return v;
+			Matrix2D mxInverse = GetValue(objDpiProvider);
+			mxInverse.Invert();
+			return mxInverse;
 		}
 		/// <summary>
 		/// Pixel units, or a ratio that cannot be found, give an identity matrix.
