@@ -23,13 +23,13 @@ public static class PolygonFactory
         // Capacity estimate: each enabled edge adds one fewer point than its region count, so the
         // default 96 and 48 regions give at most 1 + 95 + 47 + 95 + 47 = 285 points, more than the
         // 288 reserved only when a closing point is added.
-        int aintPointsCount = (intHorizontalRegions * 2) + (intVerticalRegions * 2), i = 1;
+        int intPointsCount = (intHorizontalRegions * 2) + (intVerticalRegions * 2), i = 1;
         float fltRegionWidth = rcPaperBounds.Width / intHorizontalRegions;
         float fltRegionHeight = rcPaperBounds.Height / intVerticalRegions;
         // Each call uses a fresh time-seeded Random, so two calls close together in time can
         // produce the same torn edge; the edge is not reproducible between calls.
         Random objRandom = new Random();
-        PointFCollection objPolyLine = new PointFCollection(aintPointsCount);
+        PointFCollection objPolyLine = new PointFCollection(intPointsCount);
         // The top-left corner is always the first point, which is why a disabled left edge needs
         // an explicit closing point only when bClosedPolygon is set.
         objPolyLine.Add(rcPaperBounds.GetTopLeft());
