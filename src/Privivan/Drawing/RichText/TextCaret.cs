@@ -231,12 +231,12 @@ namespace Privivan.Drawing.RichText
 			// back before the DC goes back to the host.
 			IntPtr hdc = this.Host.TxGetDC();
 
-			IntPtr hbrOld = NativeMethods.GetStockObject( NativeMethods.STOCKOBJECT.WHITE_BRUSH );
-			IntPtr hbr = NativeMethods.SelectObject( hdc, hbrOld );
+			IntPtr hbrWhite = NativeMethods.GetStockObject( NativeMethods.STOCKOBJECT.WHITE_BRUSH );
+			IntPtr hbrOld = NativeMethods.SelectObject( hdc, hbrWhite );
 
 			NativeMethods.PatBlt( hdc, ref this.m_pntLocation, ref this.m_szSize, NativeMethods.PATBLT_ROP.PATINVERT );
 
-			NativeMethods.SelectObject( hdc, hbr );
+			NativeMethods.SelectObject( hdc, hbrOld );
 
 			this.Host.TxReleaseDC( hdc );
 		}
