@@ -556,17 +556,17 @@ namespace Privivan.Drawing
         public static HandleRef GetHandle(this GraphicsPath objPath)
         {
             // used to unwrap the internal Win32 handler.
-            var pi = objPath.GetType().GetField("nativePath", BindingFlags.NonPublic | BindingFlags.Instance);
+            var objFieldInfo = objPath.GetType().GetField("nativePath", BindingFlags.NonPublic | BindingFlags.Instance);
 
-            if (pi == null)
+            if (objFieldInfo == null)
             {
                 // Thrown when the runtime's GraphicsPath has no field of that name.
                 throw new ArgumentException("Unable to get the nativePath field of the GraphicsPath!", "objPath");
             }
 
-            var intHandle = (IntPtr)pi.GetValue(objPath);
+            var hPath = (IntPtr)objFieldInfo.GetValue(objPath);
 
-            return new HandleRef(objPath, intHandle);
+            return new HandleRef(objPath, hPath);
         }
         // Allows to flatten the path - converting curves to lines with the given flatness for the current world transformation
         public static void Outline(this GraphicsPath objPath)
