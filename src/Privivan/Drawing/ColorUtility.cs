@@ -258,10 +258,10 @@ namespace Privivan.Drawing
 							// and not to a theme colour such as Control.
 							if (!intColor.IsSystemColor)
 							{
-								int hColor = intColor.ToArgb();
+								int intArgb = intColor.ToArgb();
 								// Several known colours share one ARGB value; the first one in
 								// enum order is kept.
-								s_objKnownColorLookup.AddIfNotExists(hColor, intColor);
+								s_objKnownColorLookup.AddIfNotExists(intArgb, intColor);
 							}
 						}
 					}
