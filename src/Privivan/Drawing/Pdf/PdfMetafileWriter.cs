@@ -293,8 +293,8 @@ namespace Privivan.Drawing.Pdf
                                         using (var objGraphics = Graphics.FromImage(objClippedImage))
                                         {
                                             objGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                                            var arrBitmapToClippedImageDistRect = new Rectangle(0, 0, rcSrcClipRect.Width, rcSrcClipRect.Height);
-                                            objGraphics.DrawImage(objBitmap, arrBitmapToClippedImageDistRect, rcSrcClipRect, GraphicsUnit.Pixel);
+                                            var rcBitmapToClippedImageDistRect = new Rectangle(0, 0, rcSrcClipRect.Width, rcSrcClipRect.Height);
+                                            objGraphics.DrawImage(objBitmap, rcBitmapToClippedImageDistRect, rcSrcClipRect, GraphicsUnit.Pixel);
                                         }
                                         var objClippedImageToPdf = PdfMetafileWriterUtility.FromGdiPlusImage(objClippedImage);
                                         // The cropped pixels fill the intersection rectangle
