@@ -119,11 +119,11 @@ namespace Privivan.Drawing
 							var rectTransformed = objMatrix.TransformRectangleF(rcNewBounds);
 
 							// Sizes are truncated, with each side clamped to at least 1 px.
-							var intSize = new Size(
+							var szSize = new Size(
 								Math.Max((int)rectTransformed.Width, 1),
 								Math.Max((int)rectTransformed.Height, 1));
 
-							var intRank = this.GetRankInternal(intSize);
+							var intRank = this.GetRankInternal(szSize);
 							var intRankIndex = (intRank - MinRank);
 
 							var objBitmap = m_arrResolutions[intRankIndex];
@@ -231,11 +231,11 @@ namespace Privivan.Drawing
 								{
 									var rcTransformed = objMatrix.TransformRectangleF(rcNewBounds);
 
-									var intSize = new Size(
+									var szSize = new Size(
 										Math.Max((int)rcTransformed.Width, 1),
 										Math.Max((int)rcTransformed.Height, 1));
 
-									int intRank = this.GetRankInternal(intSize);
+									int intRank = this.GetRankInternal(szSize);
 									int intRankIndex = (intRank - MinRank);
 
 									var objBitmap = m_arrResolutions[intRankIndex];
@@ -301,10 +301,10 @@ namespace Privivan.Drawing
 				var objBitmap = objImage as Bitmap;
 				if (objBitmap != null)
 				{
-					var intSize = objBitmap.Size;
-					if (intSize.Width > MinRankSize || intSize.Height > MinRankSize)
+					var szSize = objBitmap.Size;
+					if (szSize.Width > MinRankSize || szSize.Height > MinRankSize)
 					{
-						int intImageRank = MathUtility.Log2(Math.Max(intSize.Width, intSize.Height));
+						int intImageRank = MathUtility.Log2(Math.Max(szSize.Width, szSize.Height));
 
 						// The cache never holds anything larger than the bitmap's own size rank.
 						intOutMaxRank = Math.Min(intDefaultRank, intImageRank);
