@@ -378,9 +378,9 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
       RectangleUtility.NormalizeRectangleF(ref rcValue);
 
       SizeF
-         szWidgetWidth = new(rcValue.Width * .5f, rcValue.Height * .5f);
+         szRadii = new(rcValue.Width * .5f, rcValue.Height * .5f);
 
-      MoveTo(new PointF(rcValue.Right, rcValue.Top + szWidgetWidth.Height));
+      MoveTo(new PointF(rcValue.Right, rcValue.Top + szRadii.Height));
 
       PointF
          pntControl1,
@@ -388,30 +388,30 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
          pntEnd;
 
       // Upper Right
-      pntControl1 = new PointF(rcValue.Right, rcValue.Top + szWidgetWidth.Height * .44571525f);
-      pntControl2 = new PointF(rcValue.Right - szWidgetWidth.Width * .44571525f, rcValue.Top);
-      pntEnd = new PointF(rcValue.Right - szWidgetWidth.Width, rcValue.Top);
+      pntControl1 = new PointF(rcValue.Right, rcValue.Top + szRadii.Height * .44571525f);
+      pntControl2 = new PointF(rcValue.Right - szRadii.Width * .44571525f, rcValue.Top);
+      pntEnd = new PointF(rcValue.Right - szRadii.Width, rcValue.Top);
 
       BezierTo(pntControl1, pntControl2, pntEnd);
 
       // Upper Left
-      pntControl1 = new PointF(rcValue.Left + szWidgetWidth.Width * .44571525f, rcValue.Top);
-      pntControl2 = new PointF(rcValue.Left, rcValue.Top + szWidgetWidth.Height * .44571525f);
-      pntEnd = new PointF(rcValue.Left, rcValue.Top + szWidgetWidth.Height);
+      pntControl1 = new PointF(rcValue.Left + szRadii.Width * .44571525f, rcValue.Top);
+      pntControl2 = new PointF(rcValue.Left, rcValue.Top + szRadii.Height * .44571525f);
+      pntEnd = new PointF(rcValue.Left, rcValue.Top + szRadii.Height);
 
       BezierTo(pntControl1, pntControl2, pntEnd);
 
       // Lower Left
-      pntControl1 = new PointF(rcValue.Left, rcValue.Bottom - szWidgetWidth.Height * .44571525f);
-      pntControl2 = new PointF(rcValue.Left + szWidgetWidth.Width * .44571525f, rcValue.Bottom);
-      pntEnd = new PointF(rcValue.Left + szWidgetWidth.Width, rcValue.Bottom);
+      pntControl1 = new PointF(rcValue.Left, rcValue.Bottom - szRadii.Height * .44571525f);
+      pntControl2 = new PointF(rcValue.Left + szRadii.Width * .44571525f, rcValue.Bottom);
+      pntEnd = new PointF(rcValue.Left + szRadii.Width, rcValue.Bottom);
 
       BezierTo(pntControl1, pntControl2, pntEnd);
 
       // Lower Right
-      pntControl1 = new PointF(rcValue.Right - szWidgetWidth.Width * .44571525f, rcValue.Bottom);
-      pntControl2 = new PointF(rcValue.Right, rcValue.Bottom - szWidgetWidth.Height * .44571525f);
-      pntEnd = new PointF(rcValue.Right, rcValue.Bottom - szWidgetWidth.Height);
+      pntControl1 = new PointF(rcValue.Right - szRadii.Width * .44571525f, rcValue.Bottom);
+      pntControl2 = new PointF(rcValue.Right, rcValue.Bottom - szRadii.Height * .44571525f);
+      pntEnd = new PointF(rcValue.Right, rcValue.Bottom - szRadii.Height);
 
       BezierTo(pntControl1, pntControl2, pntEnd);
 
