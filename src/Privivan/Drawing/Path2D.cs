@@ -298,11 +298,11 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
             }
 
             int
-               m_intEndIndex = m_objPoints.Count - 1,
+               intEndIndex = m_objPoints.Count - 1,
                i = 0,
-               p = m_intEndIndex;
+               p = intEndIndex;
 
-            while(i <= m_intEndIndex) {
+            while(i <= intEndIndex) {
                if(LineUtility.SegmentIntersectsWithF(m_objPoints[p], m_objPoints[i], rcRectangle, true)) {
                   return true;
                }
