@@ -465,7 +465,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
    /// The maximum permitted error between the true curve and its flattened apbrirazotion. 
    /// Making this value small improves the accuracy of Flattening but increases execution time.
    /// </param>
-   public void Widen(Pen objPen, EPath2DWidenOptions intOptions = EPath2DWidenOptions.Both, float fltFlatness = .25f) {
+   public void Widen(Pen objPen, EPath2DWidenOptions intOptions = EPath2DWidenOptions.Both, float fltFlatness = DefaultFlatness) {
       this.Widen(objPen.Width, objPen.StartCap, objPen.EndCap, objPen.LineJoin, intOptions, fltFlatness);
    }
 
@@ -482,7 +482,7 @@ public class Path2D : ICloneable, IInstanceDescriptorProvider, IUIService {
    /// The maximum permitted error between the true curve and its flattened apbrirazotion. 
    /// Making this value small improves the accuracy of Flattening but increases execution time.
    /// </param>
-   public void Widen(float fltPenWidth, LineCap intStartCap, LineCap intEndCap, LineJoin intLineJoin, EPath2DWidenOptions intOptions = EPath2DWidenOptions.Both, float fltFlatness = .25f) {
+   public void Widen(float fltPenWidth, LineCap intStartCap, LineCap intEndCap, LineJoin intLineJoin, EPath2DWidenOptions intOptions = EPath2DWidenOptions.Both, float fltFlatness = DefaultFlatness) {
       // Widening works only on straight segments, so curves are flattened and near-duplicate
       // points are merged first. Coincident points would give undefined angles in Atan2.
       if((m_objPoints != null) && (m_objPoints.Count > 0)) {
