@@ -17,7 +17,7 @@ namespace Privivan.Drawing
 		/// The border is added to the pen width; when filling, the path only grows outward,
 		/// otherwise it widens to both sides of the outline.
 		/// </summary>
-		public static Path2D CreateRoundedRectanglePath(RectangleF rcLocation, SizeF szCornerSize,  ERectangleCorners intCorners, Pen objPen, float fltBorder, in Matrix2D mxTransform, bool bFill, float fltFlatness = 0.25F)
+		public static Path2D CreateRoundedRectanglePath(RectangleF rcLocation, SizeF szCornerSize,  ERectangleCorners intCorners, Pen objPen, float fltBorder, in Matrix2D mxTransform, bool bFill, float fltFlatness = Path2D.DefaultFlatness)
 		{
 			Path2D objPath = new Path2D(FillMode.Alternate);
 			objPath.AddRoundedRectangle(rcLocation, szCornerSize, intCorners);
@@ -90,12 +90,12 @@ namespace Privivan.Drawing
 			return objPath;
 		}
 		
-		public static Path2D CreatePolygonPath(IList<PointF> objPoints, Pen objPen, float fltBorder, in Matrix2D mxTransform, bool bFill, float fltFlatness = 0.25F)
+		public static Path2D CreatePolygonPath(IList<PointF> objPoints, Pen objPen, float fltBorder, in Matrix2D mxTransform, bool bFill, float fltFlatness = Path2D.DefaultFlatness)
 		{
 			return CreatePolygonPath(objPoints,FillMode.Alternate, objPen, fltBorder,mxTransform,bFill, fltFlatness);
 		}
 		
-		public static Path2D CreatePolygonPath(IList<PointF> objPoints, FillMode intFillMode, Pen objPen, float fltBorder, in Matrix2D mxTransform, bool bFill, float fltFlatness = 0.25F)
+		public static Path2D CreatePolygonPath(IList<PointF> objPoints, FillMode intFillMode, Pen objPen, float fltBorder, in Matrix2D mxTransform, bool bFill, float fltFlatness = Path2D.DefaultFlatness)
 		{
 			// Fewer than two points cannot form an edge, so an empty path is returned instead.
 			if(objPoints.Count < 2)
@@ -115,7 +115,7 @@ namespace Privivan.Drawing
 			objPath.Transform(mxTransform);
 			return objPath;
 		}
-		public static Path2D CreatePolyLinePath(IList<PointF> objPoints, Pen objPen, float fltBorder, in Matrix2D mxTransform, float fltFlatness = 0.25F)
+		public static Path2D CreatePolyLinePath(IList<PointF> objPoints, Pen objPen, float fltBorder, in Matrix2D mxTransform, float fltFlatness = Path2D.DefaultFlatness)
 		{
 			if(objPoints.Count < 2)
 			{
@@ -134,7 +134,7 @@ namespace Privivan.Drawing
 			return objPath;
 		}
 		
-		public static Path2D CreateSegmentsPath(IList<Segment2D> objSegments, Pen objPen, float fltBorder, in Matrix2D mxTransform, bool bFill, float fltFlatness = 0.25F)
+		public static Path2D CreateSegmentsPath(IList<Segment2D> objSegments, Pen objPen, float fltBorder, in Matrix2D mxTransform, bool bFill, float fltFlatness = Path2D.DefaultFlatness)
 		{
 			// An empty segment list returns an empty path rather than one with no figures to
 			// widen.
