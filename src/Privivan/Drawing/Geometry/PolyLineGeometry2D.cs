@@ -150,7 +150,7 @@ namespace Privivan.Drawing.Geometry
 			var arrPoints = Points.ToArray();
 			var pOffset = new PointF(-objBounds.X, -objBounds.Y);
 			TransformationUtility.OffsetPoints(arrPoints, arrPoints.Length, pOffset);
-			return Path2DUtility.CreatePolyLinePath(arrPoints, GetPen(), fltBorderInScaleUnits, mxTransform, 0.25f);
+			return Path2DUtility.CreatePolyLinePath(arrPoints, GetPen(), fltBorderInScaleUnits, mxTransform, Path2D.DefaultFlatness);
 		}
 
 		public override void DrawFill(System.Drawing.Graphics objGraphics, System.Drawing.Brush objBrush)

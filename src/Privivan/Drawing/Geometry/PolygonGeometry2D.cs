@@ -44,7 +44,7 @@ namespace Privivan.Drawing.Geometry
 			// The points are shifted by the negated bounds origin before the path and its outline
 			// are built.
 			TransformationUtility.OffsetPoints(arrPoints, arrPoints.Length, pOffset);
-			return Path2DUtility.CreatePolygonPath(arrPoints, FillMode, GetPen(), fltBorderInScaleUnits, mxTransform, true, 0.25f);
+			return Path2DUtility.CreatePolygonPath(arrPoints, FillMode, GetPen(), fltBorderInScaleUnits, mxTransform, true, Path2D.DefaultFlatness);
 		}
 
 		public override void DrawFill(System.Drawing.Graphics objGraphics, System.Drawing.Brush objBrush)

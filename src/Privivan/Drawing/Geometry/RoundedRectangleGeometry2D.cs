@@ -156,7 +156,7 @@ public class RoundedRectangleGeometry2D : ElementGeometry2D
 		if (Border != null)
 			objPen = Border.GetPen();
 
-        return Path2DUtility.CreateRoundedRectanglePath(rcfBounds, CornerSize, RoundedCorners, objPen, fltBorderInScaleUnits, mxTransform, true, 0.25f);
+        return Path2DUtility.CreateRoundedRectanglePath(rcfBounds, CornerSize, RoundedCorners, objPen, fltBorderInScaleUnits, mxTransform, true, Path2D.DefaultFlatness);
     }
 
     protected override Geometry2D CloneCore()
