@@ -94,10 +94,10 @@ namespace Privivan.Drawing
             // Shows at most two decimals with no trailing zeros, e.g. 12.5 stays "12.5" and 3.456
             // becomes "3.46".
             const string strFormat = "0.##";
-            const EStringResourceOptions strResourceOptions = EStringResourceOptions.None;
+            const EStringResourceOptions intResourceOptions = EStringResourceOptions.None;
             const EMeasurementType intMeasurementType = EMeasurementType.Normal;
             PaddingF displayPadding = ConvertTo(intDisplayUnit);
-            string strUnit = intDisplayUnit.ToString(objCulture, strResourceOptions, intMeasurementType);
+            string strUnit = intDisplayUnit.ToString(objCulture, intResourceOptions, intMeasurementType);
             // Only the unit name uses objCulture; the numbers are formatted with the current
             // culture.
             return $"Left={displayPadding.Left.ToString(strFormat)} {strUnit}, Top={displayPadding.Top.ToString(strFormat)} {strUnit}, Right={displayPadding.Right.ToString(strFormat)} {strUnit}, Bottom={displayPadding.Bottom.ToString(strFormat)} {strUnit}";

@@ -85,10 +85,10 @@ namespace Privivan.Globalization
             // Unknown or empty text yields the first currency in English-name order instead of
             // null, so a bad value in a property grid is silently replaced. Null is returned only
             // when the system lists no currencies.
-            StandardValuesCollection strValues = GetStandardValues(objContext);
-            if (strValues.Count > 0)
+            StandardValuesCollection objValues = GetStandardValues(objContext);
+            if (objValues.Count > 0)
             {
-                return strValues[0];
+                return objValues[0];
             }
 
             return null;

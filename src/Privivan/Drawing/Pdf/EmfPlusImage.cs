@@ -69,10 +69,10 @@ namespace Privivan.Drawing.Pdf
 								}
 
 								int intPaletteLength = 4 * intPaletteCount;
-								for( int lngI = 0; lngI < intPaletteCount; lngI++ )
+								for( int intI = 0; intI < intPaletteCount; intI++ )
 								{
 									int intArgb = objReader.ReadInt32();
-									aryColorEntries[ lngI ] = Color.FromArgb( intArgb );
+									aryColorEntries[ intI ] = Color.FromArgb( intArgb );
 								}
 
 								objBitmap.Palette = objColorPalette;

@@ -55,9 +55,9 @@ namespace Privivan.Drawing.Pdf
 		public PdfSharp.Pdf.PdfDocument CreatePdfDocument()
 		{
 			PdfSharp.Pdf.PdfDocument objDocument = new PdfSharp.Pdf.PdfDocument();
-			for( int lngI = 0; lngI < Pages.Count; lngI++ )
+			for( int intI = 0; intI < Pages.Count; intI++ )
 			{
-				PreviewDocumentPageInfo objPage = Pages[ lngI ];
+				PreviewDocumentPageInfo objPage = Pages[ intI ];
 				if( objPage.Image is Metafile objMetafile )
 				{
 					PdfSharp.Pdf.PdfPage objPdfPage = objDocument.AddPage();
@@ -100,9 +100,9 @@ namespace Privivan.Drawing.Pdf
 		{
 			if( e.Cancel )
 			{
-				for( int lngI = Pages.Count - 1; lngI >= 0; lngI-- )
+				for( int intI = Pages.Count - 1; intI >= 0; intI-- )
 				{
-					PreviewDocumentPageInfo objPage = Pages[ lngI ];
+					PreviewDocumentPageInfo objPage = Pages[ intI ];
 					Image objImage = objPage.Image;
 					if( objImage != null )
 					{
@@ -112,7 +112,7 @@ namespace Privivan.Drawing.Pdf
 						}
 					}
 
-					Pages.RemoveAt( lngI );
+					Pages.RemoveAt( intI );
 				}
 			}
 
