@@ -687,11 +687,11 @@ namespace Privivan.Drawing.RichText
 		{
 			get
 			{
-				return this.m_strPasswordChar;
+				return this.m_chPasswordChar;
 			}
 			set
 			{
-				this.m_strPasswordChar = value;
+				this.m_chPasswordChar = value;
 			}
 		}
 
@@ -854,7 +854,7 @@ namespace Privivan.Drawing.RichText
 		public const bool DefaultSaveSelection = true;
 		public const bool DefaultUseCurrentBackground = true;
 
-		private char m_strPasswordChar = TextHost.DefaultPasswordChar;
+		private char m_chPasswordChar = TextHost.DefaultPasswordChar;
 		/// <summary>
 		/// The starting flags must agree with the Default constants used by the DefaultValue
 		/// attributes above.
