@@ -82,7 +82,7 @@ public static class FontUtility
     public static float GetEmSize(IDpiProvider objDpiProvider, float fltSizeInPoints)
     {
         // Example: 12 pt at 96 DPI gives 96 / 72 * 12 = 16.
-        return objDpiProvider.DpiY / 72.0f * fltSizeInPoints;
+        return objDpiProvider.DpiY / ScaleUnitUtility.PointsPerInch * fltSizeInPoints;
     }
 
     /// <summary>
