@@ -37,7 +37,7 @@ namespace Privivan.Globalization
         /// <summary>
         /// This is 24 × 36,000,000,000 − 1 = 863,999,999,999, which is one tick before midnight.
         /// </summary>
-        private const long MaxTicks = TicksPerHour * 24 - 1;
+        private const long MaxTicks = TicksPerHour * TimeUtility.HoursPrDay - 1;
         /// <summary>
         /// These flags are passed to the parser on every TryParse and Parse call.
         /// </summary>
@@ -227,7 +227,7 @@ namespace Privivan.Globalization
         private static int HourFromTicks(long lngTicks)
         {
             // Modulo 24 keeps the hour in the range 0 to 23 even for ticks past a day.
-            return (int)((lngTicks / TicksPerHour) % 24);
+            return (int)((lngTicks / TicksPerHour) % TimeUtility.HoursPrDay);
         }
 
         /// <summary>
