@@ -162,13 +162,13 @@ namespace Privivan.Drawing
             PointF pntLineStart = PointUtility.OffsetF(objLine.Start, -fltEllipseX, -fltEllipseY);
             PointF pntLineEnd = PointUtility.OffsetF(objLine.End, -fltEllipseX, -fltEllipseY);
 
-            // Despite the names, these hold the semi-axes (half the width and half the height),
+            // These hold the semi-axes (half the width and half the height),
             // not their squares.
-            float fltWidthSquared = rcEllipseBounds.Width / 2;
-            float fltHeightSquared = rcEllipseBounds.Height / 2;
+            float fltHalfWidth = rcEllipseBounds.Width / 2;
+            float fltHalfHeight = rcEllipseBounds.Height / 2;
             if (objLine.IsVertical())
             {
-                float fltResult = (float)((fltHeightSquared / fltWidthSquared) * Math.Sqrt(fltWidthSquared * fltWidthSquared - pntLineStart.X * pntLineStart.X));
+                float fltResult = (float)((fltHalfHeight / fltHalfWidth) * Math.Sqrt(fltHalfWidth * fltHalfWidth - pntLineStart.X * pntLineStart.X));
 
                 PointF pnt1 = new PointF(pntLineStart.X + fltEllipseX, -fltResult + fltEllipseY);
                 PointF pnt2 = new PointF(pntLineStart.X + fltEllipseX, fltResult + fltEllipseY);
@@ -187,9 +187,9 @@ namespace Privivan.Drawing
                 double dblGradient = (pntLineEnd.Y - pntLineStart.Y) / (pntLineEnd.X - pntLineStart.X);
                 double dblYIntersect = pntLineStart.Y - (dblGradient * pntLineStart.X);
 
-                double dblA = dblGradient * dblGradient * (fltWidthSquared * fltWidthSquared) + fltHeightSquared * fltHeightSquared;
-                double dblB = 2 * dblGradient * dblYIntersect * (fltWidthSquared * fltWidthSquared);
-                double dblC = fltWidthSquared * fltWidthSquared * (dblYIntersect * dblYIntersect) - (fltWidthSquared * fltWidthSquared) * (fltHeightSquared * fltHeightSquared);
+                double dblA = dblGradient * dblGradient * (fltHalfWidth * fltHalfWidth) + fltHalfHeight * fltHalfHeight;
+                double dblB = 2 * dblGradient * dblYIntersect * (fltHalfWidth * fltHalfWidth);
+                double dblC = fltHalfWidth * fltHalfWidth * (dblYIntersect * dblYIntersect) - (fltHalfWidth * fltHalfWidth) * (fltHalfHeight * fltHalfHeight);
 
                 // Above zero gives two crossings, exactly zero one tangent point, and below zero
                 // no crossing. Each crossing is kept only if it lies within the line's box.
