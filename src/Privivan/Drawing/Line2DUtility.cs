@@ -407,9 +407,9 @@ namespace Privivan.Drawing
 
         public static float GetDeterminant(Line2D objLine1, Line2D objLine2)
         {
-            Vector2D objBounds1 = new Vector2D(objLine1.Start, objLine1.End);
-            Vector2D objBounds2 = new Vector2D(objLine2.Start, objLine2.End);
-            return Vector2D.Determinant(in objBounds1, in objBounds2);
+            Vector2D vecLine1 = new Vector2D(objLine1.Start, objLine1.End);
+            Vector2D vecLine2 = new Vector2D(objLine2.Start, objLine2.End);
+            return Vector2D.Determinant(in vecLine1, in vecLine2);
         }
 
         /// <summary>
