@@ -77,9 +77,7 @@ namespace Privivan.Drawing
         public static bool TryGetIntersection(this ILine2D objLine, ILine2D objOther, out PointF pntOutIntersection)
         {
             // Returns the result of the underlying call.
-            bool blnResult = LineUtility.TryGetIntersectionF(objLine.Start, objLine.End, objOther.Start, objOther.End, out pntOutIntersection);
-
-            return blnResult;
+            return LineUtility.TryGetIntersectionF(objLine.Start, objLine.End, objOther.Start, objOther.End, out pntOutIntersection);
         }
 
         public static bool TryGetSegmentIntersection(this ILine2D objLine, ILine2D objOther, bool bIncludeEndPoints, out PointF pntOutIntersection)
