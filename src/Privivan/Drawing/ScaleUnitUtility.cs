@@ -44,11 +44,11 @@ public static class ScaleUnitUtility
     public const float HundredthsPerInch = 100f;
     public const float ThreeHundredthsPerInch = 300f;
     /// <summary>
-    /// Units per inch, despite the name: 25.4 mm is 254 tenths of a millimeter.
+    /// Units per inch: 25.4 mm is 254 tenths of a millimeter.
     /// </summary>
-    public const float TenthsOfAMillimeter = 254f;
-    public const float HundredthsOfAMillimeter = 2540f;
-    public const float ThousandthsOfAMillimeter = 25400f;
+    public const float TenthsOfAMillimeterPerInch = 254f;
+    public const float HundredthsOfAMillimeterPerInch = 2540f;
+    public const float ThousandthsOfAMillimeterPerInch = 25400f;
 
     /// <summary>
     /// Ratio returned when no conversion is needed, so multiplying by it leaves the value
@@ -479,13 +479,13 @@ public static class ScaleUnitUtility
                 return ThreeHundredthsPerInch;
 
             case EScaleUnit.TenthsOfAMillimeter:
-                return TenthsOfAMillimeter;
+                return TenthsOfAMillimeterPerInch;
 
             case EScaleUnit.HundredthsOfAMillimeter:
-                return HundredthsOfAMillimeter;
+                return HundredthsOfAMillimeterPerInch;
 
             case EScaleUnit.ThousandthsOfAMillimeter:
-                return ThousandthsOfAMillimeter;
+                return ThousandthsOfAMillimeterPerInch;
 
             default:
                 throw new ArgumentOutOfRangeException(nameof(intScaleUnit));
