@@ -270,13 +270,13 @@ namespace Privivan.Globalization
                     // last second are not covered.
                     return new DateTime(dtDateTime.Year, dtDateTime.Month, dtDateTime.Day, 23, 59, 59, dtDateTime.Kind);
                 case ETimeEndOfDay.Tomorrow000000:
-                    // Despite the name this holds midnight of the given day; only a value already
+                    // This holds midnight of the given day; only a value already
                     // at midnight stays on that day, anything later moves to the next midnight.
-                    DateTime dtStartOfTomorrow = dtDateTime.Date;
-                    if (dtDateTime != dtStartOfTomorrow) {
-                        return dtStartOfTomorrow.AddDays(1);
+                    DateTime dtStartOfDay = dtDateTime.Date;
+                    if (dtDateTime != dtStartOfDay) {
+                        return dtStartOfDay.AddDays(1);
                     } else {
-                        return dtStartOfTomorrow;
+                        return dtStartOfDay;
                     }
                 default:
                     throw new ArgumentException("Invalid option!", "intEndOfDay");
