@@ -226,8 +226,7 @@ namespace Privivan.Drawing
 			// never raised.
 			if (fltOpacity < 1.0f)
 			{
-				Color intColor2 = Color.FromArgb((int)(intColor.A * fltOpacity), intColor);
-				return intColor2;
+				return Color.FromArgb((int)(intColor.A * fltOpacity), intColor);
 			}
 			return(intColor);
 		}
@@ -259,10 +258,10 @@ namespace Privivan.Drawing
 							// and not to a theme colour such as Control.
 							if (!intColor.IsSystemColor)
 							{
-								int hColor = intColor.ToArgb();
+								int intArgb = intColor.ToArgb();
 								// Several known colours share one ARGB value; the first one in
 								// enum order is kept.
-								s_objKnownColorLookup.AddIfNotExists(hColor, intColor);
+								s_objKnownColorLookup.AddIfNotExists(intArgb, intColor);
 							}
 						}
 					}
