@@ -2038,8 +2038,8 @@ namespace Privivan.Ui.Forms
             // work on the committed item list.
             EndEdit();
 
-            // The name says control but this reads Shift. Shift extends a range from the current
-            // selection or caret, while Control (bNew below) toggles single tokens.
+            // Shift extends a range from the current selection or caret, while Control (bNew
+            // below) toggles single tokens.
             bool bShiftKey = (ModifierKeys & Keys.Shift) == Keys.Shift;
             ITokenItem objHitTestResult = (ITokenItem)HitTest(e.Location);
             if (objHitTestResult != null)
