@@ -114,9 +114,9 @@ namespace Privivan.Drawing
         {
             for (int i = 0; i < objPaperSizes.Count; i++)
             {
-                if(objPaperSizes[i] is TPrinterPaperSizeF temp && string.Equals(temp.Name, strPaperName, StringComparison.OrdinalIgnoreCase))
+                if(objPaperSizes[i] is TPrinterPaperSizeF objPaperSize && string.Equals(objPaperSize.Name, strPaperName, StringComparison.OrdinalIgnoreCase))
                 {
-                    objOutPaperSize = temp;
+                    objOutPaperSize = objPaperSize;
                     intOutIndex = i;
                     return true;
                 }
