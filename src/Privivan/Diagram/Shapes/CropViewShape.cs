@@ -653,16 +653,16 @@ namespace Privivan.Diagram.Shapes
 				if(arrHandles != null && arrHandles.Length > 0)
 				{
 					GraphicsDpiProvider objDpiProvider;
-					float fltBorderWidthInPixels;
-					float fltScaleInMillimeters;
+					float fltHandleLengthInPixels;
+					float fltHandleLength;
 					float fltLargeHandleDistance;
 					float fltSmallHandleDistance;
 
 					objDpiProvider = new GraphicsDpiProvider(objGraphics);
-					fltBorderWidthInPixels = HANDLE_BORDER_LONG_IN_PIXELS;
-					// Despite the name, this is the long side of the handle bar, 24 pixels
-					// converted to zoomed units; the 6-pixel value gives the bar thickness.
-					fltScaleInMillimeters = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, fltBorderWidthInPixels, objDpiProvider);
+					fltHandleLengthInPixels = HANDLE_BORDER_LONG_IN_PIXELS;
+					// The long side of the handle bar, 24 pixels converted to zoomed units; the 6-pixel
+					// value gives the bar thickness.
+					fltHandleLength = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, fltHandleLengthInPixels, objDpiProvider);
 					fltLargeHandleDistance = objPageView.GetZoomedScaleUnitsFrom(EScaleUnit.Pixel, HANDLE_BORDER_SHORT_IN_PIXELS, objDpiProvider);
 					// The hit-test passes the distances with the opposite signs to drawing, so the
 					// hit polygon is built with small and large offsets swapped relative to the
@@ -691,7 +691,7 @@ namespace Privivan.Diagram.Shapes
 							// share coordinates with the mouse point.
 							PointUtility.OffsetF(ref pntHandleLocation, -rcElementNormalizedBounds.X, -rcElementNormalizedBounds.Y);
 							intEdges = GetEdgesFromHandle(objHandle);
-							arrHandlePolygonPoints = ShapeUtility.GetHandlePolygon(pntHandleLocation, szElementRelativeSize, fltSmallHandleDistance, fltLargeHandleDistance, fltScaleInMillimeters, intEdges);
+							arrHandlePolygonPoints = ShapeUtility.GetHandlePolygon(pntHandleLocation, szElementRelativeSize, fltSmallHandleDistance, fltLargeHandleDistance, fltHandleLength, intEdges);
 							objPath = new Path2D(arrHandlePolygonPoints.Length, FillMode.Alternate);
 							objPath.AddPolygon(arrHandlePolygonPoints, 0, arrHandlePolygonPoints.Length);
 							// Handles are tested in array order, so where polygons overlap at a
