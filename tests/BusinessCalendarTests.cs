@@ -41,6 +41,13 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void LastDateOfWeekIsTheWeeksLastDay()
+        {
+            // Wednesday 4 March 2026 with a Monday start: the week ends on Sunday 8 March.
+            Assert.Equal(new DateTime(2026, 3, 8), CalendarUtility.GetLastDateOfWeek(new DateTime(2026, 3, 4), DayOfWeek.Monday));
+        }
+
+        [Fact]
         public void BusinessDaysSkipTheWeekendBothWays()
         {
             var dtFriday = new DateTime(2026, 3, 6);

@@ -353,9 +353,9 @@ namespace Privivan.Calendar
         public static DateTime GetLastDateOfWeek(DateTime dtCurrentDate, DayOfWeek intFirstDayOfWeek)
         {
             var offset = DayOfWeekOffset(dtCurrentDate.DayOfWeek, intFirstDayOfWeek);
-            // This returns the first day of the following week, not the last day of this one: for
-            // Wednesday with a Monday start it gives -2 + 7 = 5 days later, the next Monday.
-            return dtCurrentDate.AddDays(-offset + DaysInWeek);
+            // The last day of this week: for Wednesday with a Monday start it gives -2 + 7 - 1 = 4
+            // days later, the Sunday. The time of day is kept.
+            return dtCurrentDate.AddDays(-offset + DaysInWeek - 1);
         }
 
         /// <summary>
