@@ -59,6 +59,19 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void EditorWithoutEndByTakesAStoredEndDateWithoutAMinimum()
+        {
+            using (var ctlEditor = new RecurrencePatternEditorControl())
+            {
+                var objInfo = new RecurrenceInfo(new DailyRecurrencePattern(2), Start, Start.Date.AddDays(20));
+
+                // "End by" hidden, so the caller passes no minimum end date.
+                ctlEditor.Initialize(new Factory(), objInfo, null, System.Windows.Forms.Day.Default, ERecurrenceRangeType.NoEndDate,
+                    ERecurrencePatternEditorShowOptions.PatternAll | ERecurrencePatternEditorShowOptions.RangeNoEndDate | ERecurrencePatternEditorShowOptions.RangeOccurences);
+            }
+        }
+
+        [Fact]
         public void MonthlyPatternStartsOnTheDayOfTheStart()
         {
             using (var ctlMonthly = new MonthlyPatternControl { StartDateTime = Start })

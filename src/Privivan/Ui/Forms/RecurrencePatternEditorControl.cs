@@ -189,10 +189,9 @@ namespace Privivan.Ui.Forms
                         DateTime dtEndBy = dtSelectedEndDate.Value;
                         // Clamps a stored end date that falls before the minimum up to the
                         // minimum, so assigning it cannot fall below txtEndBy.MinDate, which was
-                        // set from the same value. Both this line and the MinDate assignment read
-                        // dtMinimumEndDate.Value, so a null minimum with an end date present
-                        // throws InvalidOperationException.
-                        DateTime dtSelectedDate = dtMinimumEndDate.Value > dtEndBy ?
+                        // set from the same value. A null minimum (allowed when "End by" is not
+                        // offered) compares false and keeps the stored end date.
+                        DateTime dtSelectedDate = dtMinimumEndDate > dtEndBy ?
                             dtMinimumEndDate.Value :
                             dtEndBy;
                         txtEndBy.Value = dtSelectedDate;
