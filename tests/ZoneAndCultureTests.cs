@@ -29,7 +29,11 @@ namespace ImagePrint.Tests
         {
             var objReader = new TzZoneAndRuleFileReader(new StringReader(ZoneInfo));
 
-            Assert.NotNull(objReader);
+            Assert.Equal(4, objReader.Rules.Count);
+            // Two zone lines, each with one continuation that keeps the zone's name.
+            Assert.Equal(new[] { "Europe/Berlin", "Europe/Berlin", "America/New_York", "America/New_York" }, objReader.Zones.Select(o => o.ZoneName));
+            Assert.Equal("Europe/Busingen", Assert.Single(objReader.Links).To);
+            Assert.Equal(12, Assert.Single(objReader.Leaps).LineNumber);
         }
 
         [Theory]

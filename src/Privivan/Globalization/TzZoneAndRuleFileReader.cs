@@ -225,8 +225,8 @@ namespace Privivan.Globalization
 			TzLeapCollection			objLeaps			= new TzLeapCollection();
 			StringBuilder				objComment			= new StringBuilder();
 
-			// Lines are read until the reader returns null; the collections built here stay local
-			// to the constructor.
+			// Lines are read until the reader returns null; the collections built here are kept
+			// in Zones, Rules, Links and Leaps once the last line is read.
 			while((strLine=objReader.ReadLine())!=null)
 			{
 				// Counts every physical line, blank and comment lines included, so stored line
@@ -322,7 +322,36 @@ namespace Privivan.Globalization
 					}
 				}
 			}
+
+			Zones=objZones;
+			Rules=objRules;
+			Links=objLinks;
+			Leaps=objLeaps;
 		}
+
+
+		/// <summary>
+		/// The zone entries read, continuation lines included, in file order.
+		/// </summary>
+		public TzZoneCollection Zones { get; }
+
+
+		/// <summary>
+		/// The rule entries read, in file order.
+		/// </summary>
+		public TzRuleCollection Rules { get; }
+
+
+		/// <summary>
+		/// The link entries read, in file order.
+		/// </summary>
+		public TzLinkCollection Links { get; }
+
+
+		/// <summary>
+		/// The leap entries read, in file order.
+		/// </summary>
+		public TzLeapCollection Leaps { get; }
 
 
 		/// <summary>
@@ -873,6 +902,12 @@ namespace Privivan.Globalization
 			}
 
 			ETzLeapType			intType				= TzLookup<ETzLeapType>.Get(arrFieldValues[6],m_arrLeapTypes);
+			TzLeap				objLeap				= new TzLeap();
+
+			objLeap.Filename=strFilename;
+			objLeap.LineNumber=intLineNumber;
+
+			objLeaps.Add(objLeap);
 		}
 		#endregion
 	}
