@@ -131,5 +131,41 @@ namespace ImagePrint.Tests
                 }
             });
         }
+
+        /// <summary>
+        /// Queues its calls until released, so a test can abort one before it is dispatched.
+        /// </summary>
+        private class HeldProvider : AsyncTaskProvider
+        {
+            public bool m_bHold = true;
+
+            protected override void DispatchQueueCore()
+            {
+                if (m_bHold == false)
+                    foreach (AsyncInvoke objInvoke in this.Queue.ToArray())
+                        objInvoke.Dispatch();
+            }
+        }
+
+        [Fact]
+        public void TaskCompletesWhenItsOuterCallIsAbortedBeforeItRuns()
+        {
+            OnOwnThread(() =>
+            {
+                using (var objProvider = new HeldProvider())
+                using (var objDone = new ManualResetEvent(false))
+                {
+                    bool bRan = false;
+                    objProvider.BeginTask(objInvokes => bRan = true, () => objDone.Set());
+
+                    objProvider.Abort();
+                    objProvider.m_bHold = false;
+                    ((IAsyncInvokeDispatcher)objProvider).DispatchQueue();
+
+                    Assert.True(objDone.WaitOne(5000));
+                    Assert.False(bRan);
+                }
+            });
+        }
     }
 }

@@ -35,12 +35,12 @@ namespace Privivan.Runtime
             
 			AsyncTask.AsyncInvokeProviderInternal objInvokeInvokes = new AsyncTask.AsyncInvokeProviderInternal(objTask, objTaskContext, this);
 			
+			objTask.AddInvokeRef();
+			
 			this.BeginInvoke(delegate
 					{
 						AsyncInvokeContext objCurrentContext = AsyncInvokeContext.Current;
 
-						objTask.AddInvokeRef();
-						
 						// create context
 						objTaskContext.SynchronizationContextInternal = objSynchronizationContext;
 						
