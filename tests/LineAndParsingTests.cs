@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using Privivan.Drawing;
+using Privivan.Text;
 using Privivan.Text.Expression;
 using Xunit;
 
@@ -61,6 +62,15 @@ namespace ImagePrint.Tests
         {
             Assert.Equal(1.1f, ZoomUtility.ZoomIncrementF(1f, 0.1f, 0.01f, 10f), 4);
             Assert.Equal(0.01f, ZoomUtility.ZoomIncrementF(0.05f, -0.1f, 0.01f, 10f), 4);
+        }
+
+        [Fact]
+        public void UnknownOrMissingKeywordShowsTheErrorFormattersText()
+        {
+            var objResolver = new FormatKeywordResolver();
+            objResolver.Add("name", "Ann");
+
+            Assert.Equal("Ann #Error: age# #Error: Missing keyword#", "{name} {age} {}".FormatWith(objResolver, StringFormatterErrorFormatter.Default, false));
         }
     }
 }

@@ -308,6 +308,7 @@ namespace Privivan.Text
                         EndIndex = intIndex,
                     };
 
+                    if (objErrorFormatter != null) objErrorFormatter.OnFormatError(objArgs);
                     objOutValue = objArgs.ErrorDisplayText ?? String.Empty;
                     objOutValueType = typeof(string);
                 }
@@ -337,6 +338,7 @@ namespace Privivan.Text
                             EndIndex = intIndex,
                         };
 
+                        if (objErrorFormatter != null) objErrorFormatter.OnFormatError(objArgs);
                         objOutValue = objArgs.ErrorDisplayText ?? String.Empty;
                         objOutValueType = typeof(string);
                     }
