@@ -246,8 +246,8 @@ namespace Privivan.Diagram.Shapes
         }
         private void HideInternal()
         {
-            StopBlinkingInternal();
             ToggleOffInternal();
+            StopBlinkingInternal();
         }
         public void Invalidate()
         {
