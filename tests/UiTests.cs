@@ -295,6 +295,20 @@ namespace ImagePrint.Tests
             Assert.Equal(0, objA.Index);
         }
 
+        [Fact]
+        public void ChildAddedToTheRootOfATreeViewIsARootNode()
+        {
+            var objRoot = new Node();
+            using (var objTree = new UIElement.ChildCollectionTreeView(objRoot))
+            {
+                var objChild = new Node();
+                objRoot.Children.Add(objChild);
+
+                Assert.Equal(1, objTree.GetRootChildrenCount());
+                Assert.Null(objTree.GetParent(objChild));
+            }
+        }
+
         #endregion Elements
         #region Filter expressions
 

@@ -214,10 +214,12 @@ namespace Privivan.Collections
 		// for spatial reasons, so we retrieve that view.
 		private object GetListOwner(IBindingList objList)
 		{
+			// The root list is owned by no state: its nodes have no parent.
+			if (object.ReferenceEquals(objList, m_objRootChildren))
+				return null;
 			{
 				// This is a linear scan over all states, so each added item costs O(number of
-				// loaded nodes). The root list is owned by no state; for it this loop finds
-				// nothing and the method throws.
+				// loaded nodes).
 				foreach (ChildState objState in States.Values)
 				{
 					if (object.ReferenceEquals(objState.ChildrenView, objList))
