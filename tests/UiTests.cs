@@ -109,6 +109,27 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void UndoSetKeepsTheUnsavedChangesOfItsController()
+        {
+            using (var objUIManager = new UIManager())
+            {
+                Item objItem = CreateItem(objUIManager, "a", 1);
+                using (UITransaction objTransaction = objUIManager.CreateTransaction("Edit"))
+                {
+                    SetProperty(objItem, "Name", "b");
+                    objTransaction.Commit();
+                }
+
+                using (var objSet = new UndoSet(objUIManager.UndoController))
+                {
+                    objSet.Add(new Node());
+
+                    Assert.Same(objUIManager.UndoController.UndoEngine, Assert.Single(objSet).UndoManager);
+                }
+            }
+        }
+
+        [Fact]
         public void TransactionLeftWithoutCommitIsRolledBack()
         {
             using (var objUIManager = new UIManager())

@@ -58,9 +58,8 @@ namespace Privivan.Undo
             if (UndoController.HasChanges)
             {
                 ModifiedObjectCollection objCollection = UndoController.GetChanges(EUndoControllerChanges.Unsaved);
-                // The engine passed is null, so UndoManager on these lists is null. This skips the
-                // constructor check, which this constructor would throw on.
-                UndoList objUndoList = new UndoList("test", new DynamicProperty[0], null);
+                // The list is tied to the engine of this set's controller.
+                UndoList objUndoList = new UndoList("test", new DynamicProperty[0], UndoController.UndoEngine);
 
                 for (int i = 0; i < objCollection.Count; i++)
                 {
