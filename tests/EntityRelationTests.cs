@@ -46,5 +46,15 @@ namespace ImagePrint.Tests
             Assert.Equal("m_objRelationProperty", objError.ParamName);
             Assert.Equal("[Order].[Id]", new EntityOneToManyRelation { ParentEntityName = "Order", ParentEntityPropertyName = "Id" }.ParentEntityPropertyFullName);
         }
+
+        [Fact]
+        public void OneToOnePropertyLoadedForListsOnlyStillCompletes()
+        {
+            bool bCompleted = false;
+
+            new EntityOneToOneRelationProperty().EnsureLoadedAsync(null, null, Privivan.Ui.LoadableObjectPropertyEnsureLoadedOptions.List, () => bCompleted = true);
+
+            Assert.True(bCompleted);
+        }
     }
 }

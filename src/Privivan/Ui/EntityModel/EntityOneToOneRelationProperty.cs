@@ -68,10 +68,12 @@ namespace Privivan.Ui.EntityModel
 
         public override void EnsureLoadedAsync(Entity objEntity, IAsyncInvokeProvider objInvokes, LoadableObjectPropertyEnsureLoadedOptions intOptions, AsyncInvokeVoid.InvokeVoidCallback objCompletedCallback)
             {
-            // Loads only when the options include the Scalar flag (a one-to-one relation is a single value); otherwise the completion
-            // callback is never called.
+            // Loads only when the options include the Scalar flag (a one-to-one relation is a single value); otherwise there is
+            // nothing to load and the completion callback is called at once.
             if ((intOptions & LoadableObjectPropertyEnsureLoadedOptions.Scalar) == LoadableObjectPropertyEnsureLoadedOptions.Scalar)
                 base.EnsureLoadedAsync(objEntity, objInvokes, intOptions, objCompletedCallback);
+            else if (objCompletedCallback != null)
+                objCompletedCallback();
             }
 
         public override void EnsureLoaded(Entity objEntity, LoadableObjectPropertyState intState)
