@@ -2,6 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Privivan.Ui;
+using Privivan.Ui.EntityModel;
+using Privivan.Ui.EntityModel.Forms;
 using Privivan.Ui.Forms;
 using Xunit;
 
@@ -134,6 +137,44 @@ namespace ImagePrint.Tests
                 Assert.Equal("a", objGrid.SelectedRows.GetDataBoundItem<string>(EDataBoundItemOptions.None));
                 Assert.Empty(objGrid.SelectedRows.GetDataBoundItems<Control>(EDataBoundItemOptions.None));
                 Assert.Throws<InvalidCastException>(() => objGrid.SelectedRows.GetDataBoundItems<Control>(EDataBoundItemOptions.ValidateType));
+            }
+        }
+
+        private sealed class AppService : IApplicationService
+        {
+            public string ApplicationName => "Test";
+        }
+
+        private sealed class ClipService : IClipboardService
+        {
+            public event EventHandler DataChanged { add { } remove { } }
+            public void SetDataObject(CustomDataObject objDataObject, bool bShouldCopy) { }
+            public void ReleaseDataObject() { }
+        }
+
+        [Fact]
+        public void CutOfMoreRowsThanABatchRemovesThemInsideItsTransaction()
+        {
+            using (var objUIManager = new UIManager())
+            using (var frmForm = new Form())
+            {
+                objUIManager.Services.Add<IApplicationService>(new AppService());
+                objUIManager.Services.Add<IClipboardService>(new ClipService());
+                var objGrid = new RendazoDataGridView { UIManager = objUIManager, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AllowUserToAddRows = false };
+                objGrid.Columns.Add(new DataGridViewTextBoxColumn());
+                frmForm.Controls.Add(objGrid);
+                for (int i = 0; i < 60; i++)
+                    objGrid.Rows.Add("r" + i);
+                frmForm.Show();
+                objGrid.SelectAll();
+                int intRemovedOutside = 0;
+                objGrid.RowsRemoved += (sender, e) => { if (!objUIManager.InTransaction) intRemovedOutside += e.RowCount; };
+
+                objGrid.Cut();
+                Application.DoEvents();
+
+                Assert.Empty(objGrid.Rows);
+                Assert.Equal(0, intRemovedOutside);
             }
         }
 

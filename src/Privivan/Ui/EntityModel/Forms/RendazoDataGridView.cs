@@ -356,7 +356,8 @@ namespace Privivan.Ui.EntityModel.Forms
           using (UITransaction objTransaction = this.UIManager.CreateTransaction("Cut"))
           {
               this.Copy();
-              this.Delete();
+              // All rows go at once (no batch is left for later turns), so they are removed inside the transaction.
+              DataGridViewUtility.BeginRemoveSelectedRowsAsync<RendazoDataGridView>(this, EBeginRemoveSelectedRowsOptions.None, int.MaxValue);
 
               objTransaction.Commit();
           }
@@ -411,7 +412,7 @@ namespace Privivan.Ui.EntityModel.Forms
       
       public override void Delete() {
           // The removal is started asynchronously with 50 passed in, so rows may still be present
-          // when this returns; Cut commits its transaction before that happens.
+          // when this returns.
           DataGridViewUtility.BeginRemoveSelectedRowsAsync<RendazoDataGridView>(this, EBeginRemoveSelectedRowsOptions.None, 50);
       }
       
