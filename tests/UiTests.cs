@@ -109,6 +109,27 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void UndoSetKeepsTheUnsavedChangesOfItsController()
+        {
+            using (var objUIManager = new UIManager())
+            {
+                Item objItem = CreateItem(objUIManager, "a", 1);
+                using (UITransaction objTransaction = objUIManager.CreateTransaction("Edit"))
+                {
+                    SetProperty(objItem, "Name", "b");
+                    objTransaction.Commit();
+                }
+
+                using (var objSet = new UndoSet(objUIManager.UndoController))
+                {
+                    objSet.Add(new Node());
+
+                    Assert.Same(objUIManager.UndoController.UndoEngine, Assert.Single(objSet).UndoManager);
+                }
+            }
+        }
+
+        [Fact]
         public void TransactionLeftWithoutCommitIsRolledBack()
         {
             using (var objUIManager = new UIManager())
@@ -293,6 +314,20 @@ namespace ImagePrint.Tests
             Assert.Equal(new IUIElement[] { objB, objC, objA }, new[] { objRoot.Children[0], objRoot.Children[1], objRoot.Children[2] });
             Assert.Equal(0, objA.SendToBack());
             Assert.Equal(0, objA.Index);
+        }
+
+        [Fact]
+        public void ChildAddedToTheRootOfATreeViewIsARootNode()
+        {
+            var objRoot = new Node();
+            using (var objTree = new UIElement.ChildCollectionTreeView(objRoot))
+            {
+                var objChild = new Node();
+                objRoot.Children.Add(objChild);
+
+                Assert.Equal(1, objTree.GetRootChildrenCount());
+                Assert.Null(objTree.GetParent(objChild));
+            }
         }
 
         #endregion Elements
