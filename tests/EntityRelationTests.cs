@@ -48,11 +48,16 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
-        public void OneToOnePropertyLoadedForListsOnlyStillCompletes()
+        public void RelationPropertyLoadedForTheOtherKindOnlyStillCompletes()
         {
             bool bCompleted = false;
 
             new EntityOneToOneRelationProperty().EnsureLoadedAsync(null, null, Privivan.Ui.LoadableObjectPropertyEnsureLoadedOptions.List, () => bCompleted = true);
+
+            Assert.True(bCompleted);
+
+            bCompleted = false;
+            new EntityOneToManyRelationProperty().EnsureLoadedAsync(null, null, Privivan.Ui.LoadableObjectPropertyEnsureLoadedOptions.Scalar, () => bCompleted = true);
 
             Assert.True(bCompleted);
         }

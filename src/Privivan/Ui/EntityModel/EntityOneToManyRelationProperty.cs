@@ -100,10 +100,12 @@ namespace Privivan.Ui.EntityModel
 
         public override void EnsureLoadedAsync(Entity objEntity, IAsyncInvokeProvider objInvokes, LoadableObjectPropertyEnsureLoadedOptions intOptions, AsyncInvokeVoid.InvokeVoidCallback objCompletedCallback)
             {
-            // Loads only when the options include the List flag (one-to-many relations are lists); otherwise it returns
-            // without calling the completion callback.
+            // Loads only when the options include the List flag (one-to-many relations are lists); otherwise there is
+            // nothing to load and the completion callback is called at once.
             if ((intOptions & LoadableObjectPropertyEnsureLoadedOptions.List) == LoadableObjectPropertyEnsureLoadedOptions.List)
                 base.EnsureLoadedAsync(objEntity, objInvokes, intOptions, objCompletedCallback);
+            else if (objCompletedCallback != null)
+                objCompletedCallback();
             }
 
         /// <summary>
