@@ -56,6 +56,13 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void EnvelopeSizesCarryTheirOwnKind()
+        {
+            Assert.True(PaperSizeF.TryGetPaperSize(new[] { PaperSizeF.C3, PaperSizeF.C4, PaperSizeF.C5 }, PaperKind.C4Envelope, PaperKind.C4Envelope, out PaperSizeF objFound));
+            Assert.Same(PaperSizeF.C4, objFound);
+        }
+
+        [Fact]
         public void ContentFillingTheLastPageExactlyAddsNoPage()
         {
             var objMargins = new PaperMarginsF(10f, EScaleUnit.Millimeter);

@@ -78,11 +78,11 @@ namespace Privivan.Drawing
 
         public static readonly PaperSizeF C2 = new PaperSizeF(458f, 648f, EScaleUnit.Millimeter, PaperKind.Custom);
 
-        public static readonly PaperSizeF C3 = new PaperSizeF(324f, 458f, EScaleUnit.Millimeter, PaperKind.C4Envelope);
+        public static readonly PaperSizeF C3 = new PaperSizeF(324f, 458f, EScaleUnit.Millimeter, PaperKind.C3Envelope);
 
-        public static readonly PaperSizeF C4 = new PaperSizeF(229f, 324f, EScaleUnit.Millimeter, PaperKind.C5Envelope);
+        public static readonly PaperSizeF C4 = new PaperSizeF(229f, 324f, EScaleUnit.Millimeter, PaperKind.C4Envelope);
 
-        public static readonly PaperSizeF C5 = new PaperSizeF(162f, 229f, EScaleUnit.Millimeter, PaperKind.C6Envelope);
+        public static readonly PaperSizeF C5 = new PaperSizeF(162f, 229f, EScaleUnit.Millimeter, PaperKind.C5Envelope);
 
         public static readonly PaperSizeF C6 = new PaperSizeF(114f, 162f, EScaleUnit.Millimeter, PaperKind.Custom);
 
