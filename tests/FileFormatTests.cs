@@ -5,6 +5,7 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using Belribex.ImagePrint.Client.Data;
 using Belribex.ImagePrint.Client.Data.File;
+using Privivan.Drawing;
 using Xunit;
 
 namespace ImagePrint.Tests
@@ -62,6 +63,17 @@ namespace ImagePrint.Tests
             Assert.Equal(new RectangleF(0f, 0f, 1f, 1.5f), objReadImage.Bounds.ToRectangleF());
             Assert.True(objReadImage.LockAspectRatio);
             Assert.Equal(EBritetecFileImageCropShapeType.Heart, objReadImage.CropShapeType);
+        }
+
+        [Fact]
+        public void CustomPaperInCentimetresLoadsAtItsSize()
+        {
+            BritetecFileDocument objDocument = new BritetecFileDocument { PageLayout = new BritetecFilePageLayoutSettings { PaperSize = BritetecFilePaperSizeF.FromPaperSize(new CustomPaperSizeF(20f, 25f, EScaleUnit.Centimeter)) } };
+
+            StandardPaperSizeF objPaper = Read(Write(objDocument)).PageLayout.PaperSize.ToStandardPaperSizeF(StandardPaperSizeF.StandardPrinterPaperSizes, EScaleUnit.Centimeter);
+
+            Assert.Equal(20f, objPaper.Width, 3);
+            Assert.Equal(25f, objPaper.Height, 3);
         }
 
         [Fact]

@@ -129,8 +129,9 @@ namespace Belribex.ImagePrint.Client.Data.File
 			{
 				Kind = (int)(objPaperSize.Kind),
 				RawKind = (int)(objPaperSize.RawKind),
-				Width = objPaperSize.Width,
-				Height = objPaperSize.Height
+				// The size is stored in inches, the unit a file without a unit element is read in.
+				Width = objPaperSize.ConvertTo(EScaleUnit.Inch).Width,
+				Height = objPaperSize.ConvertTo(EScaleUnit.Inch).Height
 			};
 			//
 			if (objPaperSize is PrinterPaperSizeF objPrinterPaperSize)
