@@ -1,6 +1,8 @@
 using System.Drawing;
 using Privivan;
 using Privivan.Drawing;
+using Privivan.Drawing.Geometry;
+using Privivan.Drawing.Transform;
 using Xunit;
 
 namespace ImagePrint.Tests
@@ -46,6 +48,18 @@ namespace ImagePrint.Tests
             Assert.Equal(10, MathUtility.Log2(1024));
             Assert.True(FloatUtility.Equals(0.1f + 0.2f, 0.3f));
             Assert.False(FloatUtility.IsZero(0.01f));
+        }
+
+        [Fact]
+        public void AnAppendedVertexStaysWhereItWasGivenAndTheOthersDoNotMove()
+        {
+            var objLine = new PolyLineGeometry2D(null, new ElementTransform2D());
+            objLine.Vertices = new PointFCollection { new PointF(10, 10), new PointF(15, 15) };
+
+            objLine.AppendVertex(new PointF(8, 12));
+
+            Assert.Equal(new[] { new PointF(10, 10), new PointF(15, 15), new PointF(8, 12) }, objLine.Vertices);
+            Assert.Equal(new RectangleF(8, 10, 7, 5), objLine.Bounds);
         }
     }
 }

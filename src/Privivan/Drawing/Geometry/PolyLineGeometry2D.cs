@@ -6,8 +6,8 @@ using Privivan.Drawing.Transform;
 namespace Privivan.Drawing.Geometry
 {
 	/// <summary>
-	/// Open line through the vertices. Each vertex is stored relative to the bounds origin, and
-	/// this geometry owns and disposes its pen.
+	/// Open line through the vertices. Each vertex is stored in the parent's coordinates, as the
+	/// bounds are, and this geometry owns and disposes its pen.
 	/// </summary>
 	[Serializable]
 	public class PolyLineGeometry2D : ElementGeometry2D
@@ -112,19 +112,17 @@ namespace Privivan.Drawing.Geometry
 
 		public void InsertVertex(PointF pntVertex, int intIndex)
 		{
-			// The bounds grow to take in the new vertex, and the vertex is then stored relative to
-			// the grown origin. With bounds (10,10,5,5) and vertex (8,12), the bounds become
-			// (8,10,7,5) and the stored point is (0,2).
+			// The bounds grow to take in the new vertex, which is stored as given, like the other
+			// vertices. With bounds (10,10,5,5) and vertex (8,12), the bounds become (8,10,7,5)
+			// and the stored point is (8,12); the other vertices do not move.
 			RectangleF objBounds = this.NormalizedBounds;
 			RectangleUtility.UnionF(ref objBounds, in pntVertex);
-			pntVertex.X -= objBounds.X;
-			pntVertex.Y -= objBounds.Y;
 			// A vertex equal to the one before its insert position is dropped, and then the bounds
 			// stay unchanged.
 			if (Points.Count == 0 || intIndex <= 0 || Points[intIndex - 1] != pntVertex)
 			{
 				Points.Insert(intIndex, pntVertex);
-				Bounds = objBounds;
+				SetBoundsCore(in objBounds);
 			}
 		}
 
