@@ -61,5 +61,12 @@ namespace ImagePrint.Tests
             Assert.Equal(new[] { new PointF(10, 10), new PointF(15, 15), new PointF(8, 12) }, objLine.Vertices);
             Assert.Equal(new RectangleF(8, 10, 7, 5), objLine.Bounds);
         }
+
+        [Fact]
+        public void PointsWithEqualXAreOrderedByY()
+        {
+            Assert.True(PointFComparer.DefaultAscending.Compare(new PointF(1, 1), new PointF(1, 2)) < 0);
+            Assert.True(PointFComparer.DefaultAscending.Compare(new PointF(1, 2), new PointF(1, 1)) > 0);
+        }
     }
 }

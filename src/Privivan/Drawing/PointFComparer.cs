@@ -12,13 +12,12 @@ namespace Privivan.Drawing
 
 		protected override ECompareResult CompareAscending(PointF pntValue1, PointF pntValue2)
 		{
-			// Only X orders the points, so two points with equal X and different Y compare as
-			// Smallest2 (greater) in either argument order.
+			// X orders the points first, and Y orders two points with equal X.
 			if( pntValue1.X == pntValue2.X && pntValue1.Y == pntValue2.Y)
 			{
 				return ECompareResult.Equal;
 			}
-			else if( pntValue1.X < pntValue2.X)
+			else if( pntValue1.X < pntValue2.X || (pntValue1.X == pntValue2.X && pntValue1.Y < pntValue2.Y))
 			{
 				return ECompareResult.Smallest1;
 			}
