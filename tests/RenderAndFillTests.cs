@@ -84,6 +84,17 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void ATextureFillClonesToATextureFill()
+        {
+            using (var objBitmap = new Bitmap(2, 2))
+            {
+                Brush2D objClone = new TextureBrush2D(objBitmap, WrapMode.Tile).Clone();
+
+                Assert.Equal(new Size(2, 2), Assert.IsType<TextureBrush2D>(objClone).Image.Size);
+            }
+        }
+
+        [Fact]
         public void HatchGapsShowWhatLiesBelow()
         {
             using (var objBitmap = new Bitmap(16, 16))

@@ -30,11 +30,11 @@ namespace Privivan.Drawing
             objOutInstanceDescriptor = new System.ComponentModel.Design.Serialization.InstanceDescriptor(typeof(TextureBrush2D).GetConstructor(new Type[] { typeof(Image), typeof(WrapMode) }), new object[] { Image, WrapMode }, true);
             return true;
         }
-        /// <summary>Deeply clones this <see cref="LinearGradientBrush2D"/>.</summary>
-        /// <returns>The deeply-cloned instance of this <see cref="LinearGradientBrush2D"/>.</returns>
-        public LinearGradientBrush2D Clone()
+        /// <summary>Deeply clones this <see cref="TextureBrush2D"/>.</summary>
+        /// <returns>The deeply-cloned instance of this <see cref="TextureBrush2D"/>.</returns>
+        public TextureBrush2D Clone()
         {
-            return (LinearGradientBrush2D)base.Clone();
+            return (TextureBrush2D)base.Clone();
         }
         /// <summary>Implementation of <see cref="CloneableObject.Clone"/>.</summary>
         /// <returns>Return a deep-copy of this instance.</returns>
