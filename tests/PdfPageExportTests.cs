@@ -94,6 +94,33 @@ namespace ImagePrint.Tests
             }
         }
 
+        // A clipped image goes into the PDF cropped to the clip, the crop counted from the image's
+        // own corner: a 10 x 10 image drawn at (4,0) under a clip from x 4 to 12 keeps 8 columns.
+        [Fact]
+        public void AClippedImageIsCroppedFromTheImagesOwnCorner()
+        {
+            var objPng = new MemoryStream();
+            using (var objBitmap = new Bitmap(10, 10))
+                objBitmap.Save(objPng, ImageFormat.Png);
+            byte[] arrImage = Bytes(w => { w.Write(0xDBC01002); w.Write(1); w.Write(10); w.Write(10); w.Write(0); w.Write((int)PixelFormat.Format32bppArgb); w.Write(1); w.Write(objPng.ToArray()); });
+            var objDocument = new PdfDocument();
+
+            using (var objXGraphics = PdfSharp.Drawing.XGraphics.FromPdfPage(objDocument.AddPage()))
+            using (var objWriter = new PdfMetafileWriter(null, objXGraphics))
+            {
+                typeof(PdfMetafileWriter).GetField("m_objXGraphicsState", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(objWriter, objXGraphics.Save());
+                System.Action<EmfPlusRecordType, int, byte[]> Play = (intType, intFlags, arrData) =>
+                    typeof(MetafileEnumerator).GetMethod("ProcessRecordInternal", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(objWriter, new object[] { intType, intFlags, new BinaryReader(new MemoryStream(arrData)) });
+                Play(EmfPlusRecordType.Object, 0x0500 | 2, arrImage);
+                Play(EmfPlusRecordType.SetClipRect, 0, Bytes(w => { w.Write(4f); w.Write(0f); w.Write(8f); w.Write(10f); }));
+                Play(EmfPlusRecordType.DrawImage, 2, Bytes(w => { w.Write(-1); w.Write(2); w.Write(0f); w.Write(0f); w.Write(10f); w.Write(10f); w.Write(4f); w.Write(0f); w.Write(10f); w.Write(10f); }));
+            }
+            var objPdf = new MemoryStream();
+            objDocument.Save(objPdf, false);
+
+            Assert.Contains("/Width 8", System.Text.Encoding.ASCII.GetString(objPdf.ToArray()));
+        }
+
         [Theory]
         [InlineData(EPaperOrientation.Portrait, 595, 842)]
         [InlineData(EPaperOrientation.Landscape, 842, 595)]

@@ -250,13 +250,12 @@ namespace Privivan.Drawing.Pdf
                             float fltHorzZoomScale = szSrcSize.Width / rcDestRect.Width;
                             float fltVertZoomScale = szSrcSize.Height / rcDestRect.Height;
 
-                            // The intersection is scaled without subtracting rcDestRect's origin,
-                            // so the crop matches the clip only when the destination starts at
-                            // 0,0.
-                            float fltClipLeft = rcInt.Left * fltHorzZoomScale;
-                            float fltClipRight = rcInt.Right * fltHorzZoomScale;
-                            float fltClipTop = rcInt.Top * fltVertZoomScale;
-                            float fltClipBottom = rcInt.Bottom * fltVertZoomScale;
+                            // The intersection is taken relative to rcDestRect's origin, where the
+                            // bitmap's first pixel lies, and scaled into bitmap pixels.
+                            float fltClipLeft = (rcInt.Left - rcDestRect.X) * fltHorzZoomScale;
+                            float fltClipRight = (rcInt.Right - rcDestRect.X) * fltHorzZoomScale;
+                            float fltClipTop = (rcInt.Top - rcDestRect.Y) * fltVertZoomScale;
+                            float fltClipBottom = (rcInt.Bottom - rcDestRect.Y) * fltVertZoomScale;
 
                             // Min and Max keep the crop ordered even when a scale is negative, as
                             // happens with a flipped destination.
