@@ -46,9 +46,9 @@ namespace Privivan.Drawing.RichText
 		public bool OnKeyDown(KeyEventArgs e)
 		{
 			IntPtr pResult;
-			// The KeyData value, which includes the modifier bits, is passed as the wParam. The
+			// The virtual-key code alone, without the modifier bits, is passed as the wParam. The
 			// event counts as handled only when the call succeeds and the engine returns zero.
-			return TxSendMessage((uint)User32.WM.KEYDOWN, new IntPtr((int)e.KeyData), IntPtr.Zero, out pResult)==Win32.S_OK && pResult==IntPtr.Zero;
+			return TxSendMessage((uint)User32.WM.KEYDOWN, new IntPtr((int)e.KeyCode), IntPtr.Zero, out pResult)==Win32.S_OK && pResult==IntPtr.Zero;
 		}
 		/// <summary>Method to be called by the current window when the '<see cref="E:System.Windows.Forms.Control.KeyUp"/>' event is called.</summary>
 		/// <param name="e">The '<see cref="T:System.Windows.Forms.KeyEventArgs"/>' instance containing the event data.</param>
@@ -58,7 +58,7 @@ namespace Privivan.Drawing.RichText
 			IntPtr pResult;
 			// This follows the same convention as OnKeyDown: handled means S_OK together with a
 			// zero result.
-			return TxSendMessage((uint)User32.WM.KEYUP, new IntPtr((int)e.KeyData), IntPtr.Zero, out pResult)==Win32.S_OK && pResult==IntPtr.Zero;
+			return TxSendMessage((uint)User32.WM.KEYUP, new IntPtr((int)e.KeyCode), IntPtr.Zero, out pResult)==Win32.S_OK && pResult==IntPtr.Zero;
 		}
 		/// <summary>Method to be called by the current window when the '<see cref="E:System.Windows.Forms.Control.KeyPress"/>' event is called.</summary>
 		/// <param name="e">The '<see cref="T:System.Windows.Forms.KeyPressEventArgs"/>' instance containing the event data.</param>
