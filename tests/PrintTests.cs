@@ -37,13 +37,61 @@ namespace ImagePrint.Tests
 			return File.ReadAllText(strFilename);
 		}
 
+		private sealed class PixelDocument : PrintDocument
+		{
+			public override Privivan.Drawing.EScaleUnit Unit => Privivan.Drawing.EScaleUnit.Pixel;
+			public override int GetPageCount(Privivan.Drawing.IDpiProvider objDpiProvider) => 1;
+		}
+
+		/// <summary>A printer context that counts the pages started and ended on it.</summary>
+		private sealed class PageCountingContext : IPrinterDeviceContext
+		{
+			public int Started, Ended;
+			private readonly System.Drawing.Bitmap m_objPage = new System.Drawing.Bitmap(10, 10);
+			public IntPtr Hdc => IntPtr.Zero;
+			public float DpiX => 96;
+			public float DpiY => 96;
+			public int StartDoc(IPrintDocument objDocument) => 1;
+			public void EndDoc() { }
+			public void AbortDoc() { }
+			public void StartPage() => Started++;
+			public void EndPage() => Ended++;
+			public System.Drawing.Graphics CreateGraphics() => System.Drawing.Graphics.FromImage(m_objPage);
+			public void Apply(DocumentPagePrinterSettings objPagePrinterSettings) { }
+			public Privivan.Drawing.PaperMarginsF GetHardPaperMargins(Privivan.Drawing.EScaleUnit intUnit) => new Privivan.Drawing.PaperMarginsF(0, intUnit);
+			public Privivan.Drawing.ScaleUnitRectangleF GetPrintableArea(Privivan.Drawing.EScaleUnit intUnit) => null;
+			public void Dispose() => m_objPage.Dispose();
+		}
+
+		/// <summary>
+		/// The controller's page cycle (page graphics, begin page, end page) starts the page on the
+		/// printer once and ends it once.
+		/// </summary>
+		[Fact]
+		public void EachPageIsStartedOnceAndEndedOnce()
+		{
+			var objDocument = new PixelDocument();
+			using (var objContext = new PageCountingContext())
+			using (IPrintDocumentController objController = new StandardPrintDocumentController())
+			{
+				using (var objGraphics = objController.CreatePageGraphics(new PrintDocumentControllerPageSetupEventArgs(objDocument, objContext, 0, null, null)))
+				{
+					var objPageArgs = new PrintDocumentControllerPagePrintEventArgs(objDocument, objContext, objGraphics, 0, null, null, 0);
+					objController.OnBeginPage(objPageArgs);
+					objController.OnEndPage(objPageArgs);
+				}
+
+				Assert.Equal(1, objContext.Started);
+				Assert.Equal(1, objContext.Ended);
+			}
+		}
+
 		[Fact]
 		public void PrintingTheNewPageSendsOnePageOfItsPaperToThePrinter()
 		{
 			string strPostScript = PrintAfter("mnuMain_Insert_Tiles");
 
-			// One page (a page is started twice, as the controller does it), of the new page's
-			// paper: A4 landscape.
+			// One page, of the new page's paper: A4 landscape.
 			Assert.Contains("%%Pages: 1\n", strPostScript);
 			Assert.Contains("%%DocumentMedia: 297x210mm ", strPostScript);
 		}

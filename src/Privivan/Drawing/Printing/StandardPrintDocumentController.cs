@@ -23,10 +23,7 @@ namespace Privivan.Drawing.Printing
 			Graphics objGraphics = objPrinterDeviceContext.CreateGraphics();
 			try
 			{
-				// A page is started here as well as in OnBeginPage, so both calls reach the device
-				// context for each page.
-				objPrinterDeviceContext.StartPage();
-
+				// The page is started in OnBeginPage, paired with EndPage in OnEndPage.
 				objGraphics.PageUnit = GraphicsUnit.Pixel;
 				EScaleUnit intScaleUnit = objDocument.Unit;
 				objGraphics.ApplyPageUnit(intScaleUnit, EScaleUnit.Pixel);
