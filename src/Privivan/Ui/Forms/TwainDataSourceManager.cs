@@ -296,14 +296,6 @@ namespace Privivan.Ui.Forms
 				Twain32.FreeLibrary();
 
 				m_intState	= TW_State.None;
-
-				// The application identity is disposed and set to null here, so a manager that has
-				// been closed cannot open again.
-				if(m_objApplicationId != null)
-				{
-					m_objApplicationId.Dispose();
-					m_objApplicationId	= null;
-				}
 			}
 		}
 
@@ -646,6 +638,14 @@ namespace Privivan.Ui.Forms
 				if(bIsDisposing)
 				{
 					Close();
+
+					// The application identity is kept across Close, so that Open can start a
+					// new session with it; only disposing the manager releases it.
+					if(m_objApplicationId != null)
+					{
+						m_objApplicationId.Dispose();
+						m_objApplicationId	= null;
+					}
 				}
 			}
 
