@@ -316,17 +316,24 @@ namespace Privivan.Ui.Forms
 				TW_Message.GetDefault, 
 				objSourceId);
 
-			// A LowMemory condition throws and NoDataSource returns null. For any other failure
-			// condition the identity is still returned as it was filled.
+			// A LowMemory condition throws and NoDataSource returns null. Any other failure
+			// condition throws with its codes, as the identity was not filled.
 			if (intReturnCode == TW_ReturnCode.Failure) 
 			{
-				switch(GetConditionCode())
+				TW_ConditionCode intConditionCode	= GetConditionCode();
+
+				switch(intConditionCode)
 				{
 					case TW_ConditionCode.LowMemory:
 						throw new TwainLowMemoryException("Low Memory");
 					case TW_ConditionCode.NoDataSource:
 						return null;
 				}
+
+				throw new TwainException(
+					"Unable to get the default data source!",
+					intReturnCode,
+					intConditionCode);
 			}
 			
 			return objSourceId;
@@ -343,17 +350,29 @@ namespace Privivan.Ui.Forms
 				TW_Message.GetFirst, 
 				objSourceId);
 
-			// Same handling as GetDefault: LowMemory throws, NoDataSource ends the enumeration
-			// with null, and any other failure still yields a source.
+			// EndOfList (no source installed) and NoDataSource end the enumeration with null,
+			// LowMemory throws, and any other failure throws with its codes.
+			if (intReturnCode == TW_ReturnCode.EndOfList)
+			{
+				return null;
+			}
+
 			if (intReturnCode != TW_ReturnCode.Success)
 			{
-				switch(GetConditionCode()) 
+				TW_ConditionCode intConditionCode	= GetConditionCode();
+
+				switch(intConditionCode) 
 				{
 					case TW_ConditionCode.LowMemory:
 						throw new TwainLowMemoryException("Low memory!");
 					case TW_ConditionCode.NoDataSource:
 						return null;
 				}
+
+				throw new TwainException(
+					"Unable to get the first data source!",
+					intReturnCode,
+					intConditionCode);
 			}
 
 			return new TwainDataSource(this, objSourceId);
