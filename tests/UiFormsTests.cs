@@ -324,5 +324,23 @@ namespace ImagePrint.Tests
         }
 
         #endregion
+
+        #region Web camera
+
+        [Fact]
+        public void CameraWhoseWindowCannotBeCreatedIsStoppedAgain()
+        {
+            // Here avicap32 is missing, so creating the capture window fails as it does without a device.
+            using (var objDevice = (WebCameraDevice)Activator.CreateInstance(typeof(WebCameraDevice),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { 0, "Camera", "1.0" }, null))
+            {
+                Assert.ThrowsAny<Exception>(() => objDevice.Start(null));
+
+                Assert.Equal(EWebCameraState.Stopped, objDevice.State);
+                objDevice.Scaling = true;
+            }
+        }
+
+        #endregion
     }
 }

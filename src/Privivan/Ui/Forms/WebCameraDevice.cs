@@ -507,8 +507,8 @@ namespace Privivan.Ui.Forms
 
 		public void Stop()
 		{
-			// Does nothing when no window exists. The state goes to Stopped even if teardown
-			// throws.
+			// With no window (a Start whose window could not be created) only the state goes
+			// back to Stopped. The state goes to Stopped even if teardown throws.
 			if (m_hWnd != IntPtr.Zero)
 			{
 				try
@@ -525,6 +525,10 @@ namespace Privivan.Ui.Forms
 				{
 					SetState(EWebCameraState.Stopped);
 				}
+			}
+			else if (m_intState != EWebCameraState.Stopped)
+			{
+				SetState(EWebCameraState.Stopped);
 			}
 		}
 
