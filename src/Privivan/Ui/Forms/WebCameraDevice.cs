@@ -435,11 +435,20 @@ namespace Privivan.Ui.Forms
 			aviCapGrabFrame(this.m_hWnd);
 		}
 
+		/// <summary>
+		/// Stops the frames, the callback as well as the timer; Start (or StartFrameGrabbing) sets
+		/// the callback again.
+		/// </summary>
 		public void Pause()
 		{
 			SetState(EWebCameraState.Pausing);
 
 			StopTimer();
+
+			if (this.m_objVideoHeaderCallBack != null)
+			{
+				StopFrameGrabbing();
+			}
 
 			SetState(EWebCameraState.Paused);
 		}
