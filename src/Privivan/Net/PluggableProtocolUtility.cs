@@ -124,9 +124,10 @@ public static class PluggableProtocolUtility
                             IntPtr hIcon = NativeMethods.ExtractAssociatedIcon(System.Runtime.InteropServices.Marshal.GetHINSTANCE(System.Reflection.Assembly.GetCallingAssembly().GetModules()[0]), strExe, ref intIconIndex);
                             if (hIcon != IntPtr.Zero)
                             {
-                                // Icon.FromHandle does not take ownership of hIcon, so disposing
-                                // the Icon leaves the native handle open.
-                                objOutDefaultIcon = System.Drawing.Icon.FromHandle(hIcon);
+                                // Icon.FromHandle does not take ownership of hIcon, so the caller
+                                // gets an owned copy and the shell's handle is destroyed here.
+                                objOutDefaultIcon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(hIcon).Clone();
+                                Windows.Win32.NativeMethods.DestroyIcon(hIcon);
                                 return true;
                             }
                         }
