@@ -435,11 +435,20 @@ namespace Privivan.Ui.Forms
 			aviCapGrabFrame(this.m_hWnd);
 		}
 
+		/// <summary>
+		/// Stops the frames, the callback as well as the timer; Start (or StartFrameGrabbing) sets
+		/// the callback again.
+		/// </summary>
 		public void Pause()
 		{
 			SetState(EWebCameraState.Pausing);
 
 			StopTimer();
+
+			if (this.m_objVideoHeaderCallBack != null)
+			{
+				StopFrameGrabbing();
+			}
 
 			SetState(EWebCameraState.Paused);
 		}
@@ -507,8 +516,8 @@ namespace Privivan.Ui.Forms
 
 		public void Stop()
 		{
-			// Does nothing when no window exists. The state goes to Stopped even if teardown
-			// throws.
+			// With no window (a Start whose window could not be created) only the state goes
+			// back to Stopped. The state goes to Stopped even if teardown throws.
 			if (m_hWnd != IntPtr.Zero)
 			{
 				try
@@ -525,6 +534,10 @@ namespace Privivan.Ui.Forms
 				{
 					SetState(EWebCameraState.Stopped);
 				}
+			}
+			else if (m_intState != EWebCameraState.Stopped)
+			{
+				SetState(EWebCameraState.Stopped);
 			}
 		}
 
