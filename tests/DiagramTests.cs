@@ -107,6 +107,28 @@ namespace ImagePrint.Tests
 			}
 		}
 
+		/// <summary>
+		/// A rectangle tool whose first new shape refuses every drop target.
+		/// </summary>
+		private sealed class RefusedFirstToolboxItem : Privivan.Diagram.Shapes.Tools.RectangleToolboxItem
+		{
+			private sealed class RefusingShape : RectangleShape
+			{
+				public override bool AllowDropTo(ICanvasElement objNewParent)
+				{
+					return false;
+				}
+			}
+
+			protected override bool TryCreateShapeInstances(ShapePageView objPageView, UIManager objUIManager, PointF pntLocation, LoadShapeStateCollection objResult)
+			{
+				RefusingShape objRefused = new RefusingShape();
+				objPageView.GetUISiteManager().InitializeObject(objRefused);
+				objResult.Add(objRefused);
+				return base.TryCreateShapeInstances(objPageView, objUIManager, pntLocation, objResult);
+			}
+		}
+
 		private static void AssertRectangle(RectangleF rcExpected, RectangleF rcActual)
 		{
 			Assert.Equal(rcExpected.X, rcActual.X, 3);
@@ -399,6 +421,39 @@ namespace ImagePrint.Tests
 				// The second one takes its size from its picture, not the one pixel it was made with.
 				Assert.Equal(3f / 4f, arrShapes[1].Size.Width / arrShapes[1].Size.Height, 2);
 				Assert.True(arrShapes[1].Size.Height > 30f);
+			}
+		}
+
+		[Fact]
+		public void WhenTheTargetRefusesTheFirstNewShapeTheDragSizesTheFirstPlacedOne()
+		{
+			using (Fixture objFixture = new Fixture())
+			using (TestCanvasControl objControl = new TestCanvasControl { Size = new Size(600, 500), PageLayout = new CanvasSinglePageLayout() })
+			{
+				objFixture.Page.PaperSize = PaperSizeF.A4;
+				objFixture.Page.AllowDrop = objFixture.Layer.AllowDrop = true;
+				objControl.CreateControl();
+				objControl.Document = objFixture.Document;
+				objControl.Zoom(EAutoZoomType.FitPageWidthAndHeight);
+				objControl.PerformLayout();
+				ShapePageView objPageView = objControl.SelectedPageView;
+				objControl.SelectedTool = new RefusedFirstToolboxItem();
+
+				Point pntDown, pntUp;
+				using (Graphics objGraphics = objControl.CreateGraphics())
+				{
+					GraphicsDpiProvider objDpiProvider = new GraphicsDpiProvider(objGraphics);
+					pntDown = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(20f, 20f)));
+					pntUp = Point.Round(objPageView.PageToClient(objDpiProvider, new PointF(60f, 50f)));
+				}
+				objControl.Mouse("down", MouseButtons.Left, pntDown);
+				objControl.Mouse("move", MouseButtons.Left, pntUp);
+				objControl.Mouse("up", MouseButtons.Left, pntUp);
+
+				// Only the rectangle is placed, where the press was, and the drag sizes it.
+				IShape objShape = Assert.Single(objFixture.Layer.Shapes.Cast<IShape>());
+				Assert.Equal(20f, objShape.Location.X, 0);
+				Assert.True(objShape.Size.Width > 30f);
 			}
 		}
 	}

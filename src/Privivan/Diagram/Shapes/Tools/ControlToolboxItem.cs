@@ -44,9 +44,8 @@ namespace Privivan.Diagram.Shapes.Tools
         #region MyRegion
 
         /// <summary>
-        /// Fills objResult with the new shapes and returns true on success. OnMouseDown reads
-        /// objResult[0] after a true return, so an override must add at least one shape when it
-        /// returns true.
+        /// Fills objResult with the new shapes and returns true on success. OnMouseDown begins
+        /// the drag's resize on the first of them that the drop target takes.
         /// </summary>
         protected abstract bool TryCreateShapeInstances(ShapePageView objPageView, UIManager objUIManager, PointF pntLocation, LoadShapeStateCollection objResult);
 
@@ -168,14 +167,19 @@ namespace Privivan.Diagram.Shapes.Tools
 
                         objSelectionTool.SetMouseDownInternal(objCanvasControl, true);
 
-                        // objResult[0] is used even if the drop target refused that shape.
-                        IShape objNewShape = objResult[0].Shape;
+                        // The first shape placed is the first selected; a shape the drop target
+                        // refused was never placed. With none placed no resize begins, and
+                        // mouse-up rolls the transaction back.
+                        IShape objNewShape = objPageView.SelectedShapes.GetFirst();
 
-                        IShapeDesigner objDesigner = objNewShape.Designer;
+                        if (objNewShape != null)
+                        {
+                            IShapeDesigner objDesigner = objNewShape.Designer;
 
-                        object objDragHandle = objDesigner.GetDefaultResizeHandle();
+                            object objDragHandle = objDesigner.GetDefaultResizeHandle();
 
-                        objSelectionTool.BeginResizeInternal(objGraphics, objPageView, new ShapeDragHandleDescriptor(objNewShape, objDragHandle, EShapeMoveHandleToOptions.New));
+                            objSelectionTool.BeginResizeInternal(objGraphics, objPageView, new ShapeDragHandleDescriptor(objNewShape, objDragHandle, EShapeMoveHandleToOptions.New));
+                        }
                     }
                 }
             }
