@@ -35,6 +35,21 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void WizardProgressHeightFitsACaptionInTheSelectedFont()
+        {
+            using (var objSelectedBig = new WizardProgressControl { Width = 400 })
+            using (var objAllBig = new WizardProgressControl { Width = 400, Font = new Font(FontFamily.GenericSansSerif, 30f) })
+            {
+                objSelectedBig.Items.Add(new WizardProgressItem { Text = "One" });
+                objAllBig.Items.Add(new WizardProgressItem { Text = "One" });
+                objSelectedBig.SelectedFont = new Font(FontFamily.GenericSansSerif, 30f);
+
+                // The selected caption is drawn in SelectedFont, so it gets the room of that font.
+                Assert.Equal(objAllBig.Height, objSelectedBig.Height);
+            }
+        }
+
+        [Fact]
         public void CaptionLineRunsFromAfterTheTextToTheWidth()
         {
             using (var objBitmap = new Bitmap(100, 20))

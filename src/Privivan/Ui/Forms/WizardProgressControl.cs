@@ -339,10 +339,10 @@ namespace Privivan.Ui.Forms
             return outSize;
         }
         /// <summary>
-        /// Height is the outer diameter plus the tallest wrapped caption plus a 10-pixel gap when
-        /// any caption exists. Each caption wraps in one unit width, the canvas width divided by
-        /// count + 1. With the default diameter 44 and a 15.3 caption, that gives 44 + 16 + 10 =
-        /// 70.
+        /// Height is the outer diameter plus the tallest wrapped caption, in the control's font or
+        /// in SelectedFont, plus a 10-pixel gap when any caption exists. Each caption wraps in one
+        /// unit width, the canvas width divided by count + 1. With the default diameter 44 and a
+        /// 15.3 caption, that gives 44 + 16 + 10 = 70.
         /// </summary>
         public static Size MeasureContent<TWizardControl>(
             TWizardControl objControl,
@@ -380,6 +380,18 @@ namespace Privivan.Ui.Forms
                                 if (sizeTextBounds.Height > fltMaxHeight)
                                 {
                                     fltMaxHeight = sizeTextBounds.Height;
+                                }
+                                // The selected item's caption is painted in SelectedFont, so
+                                // each caption must fit in that font as well.
+                                SizeF sizeSelectedTextBounds = objGraphics.MeasureString(
+                                    strText,
+                                    objControl.SelectedFont,
+                                    (int)fltUnitWidth,
+                                    objFormat
+                                );
+                                if (sizeSelectedTextBounds.Height > fltMaxHeight)
+                                {
+                                    fltMaxHeight = sizeSelectedTextBounds.Height;
                                 }
                             }
                         }
