@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
@@ -62,6 +63,35 @@ namespace ImagePrint.Tests
                 Assert.True(bRendered);
                 Assert.IsType<Bitmap>(Assert.Single(objController.Pages).Image);
             }
+        }
+
+        // An export's third page starts while the value is still 1 (the end of page two): its
+        // description, not a multiple of five, reaches the shown dialog all the same.
+        [Fact]
+        public void APageDescriptionIsShownWhateverTheValue()
+        {
+            string strShown = null;
+
+            using (var objOwner = new Form())
+            {
+                objOwner.Show();
+
+                ProgressDialog.Execute(objOwner, (objProgress, objCancellation) =>
+                {
+                    var objDialog = (ProgressDialog)((ProgressState)objProgress).Owner;
+                    SpinWait.SpinUntil(() => objDialog.Visible, 5000);
+
+                    objProgress.Maximum = 3;
+                    objProgress.Value = 1;
+                    objProgress.Update();
+                    objProgress.Description = "Exporting page 3 / 3";
+                    objProgress.Update();
+
+                    SpinWait.SpinUntil(() => (strShown = (string)objDialog.Invoke(new System.Func<string>(() => objDialog.Controls.OfType<Label>().Single().Text))) == objProgress.Description, 2000);
+                }, EProgressDialogOptions.ForceShowProgressDialog);
+            }
+
+            Assert.Equal("Exporting page 3 / 3", strShown);
         }
     }
 }

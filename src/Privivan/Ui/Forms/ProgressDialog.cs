@@ -101,10 +101,11 @@ namespace Privivan.Ui.Forms
 		{
 			if (this.Visible && this.IsCancelledInternal == false)
 			{
-				// Throttles UI work to every fifth value. A change that reaches Maximum is always
-				// let through, so the bar still ends full; with Maximum 103, value 103 is shown
-				// even though it is not a multiple of 5.
-				if ((objProgressState.Value % ProgressDialog.ProgressUpdateFrequency) == 0 || ((e.Changed & EProgressStateChangedOptions.Value) == EProgressStateChangedOptions.Value && objProgressState.Value == objProgressState.Maximum))
+				// Throttles value-only changes to every fifth value. A change of the description,
+				// range or style is always let through, as is a change that reaches Maximum, so the
+				// bar still ends full; with Maximum 103, value 103 is shown even though it is not a
+				// multiple of 5.
+				if ((e.Changed & ~EProgressStateChangedOptions.Value) != EProgressStateChangedOptions.None || (objProgressState.Value % ProgressDialog.ProgressUpdateFrequency) == 0 || ((e.Changed & EProgressStateChangedOptions.Value) == EProgressStateChangedOptions.Value && objProgressState.Value == objProgressState.Maximum))
 				{
 					int intProgressValue;
 					int intProgressMinimum;
