@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
@@ -64,5 +66,36 @@ namespace ImagePrint.Tests
 
 		#endregion
 
+		#region Message box
+
+		// A yes/no/cancel question offers its three buttons, and the one clicked is the answer.
+		[Fact]
+		public void MessageBoxAnswersWithTheButtonClicked()
+		{
+			var lstResults = new List<DialogResult>();
+			using (var objService = new UiService())
+			using (var objForm = new Form { Width = 600, Height = 400 })
+			using (var objLightBox = new LightBoxControl { Dock = DockStyle.Fill, UseEffect = false })
+			using (var objClicker = new System.Windows.Forms.Timer { Interval = 50 })
+			{
+				objForm.Controls.Add(objLightBox);
+				objForm.Show();
+				objClicker.Tick += (s, e) =>
+				{
+					objClicker.Stop();
+					List<Button> lstButtons = objLightBox.Controls[0].Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).ToList();
+					lstResults.AddRange(lstButtons.Select(b => b.DialogResult));
+					(lstButtons.FirstOrDefault(b => b.DialogResult == DialogResult.No) ?? lstButtons[0]).PerformClick();
+				};
+				objClicker.Start();
+
+				DialogResult intAnswer = RendazoMessageBoxDisplayControl.Show(objService, objLightBox, "Save the changes?", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+
+				Assert.Equal(new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }, lstResults.ToArray());
+				Assert.Equal(DialogResult.No, intAnswer);
+			}
+		}
+
+		#endregion
 	}
 }

@@ -12,6 +12,7 @@ namespace Privivan.Ui.EntityModel.Forms
 {
 	public partial class RendazoMessageBoxDisplayControl : RendazoLightBoxDisplayControl
 	{
+		private const int ButtonSpacing = 6;
 
         #region Constructor
         public RendazoMessageBoxDisplayControl()
@@ -22,7 +23,7 @@ namespace Privivan.Ui.EntityModel.Forms
         #endregion
 
 		/// <summary>
-		/// Resize the buttons panel according to the size of the only button
+		/// Resize the buttons panel according to the size of the buttons
 		/// </summary>
 		protected override void OnLoad(EventArgs e)
 		{
@@ -103,6 +104,27 @@ namespace Privivan.Ui.EntityModel.Forms
 				bool blnVisible = picIcon.IconType != ESystemIconType.None;
 				picIcon.Visible = blnVisible;
 				pnlSeparator.Visible = blnVisible;
+
+				// buttons: the designer's button is the first of the choice and the others follow
+				// it in the row, each as wide; the Cancel button, where there is one, takes Escape.
+				DialogResult[] arrResults = DialogResultsFromMessageButtons(intButtons);
+				cmdOK.DialogResult = arrResults[0];
+				cmdOK.Text = "&" + arrResults[0];
+				for (int intIndex = 1; intIndex < arrResults.Length; intIndex++)
+				{
+					Button cmdButton = new Button { DialogResult = arrResults[intIndex], Text = "&" + arrResults[intIndex], Size = cmdOK.Size, TabIndex = cmdOK.TabIndex + intIndex, UseVisualStyleBackColor = true };
+					if (arrResults[intIndex] == DialogResult.Cancel)
+					{
+						CancelButton = cmdButton;
+					}
+					else
+					{
+						cmdButton.Click += cmdButton_Click;
+					}
+					pnlButtons.Controls.Add(cmdButton);
+				}
+				// The box grows to hold a row wider than its text, e.g. three buttons need 391.
+				MinimumSize = new Size(arrResults.Length * (cmdOK.Width + ButtonSpacing) - ButtonSpacing + Padding.Horizontal, 0);
 			}
 			finally
 			{
@@ -112,6 +134,29 @@ namespace Privivan.Ui.EntityModel.Forms
 		#endregion
 
 		#region Private Methods
+		/// <summary>
+		/// Translate a MessageBoxButtons value into the results of its buttons, in their order
+		/// </summary>
+		/// <param name="intButtons">The MessageBoxButtons value to translate</param>
+		private static DialogResult[] DialogResultsFromMessageButtons(MessageBoxButtons intButtons)
+		{
+			switch (intButtons)
+			{
+				case MessageBoxButtons.OKCancel:
+					return new DialogResult[] { DialogResult.OK, DialogResult.Cancel };
+				case MessageBoxButtons.AbortRetryIgnore:
+					return new DialogResult[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore };
+				case MessageBoxButtons.YesNoCancel:
+					return new DialogResult[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel };
+				case MessageBoxButtons.YesNo:
+					return new DialogResult[] { DialogResult.Yes, DialogResult.No };
+				case MessageBoxButtons.RetryCancel:
+					return new DialogResult[] { DialogResult.Retry, DialogResult.Cancel };
+				default:
+					return new DialogResult[] { DialogResult.OK };
+			}
+		}
+
 		/// <summary>
 		/// Translate a MessageBoxIcon value into a SystemIconType value
 		/// </summary>
@@ -140,9 +185,23 @@ namespace Privivan.Ui.EntityModel.Forms
 		private void pnlButtons_Layout(object sender, LayoutEventArgs e)
 		{
 			Rectangle objRect = pnlButtons.ClientRectangle;
-			// Centres the button horizontally on every layout pass, overriding its Top|Right
-			// anchor. For example, a panel 248 wide and a button 113 wide give x = 67.
-			cmdOK.Location = new Point((objRect.Width - cmdOK.Width)/2, 1);
+			// Centres the row of buttons horizontally on every layout pass, overriding their
+			// Top|Right anchor. For example, a panel 248 wide and a button 113 wide give x = 67.
+			int intX = (objRect.Width - (pnlButtons.Controls.Count * (cmdOK.Width + ButtonSpacing) - ButtonSpacing))/2;
+			foreach (Control objButton in pnlButtons.Controls)
+			{
+				objButton.Location = new Point(intX, 1);
+				intX += objButton.Width + ButtonSpacing;
+			}
+		}
+
+		/// <summary>
+		/// A button other than the accept and cancel ones, which the light box answers, ends the
+		/// dialog with its own result
+		/// </summary>
+		private void cmdButton_Click(object sender, EventArgs e)
+		{
+			DialogResult = ((Button)sender).DialogResult;
 		}
 
 	}
