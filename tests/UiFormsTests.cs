@@ -213,6 +213,30 @@ namespace ImagePrint.Tests
 
         #endregion
 
+        #region Element tree view
+
+        [Fact]
+        public void NodesDroppedByAReloadNoLongerFollowTheirElements()
+        {
+            var objChild = new UIObjectRoundTripTests.Shape();
+            var objRoot = new UIObjectRoundTripTests.Shape();
+            objRoot.Children.Add(objChild);
+            using (var objView = new UIElementTreeView { DataSource = objRoot })
+            {
+                TreeView objTree = (TreeView)objView.Controls[0];
+                TreeNode objOldNode = objTree.Nodes[0];
+
+                objView.DisplayMember = "Caption";
+                objChild.Children.Add(new UIObjectRoundTripTests.Shape());
+
+                // The new node shows the expand placeholder; the dropped one is left as it was.
+                Assert.Single(objTree.Nodes[0].Nodes);
+                Assert.Empty(objOldNode.Nodes);
+            }
+        }
+
+        #endregion
+
         #region Data object scopes
 
         [Fact]

@@ -256,7 +256,12 @@ namespace Privivan.Ui.Forms
         {
             if (m_objUIElement != null)
             {
-                // Clearing the child nodes does not dispose them, so their handlers stay attached.
+                // The loaded child nodes are disposed first (the placeholder is a plain TreeNode),
+                // so their handlers do not stay attached.
+                foreach (TreeNode objChildNode in Nodes)
+                {
+                    (objChildNode as UIElementTreeNode)?.Dispose();
+                }
                 Nodes.Clear();
                 m_objUIElement.Children.ListChanged -= Children_ListChanged;
                 m_objUIElement.ChildIndexChanged -= UIElement_ChildIndexChanged;

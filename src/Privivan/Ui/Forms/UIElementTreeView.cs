@@ -109,6 +109,11 @@ namespace Privivan.Ui.Forms
 		{
 			SuspendLayout();
 			try {
+				// The old nodes are disposed before they are dropped, which unhooks them from
+				// their elements.
+				foreach (UIElementTreeNode objOldNode in tvElements.Nodes) {
+					objOldNode.Dispose();
+				}
 				tvElements.Nodes.Clear();
 				if (m_objRootElement != null) {
 					foreach (UIElement objChildElement in (ListBase<IUIElement>) m_objRootElement.Children) {
@@ -180,9 +185,11 @@ namespace Privivan.Ui.Forms
 						components.Dispose();
 						components = null;
 					}
-					// The root's list handlers are detached before it is dropped.
+					// The root's list handlers are detached before it is dropped, and the nodes are
+					// disposed with it.
 					RemoveRootListeners();
 					m_objRootElement = null;
+					ReloadView();
 					m_strDisplayMember = null;
 				}
 			}
