@@ -213,6 +213,21 @@ namespace ImagePrint.Tests
 
         #endregion
 
+        #region OLE object formats
+
+        [Fact]
+        public void OleObjectsAreRecognizedUnderTheNamesWindowsGivesTheirFormats()
+        {
+            foreach (string strFormat in new[] { "Embedded Object", "Embed Source", "Link Source" })
+            {
+                Assert.True(DataObjectFormat.Contains(DataObjectFormat.OleObjectFormats, strFormat), strFormat);
+                Assert.True(OleObjectDataObjectFormatSerializer.Default.GetSupportedMediumTypes(null, strFormat, 0, EDataObjectFormatSerializerMode.ReadComData)
+                    .HasFlag(System.Runtime.InteropServices.ComTypes.TYMED.TYMED_ISTORAGE), strFormat);
+            }
+        }
+
+        #endregion
+
         #region Element tree view
 
         [Fact]

@@ -82,11 +82,11 @@ namespace Privivan.Ui.Forms
 
         public static readonly DataObjectFormat EmbeddedObject = new DataObjectFormat("Embedded Object", OleObjectDataObjectFormatSerializer.Default);
 
-        public static readonly DataObjectFormat EmbeddedSource = new DataObjectFormat("Embedded Source", OleObjectDataObjectFormatSerializer.Default);
+        public static readonly DataObjectFormat EmbeddedSource = new DataObjectFormat("Embed Source", OleObjectDataObjectFormatSerializer.Default);
 
-        public static readonly DataObjectFormat LinkedObject = new DataObjectFormat("LinkedSource", OleObjectDataObjectFormatSerializer.Default);
+        public static readonly DataObjectFormat LinkedObject = new DataObjectFormat("Link Source", OleObjectDataObjectFormatSerializer.Default);
 
-        public static readonly DataObjectFormat LinkedSource = new DataObjectFormat("LinkedSource", OleObjectDataObjectFormatSerializer.Default);
+        public static readonly DataObjectFormat LinkedSource = new DataObjectFormat("Link Source", OleObjectDataObjectFormatSerializer.Default);
 
         public static readonly DataObjectFormat[] OleObjectFormats = new DataObjectFormat[] { EmbeddedObject, EmbeddedSource, LinkedObject, LinkedSource };
 

@@ -23,14 +23,17 @@ namespace Privivan.Ui.Forms
 
 		#region Objects
 
+		// The names Windows registers for the OLE formats (CF_EMBEDDEDOBJECT, CF_EMBEDSOURCE and
+		// CF_LINKSOURCE). Windows has no format of its own for a linked object: a linked object is
+		// offered as its link source.
 		public const string EmbeddedObject = "Embedded Object";
-		public const string EmbeddedSource = "Embedded Source";
-		public const string LinkedObject = "LinkedSource";
-		public const string LinkedSource = "LinkedSource";
+		public const string EmbeddedSource = "Embed Source";
+		public const string LinkedObject = "Link Source";
+		public const string LinkedSource = "Link Source";
 
 		/// <summary>
 		/// The order of this array is the order reported by SupportedFormats. LinkedObject and
-		/// LinkedSource hold the same string, so that name appears twice.
+		/// LinkedSource are the one Link Source format, so that name appears twice.
 		/// </summary>
 		public static readonly string[] OleObjectDropFormats =
 		{
