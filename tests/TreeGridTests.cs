@@ -66,5 +66,19 @@ namespace ImagePrint.Tests
                 Assert.Equal(new[] { "A", "B" }, Names(objSource));
             }
         }
+
+        [Fact]
+        public void ANodeAddedToAPlainBindingListShowsInTheRows()
+        {
+            var objRoot = new Node("root", new Node("A"));
+            using (var objTree = new NodeTreeView(objRoot))
+            using (var objSource = new TreeGridViewDataSource(objTree))
+            {
+                // A BindingList raises plain ListChangedEventArgs, which carry no undo state.
+                var objChildren = (BindingList<Node>)objRoot.GetChildren();
+                objChildren.Add(new Node("B"));
+                Assert.Equal(new[] { "A", "B" }, Names(objSource));
+            }
+        }
     }
 }

@@ -231,15 +231,15 @@ namespace Privivan.Collections
 		}
 
 		/// <summary>
-		/// Relays list changes as TreeChanging and TreeChanged pairs. The UIListChangedEventArgs
-		/// cast is dereferenced for UndoState, so a plain ListChangedEventArgs would throw a
-		/// NullReferenceException here.
+		/// Relays list changes as TreeChanging and TreeChanged pairs. The undo state comes from
+		/// UIListChangedEventArgs; a plain ListChangedEventArgs carries none.
 		/// </summary>
 		private void Children_ListChanged(object sender, ListChangedEventArgs e)
 		{
 			IBindingList objList = (IBindingList)sender;
 
 			UIListChangedEventArgs objUIEventArgs = e as UIListChangedEventArgs;
+			EUndoRedoMode intUndoState = (objUIEventArgs != null) ? objUIEventArgs.UndoState : EUndoRedoMode.None;
 			switch (e.ListChangedType)
 			{
 				case ListChangedType.ItemAdded:
@@ -249,7 +249,7 @@ namespace Privivan.Collections
 
 					OnTreeChanging(new BindingTreeViewChangingEventArgs(
 						EBindingTreeViewChangeType.ItemAdd, objList, e.NewIndex, objNode,
-							objUIEventArgs.UndoState));
+							intUndoState));
 
 					// obtain the children list
 					object objOwner = GetListOwner(objList);
@@ -262,7 +262,7 @@ namespace Privivan.Collections
 
 					OnTreeChanged(new BindingTreeViewChangedEventArgs(
 						EBindingTreeViewChangeType.ItemAdd, objList, e.NewIndex, objNode,
-						objUIEventArgs.UndoState));
+						intUndoState));
 					break;
 				}
 				case ListChangedType.ItemDeleted:
@@ -273,10 +273,10 @@ namespace Privivan.Collections
 
 					OnTreeChanging(new BindingTreeViewChangingEventArgs(
 						EBindingTreeViewChangeType.ItemDelete, objList, e.NewIndex, objNode,
-						objUIEventArgs.UndoState));
+						intUndoState));
 					OnTreeChanged(new BindingTreeViewChangedEventArgs(
 						EBindingTreeViewChangeType.ItemDelete, objList, e.NewIndex, objNode,
-						objUIEventArgs.UndoState));
+						intUndoState));
 
 					// The state is destroyed only after TreeChanged, so handlers can still query
 					// the node's parent and level while the event runs.
@@ -300,10 +300,10 @@ namespace Privivan.Collections
 						{
 							OnTreeChanging(new BindingTreeViewChangingEventArgs(
 								EBindingTreeViewChangeType.ItemChange, objList,
-								e.NewIndex, objItemProperty, objNode, objUIEventArgs.UndoState));
+								e.NewIndex, objItemProperty, objNode, intUndoState));
 							OnTreeChanged(new BindingTreeViewChangedEventArgs(
 								EBindingTreeViewChangeType.ItemChange, objList,
-								e.NewIndex, objItemProperty, objNode, objUIEventArgs.UndoState));
+								e.NewIndex, objItemProperty, objNode, intUndoState));
 						}
 					}
 					break;
