@@ -18,6 +18,11 @@ namespace ImagePrint.Tests
             public int Level { get; set; }
         }
 
+        public class Bag : List<string>
+        {
+            [UISerializableProperty(EUISerializationVisibility.Content)] public List<string> Extra { get; } = new List<string>();
+        }
+
         public class Node
         {
             public string Name { get; set; }
@@ -28,6 +33,7 @@ namespace ImagePrint.Tests
             [UISerializableProperty(EUISerializationVisibility.Content)] public List<Node> Children { get; } = new List<Node>();
             [UISerializableProperty(EUISerializationVisibility.Content)] public Settings Settings { get; } = new Settings();
             [UISerializableProperty(EUISerializationVisibility.Hidden)] public string Secret { get; set; }
+            public Bag Bag { get; set; }
         }
 
         private class Context : IUISerializationContext
@@ -85,6 +91,18 @@ namespace ImagePrint.Tests
             Assert.Null(objCopy.Secret);
             Assert.DoesNotContain("Secret", strXml);
             Assert.DoesNotContain("\"Seven\"", strXml);
+        }
+
+        [Fact]
+        public void ListWrittenByValueGetsItsItemsAndPropertiesOnce()
+        {
+            var objNode = new Node { Bag = new Bag { "x" } };
+            objNode.Bag.Extra.Add("y");
+
+            var objCopy = RoundTrip(objNode, out _);
+
+            Assert.Equal(new[] { "x" }, objCopy.Bag);
+            Assert.Equal(new[] { "y" }, objCopy.Bag.Extra);
         }
 
         [Fact]

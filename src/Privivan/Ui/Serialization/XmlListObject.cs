@@ -83,9 +83,9 @@ namespace Privivan.Ui.Serialization
 			IUISerializationContext objContext,
 			EUISerializationAssignment intMode)
 		{
+			// The base has already applied the properties; only the items are left to add.
 			object objItem = base.Deserialize (objDocument, objContext, intMode);
 			SourceObject = objItem;
-			DeserializeProperties (objDocument, objContext, objItem);
 			DeserializeListItems (objDocument, objContext, objItem);
 			return objItem;
 		}
