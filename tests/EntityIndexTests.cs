@@ -48,6 +48,27 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void AKeyAnotherRowHoldsIsRefusedAndTheRowKeepsItsOwn()
+        {
+            var objKey = new EntityPrimaryKeyProperty();
+            using (var objTable = new EntityTable("Row", null, null, null, EEntityTableProxyMode.None, new[] { objKey }, EEntityPermission.None, null))
+            {
+                var objFirst = NewEntity(objKey, 1);
+                var objSecond = NewEntity(objKey, 2);
+                objTable.Items.Add(objFirst);
+                objTable.Items.Add(objSecond);
+
+                Assert.Throws<ApplicationException>(() => objKey.SetValue(objSecond, 1));
+
+                Assert.Equal(2, objKey.GetValue(objSecond));
+                Assert.True(objTable.PrimKeyIndex.TryGetUnique(2, out Entity objFound));
+                Assert.Same(objSecond, objFound);
+                Assert.True(objTable.PrimKeyIndex.TryGetUnique(1, out objFound));
+                Assert.Same(objFirst, objFound);
+            }
+        }
+
+        [Fact]
         public void ValuesBelongToThePropertiesTheEntityHolds()
         {
             var objKey = new KeyProperty();

@@ -79,16 +79,31 @@ namespace Privivan.Ui.EntityModel
                                 }
                             
                             // Change the value to be set
+                            object objOldValue = GetValue(objEntity);
                             base.SetValue(objComponent, objValue);
 
                             // Fire the indices again
                             nCount = lstModified.Count;
-                            for (int i = 0; i < nCount; i++)
+                            try
                                 {
-                                EntityPropertyIndex objIndex = lstModified[i];
-                                // A new key already held by another entity makes the unique index
-                                // throw here, after the value was already changed.
-                                objIndex.FirePropertyChanged(objEntity);
+                                for (int i = 0; i < nCount; i++)
+                                    {
+                                    EntityPropertyIndex objIndex = lstModified[i];
+                                    // A new key already held by another entity makes the unique index
+                                    // throw here, after the value was already changed.
+                                    objIndex.FirePropertyChanged(objEntity);
+                                    }
+                                }
+                            catch (System.ApplicationException)
+                                {
+                                // The old key is put back and registered again, so the entity keeps
+                                // its key and its place in the indexes.
+                                for (int i = 0; i < nCount; i++)
+                                    lstModified[i].FirePropertyChanging(objEntity);
+                                base.SetValue(objComponent, objOldValue);
+                                for (int i = 0; i < nCount; i++)
+                                    lstModified[i].FirePropertyChanged(objEntity);
+                                throw;
                                 }
                             }
                         else
