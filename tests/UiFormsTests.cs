@@ -228,6 +228,21 @@ namespace ImagePrint.Tests
 
         #endregion
 
+        #region Excel XML spreadsheet cells
+
+        [Fact]
+        public void BooleanCellsReadAsBooleans()
+        {
+            var objTrue = new Privivan.Ui.Forms.Excel.XssExcelData { RawValueType = Privivan.Ui.Forms.Excel.EXssExcelValueType.Boolean, RawValue = "1" };
+            var objFalse = new Privivan.Ui.Forms.Excel.XssExcelData { RawValueType = Privivan.Ui.Forms.Excel.EXssExcelValueType.Boolean, RawValue = "0" };
+
+            Assert.Equal(typeof(bool), objTrue.ValueType);
+            Assert.Equal(true, objTrue.Value);
+            Assert.Equal(false, objFalse.Value);
+        }
+
+        #endregion
+
         #region Element tree view
 
         [Fact]

@@ -93,16 +93,16 @@ namespace Privivan.Ui.Forms.Excel
         [XmlIgnore]
         public object Value
         {
-            // Reading this property can throw: Number and DateTime text that does not parse, every
-            // Error cell, and any RawValueType outside the four handled ones all raise exceptions
-            // rather than returning a value.
+            // Reading this property can throw: Number, DateTime and Boolean text that does not
+            // parse, every Error cell, and any RawValueType outside the five handled ones all raise
+            // exceptions rather than returning a value.
             get
             {
                 string strValue = RawValue;
 
                 // The result's runtime type follows RawValueType: Double for Number, DateTime or
-                // null for DateTime, String (possibly null) for String; ValueType reports the same
-                // mapping.
+                // null for DateTime, Boolean for Boolean, String (possibly null) for String;
+                // ValueType reports the same mapping.
                 switch (RawValueType)
                 {
                     case EXssExcelValueType.Number:
@@ -164,6 +164,33 @@ namespace Privivan.Ui.Forms.Excel
                             }
                         }
 
+                    case EXssExcelValueType.Boolean:
+                        {
+                            // The format writes a Boolean as 1 or 0; like Number, a blank cell
+                            // reads as false.
+                            if (!string.IsNullOrWhiteSpace(strValue))
+                            {
+                                strValue = StringUtility.Trim(strValue);
+
+                                if (strValue == "1")
+                                {
+                                    return true;
+                                }
+                                else if (strValue == "0")
+                                {
+                                    return false;
+                                }
+                                else
+                                {
+                                    throw new ApplicationException(string.Format("Unable to parse the string '{0}' to a Boolean!", strValue));
+                                }
+                            }
+                            else
+                            {
+                                return false;
+                            }
+                        }
+
                     case EXssExcelValueType.String:
                         {
                             // Returned as stored, without trimming; may be null when the element
@@ -207,6 +234,11 @@ namespace Privivan.Ui.Forms.Excel
                     case EXssExcelValueType.DateTime:
                         {
                             return typeof(DateTime);
+                        }
+
+                    case EXssExcelValueType.Boolean:
+                        {
+                            return typeof(Boolean);
                         }
 
                     case EXssExcelValueType.String:
