@@ -213,6 +213,60 @@ namespace ImagePrint.Tests
 
         #endregion
 
+        #region OLE object formats
+
+        [Fact]
+        public void OleObjectsAreRecognizedUnderTheNamesWindowsGivesTheirFormats()
+        {
+            foreach (string strFormat in new[] { "Embedded Object", "Embed Source", "Link Source" })
+            {
+                Assert.True(DataObjectFormat.Contains(DataObjectFormat.OleObjectFormats, strFormat), strFormat);
+                Assert.True(OleObjectDataObjectFormatSerializer.Default.GetSupportedMediumTypes(null, strFormat, 0, EDataObjectFormatSerializerMode.ReadComData)
+                    .HasFlag(System.Runtime.InteropServices.ComTypes.TYMED.TYMED_ISTORAGE), strFormat);
+            }
+        }
+
+        #endregion
+
+        #region Excel XML spreadsheet cells
+
+        [Fact]
+        public void BooleanCellsReadAsBooleans()
+        {
+            var objTrue = new Privivan.Ui.Forms.Excel.XssExcelData { RawValueType = Privivan.Ui.Forms.Excel.EXssExcelValueType.Boolean, RawValue = "1" };
+            var objFalse = new Privivan.Ui.Forms.Excel.XssExcelData { RawValueType = Privivan.Ui.Forms.Excel.EXssExcelValueType.Boolean, RawValue = "0" };
+
+            Assert.Equal(typeof(bool), objTrue.ValueType);
+            Assert.Equal(true, objTrue.Value);
+            Assert.Equal(false, objFalse.Value);
+        }
+
+        #endregion
+
+        #region Element tree view
+
+        [Fact]
+        public void NodesDroppedByAReloadNoLongerFollowTheirElements()
+        {
+            var objChild = new UIObjectRoundTripTests.Shape();
+            var objRoot = new UIObjectRoundTripTests.Shape();
+            objRoot.Children.Add(objChild);
+            using (var objView = new UIElementTreeView { DataSource = objRoot })
+            {
+                TreeView objTree = (TreeView)objView.Controls[0];
+                TreeNode objOldNode = objTree.Nodes[0];
+
+                objView.DisplayMember = "Caption";
+                objChild.Children.Add(new UIObjectRoundTripTests.Shape());
+
+                // The new node shows the expand placeholder; the dropped one is left as it was.
+                Assert.Single(objTree.Nodes[0].Nodes);
+                Assert.Empty(objOldNode.Nodes);
+            }
+        }
+
+        #endregion
+
         #region Data object scopes
 
         [Fact]
