@@ -45,6 +45,18 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void LandscapeOfAPaperTurnsItAndKeepsItsRawKind()
+        {
+            PaperSizeF objLandscape = PaperSizeF.A4.Landscape;
+
+            Assert.Equal(297f, objLandscape.Width, 3);
+            Assert.Equal(210f, objLandscape.Height, 3);
+            Assert.Equal((PaperKind)256, new PaperSizeF(100f, 200f, EScaleUnit.Millimeter, (PaperKind)256).Landscape.RawKind);
+            Assert.Equal((PaperKind)256, new PrinterPaperSizeF("Roll", 100f, 200f, EScaleUnit.Millimeter, (PaperKind)256).Landscape.RawKind);
+            Assert.Equal((PaperKind)256, new StandardPaperSizeF("Roll", 100f, 200f, EScaleUnit.Millimeter, (PaperKind)256).Landscape.RawKind);
+        }
+
+        [Fact]
         public void NamedPapersMatchByKindCustomOnesBySize()
         {
             Assert.Equal(PaperSizeF.A4, new PaperSizeF(8.27f, 11.69f, EScaleUnit.Inch, PaperKind.A4));

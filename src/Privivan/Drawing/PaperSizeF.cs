@@ -413,7 +413,7 @@ namespace Privivan.Drawing
         }
 
         [Browsable(false)]
-        public virtual PaperSizeF Landscape => new PaperSizeF(this.Size, this.Unit, this.Kind);
+        public virtual PaperSizeF Landscape => new PaperSizeF(this.Height, this.Width, this.Unit, this.RawKind);
 
         public override int GetHashCode()
         {

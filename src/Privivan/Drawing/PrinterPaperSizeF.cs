@@ -57,7 +57,7 @@ namespace Privivan.Drawing
 
         public override PaperSizeF Landscape
         {
-            get { return new PrinterPaperSizeF(Name, Size.Height, Size.Width, Unit, Kind); }
+            get { return new PrinterPaperSizeF(Name, Size.Height, Size.Width, Unit, RawKind); }
         }
 
         #endregion

@@ -191,7 +191,7 @@ namespace Privivan.Drawing
 				// yields 297 × 210 mm, still named "A4". A new object is built on every read and
 				// this instance is left unaltered, so reading Landscape twice gives two distinct
 				// objects.
-				return new StandardPaperSizeF(Name, Size.Height, Size.Width, Unit, Kind);
+				return new StandardPaperSizeF(Name, Size.Height, Size.Width, Unit, RawKind);
 			}
 		}
 
