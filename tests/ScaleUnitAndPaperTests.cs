@@ -57,6 +57,14 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void EqualPapersInOtherUnitsHashAlike()
+        {
+            var hsPapers = new System.Collections.Generic.HashSet<PaperSizeF> { PaperSizeF.Letter };
+
+            Assert.Contains(PaperSizeF.Letter.ChangeUnit(EScaleUnit.Millimeter), hsPapers);
+        }
+
+        [Fact]
         public void NamedPapersMatchByKindCustomOnesBySize()
         {
             Assert.Equal(PaperSizeF.A4, new PaperSizeF(8.27f, 11.69f, EScaleUnit.Inch, PaperKind.A4));

@@ -417,8 +417,9 @@ namespace Privivan.Drawing
 
         public override int GetHashCode()
         {
-            // The hash mixes size, unit and RawKind by XOR.
-            return this.Size.GetHashCode() ^ this.Unit.GetHashCode() ^ this.RawKind.GetHashCode();
+            // The hash mixes RawKind with the base size hash, the latter only for a Custom kind, as
+            // Equals compares sizes only then.
+            return this.RawKind.GetHashCode() ^ (this.Kind == PaperKind.Custom ? base.GetHashCode() : 0);
         }
 
         public sealed override bool Equals(ScaleUnitSizeF obj)
