@@ -63,6 +63,22 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void AnArcGoesThroughTheFiguresTransform()
+        {
+            var objFigure = new PathFigure2D(PointF.Empty, new PathSegment2D[] { new Privivan.Drawing.Geometry.ArcSegment2D(new PointF(10, 0), new SizeF(10, 5), 0f, false, ESweepDirection.Clockwise, true) }, false);
+
+            var objTurned = Assert.IsType<Privivan.Drawing.Geometry.ArcSegment2D>(Assert.Single(objFigure.GetTransformedCopy(new Matrix2D(0, 1, -1, 0, 0, 0)).Segments));
+            Assert.Equal(new PointF(0, 10), objTurned.EndPoint);
+            Assert.Equal(10f, objTurned.Size.Width, 3);
+            Assert.Equal(5f, objTurned.Size.Height, 3);
+            Assert.Equal(90f, objTurned.RotationAngle, 3);
+
+            var objMirrored = Assert.IsType<Privivan.Drawing.Geometry.ArcSegment2D>(Assert.Single(objFigure.GetTransformedCopy(new Matrix2D(2, 0, 0, -1, 0, 0)).Segments));
+            Assert.Equal(new SizeF(20, 5), objMirrored.Size);
+            Assert.Equal(ESweepDirection.Counterclockwise, objMirrored.SweepDirection);
+        }
+
+        [Fact]
         public void PointsWithEqualXAreOrderedByY()
         {
             Assert.True(PointFComparer.DefaultAscending.Compare(new PointF(1, 1), new PointF(1, 2)) < 0);
