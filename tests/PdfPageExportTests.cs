@@ -121,6 +121,24 @@ namespace ImagePrint.Tests
             Assert.Contains("/Width 8", System.Text.Encoding.ASCII.GetString(objPdf.ToArray()));
         }
 
+        // A union clip keeps both of its areas: one clip path holds the two rectangles, where
+        // intersecting them one after the other left nothing.
+        [Fact]
+        public void AUnionClipKeepsBothAreas()
+        {
+            var objDocument = new PdfDocument();
+            objDocument.Options.CompressContentStreams = false;
+            var objUnion = new EmfPlusCombineRegionNode(System.Drawing.Drawing2D.CombineMode.Union, new EmfPlusRectRegionNode(new RectangleF(0, 0, 10, 10)), new EmfPlusRectRegionNode(new RectangleF(20, 0, 10, 10)));
+
+            using (var objXGraphics = PdfSharp.Drawing.XGraphics.FromPdfPage(objDocument.AddPage()))
+                typeof(PdfMetafileWriter).GetMethod("ApplyClipInternal", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { objXGraphics, objUnion, System.Drawing.Drawing2D.CombineMode.Intersect });
+            var objPdf = new MemoryStream();
+            objDocument.Save(objPdf, false);
+
+            // The second rectangle (page y turned upwards) follows the first in the same clip path.
+            Assert.Contains("0 832 l\nh\n20 842 m", System.Text.Encoding.ASCII.GetString(objPdf.ToArray()));
+        }
+
         [Theory]
         [InlineData(EPaperOrientation.Portrait, 595, 842)]
         [InlineData(EPaperOrientation.Landscape, 842, 595)]

@@ -589,8 +589,9 @@ namespace Privivan.Drawing.Pdf
             EmfPlusRegionNode objRegionNode,
             CombineMode intCombineMode)
         {
-            // Every node, including the children of a combine node, is intersected whatever its
-            // combine mode. Union, exclude and xor regions are therefore not reproduced.
+            // Leaves and the children of an intersect node are intersected one by one. A union,
+            // exclude, xor or complement node is turned into its GDI+ region, whose scans make one
+            // clip path.
             if (objRegionNode is EmfPlusRectRegionNode objRectNode)
             {
                 objXGraphics.IntersectClip(PdfMetafileWriterUtility.ToXRect(objRectNode.Rectangle));
@@ -604,6 +605,21 @@ namespace Privivan.Drawing.Pdf
             }
             if (objRegionNode is EmfPlusCombineRegionNode objCombineNode)
             {
+                if (objCombineNode.CombineMode != CombineMode.Intersect)
+                {
+                    using (var objRegion = objCombineNode.CreateRegion())
+                    using (var mxIdentity = new Matrix())
+                    {
+                        var objPath = new XGraphicsPath();
+                        // A zero-sized rectangle adds no area but keeps the path from being
+                        // empty, which viewers would skip as no clip at all.
+                        objPath.AddRectangle(new XRect());
+                        foreach (var rcScan in objRegion.GetRegionScans(mxIdentity))
+                            objPath.AddRectangle(PdfMetafileWriterUtility.ToXRect(rcScan));
+                        objXGraphics.IntersectClip(objPath);
+                    }
+                    return;
+                }
                 ApplyClipInternal(objXGraphics, objCombineNode.LeftNode, objCombineNode.CombineMode);
                 ApplyClipInternal(objXGraphics, objCombineNode.RightNode, objCombineNode.CombineMode);
                 return;
