@@ -32,16 +32,16 @@ namespace Privivan.Ui.Forms
 				System.IntPtr hTextbox = objTextbox.GetSafeHandle();
 
 				Privivan.Drawing.IDpiProvider objDpi = new Privivan.Drawing.HdcDpiProvider(hDc);
-				// The bounds are converted using the DPI of the target device, not of the text
-				// box.
-				System.Drawing.RectangleF rcDestinationBoundsInPixels = rcDestinationBounds.ConvertTo(Privivan.Drawing.EScaleUnit.Pixel, objDpi);
+				// EM_FORMATRANGE takes its rectangles in twips. Bounds given in pixels are converted
+				// using the DPI of the target device, not of the text box.
+				System.Drawing.RectangleF rcDestinationBoundsInTwips = rcDestinationBounds.ConvertTo(Privivan.Drawing.EScaleUnit.Twip, objDpi);
 
 				Win32.NativeMethods.RECT objStandardRectangle = new Win32.NativeMethods.RECT()
 				{
-					Left = (int)System.Math.Floor(rcDestinationBoundsInPixels.Left),
-					Top = (int)System.Math.Floor(rcDestinationBoundsInPixels.Top),
-					Right = (int)System.Math.Ceiling(rcDestinationBoundsInPixels.Right),
-					Bottom = (int)System.Math.Ceiling(rcDestinationBoundsInPixels.Bottom),
+					Left = (int)System.Math.Floor(rcDestinationBoundsInTwips.Left),
+					Top = (int)System.Math.Floor(rcDestinationBoundsInTwips.Top),
+					Right = (int)System.Math.Ceiling(rcDestinationBoundsInTwips.Right),
+					Bottom = (int)System.Math.Ceiling(rcDestinationBoundsInTwips.Bottom),
 				};
 
 				Win32.NativeMethods.FORMATRANGE objFormatRange = new Win32.NativeMethods.FORMATRANGE()
