@@ -136,9 +136,12 @@ namespace Privivan.Drawing.RichText
 		}
 		private void OnMouseEventInternal(uint intMsg, MouseEventArgs e)
 		{
-			// The MouseButtons value is cast straight to MK flags. Modifier keys are read from the
-			// live keyboard state at this moment, not taken from the event.
-			Win32.MK intFlags=(Win32.MK)e.Button;
+			// The left, right and middle buttons of the event become their MK flags. Modifier keys
+			// are read from the live keyboard state at this moment, not taken from the event.
+			Win32.MK intFlags=0;
+			if((e.Button&MouseButtons.Left)==MouseButtons.Left) intFlags|=Win32.MK.LBUTTON;
+			if((e.Button&MouseButtons.Right)==MouseButtons.Right) intFlags|=Win32.MK.RBUTTON;
+			if((e.Button&MouseButtons.Middle)==MouseButtons.Middle) intFlags|=Win32.MK.MBUTTON;
 			if((Control.ModifierKeys&Keys.Shift)==Keys.Shift) intFlags|=Win32.MK.SHIFT;
 			if((Control.ModifierKeys&Keys.Control)==Keys.Control) intFlags|=Win32.MK.CONTROL;
 			// The engine expects client coordinates packed into the lParam. Any failure HRESULT is
