@@ -351,6 +351,28 @@ namespace ImagePrint.Tests
             public void Dispose() { }
         }
 
+        private sealed class FadeItem : Privivan.Drawing.Effects.IFadeEffectConsumer
+        {
+            public Privivan.Drawing.Effects.EffectCollection Effects { get; } = new Privivan.Drawing.Effects.EffectCollection();
+            public int Opacity { get; private set; }
+            public void SetOpacity(int intOpacity, bool bInvalidate) => Opacity = intOpacity;
+            public void Invalidate() { }
+        }
+
+        // The pulse of the selected item would fade the hovered item back down once the hover
+        // fade ends, so hovering it ends the pulse.
+        [Fact]
+        public void HoveringTheSelectedItemEndsItsPulse()
+        {
+            var objHover = new Privivan.Drawing.Effects.HoverManager(new Privivan.Drawing.Effects.EffectManager(), 50, 255, 20, 20, 20);
+            var objItem = new FadeItem();
+            objHover.SetSelectedItem(objItem);
+
+            objHover.OnMouseMove(objItem);
+
+            Assert.False(objItem.Effects.Contains(typeof(Privivan.Drawing.Effects.FadeInOutEffect)));
+        }
+
         [Fact]
         public void ProgressUpdateSetsAllValuesBeforeOneUpdate()
         {

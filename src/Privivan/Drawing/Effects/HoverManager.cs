@@ -103,10 +103,11 @@ namespace Privivan.Drawing.Effects
         {
             if (objItem == null) throw new ArgumentNullException("objItem");
 
-            // Hovering the selected item stops its pulse so the hover fade is not fighting it.
+            // Hovering the selected item removes its pulse so the hover fade is not fighting it; a
+            // stopped pulse would still run its fade-out step.
             if (objItem != null && m_objSelectedItem == objItem)
             {
-                this.StopFadeInOutEffect();
+                m_objEffectManager.RemoveEffect(objItem, typeof(FadeInOutEffect), false);
             }
 
             // check if the item already has a fade effect
