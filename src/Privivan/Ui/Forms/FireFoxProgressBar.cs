@@ -277,8 +277,8 @@ namespace Privivan.Ui.Forms
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            // While the animation runs, this paint pass skips the renderer entirely. The renderer
-            // draws only when idle.
+            // While the animation runs, the renderer draws through its hook on the Paint event,
+            // which base.OnPaint raises, so it is not called here as well.
             if (!Renderer.IsRunning)
             {
                 Renderer.OnPaint(e);
