@@ -90,7 +90,8 @@ namespace Privivan.Ui.EntityModel
                                     {
                                     EntityPropertyIndex objIndex = lstModified[i];
                                     // A new key already held by another entity makes the unique index
-                                    // throw here, after the value was already changed.
+                                    // throw here, after the value was already changed; the catch below puts
+                                    // the old key back.
                                     objIndex.FirePropertyChanged(objEntity);
                                     }
                                 }
