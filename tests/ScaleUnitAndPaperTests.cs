@@ -57,6 +57,35 @@ namespace ImagePrint.Tests
         }
 
         [Fact]
+        public void PortraitOfAPaperStoredLandscapeIsUpright()
+        {
+            PaperSizeF objPortrait = PaperSizeF.Ledger.Portrait;
+
+            Assert.Equal(11f, objPortrait.Width, 3);
+            Assert.Equal(17f, objPortrait.Height, 3);
+            Assert.Equal(PaperKind.Ledger, objPortrait.RawKind);
+            Assert.Same(PaperSizeF.A4, PaperSizeF.A4.Portrait);
+        }
+
+        [Fact]
+        public void MeasuredPaperItemHoldsBothStackedLines()
+        {
+            using (var objBitmap = new Bitmap(1, 1))
+            using (Graphics objGraphics = Graphics.FromImage(objBitmap))
+            using (var objFont = new Font(FontFamily.GenericSansSerif, 10f))
+            using (var objFormat = new StringFormat(StringFormatFlags.NoWrap))
+            {
+                var rcItem = new RectangleF(0f, 0f, 400f, 60f);
+                float fltLine = objGraphics.MeasureString("A4", objFont, new SizeF(340f, 60f), objFormat).Height;
+
+                RectangleF rcMeasured = PaperSizeF.A4.Measure(objGraphics, in rcItem, 0f, objFont, objFormat, EScaleUnit.Centimeter, CultureInfo.InvariantCulture);
+
+                // The two lines are centred in the item: they end one line below its middle.
+                Assert.Equal(30f + fltLine, rcMeasured.Height, 1);
+            }
+        }
+
+        [Fact]
         public void EqualPapersInOtherUnitsHashAlike()
         {
             var hsPapers = new System.Collections.Generic.HashSet<PaperSizeF> { PaperSizeF.Letter };

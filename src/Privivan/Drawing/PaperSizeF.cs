@@ -295,10 +295,10 @@ namespace Privivan.Drawing
                 objGraphics.SmoothingMode = previousSmoothingMode;
 
                 // The width is icon plus padding plus the wider line. The height is the centring
-                // offset plus the taller line only, not the sum of both lines.
+                // offset plus both lines, as they are stacked.
                 return new RectangleF(rcItemBounds.X, rcItemBounds.Y,
                                       fltImageSize + fltImagePadding + Math.Max(szNameMeasure.Width, szSizeStringMeasure.Width),
-                                      fltTextHorzCenterOffset + Math.Max(szNameMeasure.Height, szSizeStringMeasure.Height));
+                                      fltTextHorzCenterOffset + szNameMeasure.Height + szSizeStringMeasure.Height);
             }
             // Bounds with no positive width and height give an empty rectangle, and nothing is
             // drawn or measured.
@@ -407,9 +407,9 @@ namespace Privivan.Drawing
         [Browsable(false)]
         public virtual PaperSizeF Portrait
         {
-            // This returns the same instance, so changes seen through Portrait are changes to this
-            // object.
-            get => this;
+            // An upright paper returns the same instance, so changes seen through Portrait are
+            // changes to this object; a paper stored landscape (Ledger) returns its turned copy.
+            get => (this.Width > this.Height) ? this.Landscape : this;
         }
 
         [Browsable(false)]
