@@ -80,5 +80,24 @@ namespace ImagePrint.Tests
                 Assert.Equal(new[] { "A", "B" }, Names(objSource));
             }
         }
+
+        [Fact]
+        public void AResetItemOfAPlainBindingListReachesTheRowsAsAChange()
+        {
+            var objRoot = new Node("root", new Node("A"), new Node("B"));
+            using (var objTree = new NodeTreeView(objRoot))
+            using (var objSource = new TreeGridViewDataSource(objTree))
+            {
+                ListChangedEventArgs objChange = null;
+                ((IBindingList)objSource).ListChanged += (objSender, e) => objChange = e;
+
+                // BindingList.ResetItem names no property: the whole item changed.
+                ((BindingList<Node>)objRoot.GetChildren()).ResetItem(1);
+
+                Assert.Equal(ListChangedType.ItemChanged, objChange.ListChangedType);
+                Assert.Equal(1, objChange.NewIndex);
+                Assert.Null(objChange.PropertyDescriptor);
+            }
+        }
     }
 }

@@ -285,7 +285,8 @@ namespace Privivan.Collections
 					break;
 				}
 				// Only visible nodes whose changed property is one of the configured tree
-				// properties are reported. Other changes are dropped silently.
+				// properties are reported, or that changed as a whole (no property, e.g. a reset
+				// item). Other changes are dropped silently.
 				case ListChangedType.ItemChanged:
 				{
 					// obtain the node
@@ -294,9 +295,9 @@ namespace Privivan.Collections
 					if (IsVisible(objNode))
 					{
 						PropertyDescriptorCollection objItemProperties = GetChildrenProperties();
-						PropertyDescriptor objItemProperty = GetPropertyByName(objItemProperties, e.PropertyDescriptor.Name);
+						PropertyDescriptor objItemProperty = (e.PropertyDescriptor == null) ? null : GetPropertyByName(objItemProperties, e.PropertyDescriptor.Name);
 
-						if (objItemProperty != null)
+						if ((objItemProperty != null) || (e.PropertyDescriptor == null))
 						{
 							OnTreeChanging(new BindingTreeViewChangingEventArgs(
 								EBindingTreeViewChangeType.ItemChange, objList,
@@ -469,7 +470,7 @@ namespace Privivan.Collections
 		/// </summary>
 		public void RemoveSort()
 		{
-			OnTreeChanging(new BindingTreeViewChangedEventArgs(EBindingTreeViewChangeType.RemoveSort, EUndoRedoMode.None));
+			OnTreeChanging(new BindingTreeViewChangingEventArgs(EBindingTreeViewChangeType.RemoveSort, EUndoRedoMode.None));
 
 			m_objSortDescriptions = null;
 			m_bIsSorted = false;
