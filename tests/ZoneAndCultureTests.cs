@@ -77,6 +77,8 @@ namespace ImagePrint.Tests
             Assert.Equal(new[] { 1, 2, 3 }, arrMonths.Select(objMonth => objMonth.Month).ToArray());
             Assert.Equal(new DateTime(2024, 2, 1), objFebruary.Start);
             Assert.Equal(new DateTime(2024, 2, 29, 23, 59, 59), objFebruary.Finish);
+            // The months are Gregorian whatever calendar is given (a Hijri month has 29 or 30 days).
+            Assert.Equal(new DateTime(2024, 1, 31, 23, 59, 59), DateTimeUtility.GetMonths(new HijriCalendar(), new DateTime(2024, 1, 15), new DateTime(2024, 1, 20)).Single().LastDay);
         }
 
         private static CultureManager CreateCultureManager()

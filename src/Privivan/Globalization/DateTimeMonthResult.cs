@@ -16,7 +16,8 @@ namespace Privivan.Globalization
         /// <param name="intMonth">Month</param>
         public DateTimeMonthResult(System.Globalization.Calendar objCalendar, int intYear, int intMonth)
         {
-            // The calendar is kept only for LastDay and GetInterval; FirstDay ignores it.
+            // The calendar is kept for the caller; the year and month are Gregorian, as FirstDay,
+            // LastDay and GetInterval read them.
             Calendar = objCalendar;
             Year = intYear;
             Month = intMonth;

@@ -110,9 +110,9 @@ namespace Privivan.Globalization
         /// <returns>Last day of month.</returns>
         public static DateTime GetLastDayOfMonth(System.Globalization.Calendar objCalendar, int intYear, int intMonth)
         {
-            // Days come from the given calendar but the DateTime is built as Gregorian, so a
-            // non-Gregorian calendar can give a day count that does not fit the Gregorian month.
-            int intDaysInMonth = objCalendar.GetDaysInMonth(intYear, intMonth);
+            // The year and month are Gregorian, as DateTime's and GetFirstDayOfMonth's are, so the
+            // day count is the Gregorian month's, whatever calendar is given.
+            int intDaysInMonth = DateTime.DaysInMonth(intYear, intMonth);
             // The last moment is 23:59:59 with no milliseconds, so values in the final second's
             // fraction fall outside the interval.
             return new DateTime(intYear, intMonth, intDaysInMonth, 23, 59, 59);
