@@ -267,6 +267,35 @@ namespace ImagePrint.Tests
 
         #endregion
 
+        #region Auto-complete menu
+
+        [Fact]
+        public void AutoCompleteSelectionAsksSelectingWhichMayStopItThenTellsSelected()
+        {
+            using (var objContainer = new System.ComponentModel.Container())
+            using (var objTextBox = new TextBox { Text = "app" })
+            {
+                var objMenu = new AutoCompleteMenu(objContainer) { AutoCompleteSource = new AutoCompleteListSource(new[] { new AutoCompleteItem("apple"), new AutoCompleteItem("banana") }) };
+                objMenu.SetUseAutoCompleteMenu(objTextBox, true);
+                bool bCancel = true;
+                object objSelected = null;
+                objMenu.Selecting += (objSender, e) => e.Cancel = bCancel;
+                objMenu.Selected += (objSender, e) => objSelected = e.Item;
+
+                // A forced show with a single matching item selects it at once.
+                objMenu.Show(objTextBox, true);
+                Assert.Equal("app", objTextBox.Text);
+                Assert.Null(objSelected);
+
+                bCancel = false;
+                objMenu.Show(objTextBox, true);
+                Assert.Equal("apple", objTextBox.Text);
+                Assert.Equal("apple", objSelected.ToString());
+            }
+        }
+
+        #endregion
+
         #region Data object scopes
 
         [Fact]

@@ -1482,16 +1482,30 @@ namespace Privivan.Ui.Forms
                 object objItem = this.SelectedItem;
                 AutoCompleteTextRange objFragment = this.GetFragment( objWrapper );
 
-                // replace the search text
-                string strItemText = GetItemValue( objItem );
-                // Setting the range's text replaces the fragment in the text box with the item's
-                // value.
-                objFragment.Text = strItemText;
+                // A handler of Selecting can stop the selection (Cancel), which leaves the menu
+                // open, or take it over (Handled), which leaves the text to it.
+                AutoCompleteItemSelectingEventArgs objSelectingArgs = new AutoCompleteItemSelectingEventArgs( objWrapper.Control, objItem, intIndex );
+                this.OnSelecting( objSelectingArgs );
+                if( objSelectingArgs.Cancel )
+                {
+                    return;
+                }
+
+                if( !objSelectingArgs.Handled )
+                {
+                    // replace the search text
+                    string strItemText = GetItemValue( objItem );
+                    // Setting the range's text replaces the fragment in the text box with the item's
+                    // value.
+                    objFragment.Text = strItemText;
+                }
 
                 // Focus returns to the text box before closing, which matters when CaptureFocus
                 // had moved it to the list.
                 objWrapper.Control.Focus();
                 this.Close();
+
+                this.OnSelected( new AutoCompleteItemSelectedEventArgs( objWrapper.Control, objItem ) );
             }
         }
 
@@ -2715,7 +2729,8 @@ namespace Privivan.Ui.Forms
 
                 if( null != objAutoCompleteItem )
                 {
-                    TooltipUtility.ShowModalTooltip( objControl, ToolTip, (ITooltipProvider)objAutoCompleteItem, intLocation, ToolTipDuration );
+                    // An item that provides no tool tip hides the shown one.
+                    TooltipUtility.ShowModalTooltip( objControl, ToolTip, objAutoCompleteItem as ITooltipProvider, intLocation, ToolTipDuration );
                 }
                 else
                 {
